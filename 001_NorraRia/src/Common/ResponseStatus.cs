@@ -1,0 +1,22 @@
+namespace NorraRia.Common
+{
+    /// <summary>
+    /// Ok is 11, not zero, so a default-valued status is Unknown rather than success.
+    /// </summary>
+    public enum ResponseStatus
+    {
+        Unknown = 0,
+        Unauthorized = 1,
+        Forbidden = 2,
+        Redirect = 3,
+        BadRequest = 4,
+        NotFound = 5,
+        UnexpectedStatusCode = 6,
+        NetworkError = 7,
+        ProtocolError = 8,
+        PreconditionFailed = 9,
+        Conflict = 10,
+        Ok = 11,
+        Cancelled = 12
+    }
+}

@@ -1,0 +1,12 @@
+using MQTTnet.Client;
+
+namespace NorraRia.Event.Private
+{
+    /// <summary>
+    /// Wraps MQTTnet factory creation so that tests can replace it.
+    /// </summary>
+    internal interface IMqttClientFactoryWrapper
+    {
+        IMqttClient CreateMqttClient();
+    }
+}

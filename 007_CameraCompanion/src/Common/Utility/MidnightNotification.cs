@@ -1,0 +1,12 @@
+namespace CameraCompanion.Common.Utility
+{
+    /// <summary>
+    ///     Observable object holder for the MidnightOccured notification.
+    /// </summary>
+    internal class MidnightNotification
+    {
+        public MidnightNotification()
+        {
+        }
+    }
+}

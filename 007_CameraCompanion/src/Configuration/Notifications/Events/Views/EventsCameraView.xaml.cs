@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+using CameraCompanion.Configuration.Notifications.Events.ViewModels;
+
+namespace CameraCompanion.Configuration.Notifications.Events.Views
+{
+    /// <summary>
+    /// Interaction logic for EventsCameraView.xaml
+    /// </summary>
+    public partial class EventsCameraView : UserControl
+    {
+        /// <summary>
+        /// View shell; it holds only an empty error text block, and the view has no logic of its
+        /// own.
+        /// </summary>
+        public EventsCameraView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CameraCompanion.Devices.Name.ViewModel
+{
+    internal interface ICameraNameViewModel
+    {
+        string CameraName { get; }
+    }
+}

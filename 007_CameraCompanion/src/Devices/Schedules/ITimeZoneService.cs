@@ -1,0 +1,10 @@
+namespace CameraCompanion.Devices.Schedules
+{
+    public interface ITimeZoneService
+    {
+        /// <summary>
+        /// Location name of the local time zone.
+        /// </summary>
+        string LocalTimeZoneLocation { get; }
+    }
+}

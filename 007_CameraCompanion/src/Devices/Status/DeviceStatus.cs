@@ -1,0 +1,10 @@
+namespace CameraCompanion.Devices.Status
+{
+    public enum DeviceStatus
+    {
+        Ok,
+        InMaintenance,
+        NoContact,
+        Unknown
+    }
+}

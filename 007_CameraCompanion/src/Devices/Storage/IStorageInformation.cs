@@ -1,0 +1,10 @@
+namespace CameraCompanion.Devices.Storage
+{
+    public interface IStorageInformation
+    {
+        /// <summary>
+        /// Text shown to the user to describe the storage.
+        /// </summary>
+        string StoragePresentationText { get; }
+    }
+}

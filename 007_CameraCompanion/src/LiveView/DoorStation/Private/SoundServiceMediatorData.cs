@@ -1,0 +1,14 @@
+namespace CameraCompanion.LiveView.DoorStation.Private
+{
+    using Common.Mediating;
+
+    /// <summary>
+    /// Marker payload with no data for the sound-service mediator.
+    /// </summary>
+    internal class SoundServiceMediatorData : IMediatorData
+    {
+        public SoundServiceMediatorData()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace CameraCompanion.LiveView.Overlay.Private
+{
+    using CameraCompanion.Properties;
+    using Telvonex.UI.Mvvm;
+    using Common.DependencyInjection;
+
+    /// <summary>
+    /// Overlay used in offline mode; it has no state.
+    /// </summary>
+    [Offline]
+    internal class OfflineOverlayViewModel : ViewModelBase, IOverlayViewModel
+    {
+        public OfflineOverlayViewModel() { }
+    }
+}

@@ -1,0 +1,24 @@
+namespace CameraCompanion.NorraRia.Private
+{
+    using NorraRia;
+    using CameraCompanion.Settings;
+    using CameraCompanion.Settings.Migrators;
+    using global::Common.Settings;
+
+    /// <summary>
+    /// Returns the environment setting value as it is, with no validation or default of its own.
+    /// </summary>
+    internal class NorraRiaEnvironmentStringProvider : INorraRiaEnvironmentStringProvider
+    {
+        private readonly INorraRiaEnvironmentSetting norraRiaEnvironmentSetting;
+        public NorraRiaEnvironmentStringProvider(INorraRiaEnvironmentSetting norraRiaEnvironmentSetting)
+        {
+            this.norraRiaEnvironmentSetting = norraRiaEnvironmentSetting;
+        }
+
+        public string GetEnvironmentString()
+        {
+            return this.norraRiaEnvironmentSetting.Value;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
+{
+    /// <summary>
+    /// Deletes the file if it exists and reports the result.
+    /// </summary>
+    interface IFile
+    {
+        bool DeleteIfExisting();
+    }
+}

@@ -1,0 +1,12 @@
+namespace CameraCompanion.Recordings.Playback
+{
+    /// <summary>
+    /// Playback state reported by IPlaybackService.CurrentState.
+    /// </summary>
+    public enum PlaybackState
+    {
+        Stopped,
+        Playing,
+        Paused
+    }
+}

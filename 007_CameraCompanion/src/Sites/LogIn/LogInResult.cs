@@ -1,0 +1,9 @@
+namespace CameraCompanion.Sites.LogIn
+{
+    public enum LogInResult
+    {
+        Ok,
+        Failed, // e.g. no internet connection
+        Canceled
+    }
+}

@@ -1,0 +1,13 @@
+namespace CameraCompanion.Telemetry
+{
+    /// <summary>
+    /// Kinds of stream timed.
+    /// </summary>
+    public enum StreamType
+    {
+        LiveView,
+        Playback,
+        SplitView,
+        Sequence
+    }
+}

@@ -1,0 +1,72 @@
+namespace Common.Help
+{
+    /// <summary>
+    ///     This enum is used to associate pages and dialogs in our application with help pages in Connect
+    /// </summary>
+    public enum HelpId
+    {
+        //General
+        Default,
+        /// <summary>
+        /// Each value is matched to a help page, so the names must stay stable.
+        /// </summary>
+        Troubleshooting,
+
+        //Client
+        LiveViewWorkspace,
+        PlaybackWorkspace,
+        ConfigurationWorkspace,
+
+        //Server
+        GetStartedPage,
+        AddCamerasPage,
+        FinishPage,
+        LogIn,
+        CreateSitePage,
+        StorageSetupPage,
+        ReadyToInstallPage,
+
+        //Camera Management Module
+        InitializeControl,
+        CameraSettings,
+        Customize,
+
+        //Motion Profile Module (dialogs are here as well)
+        ContinuousProfileDialog,
+        MotionProfileDialog,
+        AddScheduleDialog,
+        EditGeneralInformationDialog,
+        EditStorageDialog,
+
+        //View Mode Module (dialogs are here too)
+        Site,
+        TakeSnapshotDialog,
+        StorageEstimate,
+
+        //General
+        DigitalSignatureDialog,
+        TimeSettingsDialog,
+        UserAccountSignInDialog,
+
+        /// <summary>
+        /// Values below are not grouped by module.
+        /// </summary>
+        TiltOrientationPage,
+
+        TroubleshootingStorage,
+        VideoQualitySettings,
+
+        RemoveCameraDialog,
+        ImageSettings,
+        FirmwareDialog,
+        DoorStationWindow,
+        DoorStationSettingsDialog,
+        AddNorraRiaUser,
+        AcrWorkspace,
+        Notifications,
+        /// <summary>
+        /// Add new pages at the end.
+        /// </summary>
+        NetworkSettingsDialog
+    }
+}

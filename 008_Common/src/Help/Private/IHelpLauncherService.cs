@@ -1,0 +1,12 @@
+using Telvonex.UI.Controls.HelpViewer;
+
+namespace Common.Help.Private
+{
+    internal interface IHelpLauncherService
+    {
+        /// <summary>
+        /// Opens help with dialog parameters.
+        /// </summary>
+        void ShowHelp(HelpDialogParameters parameters);
+    }
+}
