@@ -1,0 +1,9 @@
+namespace CameraCompanion.ApplicationWindow
+{
+    /// <summary>
+    /// Placeholder content shown while the next screen loads.
+    /// </summary>
+    public interface ILoadingWindowContent : IMainWindowContent
+    {
+    }
+}
