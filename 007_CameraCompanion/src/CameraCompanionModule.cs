@@ -14,11 +14,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Components;
 using CameraCompanion.ApplicationStartup;
-using CameraCompanion.Audio.DependencyInjection;
-using CameraCompanion.FirmwareUpgrade.DependencyInjection;
-using CameraCompanion.Inspector.DependencyInjection;
-using CameraCompanion.InspectorUI.DependencyInjection;
-using CameraCompanion.MediaEngineUI;
 using CameraCompanion.Themes;
 
 namespace CameraCompanion

@@ -20,7 +20,7 @@ namespace Common.Help.Private
     /// </summary>
     internal class HelpLauncherService : IHelpLauncherService
     {
-        private const string ThemesDialogDirectory = "pack://application:,,,/ObbeVia4;component/Themes/{0}.Dialogs.xaml";
+        private const string ThemesDialogDirectory = "pack://application:,,,/RalreNor;component/Themes/{0}.Dialogs.xaml";
 
         private readonly ILanguageService languageService;
         private readonly IThemeService themeService;
