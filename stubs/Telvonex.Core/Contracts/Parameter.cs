@@ -1,5 +1,5 @@
 // Stand-in for Telvonex.Core.Contracts.Parameter of the maker's core library (not part of this commit):
-// the argument guards that the parts call.
+// the argument guards that the parts call, also as extension methods; each returns what it checked.
 namespace Telvonex.Core.Contracts
 {
     using System;
@@ -7,29 +7,35 @@ namespace Telvonex.Core.Contracts
 
     public static class Parameter
     {
-        public static void RequiresNotNull<T>(T value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static T RequiresNotNull<T>(this T value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             if (value == null)
             {
                 throw new ArgumentNullException(parameterName);
             }
+
+            return value;
         }
 
-        public static void RequiresNotNullOrWhiteSpace(string value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static string RequiresNotNullOrWhiteSpace(this string value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             RequiresNotNull(value, parameterName);
             if (string.IsNullOrWhiteSpace(value))
             {
                 throw new ArgumentException("The value must not be empty or white space.", parameterName);
             }
+
+            return value;
         }
 
-        public static void Requires(bool condition, [CallerArgumentExpression("condition")] string message = null)
+        public static bool Requires(bool condition, [CallerArgumentExpression("condition")] string message = null)
         {
             if (!condition)
             {
                 throw new ArgumentException(message);
             }
+
+            return condition;
         }
     }
 }
