@@ -5,7 +5,6 @@ namespace Telvonex.Core.Logging
     using System;
     using System.Diagnostics;
     using System.Globalization;
-    using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Threading.Tasks;
     using log4net.Core;
@@ -127,7 +126,7 @@ namespace Telvonex.Core.Logging
                 }
             }
 
-            while (type?.DeclaringType != null && type.IsDefined(typeof(CompilerGeneratedAttribute), false))
+            while (type?.DeclaringType != null && type.Name.StartsWith("<", StringComparison.Ordinal))
             {
                 type = type.DeclaringType;
             }
