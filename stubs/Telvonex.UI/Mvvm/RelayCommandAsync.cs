@@ -1,0 +1,78 @@
+// Stand-in for the maker's Telvonex.UI library (not part of this commit): the async command that runs
+// its task, answers CanExecute false while that task runs (IsExecuting) and from its predicate otherwise.
+namespace Telvonex.UI.Mvvm
+{
+    using System;
+    using System.Threading.Tasks;
+
+    public class RelayCommandAsync : IAsyncCommand
+    {
+        private readonly Func<object, Task> execute;
+        private readonly Func<object, bool> canExecute;
+        private bool isExecuting;
+
+        public RelayCommandAsync(Func<Task> execute)
+            : this(execute, null)
+        {
+        }
+
+        public RelayCommandAsync(Func<Task> execute, Func<bool> canExecute)
+            : this(_ => execute(), canExecute == null ? (Func<object, bool>)null : _ => canExecute())
+        {
+        }
+
+        public RelayCommandAsync(Func<object, Task> execute)
+            : this(execute, null)
+        {
+        }
+
+        public RelayCommandAsync(Func<object, Task> execute, Func<object, bool> canExecute)
+        {
+            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            this.canExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool IsExecuting
+        {
+            get { return this.isExecuting; }
+            private set
+            {
+                this.isExecuting = value;
+                this.RaiseCanExecuteChanged();
+            }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return !this.IsExecuting && (this.canExecute == null || this.canExecute(parameter));
+        }
+
+        /// <summary>
+        /// The synchronous path starts the task; its fault is left on the task, as ExecuteAsync hands it on.
+        /// </summary>
+        public void Execute(object parameter)
+        {
+            this.ExecuteAsync(parameter);
+        }
+
+        public async Task ExecuteAsync(object parameter = null)
+        {
+            this.IsExecuting = true;
+            try
+            {
+                await this.execute(parameter);
+            }
+            finally
+            {
+                this.IsExecuting = false;
+            }
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
