@@ -1,6 +1,6 @@
 namespace Common.KeyboardManagement
 {
-    using System.Windows.Input;
+    using global::System.Windows.Input;
 
     /// <summary>
     /// Records the key pressed together with the modifier keys held at that moment.

@@ -2,8 +2,8 @@ using Telvonex.Core.Contracts;
 
 namespace Common.Localization
 {
-  using System;
-  using static System.StringComparison;
+  using global::System;
+  using static global::System.StringComparison;
 
   /// <summary>
   ///   Contains data about a language, including the display name and the BCP 47/RFC 5646 language tag.

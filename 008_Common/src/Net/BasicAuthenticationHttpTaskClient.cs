@@ -1,10 +1,10 @@
 namespace Common.Net
 {
-    using System;
-    using System.IO;
-    using System.Net;
-    using System.Threading;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.IO;
+    using global::System.Net;
+    using global::System.Threading;
+    using global::System.Threading.Tasks;
     using Telvonex.Web.Net;
 
     /// <summary>

@@ -1,9 +1,9 @@
 namespace Common.Net
 {
-    using System;
-    using System.Net.Http;
-    using System.Threading;
-    using System.Threading.Tasks;
+    using global::System;
+    using global::System.Net.Http;
+    using global::System.Threading;
+    using global::System.Threading.Tasks;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
 

@@ -1,7 +1,7 @@
 namespace Common.Net
 {
-    using System;
-    using System.Net;
+    using global::System;
+    using global::System.Net;
     using Telvonex.Core.Contracts;
 
     public static class LinkLocalIdentifier

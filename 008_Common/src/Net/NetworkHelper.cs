@@ -1,10 +1,10 @@
 namespace Common.Net
 {
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Net;
-    using System.Net.NetworkInformation;
-    using System.Net.Sockets;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
+    using global::System.Net;
+    using global::System.Net.NetworkInformation;
+    using global::System.Net.Sockets;
     using Telvonex.Core.Logging;
     using NetUtilities;
 

@@ -1,12 +1,12 @@
 namespace Common.NetUtilities
 {
-    using System;
-    using System.Collections;
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
-    using System.Text.RegularExpressions;
+    using global::System;
+    using global::System.Collections;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
+    using global::System.Net;
+    using global::System.Net.Sockets;
+    using global::System.Text.RegularExpressions;
 
     /// <summary>
     /// This class will validate IPv4 addresses regardless of network mask

@@ -1,8 +1,8 @@
 namespace Common.NetUtilities
 {
-    using System;
-    using System.Globalization;
-    using System.Linq;
+    using global::System;
+    using global::System.Globalization;
+    using global::System.Linq;
     using Telvonex.UI.Mvvm.Validation;
     using Common.Properties;
 

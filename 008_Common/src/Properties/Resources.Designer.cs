@@ -75,10 +75,7 @@ namespace Common.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}
-        ///
-        ///Trace:
-        ///{1}.
+        ///   Looks up a localized string similar to {0} has stopped because of an unexpected error..
         /// </summary>
         public static string UnhandledExceptionMessage {
             get {

@@ -1,6 +1,6 @@
 namespace Common.Settings
 {
-    using System.Diagnostics;
+    using global::System.Diagnostics;
 
     /// <summary>
     /// Contains info about an assembly
@@ -25,7 +25,7 @@ namespace Common.Settings
         /// <param name="legalTrademarks">The legal trademarks.</param>
         /// <param name="productName">Name of the product.</param>
         /// <param name="productVersion">The product version.</param>
-        public AssemblyInfo(string comments, string companyName, string legalCopyright, string legalTrademarks, string productName, System.Version productVersion)
+        public AssemblyInfo(string comments, string companyName, string legalCopyright, string legalTrademarks, string productName, global::System.Version productVersion)
         {
             Comments = comments;
             CompanyName = companyName;
@@ -69,11 +69,11 @@ namespace Common.Settings
         /// Gets the product version.
         /// </summary>
         /// <value>The product version.</value>
-        public System.Version ProductVersion { get; private set; }
+        public global::System.Version ProductVersion { get; private set; }
 
-        private static System.Version CreateVersion(FileVersionInfo fileInfo)
+        private static global::System.Version CreateVersion(FileVersionInfo fileInfo)
         {
-            return new System.Version(fileInfo.ProductMajorPart, fileInfo.ProductMinorPart, fileInfo.ProductBuildPart, fileInfo.ProductPrivatePart);
+            return new global::System.Version(fileInfo.ProductMajorPart, fileInfo.ProductMinorPart, fileInfo.ProductBuildPart, fileInfo.ProductPrivatePart);
         }
     }
 }

@@ -1,8 +1,8 @@
 namespace Common.Settings
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
-    using System.Linq;
+    using global::System.Linq;
 
     using Telvonex.Core.Logging;
 
@@ -127,7 +127,7 @@ namespace Common.Settings
         {            
             // Ordinal match on id; a group element without an id attribute throws here, and a null
             // id throws too.
-            return SettingsDoc.Root.Elements(Group).FirstOrDefault(group => id.Equals(group.Attribute(Id).Value, System.StringComparison.Ordinal)); 
+            return SettingsDoc.Root.Elements(Group).FirstOrDefault(group => id.Equals(group.Attribute(Id).Value, global::System.StringComparison.Ordinal)); 
         }
 
         protected IEnumerable<XElement> GetAllGroupElements()
@@ -160,7 +160,7 @@ namespace Common.Settings
 
                     rootElement.Add(settingsElement);
                 }
-                catch (System.Runtime.Serialization.SerializationException e)
+                catch (global::System.Runtime.Serialization.SerializationException e)
                 {
                     Log.Error("Unable to serialize setting {0}", e);
                 }

@@ -1,10 +1,10 @@
 namespace Common.Settings
 {
-    using System;
+    using global::System;
 
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
-    using System.Xml.Serialization;
+    using global::System.Xml.Serialization;
 
     /// <summary>
     /// A list that can be serialised

@@ -1,8 +1,8 @@
 namespace Common.Settings
 {
-    using System;
+    using global::System;
 
-    using System.Xml.Serialization;
+    using global::System.Xml.Serialization;
 
     /// <summary>
     /// Serializable class of SettingsGroup

@@ -1,14 +1,14 @@
 namespace Common.Settings
 {
-    using System;
-    using System.Globalization;
-    using System.Linq;
-    using System.Runtime.Serialization;
+    using global::System;
+    using global::System.Globalization;
+    using global::System.Linq;
+    using global::System.Runtime.Serialization;
 
     using Telvonex.Core.Logging;
 
-    using System.Xml;
-    using System.Xml.Linq;
+    using global::System.Xml;
+    using global::System.Xml.Linq;
 
     using static Telvonex.Core.Contracts.Parameter;
 
@@ -203,7 +203,7 @@ namespace Common.Settings
                         Log.Warn("The settingsfile was corrupt, no root element or noversion found. New settings  will be created. Exception {0}", e);                        
                         Reset();
                     }
-                    catch (System.IO.IOException e)
+                    catch (global::System.IO.IOException e)
                     {
                         Log.Warn("Exception trying to load settings file. New settings will be created. Exception {0}", e);
                         Reset();
@@ -249,11 +249,11 @@ namespace Common.Settings
                         {
                             Log.Warn("Unable to save settings to file. Exception {0}.", e);
                         }
-                        catch (System.Security.SecurityException e)
+                        catch (global::System.Security.SecurityException e)
                         {
                             Log.Warn("Unable to save settings to file. Exception {0}.", e);
                         }
-                        catch (System.IO.IOException e)
+                        catch (global::System.IO.IOException e)
                         {
                             Log.Warn("Unable to save settings to file. Exception {0}.", e);
                         }

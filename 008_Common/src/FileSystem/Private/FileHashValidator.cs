@@ -1,8 +1,8 @@
 namespace Common.FileSystem.Private
 {
-    using System;
-    using System.IO;
-    using System.Security.Cryptography;
+    using global::System;
+    using global::System.IO;
+    using global::System.Security.Cryptography;
     using Telvonex.Core.Contracts;
 
     /// <summary>

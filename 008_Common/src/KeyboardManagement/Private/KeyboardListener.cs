@@ -1,9 +1,9 @@
 namespace Common.KeyboardManagement.Private
 {
-    using System;
-    using System.Reactive.Subjects;
-    using System.Windows;
-    using System.Windows.Input;
+    using global::System;
+    using global::System.Reactive.Subjects;
+    using global::System.Windows;
+    using global::System.Windows.Input;
     using Telvonex.Core.Contracts;
 
     /// <summary>

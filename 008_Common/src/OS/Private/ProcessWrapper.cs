@@ -4,7 +4,7 @@ using Telvonex.Core.Logging;
 
 namespace Common.OS.Private
 {
-    using System.Diagnostics;
+    using global::System.Diagnostics;
 
     /// <summary>
     /// Starts an external program and reports success as a bool; only Win32Exception is turned into

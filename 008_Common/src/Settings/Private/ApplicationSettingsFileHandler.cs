@@ -1,7 +1,7 @@
 namespace Common.Settings.Private
 {
-    using System.IO;
-    using System.Security;
+    using global::System.IO;
+    using global::System.Security;
 
     using Telvonex.Core.Logging;
 

@@ -1,9 +1,9 @@
 namespace Common.Settings.Private
 {
-    using System;
-    using System.IO;
-    using System.Security;
-    using System.Text;
+    using global::System;
+    using global::System.IO;
+    using global::System.Security;
+    using global::System.Text;
 
     using Telvonex.Core.Logging;
 

@@ -1,18 +1,18 @@
 namespace Common.Settings.Private
 {
-    using System;
+    using global::System;
 
-    using System.Globalization;
+    using global::System.Globalization;
 
-    using System.IO;
+    using global::System.IO;
 
-    using System.Runtime.Serialization;
+    using global::System.Runtime.Serialization;
 
-    using System.Text;
+    using global::System.Text;
 
-    using System.Xml;
+    using global::System.Xml;
 
-    using System.Xml.Serialization;
+    using global::System.Xml.Serialization;
 
     internal class SettingsSerializer : ISettingsSerializer
     {

@@ -1,7 +1,7 @@
 namespace Common.Settings.Private
 {
-    using System.Globalization;
-    using System.Xml.Linq;
+    using global::System.Globalization;
+    using global::System.Xml.Linq;
 
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
@@ -34,7 +34,7 @@ namespace Common.Settings.Private
             // Throws FormatException, which Load treats as a corrupt file and resets it.
             if (settings.Root.Attribute("version") == null || settings.Root.Attribute("version").Value == null)
             {
-                throw new System.FormatException("Settings file has no version number.");
+                throw new global::System.FormatException("Settings file has no version number.");
             }
 
             settings.Root.Attribute("version").Value = version.ToString(CultureInfo.InvariantCulture);

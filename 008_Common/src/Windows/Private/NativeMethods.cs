@@ -36,7 +36,7 @@ namespace Common.Windows.Private
             /// A handle to the window to be flashed.
             /// The window can be either opened or minimized.
             /// </summary>
-            public System.IntPtr WindowHandle;
+            public global::System.IntPtr WindowHandle;
 
             /// <summary>
             /// The flash status.

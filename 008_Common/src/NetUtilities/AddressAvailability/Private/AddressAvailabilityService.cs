@@ -1,7 +1,7 @@
 namespace Common.NetUtilities.AddressAvailability.Private
 {
-    using System.Net.NetworkInformation;
-    using System.Threading.Tasks;
+    using global::System.Net.NetworkInformation;
+    using global::System.Threading.Tasks;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
 

@@ -1,0 +1,9 @@
+namespace Common.Mediating
+{
+    /// <summary>
+    /// Marks a message that is published through the mediator.
+    /// </summary>
+    public interface IMediatorData
+    {
+    }
+}

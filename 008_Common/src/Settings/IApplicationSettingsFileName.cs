@@ -1,0 +1,9 @@
+namespace Common.Settings
+{
+    /// <summary>
+    /// File name of the settings shared by the whole application.
+    /// </summary>
+    public interface IApplicationSettingsFileName : IProductSetting<string>
+    {
+    }
+}

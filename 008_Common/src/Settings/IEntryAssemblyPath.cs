@@ -1,0 +1,9 @@
+namespace Common.Settings
+{
+    /// <summary>
+    /// Folder the application is installed in.
+    /// </summary>
+    public interface IEntryAssemblyPath : IProductSetting<string>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Settings
+{
+    /// <summary>
+    /// Product version of the running application.
+    /// </summary>
+    public interface IProductVersion : IProductSetting<string>
+    {
+    }
+}

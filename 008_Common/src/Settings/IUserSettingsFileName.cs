@@ -1,0 +1,9 @@
+namespace Common.Settings
+{
+    /// <summary>
+    /// File name of the settings kept per user.
+    /// </summary>
+    public interface IUserSettingsFileName : IProductSetting<string>
+    {
+    }
+}
