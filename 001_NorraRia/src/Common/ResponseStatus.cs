@@ -1,4 +1,4 @@
-namespace NorraRia.Common
+namespace NorraRia.Common.Net
 {
     /// <summary>
     /// Ok is 11, not zero, so a default-valued status is Unknown rather than success.
@@ -17,6 +17,10 @@ namespace NorraRia.Common
         PreconditionFailed = 9,
         Conflict = 10,
         Ok = 11,
-        Cancelled = 12
+        Cancelled = 12,
+        MethodNotAllowed = 13,
+        IdentityAlreadyExists = 14,
+        DeviceScheduleNotFound = 15,
+        VersionNotFound = 16
     }
 }

@@ -8,14 +8,14 @@ namespace NorraRia.Telemetry
     /// </summary>
     public class TelemetryNotification
     {
-        public TelemetryNotification(IReadOnlyCollection<(string, string)> dataToTrack, TelemetryCategory category, string label)
+        public TelemetryNotification(IReadOnlyCollection<(string name, string value)> dataToTrack, TelemetryCategory category, string label)
         {
             DataToTrack = dataToTrack;
             Category = category;
             Label = label;
         }
 
-        public IReadOnlyCollection<(string, string)> DataToTrack { get; }
+        public IReadOnlyCollection<(string name, string value)> DataToTrack { get; }
 
         public TelemetryCategory Category { get; }
         public string Label { get; }

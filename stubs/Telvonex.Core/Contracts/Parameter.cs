@@ -7,7 +7,7 @@ namespace Telvonex.Core.Contracts
 
     public static class Parameter
     {
-        public static T RequiresNotNull<T>(this T value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static T RequiresNotNull<T>(T value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             if (value == null)
             {
@@ -17,7 +17,7 @@ namespace Telvonex.Core.Contracts
             return value;
         }
 
-        public static string RequiresNotNullOrWhiteSpace(this string value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static string RequiresNotNullOrWhiteSpace(string value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             RequiresNotNull(value, parameterName);
             if (string.IsNullOrWhiteSpace(value))

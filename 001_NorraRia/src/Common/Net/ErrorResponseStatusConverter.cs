@@ -16,6 +16,7 @@ namespace NorraRia.Common.Net
                 HttpStatusCode.NotFound => ResponseStatus.NotFound,
                 HttpStatusCode.PreconditionFailed => ResponseStatus.PreconditionFailed,
                 HttpStatusCode.Conflict => ResponseStatus.Conflict,
+                HttpStatusCode.MethodNotAllowed => ResponseStatus.MethodNotAllowed,
                 HttpStatusCode.Found => ResponseStatus.Redirect,
                 _ => ResponseStatus.UnexpectedStatusCode,
             };

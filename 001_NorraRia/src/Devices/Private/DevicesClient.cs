@@ -56,7 +56,7 @@ namespace NorraRia.Devices.Private
                 address: address,
                 username: credentials.UserName,
                 password: credentials.Password,
-                reference: new ReferenceDto(agentId));
+                agentId: new ReferenceDto(agentId));
 
             var request = requestBuilder.BuildAddDeviceRequest(deviceToAdd);
             // Adding is asynchronous on the service side, so 202 Accepted is the only status
@@ -97,8 +97,8 @@ namespace NorraRia.Devices.Private
             // Optional fields left null are passed through unchanged; whether null means "keep as
             // is" depends on how the serializer and service treat absent values.
             var deviceToUpdate = new DeviceToUpdateDto(
-                reference: new ReferenceDto(folderId),
-                name: name,
+                folderId: new ReferenceDto(folderId),
+                deviceName: name,
                 videoSourceProvider: videoSourceProvider,
                 recordedVideoProvider: recordedVideoProvider,
                 videoSourceCount: videoSourceCount,
@@ -156,7 +156,7 @@ namespace NorraRia.Devices.Private
             RequiresNotNullOrWhiteSpace(eventTopic);
             // Only the topic name is sent; the id used later for removal is assigned by the
             // service.
-            var topicToAdd = new DeviceTopicToAddRequestDto(name: eventTopic);
+            var topicToAdd = new DeviceTopicToAddRequestDto(topic: eventTopic);
             var request = requestBuilder.BuildAddTopicRequest(deviceId, topicToAdd);
             return connectAuthorizedHttpClient.SendAsync(request, HttpStatusCode.Accepted, ct: ct);
         }

@@ -34,7 +34,7 @@ namespace NorraRia.Event.Private
             return new Request(
                 BuildEncodedUri("/events", parameters),
                 HttpMethod.Get,
-                apiVersion: "");
+                payload: "");
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace NorraRia.Event.Private
             return new Request(
                 BuildEncodedUri("/events", parameters),
                 HttpMethod.Get,
-                apiVersion: "");
+                payload: "");
         }
 
         public Request BuildGetEventsForSiteRequest(string siteId, int count, string resourceType = null)
@@ -76,7 +76,7 @@ namespace NorraRia.Event.Private
             return new Request(
                 BuildEncodedUri("/sites/{0}/events", parameters, siteId),
                 HttpMethod.Get,
-                apiVersion: "");
+                payload: "");
         }
     }
 }

@@ -14,11 +14,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using MQTTnet;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Subscribing;
-using MQTTnet.Diagnostics;
+using MQTTnet.Diagnostics.Logger;
 using MQTTnet.Protocol;
 using Log = Telvonex.Core.Logging.Log;
 
@@ -222,7 +218,7 @@ namespace NorraRia.Event.Private
             return true;
         }
 
-        private async Task<IMqttClientOptions> GenerateClientOptionsAsync(CancellationToken ct)
+        private async Task<MqttClientOptions> GenerateClientOptionsAsync(CancellationToken ct)
         {
             var proxyUrl = await mqttUrlService.GetProxyUrlAsync(ct);
             // Asked for on every attempt, so each retry connects with a freshly signed url.
@@ -236,15 +232,18 @@ namespace NorraRia.Event.Private
 
             var builder = new MqttClientOptionsBuilder()
                 .WithClientId($"{userId}-{clientIdSuffix}")
-                .WithWebSocketServer(validSignedUrl)
-                .WithCleanSession(false);
+                .WithWebSocketServer(webSocket =>
+                {
+                    webSocket.WithUri(validSignedUrl);
 
-            // The proxy is used only when a url is given and the service does not report it as
-            // bypassed.
-            if (!string.IsNullOrWhiteSpace(proxyUrl) && !mqttUrlService.IsProxyBypassed)
-            {
-                builder = builder.WithProxy(proxyUrl);
-            }
+                    // The proxy is used only when a url is given and the service does not report it as
+                    // bypassed.
+                    if (!string.IsNullOrWhiteSpace(proxyUrl) && !mqttUrlService.IsProxyBypassed)
+                    {
+                        webSocket.WithProxyOptions(proxy => proxy.WithAddress(proxyUrl));
+                    }
+                })
+                .WithCleanSession(false);
 
             Log.Debug(
                     string.Format(CultureInfo.InvariantCulture, "MQTT Generating client options - proxyUrl: {0}, bypassed: {1}", proxyUrl, mqttUrlService.IsProxyBypassed.ToString(CultureInfo.InvariantCulture)));

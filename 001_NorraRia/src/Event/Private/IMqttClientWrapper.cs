@@ -1,6 +1,4 @@
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Options;
+using MQTTnet;
 using System;
 using System.Threading.Tasks;
 
@@ -13,19 +11,19 @@ namespace NorraRia.Event.Private
     {
         bool IsConnected { get; }
 
-        Task<MqttClientAuthenticateResult> ConnectAsync(IMqttClientOptions options);
+        Task<MqttClientConnectResult> ConnectAsync(MqttClientOptions options);
 
         Task DisconnectAsync();
 
-        Task<MQTTnet.Client.Subscribing.MqttClientSubscribeResult> SubscribeAsync(params MQTTnet.MqttTopicFilter[] topicFilters);
+        Task<MqttClientSubscribeResult> SubscribeAsync(params MQTTnet.Packets.MqttTopicFilter[] topicFilters);
 
         /// <summary>
         /// Handlers are registered before ConnectAsync so that the first connection events are not
         /// missed.
         /// </summary>
-        void UseConnectedHandler(Func<MQTTnet.Client.Connecting.MqttClientConnectedEventArgs, Task> handler);
+        void UseConnectedHandler(Func<MqttClientConnectedEventArgs, Task> handler);
 
-        void UseDisconnectedHandler(Func<MQTTnet.Client.Disconnecting.MqttClientDisconnectedEventArgs, Task> handler);
+        void UseDisconnectedHandler(Func<MqttClientDisconnectedEventArgs, Task> handler);
 
         void UseApplicationMessageReceivedHandler(Action<MQTTnet.MqttApplicationMessageReceivedEventArgs> handler);
     }

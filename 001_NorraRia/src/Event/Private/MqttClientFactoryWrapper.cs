@@ -1,17 +1,16 @@
 using MQTTnet;
-using MQTTnet.Client;
 
 namespace NorraRia.Event.Private
 {
     internal class MqttClientFactoryWrapper : IMqttClientFactoryWrapper
     {
-        private readonly IMqttClientFactory mqttClientFactory;
+        private readonly MqttClientFactory mqttClientFactory;
 
         public MqttClientFactoryWrapper()
         {
             // One factory per wrapper instance; every client made through it comes from this
             // factory.
-            mqttClientFactory = new MqttFactory();
+            mqttClientFactory = new MqttClientFactory(MqttNetGlobalLogger.Logger);
         }
 
         public IMqttClient CreateMqttClient()

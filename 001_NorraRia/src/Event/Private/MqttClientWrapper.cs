@@ -1,17 +1,17 @@
 using System;
 using System.Threading.Tasks;
+using System.Linq;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Subscribing;
+using MQTTnet.Packets;
 
 namespace NorraRia.Event.Private
 {
     internal class MqttClientWrapper : IMqttClientWrapper
     {
         private readonly IMqttClient mqttClient;
+        private Func<MqttClientConnectedEventArgs, Task> connectedHandler;
+        private Func<MqttClientDisconnectedEventArgs, Task> disconnectedHandler;
+        private Func<MqttApplicationMessageReceivedEventArgs, Task> messageReceivedHandler;
 
         public MqttClientWrapper(IMqttClientFactoryWrapper mqttClientFactoryWrapper)
         {
@@ -26,7 +26,7 @@ namespace NorraRia.Event.Private
             mqttClient?.Dispose();
         }
 
-        public Task<MqttClientAuthenticateResult> ConnectAsync(IMqttClientOptions options)
+        public Task<MqttClientConnectResult> ConnectAsync(MqttClientOptions options)
         {
             return mqttClient.ConnectAsync(options);
         }
@@ -38,22 +38,33 @@ namespace NorraRia.Event.Private
 
         public Task<MqttClientSubscribeResult> SubscribeAsync(params MqttTopicFilter[] topicFilters)
         {
-            return mqttClient.SubscribeAsync(topicFilters);
+            return mqttClient.SubscribeAsync(new MqttClientSubscribeOptions { TopicFilters = topicFilters.ToList() });
         }
 
         public void UseConnectedHandler(Func<MqttClientConnectedEventArgs, Task> handler)
         {
-            mqttClient.UseConnectedHandler(handler);
+            // Each call replaces the handler before, as null clears it.
+            mqttClient.ConnectedAsync -= connectedHandler;
+            connectedHandler = handler;
+            mqttClient.ConnectedAsync += handler;
         }
 
         public void UseDisconnectedHandler(Func<MqttClientDisconnectedEventArgs, Task> handler)
         {
-            mqttClient.UseDisconnectedHandler(handler);
+            mqttClient.DisconnectedAsync -= disconnectedHandler;
+            disconnectedHandler = handler;
+            mqttClient.DisconnectedAsync += handler;
         }
 
         public void UseApplicationMessageReceivedHandler(Action<MqttApplicationMessageReceivedEventArgs> handler)
         {
-            mqttClient.UseApplicationMessageReceivedHandler(handler);
+            mqttClient.ApplicationMessageReceivedAsync -= messageReceivedHandler;
+            messageReceivedHandler = handler == null ? null : e =>
+            {
+                handler(e);
+                return Task.CompletedTask;
+            };
+            mqttClient.ApplicationMessageReceivedAsync += messageReceivedHandler;
         }
 
         /// <summary>

@@ -20,14 +20,14 @@ namespace NorraRia.Vms.Private
             // ProductInfoHeaderValue rejects empty tokens.
             if (!(string.IsNullOrWhiteSpace(productName) || string.IsNullOrWhiteSpace(productVersion)))
             {
-                Core.Logging.Log.Info(
+                Telvonex.Core.Logging.Log.Info(
                     $"Creating Graph QL client with endpoint {endpoint}, product name '{productName}' and product version '{productVersion}'");
                 httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue(productName,
                     productVersion));
             }
             else
             {
-                Core.Logging.Log.Info(
+                Telvonex.Core.Logging.Log.Info(
                     $"Creating Graph QL client with endpoint {endpoint}. No product name or version is set, skipped adding User-Agent.");
             }
 

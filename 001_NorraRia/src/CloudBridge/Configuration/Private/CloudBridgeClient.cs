@@ -9,8 +9,6 @@ namespace NorraRia.CloudBridge.Configuration.Private {
     using NorraRia.Common;
     using NorraRia.Common.Net;
 
-    using NorraRia.Net;
-
     using Telvonex.Core;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.DependencyInjection;

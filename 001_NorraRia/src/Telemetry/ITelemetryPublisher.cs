@@ -1,0 +1,7 @@
+namespace NorraRia.Telemetry
+{
+    internal interface ITelemetryPublisher
+    {
+        void Notify(TelemetryNotification notification);
+    }
+}

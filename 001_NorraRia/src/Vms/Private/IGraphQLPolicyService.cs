@@ -1,0 +1,10 @@
+using GraphQL;
+using Polly;
+
+namespace NorraRia.Vms.Private
+{
+    internal interface IGraphQLPolicyService
+    {
+        AsyncPolicy<GraphQLResponse<T>> CreatePolicy<T>();
+    }
+}

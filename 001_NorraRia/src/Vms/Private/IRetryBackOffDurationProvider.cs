@@ -1,0 +1,9 @@
+using System;
+
+namespace NorraRia.Vms.Private
+{
+    internal interface IRetryBackOffDurationProvider
+    {
+        TimeSpan[] Durations { get; }
+    }
+}
