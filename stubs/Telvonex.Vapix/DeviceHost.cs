@@ -1,0 +1,96 @@
+// Stand-in for the network camera or recorder behind the Vapix clients: each device's state, kept in memory per device address.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace Telvonex.Vapix
+{
+    /// <summary>
+    /// The devices the clients talk to. A device is known by its address; its state lives as long as
+    /// the process. Nothing goes over the network.
+    /// </summary>
+    public static class DeviceHost
+    {
+        private static readonly ConcurrentDictionary<string, DeviceState> Devices = new ConcurrentDictionary<string, DeviceState>(StringComparer.OrdinalIgnoreCase);
+
+        public static DeviceState Of(VapixDevice device)
+        {
+            if (device == null)
+            {
+                throw new ArgumentNullException(nameof(device));
+            }
+
+            return Of(device.Address);
+        }
+
+        public static DeviceState Of(string address)
+        {
+            return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceState(a));
+        }
+
+        /// <summary>Checks the caller's credentials against the users the device holds, as the device would.</summary>
+        internal static DeviceState Authorized(VapixDevice device)
+        {
+            var state = Of(device);
+            lock (state)
+            {
+                var users = state.Get<List<Users.User>>();
+                if (users.Count > 0 && device.Credentials != null &&
+                    !users.Any(u => u.Name == device.Credentials.UserName && u.Password == device.Credentials.Password))
+                {
+                    throw new InvalidCredentialsException($"Invalid credentials for {device}.");
+                }
+            }
+
+            return state;
+        }
+    }
+
+    public class DeviceState
+    {
+        private readonly Dictionary<Type, object> parts = new Dictionary<Type, object>();
+
+        internal DeviceState(string address)
+        {
+            this.Address = address;
+        }
+
+        public string Address { get; }
+
+        /// <summary>The device's parameters by full name (Group.Name, without the root prefix).</summary>
+        public SortedDictionary<string, string> Parameters { get; } = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A piece of state one client keeps on the device (its users, disks, rules ...).</summary>
+        public T Get<T>() where T : new()
+        {
+            lock (this)
+            {
+                if (!this.parts.TryGetValue(typeof(T), out var part))
+                {
+                    part = new T();
+                    this.parts[typeof(T)] = part;
+                }
+
+                return (T)part;
+            }
+        }
+
+        /// <summary>The parameters whose names match a name, where '*' stands for any index.</summary>
+        public IEnumerable<KeyValuePair<string, string>> Matching(string name)
+        {
+            var full = Param.ParameterDefinitions.Path.ParameterPath.Full(name);
+            if (!full.Contains('*'))
+            {
+                var exact = this.Parameters.Where(p => string.Equals(p.Key, full, StringComparison.OrdinalIgnoreCase) ||
+                    p.Key.StartsWith(full + ".", StringComparison.OrdinalIgnoreCase)).ToList();
+                return exact;
+            }
+
+            var pattern = new Regex("^" + Regex.Escape(full).Replace("\\*", "[^.]*") + "(\\..*)?$", RegexOptions.IgnoreCase);
+            return this.Parameters.Where(p => pattern.IsMatch(p.Key)).ToList();
+        }
+    }
+}

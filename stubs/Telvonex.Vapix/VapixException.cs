@@ -1,0 +1,46 @@
+// Stand-in for the maker's Vapix errors: a device request that failed, and why.
+using System;
+using System.Net;
+
+namespace Telvonex.Vapix
+{
+    public class VapixException : Exception
+    {
+        public VapixException(string message, Exception innerException = null)
+            : base(message, innerException)
+        {
+        }
+
+        public VapixException(string message, HttpStatusCode statusCode, Exception innerException = null)
+            : base(message, innerException)
+        {
+            this.StatusCode = statusCode;
+        }
+
+        public HttpStatusCode? StatusCode { get; }
+    }
+
+    public class InvalidCredentialsException : VapixException
+    {
+        public InvalidCredentialsException(string message)
+            : base(message, HttpStatusCode.Unauthorized)
+        {
+        }
+    }
+
+    public class UserSetupRequiredException : VapixException
+    {
+        public UserSetupRequiredException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    public class NoContactException : VapixException
+    {
+        public NoContactException(string message, Exception innerException = null)
+            : base(message, innerException)
+        {
+        }
+    }
+}
