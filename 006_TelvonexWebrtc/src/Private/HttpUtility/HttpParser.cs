@@ -69,7 +69,7 @@ namespace Telvonex.Webrtc.Private.HttpUtility
         /// <summary>
         /// Maps a status code to the reason phrase used on a status line.
         /// </summary>
-        public static string ToDescription(HttpStatusCode httpStatusCode)
+        public static string ToDescription(this HttpStatusCode httpStatusCode)
         {
             switch (httpStatusCode)
             {
