@@ -84,7 +84,7 @@ namespace Telvonex.Webrtc.Proxy.Private
                             .HandleConnectionAsync(tcpClient, parameters, webrtcSignalingService, ct)
                             .ContinueWith(
                                 t => { lock (connectionSync) { connections.Remove(t); } },
-                                ct,
+                                CancellationToken.None,
                                 TaskContinuationOptions.None,
                                 TaskScheduler.Default);
 
