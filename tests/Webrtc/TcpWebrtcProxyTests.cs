@@ -20,7 +20,7 @@ namespace Tests.Webrtc
     /// browser's request to the local port goes through signaling and a data channel tunnel to the
     /// camera's end, all on 127.0.0.1.
     /// </summary>
-    public sealed class TcpWebrtcProxyTests : IAsyncDisposable
+    public sealed class TcpWebrtcProxyTests : IAsyncLifetime
     {
         private const string CameraId = "B8A44F3A0001";
         private static readonly NetworkCredential Credential = new NetworkCredential("operator", "secret");
@@ -41,9 +41,14 @@ namespace Tests.Webrtc
             this.container = builder.Build();
         }
 
-        public async ValueTask DisposeAsync()
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// The container is left undisposed, as the program leaves its own: the part disposes what
+        /// it resolves itself.
+        /// </summary>
+        public async Task DisposeAsync()
         {
-            this.container.Dispose();
             await this.signaling.DisposeAsync();
             await this.webServer.DisposeAsync();
         }
