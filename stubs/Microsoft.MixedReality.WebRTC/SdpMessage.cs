@@ -10,7 +10,6 @@ namespace Microsoft.MixedReality.WebRTC
 
     public enum IceConnectionState
     {
-        New,
         Checking,
         Connected,
         Failed,
@@ -19,7 +18,6 @@ namespace Microsoft.MixedReality.WebRTC
 
     public enum IceGatheringState
     {
-        New,
         Gathering,
         Complete
     }
@@ -29,8 +27,6 @@ namespace Microsoft.MixedReality.WebRTC
         public SdpMessageType Type { get; set; }
 
         public string Content { get; set; }
-
-        public override string ToString() => $"{this.Type}: {this.Content}";
     }
 
     public class IceCandidate
