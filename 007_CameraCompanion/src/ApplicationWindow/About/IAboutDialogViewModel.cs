@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.ApplicationWindow.About
+{
+    /// <summary>
+    /// The about dialog.
+    /// </summary>
+    internal interface IAboutDialogViewModel
+    {
+    }
+}

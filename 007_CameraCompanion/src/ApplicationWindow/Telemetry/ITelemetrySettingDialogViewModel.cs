@@ -1,0 +1,11 @@
+
+namespace CameraCompanion.ApplicationWindow.Telemetry
+{
+    /// <summary>
+    /// The dialog that turns telemetry on or off.
+    /// </summary>
+    internal interface ITelemetrySettingDialogViewModel
+    {
+        bool SetTelemetryEnabledSetting { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace CameraCompanion.ApplicationWindow.WhatsNew
+{
+    /// <summary>
+    /// The dialog that shows the new features.
+    /// </summary>
+    internal interface IWhatsNewDialogViewModel
+    {
+        string DialogTitle { get; }
+    }
+}

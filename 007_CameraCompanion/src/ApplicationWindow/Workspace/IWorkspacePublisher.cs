@@ -1,0 +1,17 @@
+using System;
+using CameraCompanion.ApplicationWindow.Workspace.Private;
+using Common.ReactiveExtensions;
+using Telvonex.Core.DependencyInjection;
+
+namespace CameraCompanion.ApplicationWindow.Workspace
+{
+    /// <summary>
+    /// Changes the shown workspace and tells of the change.
+    /// </summary>
+    internal interface IWorkspacePublisher
+    {
+        IObservable<WorkspaceChangedNotification> OnWorkspaceChanged { get; }
+
+        void ChangeWorkspace(IWorkspace newWorkspace);
+    }
+}

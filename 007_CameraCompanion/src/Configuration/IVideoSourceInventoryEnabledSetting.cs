@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Configuration
+{
+    /// <summary>
+    /// Whether the video source inventory is on.
+    /// </summary>
+    internal interface IVideoSourceInventoryEnabledSetting : IReadWriteSetting<bool>
+    {
+    }
+}

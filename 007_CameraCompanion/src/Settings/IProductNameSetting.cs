@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// The product's name.
+    /// </summary>
+    internal interface IProductNameSetting : IProductSetting<string>
+    {
+    }
+}
