@@ -1,0 +1,12 @@
+using CameraCompanion.ApplicationStartup.Services;
+using CameraCompanion.NorraRia.Users;
+
+namespace CameraCompanion.SignIn.Subscriptions
+{
+    /// <summary>
+    /// The account notifications of each sign-in.
+    /// </summary>
+    internal interface ISignInSubscription : ISubscription<AccountChangedNotification>
+    {
+    }
+}
