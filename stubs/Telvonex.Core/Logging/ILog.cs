@@ -13,6 +13,8 @@ namespace Telvonex.Core.Logging
 
         void Trace(Func<string> message);
 
+        void Trace(object message);
+
         void Debug(string format, params object[] args);
 
         /// <summary>

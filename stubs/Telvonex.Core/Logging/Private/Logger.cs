@@ -25,6 +25,8 @@ namespace Telvonex.Core.Logging.Private
             }
         }
 
+        public void Trace(object message) => Log.Write(Level.Trace, this.name, message);
+
         public void Debug(string format, params object[] args) => Log.Write(Level.Debug, this.name, format, args);
 
         public void Debug([CallerMemberName] string message = null) => Log.Write(Level.Debug, this.name, message);
