@@ -11,8 +11,9 @@ namespace Telvonex.Core.Logging
     using Telvonex.Core.Logging.Private;
 
     /// <summary>
-    /// Writes log lines under the name of the calling class. Messages with arguments are composite
-    /// format strings; a message without arguments is written as it is. Contexts mark the lines
+    /// Writes log lines under the name of the calling class, or of the class named. Messages with
+    /// arguments are composite format strings; a message without arguments is written as it is; an
+    /// exception goes with its message, or fills its {0} where it has one. Contexts mark the lines
     /// written inside them (log4net logical-thread property <see cref="ContextProperty"/>).
     /// </summary>
     public static class Log
@@ -33,31 +34,31 @@ namespace Telvonex.Core.Logging
 
         public static void Trace(object message) => Write(Level.Trace, null, message);
 
-        public static void Trace(string message, object[] args = null, string className = null) => Write(Level.Trace, className, message, args);
+        public static void Trace(string message, Exception exception = null, string className = null) => Write(Level.Trace, className, message, exception);
 
         public static void Debug(string format, params object[] args) => Write(Level.Debug, null, format, args);
 
         public static void Debug(object message) => Write(Level.Debug, null, message);
 
-        public static void Debug(string message, object[] args = null, string className = null) => Write(Level.Debug, className, message, args);
+        public static void Debug(string message, Exception exception = null, string className = null) => Write(Level.Debug, className, message, exception);
 
         public static void Info(string format, params object[] args) => Write(Level.Info, null, format, args);
 
         public static void Info(object message) => Write(Level.Info, null, message);
 
-        public static void Info(string message, object[] args = null, string className = null) => Write(Level.Info, className, message, args);
+        public static void Info(string message, Exception exception = null, string className = null) => Write(Level.Info, className, message, exception);
 
         public static void Warn(string format, params object[] args) => Write(Level.Warn, null, format, args);
 
         public static void Warn(object message) => Write(Level.Warn, null, message);
 
-        public static void Warn(string message, object[] args = null, string className = null) => Write(Level.Warn, className, message, args);
+        public static void Warn(string message, Exception exception = null, string className = null) => Write(Level.Warn, className, message, exception);
 
         public static void Error(string format, params object[] args) => Write(Level.Error, null, format, args);
 
         public static void Error(object message) => Write(Level.Error, null, message);
 
-        public static void Error(string message, object[] args = null, string className = null) => Write(Level.Error, className, message, args);
+        public static void Error(string message, Exception exception = null, string className = null) => Write(Level.Error, className, message, exception);
 
         public static void Fatal(string format, params object[] args) => Write(Level.Fatal, null, format, args);
 
@@ -105,8 +106,30 @@ namespace Telvonex.Core.Logging
 
         internal static void Write(Level level, string name, object message)
         {
+            if (message is Exception exception)
+            {
+                Write(level, name, (object)exception.Message, exception);
+                return;
+            }
+
+            Write(level, name, message, null);
+        }
+
+        private static void Write(Level level, string name, string message, Exception exception)
+        {
+            if (exception != null && message.Contains("{0}", StringComparison.Ordinal))
+            {
+                Write(level, name, message, new object[] { exception });
+                return;
+            }
+
+            Write(level, name, (object)message, exception);
+        }
+
+        private static void Write(Level level, string name, object message, Exception exception)
+        {
             log4net.ILog logger = log4net.LogManager.GetLogger(typeof(Log).Assembly, name ?? CallerName());
-            logger.Logger.Log(typeof(Log), level, message, message as Exception);
+            logger.Logger.Log(typeof(Log), level, message, exception);
         }
 
         /// <summary>
