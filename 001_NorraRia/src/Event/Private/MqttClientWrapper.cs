@@ -11,12 +11,21 @@ namespace NorraRia.Event.Private
         private readonly IMqttClient mqttClient;
         private Func<MqttClientConnectedEventArgs, Task> connectedHandler;
         private Func<MqttClientDisconnectedEventArgs, Task> disconnectedHandler;
-        private Func<MqttApplicationMessageReceivedEventArgs, Task> messageReceivedHandler;
+        private Action<MqttApplicationMessageReceivedEventArgs> messageReceivedHandler;
 
         public MqttClientWrapper(IMqttClientFactoryWrapper mqttClientFactoryWrapper)
         {
             // The wrapper owns the inner client and disposes it with itself.
             mqttClient = mqttClientFactoryWrapper.CreateMqttClient();
+
+            // The client's events call whichever handler the Use methods set last; null sets none.
+            mqttClient.ConnectedAsync += e => connectedHandler?.Invoke(e) ?? Task.CompletedTask;
+            mqttClient.DisconnectedAsync += e => disconnectedHandler?.Invoke(e) ?? Task.CompletedTask;
+            mqttClient.ApplicationMessageReceivedAsync += e =>
+            {
+                messageReceivedHandler?.Invoke(e);
+                return Task.CompletedTask;
+            };
         }
 
         public bool IsConnected => mqttClient.IsConnected;
@@ -43,28 +52,17 @@ namespace NorraRia.Event.Private
 
         public void UseConnectedHandler(Func<MqttClientConnectedEventArgs, Task> handler)
         {
-            // Each call replaces the handler before, as null clears it.
-            mqttClient.ConnectedAsync -= connectedHandler;
             connectedHandler = handler;
-            mqttClient.ConnectedAsync += handler;
         }
 
         public void UseDisconnectedHandler(Func<MqttClientDisconnectedEventArgs, Task> handler)
         {
-            mqttClient.DisconnectedAsync -= disconnectedHandler;
             disconnectedHandler = handler;
-            mqttClient.DisconnectedAsync += handler;
         }
 
         public void UseApplicationMessageReceivedHandler(Action<MqttApplicationMessageReceivedEventArgs> handler)
         {
-            mqttClient.ApplicationMessageReceivedAsync -= messageReceivedHandler;
-            messageReceivedHandler = handler == null ? null : e =>
-            {
-                handler(e);
-                return Task.CompletedTask;
-            };
-            mqttClient.ApplicationMessageReceivedAsync += messageReceivedHandler;
+            messageReceivedHandler = handler;
         }
 
         /// <summary>

@@ -1,0 +1,167 @@
+// Stand-in for the cloud service: communication agents claimed into folders, the devices added
+// through them, and the notification schedules of the devices' event topics.
+namespace CloudService
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using Microsoft.AspNetCore.Builder;
+    using Microsoft.AspNetCore.Http;
+
+    public sealed partial class CloudServiceStandIn
+    {
+        private void MapDevicesAndAgents()
+        {
+            app.MapPost("/communication/organizations/{organizationId}/communicationagents/claim", async (string organizationId, HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                var folderId = body["folder"]?["id"]?.GetValue<string>();
+                var agent = new JsonObject
+                {
+                    ["id"] = NewId("agent"),
+                    ["name"] = "Agent " + body["token"]?.GetValue<string>(),
+                    ["type"] = "agent",
+                    ["networkStatus"] = "connected",
+                    ["folder"] = Reference(folderId)
+                };
+                lock (gate)
+                {
+                    if (folderId == null || !folders.ContainsKey(folderId))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    agents[agent["id"].GetValue<string>()] = agent;
+                }
+
+                return Json(new JsonObject { ["id"] = Copy(agent["id"]), ["name"] = Copy(agent["name"]) }, StatusCodes.Status202Accepted);
+            });
+
+            app.MapDelete("/communication/communicationagents/{id}", (string id) =>
+            {
+                lock (gate)
+                {
+                    return agents.Remove(id) ? Results.NoContent() : Results.NotFound();
+                }
+            });
+
+            app.MapGet("/communication/folders/{id}/communicationagents", (string id) =>
+            {
+                lock (gate)
+                {
+                    return Json(new JsonArray(agents.Values.Where(a => a["folder"]?["id"]?.GetValue<string>() == id).Select(Copy).ToArray()));
+                }
+            });
+
+            app.MapPost("/device/v2/devices", async (HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                var agentId = body["agent"]?["id"]?.GetValue<string>();
+                JsonObject device;
+                lock (gate)
+                {
+                    if (agentId == null || !agents.TryGetValue(agentId, out var agent))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    device = new JsonObject
+                    {
+                        ["id"] = NewId("device"),
+                        ["serialNumber"] = Copy(body["serialNumber"]),
+                        ["name"] = Copy(body["name"]),
+                        ["address"] = Copy(body["address"]),
+                        ["networkStatus"] = "connected",
+                        ["communicationAgent"] = Reference(agentId),
+                        ["folder"] = Copy(agent["folder"])
+                    };
+                    devices[device["id"].GetValue<string>()] = device;
+                }
+
+                await PublishAsync("device", "created", null, new JsonObject { ["device"] = Copy(device) });
+                return Json(Copy(device), StatusCodes.Status202Accepted);
+            });
+
+            app.MapDelete("/device/v2/devices/{id}", async (string id) =>
+            {
+                JsonObject device;
+                lock (gate)
+                {
+                    if (!devices.Remove(id, out device))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    cloudStorageTriggers.Remove(id);
+                }
+
+                await PublishAsync("device", "deleted", null, null, new JsonObject { ["device"] = device });
+                return Results.StatusCode(StatusCodes.Status202Accepted);
+            });
+
+            app.MapGet("/device/devices/{id}", (string id) =>
+            {
+                lock (gate)
+                {
+                    return devices.TryGetValue(id, out var device) ? Json(Copy(device)) : Results.NotFound();
+                }
+            });
+
+            app.MapPost("/device/devices/{id}", async (string id, HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                lock (gate)
+                {
+                    if (!devices.TryGetValue(id, out var device))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    foreach (var property in body.Where(p => p.Value != null))
+                    {
+                        device[property.Key] = Copy(property.Value);
+                    }
+
+                    return Results.StatusCode(StatusCodes.Status202Accepted);
+                }
+            });
+
+            app.MapGet("/device/folders/{id}/devices", (string id) =>
+            {
+                lock (gate)
+                {
+                    return Json(new JsonArray(devices.Values.Where(d => d["folder"]?["id"]?.GetValue<string>() == id).Select(Copy).ToArray()));
+                }
+            });
+
+            app.MapGet("/eventnotifier/devices/{id}/schedule", (string id) =>
+            {
+                lock (gate)
+                {
+                    return Json(new JsonObject { ["topicSchedules"] = Copy(schedules.GetValueOrDefault(id)) ?? new JsonArray() });
+                }
+            });
+
+            app.MapPost("/eventnotifier/devices/{id}/schedule", async (string id, HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                lock (gate)
+                {
+                    var list = schedules.TryGetValue(id, out var existing) ? existing : schedules[id] = new JsonArray();
+                    list.Add(body);
+                    return Results.NoContent();
+                }
+            });
+
+            app.MapDelete("/eventnotifier/devices/{id}/schedule", async (string id, HttpRequest request) =>
+            {
+                var topic = (await ReadAsync(request))["topic"]?.GetValue<string>();
+                lock (gate)
+                {
+                    var entry = schedules.GetValueOrDefault(id)?.FirstOrDefault(s => s["topic"]?.GetValue<string>() == topic);
+                    return entry != null && schedules[id].Remove(entry) ? Results.NoContent() : Results.NotFound();
+                }
+            });
+        }
+    }
+}

@@ -1,0 +1,158 @@
+// Stand-in for the cloud service: folders (sites), their roles, and organizations.
+namespace CloudService
+{
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using Microsoft.AspNetCore.Builder;
+    using Microsoft.AspNetCore.Http;
+
+    public sealed partial class CloudServiceStandIn
+    {
+        private void MapFolders()
+        {
+            app.MapGet("/folder/folders", () =>
+            {
+                lock (gate)
+                {
+                    return Json(new JsonArray(folders.Values.Select(Copy).ToArray()));
+                }
+            });
+
+            app.MapPost("/folder/folders", async (HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                var organizationId = body["parent"]?["id"]?.GetValue<string>();
+                var folder = new JsonObject
+                {
+                    ["id"] = NewId("folder"),
+                    ["name"] = body["name"]?.GetValue<string>(),
+                    ["parent"] = Reference(organizationId),
+                    ["attributes"] = Copy(body["attributes"]) ?? new JsonArray()
+                };
+                lock (gate)
+                {
+                    if (organizationId != null && !organizations.ContainsKey(organizationId))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    folders[folder["id"].GetValue<string>()] = folder;
+                    folderRoles[folder["id"].GetValue<string>()] = new() { (UserId, "admin") };
+                }
+
+                await PublishAsync("folder", "created", organizationId, FolderData(folder));
+                return Json(folder, StatusCodes.Status201Created);
+            });
+
+            app.MapGet("/folder/folders/{id}", (string id) =>
+            {
+                lock (gate)
+                {
+                    return folders.TryGetValue(id, out var folder) ? Json(Copy(folder)) : Results.NotFound();
+                }
+            });
+
+            app.MapPost("/folder/folders/{id}", async (string id, HttpRequest request) =>
+            {
+                var body = await ReadAsync(request);
+                JsonObject folder, before;
+                lock (gate)
+                {
+                    if (!folders.TryGetValue(id, out folder))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    before = FolderData(folder);
+                    folder["name"] = body["name"]?.GetValue<string>();
+                    folder["attributes"] = Copy(body["attributes"]) ?? new JsonArray();
+                }
+
+                await PublishAsync("folder", "updated", folder["parent"]?["id"]?.GetValue<string>(), FolderData(folder), before);
+                return Json(Copy(folder));
+            });
+
+            app.MapDelete("/folder/folders/{id}", async (string id) =>
+            {
+                JsonObject folder;
+                lock (gate)
+                {
+                    if (!folders.Remove(id, out folder))
+                    {
+                        return Results.NotFound();
+                    }
+                }
+
+                await PublishAsync("folder", "deleted", folder["parent"]?["id"]?.GetValue<string>(), null, FolderData(folder));
+                return Results.NoContent();
+            });
+
+            app.MapGet("/folder/roles", () => Json(new JsonArray(PredefinedRoles.Select(r => (JsonNode)Role(r.Key)).ToArray())));
+
+            app.MapGet("/folder/folders/{id}/roles", (string id) =>
+            {
+                lock (gate)
+                {
+                    return folderRoles.TryGetValue(id, out var roles)
+                        ? Json(new JsonArray(roles.Where(r => r.UserId == UserId).Select(r => (JsonNode)Role(r.RoleId)).ToArray()))
+                        : Results.NotFound();
+                }
+            });
+
+            app.MapPost("/folder/folders/{id}/users/{userId}/roles", async (string id, string userId, HttpRequest request) =>
+            {
+                var roleId = (await ReadAsync(request))["id"]?.GetValue<string>();
+                lock (gate)
+                {
+                    if (!folderRoles.TryGetValue(id, out var roles) || !users.ContainsKey(userId) || !PredefinedRoles.ContainsKey(roleId))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    roles.Add((userId, roleId));
+                    return Results.StatusCode(StatusCodes.Status201Created);
+                }
+            });
+
+            app.MapDelete("/folder/folders/{id}/users/{userId}/roles/{roleId}", (string id, string userId, string roleId) =>
+            {
+                lock (gate)
+                {
+                    return folderRoles.TryGetValue(id, out var roles) && roles.Remove((userId, roleId)) ? Results.NoContent() : Results.NotFound();
+                }
+            });
+
+            app.MapGet("/folder/organizations/{id}/folders", (string id) =>
+            {
+                lock (gate)
+                {
+                    return Json(new JsonArray(folders.Values.Where(f => f["parent"]?["id"]?.GetValue<string>() == id).Select(Copy).ToArray()));
+                }
+            });
+
+            app.MapPost("/folder/organizations", async (HttpRequest request) =>
+            {
+                var organization = new JsonObject { ["name"] = (await ReadAsync(request))["name"]?.GetValue<string>(), ["organizationId"] = NewId("organization") };
+                lock (gate)
+                {
+                    organizations[organization["organizationId"].GetValue<string>()] = organization;
+                }
+
+                return Json(Copy(organization), StatusCodes.Status201Created);
+            });
+
+            app.MapDelete("/folder/organizations/{id}", (string id) =>
+            {
+                lock (gate)
+                {
+                    return organizations.Remove(id) ? Results.NoContent() : Results.NotFound();
+                }
+            });
+        }
+
+        private static JsonObject Role(string roleId) => new JsonObject { ["id"] = roleId, ["name"] = PredefinedRoles[roleId] };
+
+        private static JsonObject FolderData(JsonObject folder) =>
+            new JsonObject { ["folder"] = new JsonObject { ["id"] = Copy(folder["id"]), ["attributes"] = Copy(folder["attributes"]) } };
+    }
+}
