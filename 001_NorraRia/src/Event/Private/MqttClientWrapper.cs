@@ -1,22 +1,31 @@
 using System;
 using System.Threading.Tasks;
+using System.Linq;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Subscribing;
+using MQTTnet.Packets;
 
 namespace NorraRia.Event.Private
 {
     internal class MqttClientWrapper : IMqttClientWrapper
     {
         private readonly IMqttClient mqttClient;
+        private Func<MqttClientConnectedEventArgs, Task> connectedHandler;
+        private Func<MqttClientDisconnectedEventArgs, Task> disconnectedHandler;
+        private Action<MqttApplicationMessageReceivedEventArgs> messageReceivedHandler;
 
         public MqttClientWrapper(IMqttClientFactoryWrapper mqttClientFactoryWrapper)
         {
             // The wrapper owns the inner client and disposes it with itself.
             mqttClient = mqttClientFactoryWrapper.CreateMqttClient();
+
+            // The client's events call whichever handler the Use methods set last; null sets none.
+            mqttClient.ConnectedAsync += e => connectedHandler?.Invoke(e) ?? Task.CompletedTask;
+            mqttClient.DisconnectedAsync += e => disconnectedHandler?.Invoke(e) ?? Task.CompletedTask;
+            mqttClient.ApplicationMessageReceivedAsync += e =>
+            {
+                messageReceivedHandler?.Invoke(e);
+                return Task.CompletedTask;
+            };
         }
 
         public bool IsConnected => mqttClient.IsConnected;
@@ -26,7 +35,7 @@ namespace NorraRia.Event.Private
             mqttClient?.Dispose();
         }
 
-        public Task<MqttClientAuthenticateResult> ConnectAsync(IMqttClientOptions options)
+        public Task<MqttClientConnectResult> ConnectAsync(MqttClientOptions options)
         {
             return mqttClient.ConnectAsync(options);
         }
@@ -38,22 +47,22 @@ namespace NorraRia.Event.Private
 
         public Task<MqttClientSubscribeResult> SubscribeAsync(params MqttTopicFilter[] topicFilters)
         {
-            return mqttClient.SubscribeAsync(topicFilters);
+            return mqttClient.SubscribeAsync(new MqttClientSubscribeOptions { TopicFilters = topicFilters.ToList() });
         }
 
         public void UseConnectedHandler(Func<MqttClientConnectedEventArgs, Task> handler)
         {
-            mqttClient.UseConnectedHandler(handler);
+            connectedHandler = handler;
         }
 
         public void UseDisconnectedHandler(Func<MqttClientDisconnectedEventArgs, Task> handler)
         {
-            mqttClient.UseDisconnectedHandler(handler);
+            disconnectedHandler = handler;
         }
 
         public void UseApplicationMessageReceivedHandler(Action<MqttApplicationMessageReceivedEventArgs> handler)
         {
-            mqttClient.UseApplicationMessageReceivedHandler(handler);
+            messageReceivedHandler = handler;
         }
 
         /// <summary>
