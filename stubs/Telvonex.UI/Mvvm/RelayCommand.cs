@@ -9,6 +9,7 @@ namespace Telvonex.UI.Mvvm
     {
         private readonly Action<object> execute;
         private readonly Func<object, bool> canExecute;
+        private EventHandler canExecuteChanged;
 
         public RelayCommand(Action execute)
             : this(execute, null)
@@ -34,7 +35,20 @@ namespace Telvonex.UI.Mvvm
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                this.canExecuteChanged += value;
+                CommandRequery.Add(value);
+            }
+
+            remove
+            {
+                this.canExecuteChanged -= value;
+                CommandRequery.Remove(value);
+            }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -48,7 +62,7 @@ namespace Telvonex.UI.Mvvm
 
         public void RaiseCanExecuteChanged()
         {
-            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            this.canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -9,6 +9,7 @@ namespace Telvonex.UI.Mvvm
     {
         private readonly Func<object, Task> execute;
         private readonly Func<object, bool> canExecute;
+        private EventHandler canExecuteChanged;
         private bool isExecuting;
 
         public RelayCommandAsync(Func<Task> execute)
@@ -32,7 +33,20 @@ namespace Telvonex.UI.Mvvm
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                this.canExecuteChanged += value;
+                CommandRequery.Add(value);
+            }
+
+            remove
+            {
+                this.canExecuteChanged -= value;
+                CommandRequery.Remove(value);
+            }
+        }
 
         public bool IsExecuting
         {
@@ -72,7 +86,7 @@ namespace Telvonex.UI.Mvvm
 
         public void RaiseCanExecuteChanged()
         {
-            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            this.canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

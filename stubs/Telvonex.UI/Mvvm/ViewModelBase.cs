@@ -1,16 +1,27 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the view model base that
-// keeps property values by name and raises PropertyChanged when a set changes one.
+// keeps property values by name, raises PropertyChanged when a set changes one, and validates the
+// properties that rules are registered for (IDataErrorInfo gives bindings the first failing rule's message).
 namespace Telvonex.UI.Mvvm
 {
+    using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using System.Linq;
+    using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
+    using Telvonex.UI.Mvvm.Validation;
 
-    public abstract class ViewModelBase : IViewModelBase
+    public abstract class ViewModelBase : IViewModelBase, IDataErrorInfo
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly List<PropertyValidator> validators = new List<PropertyValidator>();
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        string IDataErrorInfo.Error => null;
+
+        string IDataErrorInfo.this[string columnName] =>
+            this.validators.Where(v => v.PropertyName == columnName).Select(v => v.GetError()).FirstOrDefault(e => e != null);
 
         /// <summary>
         /// The value last set under the name, or the type's default.
@@ -58,6 +69,65 @@ namespace Telvonex.UI.Mvvm
         protected void NotifyAllPropertiesChanged()
         {
             this.OnPropertyChanged(string.Empty);
+        }
+
+        protected void RegisterValidators<T>(Expression<Func<T>> property, params IValidationRule[] rules)
+        {
+            this.RegisterValidators(property, () => true, rules);
+        }
+
+        /// <summary>
+        /// The rules apply to the property only while canValidate answers true.
+        /// </summary>
+        protected void RegisterValidators<T>(Expression<Func<T>> property, Func<bool> canValidate, params IValidationRule[] rules)
+        {
+            var name = ((MemberExpression)property.Body).Member.Name;
+            var read = property.Compile();
+            foreach (var rule in rules)
+            {
+                this.validators.Add(new PropertyValidator(name, () => read(), canValidate, rule));
+            }
+        }
+
+        protected bool IsValid<T>(Expression<Func<T>> property)
+        {
+            var name = ((MemberExpression)property.Body).Member.Name;
+            return this.validators.Where(v => v.PropertyName == name).All(v => v.GetError() == null);
+        }
+
+        /// <summary>
+        /// True when every registered rule passes (and whatever a derived class adds in OnValidate).
+        /// </summary>
+        public bool Validate()
+        {
+            return this.OnValidate();
+        }
+
+        protected virtual bool OnValidate()
+        {
+            return this.validators.All(v => v.GetError() == null);
+        }
+
+        private sealed class PropertyValidator
+        {
+            private readonly Func<object> read;
+            private readonly Func<bool> canValidate;
+            private readonly IValidationRule rule;
+
+            public PropertyValidator(string propertyName, Func<object> read, Func<bool> canValidate, IValidationRule rule)
+            {
+                this.PropertyName = propertyName;
+                this.read = read;
+                this.canValidate = canValidate;
+                this.rule = rule;
+            }
+
+            public string PropertyName { get; }
+
+            public string GetError()
+            {
+                return !this.canValidate() || this.rule.Validate(this.read()) ? null : this.rule.ErrorMessage;
+            }
         }
     }
 }

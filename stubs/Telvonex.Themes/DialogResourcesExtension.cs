@@ -1,0 +1,23 @@
+// Stand-in for the maker's Telvonex.Themes library (not part of this commit): the resources of the
+// library's dialogs. SetTheme names the dictionary; in XAML the extension gives a dictionary loaded from it.
+namespace Telvonex.Themes
+{
+    using System;
+    using System.Windows;
+    using System.Windows.Markup;
+
+    public class DialogResourcesExtension : MarkupExtension
+    {
+        private static Uri theme;
+
+        public static void SetTheme(Uri themeUri)
+        {
+            theme = themeUri;
+        }
+
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return theme == null ? new ResourceDictionary() : new ResourceDictionary { Source = theme };
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the maker's Telvonex.UI library (not part of this commit): a dialog view model with
+// help and close buttons that derived classes may hide.
+namespace Telvonex.UI.Mvvm
+{
+    using System.Windows;
+    using System.Windows.Input;
+
+    public abstract class ExtendedDialogViewModelBase : DialogViewModelBase, IExtendedDialogViewModelBase
+    {
+        protected ExtendedDialogViewModelBase()
+        {
+            this.HelpCommand = new RelayCommand(this.ShowHelp);
+        }
+
+        public ICommand HelpCommand { get; }
+
+        public virtual Visibility HelpVisibility => Visibility.Visible;
+
+        public virtual Visibility CloseVisibility => Visibility.Visible;
+
+        protected virtual void ShowHelp()
+        {
+        }
+    }
+}
