@@ -64,11 +64,11 @@ namespace Telvonex.UI.Mvvm
         }
 
         /// <summary>
-        /// The synchronous path starts the task; its fault is left on the task, as ExecuteAsync hands it on.
+        /// The synchronous path (a bound button) starts the task and hands a fault to FailOnFaulted.
         /// </summary>
         public void Execute(object parameter)
         {
-            this.ExecuteAsync(parameter);
+            this.ExecuteAsync(parameter).FailOnFaulted();
         }
 
         public async Task ExecuteAsync(object parameter = null)

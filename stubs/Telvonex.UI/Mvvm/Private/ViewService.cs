@@ -9,7 +9,6 @@ namespace Telvonex.UI.Mvvm.Private
     using System.Threading.Tasks;
     using System.Windows;
     using Microsoft.Win32;
-    using Telvonex.Core.Logging;
 
     internal class ViewService : IViewService
     {
@@ -92,13 +91,13 @@ namespace Telvonex.UI.Mvvm.Private
             window.Loaded += (sender, e) =>
             {
                 viewModel.OnLoaded();
-                ObserveFault(viewModel.OnLoadedAsync());
+                viewModel.OnLoadedAsync().FailOnFaulted();
             };
             window.Closed += (sender, e) =>
             {
                 WindowCloser.Unregister(viewModel);
                 viewModel.OnUnloaded();
-                ObserveFault(viewModel.OnUnloadedAsync());
+                viewModel.OnUnloadedAsync().FailOnFaulted();
             };
             return window;
         }
@@ -115,11 +114,6 @@ namespace Telvonex.UI.Mvvm.Private
             return WindowCloser.Find(owner)
                 ?? windows.FirstOrDefault(w => w.IsActive)
                 ?? application.MainWindow;
-        }
-
-        private static void ObserveFault(Task task)
-        {
-            task.ContinueWith(t => Log.Error("A window view model's load or unload failed: {0}", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private static T OnUIThread<T>(Func<T> func)
