@@ -8,7 +8,7 @@ namespace Common.WindowsFirewall.Private
     /// <summary>
     /// This class wraps functionality related to the firewall in the OS.
     /// </summary>
-    internal class WindowsFirewallWrapper : IWindowsFirewallWrapper
+    internal class WindowsFirewallWrapper : IWindowsFirewallWrapper, WindowsFirewall.IWindowsFirewallWrapper
     {
         /// <summary>
         /// Null when the COM object could not be created. Every member then falls back to a
