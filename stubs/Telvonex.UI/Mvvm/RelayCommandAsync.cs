@@ -9,6 +9,7 @@ namespace Telvonex.UI.Mvvm
     {
         private readonly Func<object, Task> execute;
         private readonly Func<object, bool> canExecute;
+        private EventHandler canExecuteChanged;
         private bool isExecuting;
 
         public RelayCommandAsync(Func<Task> execute)
@@ -32,7 +33,20 @@ namespace Telvonex.UI.Mvvm
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                this.canExecuteChanged += value;
+                CommandRequery.Add(value);
+            }
+
+            remove
+            {
+                this.canExecuteChanged -= value;
+                CommandRequery.Remove(value);
+            }
+        }
 
         public bool IsExecuting
         {
@@ -50,11 +64,11 @@ namespace Telvonex.UI.Mvvm
         }
 
         /// <summary>
-        /// The synchronous path starts the task; its fault is left on the task, as ExecuteAsync hands it on.
+        /// The synchronous path (a bound button) starts the task and hands a fault to FailOnFaulted.
         /// </summary>
         public void Execute(object parameter)
         {
-            this.ExecuteAsync(parameter);
+            this.ExecuteAsync(parameter).FailOnFaulted();
         }
 
         public async Task ExecuteAsync(object parameter = null)
@@ -72,7 +86,7 @@ namespace Telvonex.UI.Mvvm
 
         public void RaiseCanExecuteChanged()
         {
-            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            this.canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }
