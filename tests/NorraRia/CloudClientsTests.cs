@@ -14,6 +14,8 @@ namespace Tests.NorraRia
     using global::NorraRia.Event.Folder;
     using global::NorraRia.Folders;
     using global::NorraRia.Users;
+    using global::NorraRia.Vms;
+    using global::NorraRia.Vms.GraphQL.VideoSource.Inputs;
     using Xunit;
 
     /// <summary>
@@ -56,6 +58,21 @@ namespace Tests.NorraRia
             Assert.Equal("ACCC8E000001", Assert.Single(listed.Data).SerialNumber);
             Assert.False(removed.HasError);
             Assert.Empty(afterRemoval.Data);
+        }
+
+        [Fact]
+        public async Task VideoSourceCreatedForADeviceIsListedForIt()
+        {
+            var site = await CreateSiteAsync("Lobby");
+            var device = await AddDeviceAsync(site);
+            var arn = new global::NorraRia.ResourceGroupArn(site.Organization.Id, site.Id);
+            var videoSources = session.Resolve<IVideoSourceClient>();
+
+            var created = await videoSources.CreateVideoSourceAsync(arn, new CreateVideoSourceInputDto(arn, device.Id, "Entrance", 0), ct);
+            var listed = await videoSources.GetVideoSourcesAsync(arn, device.Id, ct);
+
+            Assert.True(created.Success);
+            Assert.Equal(created.Result.Id, Assert.Single(listed.Result).Id);
         }
 
         [Fact]
