@@ -24,7 +24,7 @@ namespace MediaEngine_Intermediate_DirectShow
     /// Owns the native graph manager. Every call dereferences m_pGraphManager, so no member may be
     /// used after Dispose.
     /// </summary>
-    public class DirectShowBridge : System.IDisposable
+    public partial class DirectShowBridge : System.IDisposable
     {
         unsafe DirectShowGraphManager* m_pGraphManager;
 
@@ -85,7 +85,7 @@ namespace MediaEngine_Intermediate_DirectShow
 
         public unsafe Telvonex.MediaEngine.Streaming.Data.FillMode GetFillMode()
         {
-            return NativeModule.DirectShowGraphManager_GetFillMode(m_pGraphManager);
+            return (Telvonex.MediaEngine.Streaming.Data.FillMode)NativeModule.DirectShowGraphManager_GetFillMode(m_pGraphManager);
         }
 
         public unsafe int GetState()
@@ -119,7 +119,7 @@ namespace MediaEngine_Intermediate_DirectShow
 
         public unsafe void SetFillMode(Telvonex.MediaEngine.Streaming.Data.FillMode value)
         {
-            NativeModule.DirectShowGraphManager_SetFillMode(m_pGraphManager, value);
+            NativeModule.DirectShowGraphManager_SetFillMode(m_pGraphManager, (int)value);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool SetVolume(int volume)

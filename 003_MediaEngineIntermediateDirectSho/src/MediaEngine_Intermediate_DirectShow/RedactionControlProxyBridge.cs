@@ -84,6 +84,15 @@ namespace MediaEngine_Intermediate_DirectShow
         }
 
         /// <summary>
+        /// Adds the key frame of the given mask at this timestamp, or replaces the one already
+        /// there. The timestamp is passed unchanged, like in DeleteKeyFrame.
+        /// </summary>
+        public unsafe void AddOrReplaceKeyFrame(int maskId, long timeStamp, float positionX, float positionY, float sizeX, float sizeY)
+        {
+            NativeModule.RedactionControlProxy_AddOrReplaceKeyFrame(m_pRedactionControl, maskId, timeStamp, positionX, positionY, sizeX, sizeY);
+        }
+
+        /// <summary>
         /// Removes the key frame of the given mask at this timestamp. The timestamp must use the
         /// native time unit, because it is passed unchanged.
         /// </summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Telvonex.MediaEngine.Services.DisplayAdapter;
 
 namespace MediaEngine_Intermediate_DisplayAdapterInformation
 {
@@ -45,6 +47,43 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
             }
             m_provider = provider;
             syncRoot = new object();
+        }
+
+        /// <summary>
+        /// Whether Direct3D renders through the software Basic Render Driver, i.e. without a
+        /// hardware adapter
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool IsUsingBasicRenderDriver()
+        {
+            lock (syncRoot)
+            {
+                return NativeModule.D3DInformationProvider_IsUsingBasicRenderDriver(m_provider);
+            }
+        }
+
+        /// <summary>
+        /// The display adapters, in their default order
+        /// </summary>
+        public unsafe IList<DisplayAdapterInformation> GetDisplayAdapterInformation()
+        {
+            List<DisplayAdapterInformation> adapters = new List<DisplayAdapterInformation>();
+            lock (syncRoot)
+            {
+                uint count = NativeModule.D3DInformationProvider_GetAdapterCount(m_provider);
+                for (uint index = 0; index < count; index++)
+                {
+                    uint deviceId;
+                    ushort* description;
+                    if (NativeModule.D3DInformationProvider_GetAdapter(m_provider, index, &deviceId, &description))
+                    {
+                        adapters.Add(new DisplayAdapterInformation(deviceId, index, new string((char*)description)));
+                        NativeModule.SysFreeString(description);
+                    }
+                }
+            }
+
+            return adapters;
         }
 
         /// <summary>

@@ -13,6 +13,44 @@ namespace MediaEngine_Intermediate_WindowHandling
         unsafe RenderSurfaceHandler* m_pRenderSurfaceHandler;
 
         /// <summary>
+        /// Creates the native window handler; the windows it creates are children of parentWindow.
+        /// </summary>
+        /// <param name="parentWindow">handle of the window to create windows in</param>
+        public unsafe RenderSurfaceInterface(IntPtr parentWindow)
+        {
+            // Allocated like the adapter provider: freed again if Construct throws.
+            RenderSurfaceHandler* tempPointer = (RenderSurfaceHandler*)NativeModule.@new(8ul);
+            bool requiresCleanUp = true;
+            try
+            {
+                m_pRenderSurfaceHandler = tempPointer != null ? NativeModule.RenderSurfaceHandler_Construct(tempPointer, (HWND__*)parentWindow.ToPointer()) : null;
+                requiresCleanUp = false;
+            }
+            finally
+            {
+                if (requiresCleanUp)
+                {
+                    NativeModule.delete(tempPointer, 8ul);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Releases the native window handler; a second call does nothing.
+        /// </summary>
+        unsafe void DisposeUnmanagedBuffer()
+        {
+            RenderSurfaceHandler* tempPointer = m_pRenderSurfaceHandler;
+            if (tempPointer != null)
+            {
+                NativeModule.RenderSurfaceHandler_Destroy(tempPointer);
+                NativeModule.delete(tempPointer, 8ul);
+            }
+
+            m_pRenderSurfaceHandler = null;
+        }
+
+        /// <summary>
         /// Destructor handling unmanaged code
         /// </summary>
         void DestroyWindow()

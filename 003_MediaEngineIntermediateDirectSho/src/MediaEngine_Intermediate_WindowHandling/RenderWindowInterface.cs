@@ -13,6 +13,44 @@ namespace MediaEngine_Intermediate_WindowHandling
         unsafe RenderWindowHandler* m_pRenderWindowHandler;
 
         /// <summary>
+        /// Creates the native window handler; the windows it creates are children of parentWindow.
+        /// </summary>
+        /// <param name="parentWindow">handle of the window to create windows in</param>
+        public unsafe RenderWindowInterface(IntPtr parentWindow)
+        {
+            // Allocated like the adapter provider: freed again if Construct throws.
+            RenderWindowHandler* tempPointer = (RenderWindowHandler*)NativeModule.@new(8ul);
+            bool requiresCleanUp = true;
+            try
+            {
+                m_pRenderWindowHandler = tempPointer != null ? NativeModule.RenderWindowHandler_Construct(tempPointer, (HWND__*)parentWindow.ToPointer()) : null;
+                requiresCleanUp = false;
+            }
+            finally
+            {
+                if (requiresCleanUp)
+                {
+                    NativeModule.delete(tempPointer, 8ul);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Releases the native window handler; a second call does nothing.
+        /// </summary>
+        unsafe void DisposeUnmanagedBuffer()
+        {
+            RenderWindowHandler* tempPointer = m_pRenderWindowHandler;
+            if (tempPointer != null)
+            {
+                NativeModule.RenderWindowHandler_Destroy(tempPointer);
+                NativeModule.delete(tempPointer, 8ul);
+            }
+
+            m_pRenderWindowHandler = null;
+        }
+
+        /// <summary>
         /// Destructor handling unmanaged code
         /// </summary>
         void DestroyWindow()

@@ -23,6 +23,20 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// and the content's aspect ratio is retained. After the fill,
         /// part of the content might not be displayed.
         /// </summary>
-        UniformToFill = 2
+        UniformToFill = 2,
+
+        /// <summary>
+        /// The names the engine's callers use: Stretch is <see cref="None"/>; Fit, ShowWhole and
+        /// NoDistortion are <see cref="Uniform"/>; Fill is <see cref="UniformToFill"/>.
+        /// </summary>
+        Stretch = None,
+
+        Fit = Uniform,
+
+        ShowWhole = Uniform,
+
+        NoDistortion = Uniform,
+
+        Fill = UniformToFill
     }
 }

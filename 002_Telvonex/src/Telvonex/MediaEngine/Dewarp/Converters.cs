@@ -19,9 +19,9 @@ namespace Telvonex.MediaEngine.Dewarp
                 case Data.TiltOrientation.Wall:
                     return (int)TiltOrientation.wall;
                 // Default and any unrecognized value both map to the library's normal orientation.
-                case Data.TiltOrientation.Default:
+                case Data.TiltOrientation.NotApplicable:
                 default:
-                    return (int)TiltOrientation.normal;
+                    return (int)TiltOrientation.undef;
             }
         }
 
@@ -41,7 +41,7 @@ namespace Telvonex.MediaEngine.Dewarp
                 case TiltOrientation.wall:
                     return Data.TiltOrientation.Wall;
                 default:
-                    return Data.TiltOrientation.Default;
+                    return Data.TiltOrientation.NotApplicable;
             }
         }
     }

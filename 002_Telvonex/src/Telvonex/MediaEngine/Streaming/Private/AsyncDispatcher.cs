@@ -168,9 +168,9 @@ namespace Telvonex.MediaEngine.Streaming.Private
         /// This method is thread safe.
         /// </remarks>
         public IAsyncResult EnqueueWorkItem(Action work, AsyncCallback callback = null,
-                                            bool isExclusive = false, [CallerMemberName]string description = "")
+                                            bool discardPreviousItem = false, [CallerMemberName]string description = "")
         {
-            return EnqueueWorkItem(WrapInFunc(work), callback, isExclusive, description);
+            return EnqueueWorkItem(WrapInFunc(work), callback, discardPreviousItem, description);
         }
 
         /// <summary>
@@ -223,9 +223,9 @@ namespace Telvonex.MediaEngine.Streaming.Private
         /// Creates a new <see cref="WorkItem"/> wrapping the specified method.
         /// </summary>
         public static WorkItem CreateWorkItem(Action work, AsyncCallback callback = null,
-                                              bool isExclusive = false, string description = "")
+                                              bool discardPreviousItem = false, string description = "")
         {
-            return CreateWorkItem(WrapInFunc(work), callback, isExclusive, description);
+            return CreateWorkItem(WrapInFunc(work), callback, discardPreviousItem, description);
         }
 
 

@@ -380,7 +380,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
                 () => OpenInternal(directShowDispatcher, streamConfiguration),
                 callback,
                 discardPreviousItem: false,
-                workItemDescription: "Postponed Open WorkItem");
+                description: "Postponed Open WorkItem");
         }
 
         public void Dispose()
