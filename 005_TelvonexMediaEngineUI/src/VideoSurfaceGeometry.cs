@@ -11,7 +11,7 @@ namespace Telvonex.MediaEngine.UI
     /// </summary>
     public static class VideoSurfaceGeometry
     {
-        public static Point ClampToVideo(IStreamController streamController, Point desiredPosition, Visual element)
+        public static Point ClampToVideo(this IStreamController streamController, Point desiredPosition, Visual element)
         {
             if (streamController == null || element == null)
             {
@@ -32,7 +32,7 @@ namespace Telvonex.MediaEngine.UI
             };
         }
 
-        public static Point ClampToVideo(IStreamController streamController, Point desiredPosition, Visual element, Vector padding)
+        public static Point ClampToVideo(this IStreamController streamController, Point desiredPosition, Visual element, Vector padding)
         {
             if (streamController == null || element == null)
             {
@@ -51,7 +51,7 @@ namespace Telvonex.MediaEngine.UI
             };
         }
 
-        public static bool ContainsPoint(IStreamController streamController, Point point, Visual element)
+        public static bool ContainsPoint(this IStreamController streamController, Point point, Visual element)
         {
             if (streamController == null || element == null)
             {

@@ -559,9 +559,15 @@ public static unsafe class NativeModule
 
     private static T Get<T>(void* address)
     {
+        // Native code would fault on such an address; the stand-in throws instead.
+        if (address == null)
+        {
+            throw new NullReferenceException($"Null native {typeof(T).Name} pointer.");
+        }
+
         if (!Objects.TryGetValue((IntPtr)address, out var value) || !(value is T))
         {
-            throw new AccessViolationException($"No native {typeof(T).Name} at 0x{(long)address:X}.");
+            throw new InvalidOperationException($"No native {typeof(T).Name} at 0x{(long)address:X}.");
         }
 
         return (T)value;
@@ -624,11 +630,7 @@ public static unsafe class NativeModule
 
         public bool ChangeState(int state)
         {
-            if (this.Source == null)
-            {
-                return this.Fail("No source is open", unchecked((int)0x80040209));
-            }
-
+            // Like a DirectShow filter graph, a graph without a source changes state too.
             if (state == this.State)
             {
                 return true;

@@ -19,6 +19,14 @@ namespace Telvonex.MediaEngine.UI.Private
         /// </summary>
         private const int GWLP_HWNDPARENT = -8;
 
+        /// <summary>
+        /// The values of the enums below as the window style code reads and writes them.
+        /// </summary>
+        public const int GWL_EXSTYLE = (int)GetWindowLongFields.GWL_EXSTYLE;
+        public const int WS_EX_TOOLWINDOW = (int)WindowExStyles.WS_EX_TOOLWINDOW;
+        public const int WS_EX_APPWINDOW = (int)WindowExStyles.WS_EX_APPWINDOW;
+        public const int WS_EX_NOACTIVATE = (int)WindowExStyles.WS_EX_NOACTIVATE;
+
         [DllImport("user32.dll", EntryPoint = "SetWindowPos")]
         public static extern IntPtr SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint wFlags);
 

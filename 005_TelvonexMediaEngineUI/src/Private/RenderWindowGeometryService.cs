@@ -194,7 +194,7 @@ namespace Telvonex.MediaEngine.UI.Private
             }
 
             // Surface coordinates are device pixels relative to the render window's client area.
-            rootPoint = renderWindow.PointFromScreen(rootPoint).PointToPixel(renderWindow);
+            rootPoint = renderWindow.PointToPixel(renderWindow.PointFromScreen(rootPoint));
             var id = this.renderService.CreateRenderSurface(rootPoint, placeholderSize);
             Log.Debug("Render Surface Attached: {0}", id);
 
@@ -269,7 +269,7 @@ namespace Telvonex.MediaEngine.UI.Private
                 pos.Offset(-placeholder.ActualWidth, 0);
             }
 
-            pos = pos.PointToPixel(renderWindow);
+            pos = renderWindow.PointToPixel(pos);
 
             // With no priority the geometry is applied at once; with one, the already-computed
             // position and size are applied later on the dispatcher.
