@@ -52,6 +52,7 @@ namespace Telvonex.Vapix
     public class DeviceState
     {
         private readonly Dictionary<Type, object> parts = new Dictionary<Type, object>();
+        private readonly Dictionary<string, object> saved = new Dictionary<string, object>();
 
         internal DeviceState(string address)
         {
@@ -75,6 +76,35 @@ namespace Telvonex.Vapix
                 }
 
                 return (T)part;
+            }
+        }
+
+        /// <summary>The calls the device took that change nothing a client reads back (restart, autofocus ...), in order.</summary>
+        public IList<string> Calls { get; } = new List<string>();
+
+        /// <summary>Keeps the last value the device was given under a name (a configuration set).</summary>
+        public void Save(string key, object value)
+        {
+            lock (this)
+            {
+                this.saved[key] = value;
+            }
+        }
+
+        /// <summary>The last value the device was given under a name, or the fallback when none was.</summary>
+        public T Load<T>(string key, T fallback = default(T))
+        {
+            lock (this)
+            {
+                return this.saved.TryGetValue(key, out var value) ? (T)value : fallback;
+            }
+        }
+
+        internal void Record(string call)
+        {
+            lock (this)
+            {
+                this.Calls.Add(call);
             }
         }
 

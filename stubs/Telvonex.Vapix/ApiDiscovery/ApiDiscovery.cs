@@ -1,0 +1,30 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.ApiDiscovery): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.ApiDiscovery
+{
+    public class ApiDescription
+    {
+    }
+
+    public interface IApiDiscoveryClient
+    {
+        Task<IEnumerable<ApiDescription>> GetApiListAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class ApiDiscoveryClient : IApiDiscoveryClient
+    {
+        public Task<IEnumerable<ApiDescription>> GetApiListAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult<IEnumerable<ApiDescription>>(state.Load<List<ApiDescription>>("ApiDescription", new List<ApiDescription>()).ToList());
+        }
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Applications): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Applications
+{
+    public class CameraApplicationV2
+    {
+    }
+
+    public enum ApplicationUploadResult
+    {
+        Success
+    }
+
+    public enum ApplicationControlResult
+    {
+        Success,
+        ApplicationAlreadyRunning,
+        ApplicationNotFound,
+        ApplicationNotRunning,
+        CouldNotStartApplication
+    }
+
+    public class LicenseKeyUploadResult
+    {
+    }
+
+    public interface IApplicationClient
+    {
+        Task<IEnumerable<CameraApplicationV2>> ListInstalledApplicationsV2Async(VapixDevice device, CancellationToken ct);
+
+        Task<ApplicationControlResult> RemoveApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct);
+
+        Task<ApplicationControlResult> StartApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct);
+
+        Task<ApplicationControlResult> StopApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct);
+
+        Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, string licenseKey, string applicationName, CancellationToken ct);
+
+        Task<ApplicationUploadResult> UploadApplicationAsync(VapixDevice device, Func<Stream> applicationStreamProvider, CancellationToken ct);
+    }
+
+    internal class ApplicationClient : IApplicationClient
+    {
+        public Task<IEnumerable<CameraApplicationV2>> ListInstalledApplicationsV2Async(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult<IEnumerable<CameraApplicationV2>>(state.Load<List<CameraApplicationV2>>("CameraApplicationV2", new List<CameraApplicationV2>()).ToList());
+        }
+
+        public Task<ApplicationControlResult> RemoveApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+        }
+
+        public Task<ApplicationControlResult> StartApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+        }
+
+        public Task<ApplicationControlResult> StopApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+        }
+
+        public Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, string licenseKey, string applicationName, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<LicenseKeyUploadResult>("LicenseKeyUploadResult"));
+        }
+
+        public Task<ApplicationUploadResult> UploadApplicationAsync(VapixDevice device, Func<Stream> applicationStreamProvider, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ApplicationUploadResult>("ApplicationUploadResult"));
+        }
+    }
+}

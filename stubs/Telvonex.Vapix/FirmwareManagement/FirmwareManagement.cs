@@ -1,0 +1,48 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.FirmwareManagement): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.FirmwareManagement
+{
+    public class FirmwareManagementStatus
+    {
+    }
+
+    public interface IFirmwareManagementClient
+    {
+        Task CommitAsync(VapixDevice device, CancellationToken ct);
+
+        Task PurgeAsync(VapixDevice device, CancellationToken ct);
+
+        Task<FirmwareManagementStatus> StatusAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class FirmwareManagementClient : IFirmwareManagementClient
+    {
+        public Task CommitAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"CommitAsync()");
+            return Task.CompletedTask;
+        }
+
+        public Task PurgeAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"PurgeAsync()");
+            return Task.CompletedTask;
+        }
+
+        public Task<FirmwareManagementStatus> StatusAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<FirmwareManagementStatus>("FirmwareManagementStatus"));
+        }
+    }
+}

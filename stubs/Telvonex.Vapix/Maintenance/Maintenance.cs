@@ -1,0 +1,68 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Maintenance): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Maintenance
+{
+    public class HttpConnectivity
+    {
+    }
+
+    public interface IMaintenanceClient
+    {
+        Task RestartAsync(VapixDevice device, CancellationToken ct);
+
+        Task RestoreSettingsAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class MaintenanceClient : IMaintenanceClient
+    {
+        public Task RestartAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"RestartAsync()");
+            return Task.CompletedTask;
+        }
+
+        public Task RestoreSettingsAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"RestoreSettingsAsync()");
+            return Task.CompletedTask;
+        }
+    }
+
+    public interface IServerReportClient
+    {
+        Task<string> GenerateServerReportAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class ServerReportClient : IServerReportClient
+    {
+        public Task<string> GenerateServerReportAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<string>("GenerateServerReport"));
+        }
+    }
+
+    public interface IHttpConnectivityClient
+    {
+        Task<HttpConnectivity> GetConnectivityAsync(VapixDevice device, Param.UserGroup userGroup, TimeSpan timeout, CancellationToken ct);
+    }
+
+    internal class HttpConnectivityClient : IHttpConnectivityClient
+    {
+        public Task<HttpConnectivity> GetConnectivityAsync(VapixDevice device, Param.UserGroup userGroup, TimeSpan timeout, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<HttpConnectivity>("HttpConnectivity"));
+        }
+    }
+}

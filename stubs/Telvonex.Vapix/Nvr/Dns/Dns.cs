@@ -1,0 +1,43 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Dns): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Dns
+{
+    public class DnsConfiguration
+    {
+    }
+
+    public class SetDnsConfiguration
+    {
+    }
+
+    public interface IDnsClient
+    {
+        Task<DnsConfiguration> GetDnsConfigurationAsync(VapixDevice device, CancellationToken ct);
+
+        Task SetDnsConfigurationAsync(VapixDevice device, SetDnsConfiguration configuration, CancellationToken ct);
+    }
+
+    internal class DnsClient : IDnsClient
+    {
+        public Task<DnsConfiguration> GetDnsConfigurationAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<DnsConfiguration>("DnsConfiguration"));
+        }
+
+        public Task SetDnsConfigurationAsync(VapixDevice device, SetDnsConfiguration configuration, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Save("SetDnsConfiguration", configuration);
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Event): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Event
+{
+    public interface IEventsEnabledClient
+    {
+        Task SetEventsEnabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct);
+
+        Task SetEventsDisabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct);
+    }
+
+    internal class EventsEnabledClient : IEventsEnabledClient
+    {
+        public Task SetEventsEnabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Save("EventsEnabled", cameraSerialNumber);
+            return Task.CompletedTask;
+        }
+
+        public Task SetEventsDisabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Save("EventsDisabled", cameraSerialNumber);
+            return Task.CompletedTask;
+        }
+    }
+}

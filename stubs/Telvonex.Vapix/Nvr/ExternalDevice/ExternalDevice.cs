@@ -1,0 +1,66 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.ExternalDevice): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.ExternalDevice
+{
+    public class ExternalDeviceDto
+    {
+    }
+
+    public interface IExternalDeviceClientV2
+    {
+        Task SetEventsEnabledStateAsync(VapixDevice device, string serialNumber, bool enabled, CancellationToken ct);
+
+        Task CreateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct);
+
+        Task UpdateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct);
+
+        Task DeleteDeviceAsync(VapixDevice device, string serialNumber, CancellationToken ct);
+
+        Task<IEnumerable<ExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class ExternalDeviceClientV2 : IExternalDeviceClientV2
+    {
+        public Task SetEventsEnabledStateAsync(VapixDevice device, string serialNumber, bool enabled, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"SetEventsEnabledStateAsync({serialNumber}, {enabled})");
+            return Task.CompletedTask;
+        }
+
+        public Task CreateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"CreateDeviceAsync({dto})");
+            return Task.CompletedTask;
+        }
+
+        public Task UpdateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Save("ExternalDeviceDto", dto);
+            return Task.CompletedTask;
+        }
+
+        public Task DeleteDeviceAsync(VapixDevice device, string serialNumber, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"DeleteDeviceAsync({serialNumber})");
+            return Task.CompletedTask;
+        }
+
+        public Task<IEnumerable<ExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult<IEnumerable<ExternalDeviceDto>>(state.Load<List<ExternalDeviceDto>>("ExternalDeviceDto", new List<ExternalDeviceDto>()).ToList());
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Info): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Info
+{
+    public class NvrCapabilities
+    {
+    }
+
+    public interface IInfoClient
+    {
+        Task<string> GetFirmwareVersionAsync(VapixDevice device, CancellationToken ct);
+
+        Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct);
+
+        Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class InfoClient : IInfoClient
+    {
+        public Task<string> GetFirmwareVersionAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<string>("FirmwareVersion"));
+        }
+
+        public Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<NvrCapabilities>("NvrCapabilities"));
+        }
+
+        public Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<string>("HardwareId"));
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Ipv4): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Ipv4
+{
+    public class Ipv4Configuration
+    {
+    }
+
+    public interface IIpv4Client
+    {
+        Task<Ipv4Configuration> GetIpv4ConfigurationAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null);
+    }
+
+    internal class Ipv4Client : IIpv4Client
+    {
+        public Task<Ipv4Configuration> GetIpv4ConfigurationAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<Ipv4Configuration>("Ipv4Configuration"));
+        }
+    }
+}

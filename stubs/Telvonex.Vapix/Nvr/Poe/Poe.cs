@@ -1,0 +1,39 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Poe): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Poe
+{
+    public class PortStatus
+    {
+    }
+
+    public interface IPoeClient
+    {
+        Task<IEnumerable<PortStatus>> GetPortStatusListAsync(VapixDevice device, CancellationToken ct);
+
+        Task SetPortModeAsync(VapixDevice device, uint port, bool mode, CancellationToken ct);
+    }
+
+    internal class PoeClient : IPoeClient
+    {
+        public Task<IEnumerable<PortStatus>> GetPortStatusListAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult<IEnumerable<PortStatus>>(state.Load<List<PortStatus>>("PortStatus", new List<PortStatus>()).ToList());
+        }
+
+        public Task SetPortModeAsync(VapixDevice device, uint port, bool mode, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"SetPortModeAsync({port}, {mode})");
+            return Task.CompletedTask;
+        }
+    }
+}
