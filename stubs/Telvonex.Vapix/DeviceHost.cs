@@ -14,9 +14,9 @@ namespace Telvonex.Vapix
     /// </summary>
     public static class DeviceHost
     {
-        private static readonly ConcurrentDictionary<string, DeviceState> Devices = new ConcurrentDictionary<string, DeviceState>(StringComparer.OrdinalIgnoreCase);
+        private static readonly ConcurrentDictionary<string, DeviceRecord> Devices = new ConcurrentDictionary<string, DeviceRecord>(StringComparer.OrdinalIgnoreCase);
 
-        public static DeviceState Of(VapixDevice device)
+        public static DeviceRecord Of(VapixDevice device)
         {
             if (device == null)
             {
@@ -26,13 +26,13 @@ namespace Telvonex.Vapix
             return Of(device.Address);
         }
 
-        public static DeviceState Of(string address)
+        public static DeviceRecord Of(string address)
         {
-            return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceState(a));
+            return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
         }
 
         /// <summary>Checks the caller's credentials against the users the device holds, as the device would.</summary>
-        internal static DeviceState Authorized(VapixDevice device)
+        internal static DeviceRecord Authorized(VapixDevice device)
         {
             var state = Of(device);
             lock (state)
@@ -49,12 +49,12 @@ namespace Telvonex.Vapix
         }
     }
 
-    public class DeviceState
+    public class DeviceRecord
     {
         private readonly Dictionary<Type, object> parts = new Dictionary<Type, object>();
         private readonly Dictionary<string, object> saved = new Dictionary<string, object>();
 
-        internal DeviceState(string address)
+        internal DeviceRecord(string address)
         {
             this.Address = address;
         }

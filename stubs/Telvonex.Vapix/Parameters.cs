@@ -51,6 +51,7 @@ namespace Telvonex.Vapix.Parameters
                 internal DynamicProcessingGroup(string path) : base(path) { }
                 public string EchoCancellingEnabled => this.Path + ".EchoCancellingEnabled";
             }
+            public string InputGain => this.Path + ".InputGain";
         }
         public const string NbrOfSources = "AudioSource.NbrOfSources";
     }
@@ -179,6 +180,7 @@ namespace Telvonex.Vapix.Parameters
                 internal VideoGroup(string path) : base(path) { }
                 public string Brightness => this.Path + ".Brightness";
                 public string Contrast => this.Path + ".Contrast";
+                public string DetectedType => this.Path + ".DetectedType";
                 public string Saturation => this.Path + ".Saturation";
                 public string Sharpness => this.Path + ".Sharpness";
             }
@@ -199,6 +201,7 @@ namespace Telvonex.Vapix.Parameters
         public static class IPv6
         {
             public const string Enabled = "Network.IPv6.Enabled";
+            public const string IPAddress = "Network.IPv6.IPAddress";
         }
         public static class Resolver
         {
@@ -358,12 +361,14 @@ namespace Telvonex.Vapix.Parameters
 
     public static class Time
     {
+        public const string DST = "Time.DST";
         public static class NTP
         {
             public const string Server = "Time.NTP.Server";
             public const string VolatileServer = "Time.NTP.VolatileServer";
         }
         public const string ObtainFromDHCP = "Time.ObtainFromDHCP";
+        public const string POSIXTimeZone = "Time.POSIXTimeZone";
         public const string SyncSource = "Time.SyncSource";
     }
 

@@ -47,5 +47,9 @@ namespace Telvonex.Vapix
         public VapixDevice Device { get; }
 
         public int VideoSourceIndex { get; }
+
+        public string Address => this.Device.Address;
+
+        public int Port => this.Device.Port;
     }
 }

@@ -18,6 +18,16 @@ namespace Telvonex.Vapix
         }
 
         public HttpStatusCode? StatusCode { get; }
+
+        public bool IsWebExceptionWithHttpStatusNotFound()
+        {
+            return this.StatusCode == HttpStatusCode.NotFound;
+        }
+
+        public bool IsGatewayTimeout()
+        {
+            return this.StatusCode == HttpStatusCode.GatewayTimeout;
+        }
     }
 
     public class InvalidCredentialsException : VapixException

@@ -12,10 +12,53 @@ namespace Telvonex.Vapix.ActionRules
 {
     public class ActionRule
     {
+        public ActionRule(string name, bool isEnabled, Actions.Action action, IEnumerable<EventDescription> conditionDescriptions, IEnumerable<string> scheduleIds = null, EventDescription startEventDescription = null, string id = null)
+        {
+            this.Name = name;
+            this.IsEnabled = isEnabled;
+            this.Action = action;
+            this.ConditionDescriptions = (conditionDescriptions ?? Enumerable.Empty<EventDescription>()).ToList();
+            this.ScheduleIds = (scheduleIds ?? Enumerable.Empty<string>()).ToList();
+            this.StartEventDescription = startEventDescription;
+            this.Id = id;
+        }
+
+        public ActionRule(string name, bool enabled, Actions.Action action, IEnumerable<EventDescription> eventDescriptions)
+            : this(name, enabled, action, eventDescriptions, null)
+        {
+        }
+
+        public string Id { get; internal set; }
+
+        public string Name { get; }
+
+        public bool IsEnabled { get; }
+
+        public Actions.Action Action { get; }
+
+        public IReadOnlyList<EventDescription> ConditionDescriptions { get; }
+
+        public IReadOnlyList<string> ScheduleIds { get; }
+
+        public EventDescription StartEventDescription { get; }
+
+        public ActionRule With(string name = null, bool? isEnabled = null, Actions.Action action = null)
+        {
+            return new ActionRule(name ?? this.Name, isEnabled ?? this.IsEnabled, action ?? this.Action, this.ConditionDescriptions, this.ScheduleIds, this.StartEventDescription, this.Id);
+        }
     }
 
     public class EventDescription
     {
+        public EventDescription(string topicFilter, string messageFilter)
+        {
+            this.TopicFilter = topicFilter;
+            this.MessageFilter = messageFilter;
+        }
+
+        public string TopicFilter { get; }
+
+        public string MessageFilter { get; }
     }
 
     public interface IActionRuleClient

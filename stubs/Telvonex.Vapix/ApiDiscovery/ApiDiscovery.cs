@@ -12,6 +12,18 @@ namespace Telvonex.Vapix.ApiDiscovery
 {
     public class ApiDescription
     {
+        public ApiDescription(string id, string version, string name = null)
+        {
+            this.Id = id;
+            this.Version = version;
+            this.Name = name ?? id;
+        }
+
+        public string Id { get; }
+
+        public string Version { get; }
+
+        public string Name { get; }
     }
 
     public interface IApiDiscoveryClient

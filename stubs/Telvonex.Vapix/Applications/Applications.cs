@@ -12,6 +12,25 @@ namespace Telvonex.Vapix.Applications
 {
     public class CameraApplicationV2
     {
+        public CameraApplicationV2(string name, string niceName, string version, string status, string applicationId = null)
+        {
+            this.Name = name;
+            this.NiceName = niceName;
+            this.Version = version;
+            this.Status = status;
+            this.ApplicationId = applicationId ?? name;
+        }
+
+        public string ApplicationId { get; }
+
+        public string Name { get; }
+
+        public string NiceName { get; }
+
+        public string Version { get; }
+
+        /// <summary>Running or Stopped.</summary>
+        public string Status { get; internal set; }
     }
 
     public enum ApplicationUploadResult
@@ -22,6 +41,7 @@ namespace Telvonex.Vapix.Applications
     public enum ApplicationControlResult
     {
         Success,
+        Error,
         ApplicationAlreadyRunning,
         ApplicationNotFound,
         ApplicationNotRunning,

@@ -12,22 +12,67 @@ namespace Telvonex.Vapix.DeviceService
 {
     public class Certificate
     {
+        public Certificate(string certificateIdField, string certificate1Field)
+        {
+            this.CertificateIdField = certificateIdField;
+            this.Certificate1Field = certificate1Field;
+        }
+
+        public string CertificateIdField { get; }
+
+        public string Certificate1Field { get; }
     }
 
     public class CertificateStatus
     {
+        public CertificateStatus(string certificateId, bool isActive)
+        {
+            this.CertificateIdField = certificateId;
+            this.StatusField = isActive;
+        }
+
+        public string CertificateIdField { get; }
+
+        public bool StatusField { get; }
     }
 
     public class BinaryData
     {
+        public BinaryData(byte[] dataField)
+        {
+            this.DataField = dataField;
+        }
+
+        public byte[] DataField { get; }
     }
 
     public class CreateCertificateRequest
     {
+        public CreateCertificateRequest(string id, string subjectCommonName, DateTime validFrom, DateTime validTo)
+        {
+            this.Id = id;
+            this.SubjectCommonName = subjectCommonName;
+            this.ValidFrom = validFrom;
+            this.ValidTo = validTo;
+        }
+
+        public string Id { get; }
+
+        public string SubjectCommonName { get; }
+
+        public DateTime ValidFrom { get; }
+
+        public DateTime ValidTo { get; }
     }
 
     public class SetCertificatesStatusRequest
     {
+        public SetCertificatesStatusRequest(IList<CertificateStatus> statuses)
+        {
+            this.Statuses = statuses;
+        }
+
+        public IList<CertificateStatus> Statuses { get; }
     }
 
     public interface ICertificateClient
@@ -71,13 +116,34 @@ namespace Telvonex.Vapix.DeviceService
 
     public class CertificatesSimpleList
     {
+        public CertificatesSimpleList(IEnumerable<Certificate> certificates)
+        {
+            this.Certificates = certificates.ToList();
+        }
+
+        public IList<Certificate> Certificates { get; }
     }
 
     public class CertificateStatusSimpleList
     {
+        public CertificateStatusSimpleList(IEnumerable<CertificateStatus> statuses)
+        {
+            this.CertificateStatuses = statuses.ToList();
+        }
+
+        public IList<CertificateStatus> CertificateStatuses { get; }
     }
 
     public class CreateCertificateResponse
     {
+        public CreateCertificateResponse(string certificateIdField, string certificate1Field)
+        {
+            this.CertificateIdField = certificateIdField;
+            this.Certificate1Field = certificate1Field;
+        }
+
+        public string CertificateIdField { get; }
+
+        public string Certificate1Field { get; }
     }
 }

@@ -12,18 +12,84 @@ namespace Telvonex.Vapix.Disks
 {
     public class Disk
     {
+        public Disk(string id, string name, DiskStatus status, DiskFileSystem fileSystem, long totalSize, long freeSize, string group = null)
+        {
+            this.Id = id;
+            this.Name = name;
+            this.Status = status;
+            this.FileSystem = fileSystem;
+            this.TotalSize = totalSize;
+            this.FreeSize = freeSize;
+            this.Group = group ?? id;
+        }
+
+        public const string SDCardIdSuffix = "SD_DISK";
+
+        public string Id { get; }
+
+        public string Name { get; }
+
+        public string Group { get; }
+
+        public DiskStatus Status { get; internal set; }
+
+        public DiskFileSystem FileSystem { get; internal set; }
+
+        public RequiredFileSystem? RequiredFileSystem { get; internal set; }
+
+        public long TotalSize { get; }
+
+        public long FreeSize { get; }
+
+        public int CleanupMaxAge { get; internal set; }
+
+        public bool IsDiskEncrypted { get; internal set; }
+
+        public bool IsDiskLocked { get; internal set; }
+
+        public bool IsDiskReadOnly => this.Status == DiskStatus.ReadOnly;
+
+        public bool IsDiskFull => this.TotalSize > 0 && this.FreeSize <= 0;
+
+        public bool IsSDCard => this.Id.EndsWith(SDCardIdSuffix, StringComparison.Ordinal);
+
+        public bool IsNetworkShare => this.Id.StartsWith("NetworkShare", StringComparison.Ordinal);
     }
 
-    public class DiskCapabilities
+    public class DiskCapabilities : Dictionary<DiskFileSystem, FileSystemCapabilities>
     {
     }
 
     public class DiskHealth
     {
+        public DiskHealth(string diskId, int temperature, int wear, string overallHealth)
+        {
+            this.DiskId = diskId;
+            this.Temperature = temperature;
+            this.Wear = wear;
+            this.OverallHealth = overallHealth;
+        }
+
+        public string DiskId { get; }
+
+        public int Temperature { get; }
+
+        public int Wear { get; }
+
+        public string OverallHealth { get; }
     }
 
     public class FileSystemCapabilities
     {
+        public FileSystemCapabilities(DiskFileSystem fileSystem, bool isEncryptionSupported)
+        {
+            this.FileSystem = fileSystem;
+            this.IsEncryptionSupported = isEncryptionSupported;
+        }
+
+        public DiskFileSystem FileSystem { get; }
+
+        public bool IsEncryptionSupported { get; }
     }
 
     public enum DiskFileSystem
@@ -44,6 +110,8 @@ namespace Telvonex.Vapix.Disks
     public enum DiskStatus
     {
         Unknown,
+        Ok,
+        OK = Ok,
         Active,
         Available,
         CardNotAvailable,
@@ -51,7 +119,14 @@ namespace Telvonex.Vapix.Disks
         DbFailed,
         Empty,
         Failed,
-        Inactive
+        Inactive,
+        Locked,
+        Mounted,
+        Unmounted,
+        NoSDCard,
+        NotAvailable,
+        ReadOnly,
+        freeze
     }
 
     public enum StorageStatus

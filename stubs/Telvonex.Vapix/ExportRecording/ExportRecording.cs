@@ -10,20 +10,73 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.ExportRecording
 {
+    public enum ExportFormat
+    {
+        Matroska,
+        Mp4
+    }
+
     public class ExportRecordingOptions
     {
+        public ExportRecordingOptions(string recordingId, string diskId, ExportFormat exportFormat, DateTime? startTime, DateTime? stopTime, string filePath)
+        {
+            this.RecordingId = recordingId;
+            this.DiskId = diskId;
+            this.ExportFormat = exportFormat;
+            this.StartTime = startTime;
+            this.StopTime = stopTime;
+            this.FilePath = filePath;
+        }
+
+        public string RecordingId { get; }
+
+        public string DiskId { get; }
+
+        public ExportFormat ExportFormat { get; }
+
+        public DateTime? StartTime { get; }
+
+        public DateTime? StopTime { get; }
+
+        public string FilePath { get; }
     }
 
     public class ExportCgiResult<T>
     {
+        public ExportCgiResult(T data, string error = null)
+        {
+            this.Data = data;
+            this.Error = error;
+        }
+
+        public T Data { get; }
+
+        public string Error { get; }
+
+        public bool HasError => this.Error != null;
     }
 
     public class ExportRecordingProperties
     {
+        public ExportRecordingProperties(long size)
+        {
+            this.Size = size;
+        }
+
+        public long Size { get; }
     }
 
     public class JobStatus
     {
+        public JobStatus(ExternalExportStatus status, int progress)
+        {
+            this.Status = status;
+            this.Progress = progress;
+        }
+
+        public ExternalExportStatus Status { get; }
+
+        public int Progress { get; }
     }
 
     public enum ExternalExportStatus

@@ -12,6 +12,15 @@ namespace Telvonex.Vapix.FirmwareManagement
 {
     public class FirmwareManagementStatus
     {
+        public FirmwareManagementStatus(string activeFirmwareVersion, bool isCommitted)
+        {
+            this.ActiveFirmwareVersion = activeFirmwareVersion;
+            this.IsCommitted = isCommitted;
+        }
+
+        public string ActiveFirmwareVersion { get; }
+
+        public bool IsCommitted { get; }
     }
 
     public interface IFirmwareManagementClient

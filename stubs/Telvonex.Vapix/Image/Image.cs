@@ -12,6 +12,30 @@ namespace Telvonex.Vapix.Image
 {
     public class SnapshotOptions
     {
+        public SnapshotOptions(string resolution, bool noOverlays, bool squarePixel, bool mirror, bool rotate, bool useOverview, int? compression)
+        {
+            this.Resolution = resolution;
+            this.NoOverlays = noOverlays;
+            this.SquarePixel = squarePixel;
+            this.Mirror = mirror;
+            this.Rotate = rotate;
+            this.UseOverview = useOverview;
+            this.Compression = compression;
+        }
+
+        public string Resolution { get; }
+
+        public bool NoOverlays { get; }
+
+        public bool SquarePixel { get; }
+
+        public bool Mirror { get; }
+
+        public bool Rotate { get; }
+
+        public bool UseOverview { get; }
+
+        public int? Compression { get; }
     }
 
     public interface IImageClient

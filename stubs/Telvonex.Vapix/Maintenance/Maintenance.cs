@@ -12,6 +12,21 @@ namespace Telvonex.Vapix.Maintenance
 {
     public class HttpConnectivity
     {
+        public HttpConnectivity(bool isConnectable, bool isAuthorized, bool isCertificateError, string serialNumber)
+        {
+            this.IsConnectable = isConnectable;
+            this.IsAuthorized = isAuthorized;
+            this.IsCertificateError = isCertificateError;
+            this.SerialNumber = serialNumber;
+        }
+
+        public bool IsConnectable { get; }
+
+        public bool IsAuthorized { get; }
+
+        public bool IsCertificateError { get; }
+
+        public string SerialNumber { get; }
     }
 
     public interface IMaintenanceClient

@@ -12,6 +12,15 @@ namespace Telvonex.Vapix.MulticastDnsServiceDiscovery
 {
     public class MdnssdConfiguration
     {
+        public MdnssdConfiguration(bool enabled, string friendlyName)
+        {
+            this.Enabled = enabled;
+            this.FriendlyName = friendlyName;
+        }
+
+        public bool Enabled { get; }
+
+        public string FriendlyName { get; }
     }
 
     public interface IMulticastDnsServiceDiscoveryClient

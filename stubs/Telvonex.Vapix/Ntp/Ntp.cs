@@ -12,11 +12,27 @@ namespace Telvonex.Vapix.Ntp
 {
     public class NtpClientInfo
     {
+        public NtpClientInfo(bool enabled, NtpServersSource serversSource, IList<string> staticServers, IList<string> advertisedServers)
+        {
+            this.Enabled = enabled;
+            this.ServersSource = serversSource;
+            this.StaticServers = staticServers ?? new List<string>();
+            this.AdvertisedServers = advertisedServers ?? new List<string>();
+        }
+
+        public bool Enabled { get; }
+
+        public NtpServersSource ServersSource { get; }
+
+        public IList<string> StaticServers { get; }
+
+        public IList<string> AdvertisedServers { get; }
     }
 
     public enum NtpServersSource
     {
-        Static
+        Static,
+        Dhcp
     }
 
     public class TimeSyncResult
@@ -25,6 +41,24 @@ namespace Telvonex.Vapix.Ntp
 
     public interface INtpClient
     {
+        Task<NtpClientInfo> GetNtpInfoAsync(VapixDevice device, CancellationToken ct);
 
+        Task SetNtpClientConfigurationAsync(VapixDevice device, bool enabled, NtpServersSource serversSource, IEnumerable<string> staticServers, CancellationToken ct);
+    }
+
+    internal class NtpClient : INtpClient
+    {
+        public Task<NtpClientInfo> GetNtpInfoAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<NtpClientInfo>("NtpClientInfo"));
+        }
+
+        public Task SetNtpClientConfigurationAsync(VapixDevice device, bool enabled, NtpServersSource serversSource, IEnumerable<string> staticServers, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            state.Record($"SetNtpClientConfigurationAsync({enabled}, {serversSource}, {staticServers})");
+            return Task.CompletedTask;
+        }
     }
 }

@@ -10,8 +10,17 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.Nvr
 {
-    public class NvrResponse<TStatus,TData>
+    public class NvrResponse<TStatus, TData>
     {
+        public NvrResponse(TStatus status, TData data)
+        {
+            this.Status = status;
+            this.Data = data;
+        }
+
+        public TStatus Status { get; }
+
+        public TData Data { get; }
     }
 
     public enum RecordingStorageResult

@@ -12,10 +12,28 @@ namespace Telvonex.Vapix.Optics
 {
     public class OpticsSetupPositions
     {
+        public OpticsSetupPositions(float zoom, float focus)
+        {
+            this.Zoom = zoom;
+            this.Focus = focus;
+        }
+
+        public float Zoom { get; }
+
+        public float Focus { get; }
     }
 
     public class OpticsSetupCapabilities
     {
+        public OpticsSetupCapabilities(bool isOpticsSetupCgiSupported, bool isAutofocusSupported)
+        {
+            this.IsOpticsSetupCgiSupported = isOpticsSetupCgiSupported;
+            this.IsAutofocusSupported = isAutofocusSupported;
+        }
+
+        public bool IsOpticsSetupCgiSupported { get; }
+
+        public bool IsAutofocusSupported { get; }
     }
 
     public interface IOpticsClient

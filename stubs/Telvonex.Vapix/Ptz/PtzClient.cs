@@ -17,18 +17,23 @@ namespace Telvonex.Vapix.Ptz
 
     public class PtzCapabilities
     {
-        public PtzCapabilities(bool isPtzSupported, bool isContinuousZoomSupported = false, bool isFocusSupported = false)
+        public PtzCapabilities(bool hasAuxSupport, bool hasPanTiltSupport, bool hasHomeSupport, bool hasZoomSupport = false)
         {
-            this.IsPtzSupported = isPtzSupported;
-            this.IsContinuousZoomSupported = isContinuousZoomSupported;
-            this.IsFocusSupported = isFocusSupported;
+            this.HasAuxSupport = hasAuxSupport;
+            this.HasPanTiltSupport = hasPanTiltSupport;
+            this.HasHomeSupport = hasHomeSupport;
+            this.IsZoomSupported = hasZoomSupport;
         }
 
-        public bool IsPtzSupported { get; }
+        public bool HasAuxSupport { get; }
 
-        public bool IsContinuousZoomSupported { get; }
+        public bool HasPanTiltSupport { get; }
 
-        public bool IsFocusSupported { get; }
+        public bool HasHomeSupport { get; }
+
+        public bool IsZoomSupported { get; }
+
+        public bool IsPtzSupported => this.HasPanTiltSupport || this.IsZoomSupported;
     }
 
     public class PtzPosition
@@ -48,6 +53,8 @@ namespace Telvonex.Vapix.Ptz
         public float Zoom { get; }
 
         public float? Focus { get; }
+
+        public bool? Autofocus { get; set; }
     }
 
     public class PtzCenterCoordinates
@@ -111,7 +118,7 @@ namespace Telvonex.Vapix.Ptz
             lock (state)
             {
                 var supported = state.Matching("PTZ.Limit.L" + (source.VideoSourceIndex + 1)).Any();
-                return Task.FromResult(new PtzCapabilities(supported, supported, supported));
+                return Task.FromResult(new PtzCapabilities(false, supported, supported, supported));
             }
         }
 

@@ -12,10 +12,45 @@ namespace Telvonex.Vapix.Shares
 {
     public class NetworkShare
     {
+        public NetworkShare(string shareId, string niceName, string address, string path, string userName, string diskId = null, bool isBound = false)
+        {
+            this.ShareId = shareId;
+            this.NiceName = niceName;
+            this.Address = address;
+            this.Path = path;
+            this.UserName = userName;
+            this.DiskId = diskId;
+            this.IsBound = isBound;
+        }
+
+        public string ShareId { get; }
+
+        public string NiceName { get; }
+
+        public string Address { get; }
+
+        public string Path { get; }
+
+        public string UserName { get; }
+
+        internal string Password { get; set; }
+
+        public string DiskId { get; internal set; }
+
+        public bool IsBound { get; internal set; }
     }
 
     public class NetworkShareTestResult
     {
+        public NetworkShareTestResult(bool success, string error = null)
+        {
+            this.Success = success;
+            this.Error = error;
+        }
+
+        public bool Success { get; }
+
+        public string Error { get; }
     }
 
     public interface IShareClient

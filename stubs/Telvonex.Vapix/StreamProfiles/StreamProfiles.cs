@@ -12,6 +12,19 @@ namespace Telvonex.Vapix.StreamProfiles
 {
     public class StreamProfile
     {
+        public StreamProfile(string name, string description, string parameters)
+        {
+            this.Name = name;
+            this.Description = description;
+            this.Parameters = parameters;
+        }
+
+        public string Name { get; }
+
+        public string Description { get; }
+
+        /// <summary>The profile's stream parameters, as a query string (resolution=...&amp;fps=...).</summary>
+        public string Parameters { get; }
     }
 
     public interface IStreamProfileClient

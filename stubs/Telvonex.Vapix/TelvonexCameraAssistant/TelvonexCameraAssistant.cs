@@ -12,6 +12,14 @@ namespace Telvonex.Vapix.TelvonexCameraAssistant
 {
     public class AcaInfo
     {
+        public static readonly AcaInfo NotSupported = new AcaInfo(false);
+
+        public AcaInfo(bool supported)
+        {
+            this.Supported = supported;
+        }
+
+        public bool Supported { get; }
     }
 
     public interface IAcaClient

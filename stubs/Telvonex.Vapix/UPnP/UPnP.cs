@@ -12,6 +12,15 @@ namespace Telvonex.Vapix.UPnP
 {
     public class UPnPConfiguration
     {
+        public UPnPConfiguration(bool enabled, string friendlyName)
+        {
+            this.Enabled = enabled;
+            this.FriendlyName = friendlyName;
+        }
+
+        public bool Enabled { get; }
+
+        public string FriendlyName { get; }
     }
 
     public interface IUPnPClient

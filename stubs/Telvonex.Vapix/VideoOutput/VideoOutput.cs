@@ -12,6 +12,12 @@ namespace Telvonex.Vapix.VideoOutput
 {
     public class VideoSource
     {
+        public VideoSource(string name)
+        {
+            this.Name = name;
+        }
+
+        public string Name { get; }
     }
 
     public interface IVideoOutputClient

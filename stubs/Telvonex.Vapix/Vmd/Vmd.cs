@@ -12,26 +12,103 @@ namespace Telvonex.Vapix.Vmd
 {
     public class Vmd4Configuration
     {
+        public Vmd4Configuration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
+        {
+            this.Cameras = cameras ?? new List<Vmd4CameraConfiguration>();
+            this.Profiles = profiles ?? new List<Vmd4Profile>();
+        }
+
+        public IList<Vmd4CameraConfiguration> Cameras { get; }
+
+        public IList<Vmd4Profile> Profiles { get; }
     }
 
     public class Vmd4CameraConfiguration
     {
+        public Vmd4CameraConfiguration(bool active, int id, int rotation = 0)
+        {
+            this.Active = active;
+            this.Id = id;
+            this.Rotation = rotation;
+        }
+
+        public bool Active { get; }
+
+        public int Id { get; }
+
+        public int Rotation { get; }
     }
 
     public class Vmd4Profile
     {
+        public Vmd4Profile(string name, int camera, int uid, IList<Vmd4Trigger> triggers, IList<Vmd4Filter> filters, int? eventDuration = null)
+        {
+            this.Name = name;
+            this.Camera = camera;
+            this.Uid = uid;
+            this.Triggers = triggers ?? new List<Vmd4Trigger>();
+            this.Filters = filters ?? new List<Vmd4Filter>();
+            this.EventDuration = eventDuration;
+        }
+
+        public string Name { get; }
+
+        public int Camera { get; }
+
+        public int Uid { get; }
+
+        public IList<Vmd4Trigger> Triggers { get; }
+
+        public IList<Vmd4Filter> Filters { get; }
+
+        public int? EventDuration { get; }
     }
 
     public class Vmd4Trigger
     {
+        public Vmd4Trigger(string type, IList<List<double>> data)
+        {
+            this.Type = type;
+            this.Data = data;
+        }
+
+        public string Type { get; }
+
+        public IList<List<double>> Data { get; }
     }
 
     public class Vmd4Filter
     {
+        public Vmd4Filter(string type, bool active, object data)
+        {
+            this.Type = type;
+            this.Active = active;
+            this.Data = data;
+        }
+
+        public string Type { get; }
+
+        public bool Active { get; }
+
+        public object Data { get; }
     }
 
     public class VmdLiteConfiguration
     {
+        public VmdLiteConfiguration()
+            : this(null, null)
+        {
+        }
+
+        public VmdLiteConfiguration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
+        {
+            this.Cameras = cameras ?? new List<Vmd4CameraConfiguration>();
+            this.Profiles = profiles ?? new List<Vmd4Profile>();
+        }
+
+        public IList<Vmd4CameraConfiguration> Cameras { get; }
+
+        public IList<Vmd4Profile> Profiles { get; }
     }
 
     public interface IVmd4Client

@@ -12,5 +12,17 @@ namespace Telvonex.Vapix.ActionRules.Actions
 {
     public class Action
     {
+        public Action(string name, string templateType, IDictionary<string, string> parameters = null)
+        {
+            this.Name = name;
+            this.TemplateType = templateType;
+            this.Parameters = new Dictionary<string, string>(parameters ?? new Dictionary<string, string>());
+        }
+
+        public string Name { get; }
+
+        public string TemplateType { get; }
+
+        public IDictionary<string, string> Parameters { get; }
     }
 }

@@ -12,6 +12,18 @@ namespace Telvonex.Vapix.ActionRules.Events
 {
     public class Topic
     {
+        public Topic(string name, Namespace @namespace, IEnumerable<Topic> subtopics = null)
+        {
+            this.Name = name;
+            this.Namespace = @namespace;
+            this.Subtopics = (subtopics ?? Enumerable.Empty<Topic>()).ToList();
+        }
+
+        public string Name { get; }
+
+        public Namespace Namespace { get; }
+
+        public IReadOnlyList<Topic> Subtopics { get; }
     }
 
     public enum Namespace

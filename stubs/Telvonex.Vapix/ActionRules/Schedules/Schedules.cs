@@ -12,5 +12,18 @@ namespace Telvonex.Vapix.ActionRules.Schedules
 {
     public class Schedule
     {
+        public Schedule(string id, string name, string scheduleDefinition)
+        {
+            this.Id = id;
+            this.Name = name;
+            this.ScheduleDefinition = scheduleDefinition;
+        }
+
+        public string Id { get; internal set; }
+
+        public string Name { get; }
+
+        /// <summary>The recurrence, as an iCalendar (RFC 5545) event.</summary>
+        public string ScheduleDefinition { get; }
     }
 }

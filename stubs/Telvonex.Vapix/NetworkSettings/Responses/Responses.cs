@@ -12,5 +12,37 @@ namespace Telvonex.Vapix.NetworkSettings.Responses
 {
     public class NetworkInfoDto
     {
+        public NetworkInfoDto(IList<NetworkDevice> devices, NetworkSystem system)
+        {
+            this.Devices = devices ?? new List<NetworkDevice>();
+            this.System = system;
+        }
+
+        public IList<NetworkDevice> Devices { get; }
+
+        public NetworkSystem System { get; }
+    }
+
+    public class NetworkDevice
+    {
+        public NetworkDevice(string name, string macAddress)
+        {
+            this.Name = name;
+            this.MacAddress = macAddress;
+        }
+
+        public string Name { get; }
+
+        public string MacAddress { get; }
+    }
+
+    public class NetworkSystem
+    {
+        public NetworkSystem(string hostname)
+        {
+            this.Hostname = hostname;
+        }
+
+        public string Hostname { get; }
     }
 }

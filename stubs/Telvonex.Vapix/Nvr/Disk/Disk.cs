@@ -12,10 +12,28 @@ namespace Telvonex.Vapix.Nvr.Disk
 {
     public class DiskInformation
     {
+        public DiskInformation(long capacity, long usedCapacity)
+        {
+            this.Capacity = capacity;
+            this.UsedCapacity = usedCapacity;
+        }
+
+        public long Capacity { get; }
+
+        public long UsedCapacity { get; }
     }
 
     public class DiskSmartStatus
     {
+        public DiskSmartStatus(string smartDiskStatus, int diskTemperature)
+        {
+            this.SmartDiskStatus = smartDiskStatus;
+            this.DiskTemperature = diskTemperature;
+        }
+
+        public string SmartDiskStatus { get; }
+
+        public int DiskTemperature { get; }
     }
 
     public interface IDiskInformationClient

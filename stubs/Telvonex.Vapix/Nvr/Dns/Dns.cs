@@ -12,10 +12,31 @@ namespace Telvonex.Vapix.Nvr.Dns
 {
     public class DnsConfiguration
     {
+        public DnsConfiguration(string firstServerAddress, string secondServerAddress)
+        {
+            this.FirstServerAddress = firstServerAddress;
+            this.SecondServerAddress = secondServerAddress;
+        }
+
+        public string FirstServerAddress { get; }
+
+        public string SecondServerAddress { get; }
     }
 
     public class SetDnsConfiguration
     {
+        public SetDnsConfiguration(bool? useDhcp, string firstServerAddress, string secondServerAddress)
+        {
+            this.UseDhcp = useDhcp;
+            this.FirstServerAddress = firstServerAddress;
+            this.SecondServerAddress = secondServerAddress;
+        }
+
+        public bool? UseDhcp { get; }
+
+        public string FirstServerAddress { get; }
+
+        public string SecondServerAddress { get; }
     }
 
     public interface IDnsClient

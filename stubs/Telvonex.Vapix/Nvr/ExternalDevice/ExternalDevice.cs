@@ -12,6 +12,29 @@ namespace Telvonex.Vapix.Nvr.ExternalDevice
 {
     public class ExternalDeviceDto
     {
+        public ExternalDeviceDto(string id, string name, string description, string address, string userName, string password)
+        {
+            this.Id = id;
+            this.Name = name;
+            this.Description = description;
+            this.Address = address;
+            this.UserName = userName;
+            this.Password = password;
+        }
+
+        public string Id { get; }
+
+        public string Name { get; }
+
+        public string Description { get; }
+
+        public string Address { get; }
+
+        public string UserName { get; }
+
+        public string Password { get; }
+
+        public bool EventsEnabled { get; internal set; }
     }
 
     public interface IExternalDeviceClientV2

@@ -12,6 +12,18 @@ namespace Telvonex.Vapix.Nvr.Ipv4
 {
     public class Ipv4Configuration
     {
+        public Ipv4Configuration(string address, string subnetMask, bool dhcpEnabled)
+        {
+            this.Address = address;
+            this.SubnetMask = subnetMask;
+            this.DhcpEnabled = dhcpEnabled;
+        }
+
+        public string Address { get; }
+
+        public string SubnetMask { get; }
+
+        public bool DhcpEnabled { get; }
     }
 
     public interface IIpv4Client

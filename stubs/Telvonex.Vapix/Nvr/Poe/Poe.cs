@@ -12,6 +12,24 @@ namespace Telvonex.Vapix.Nvr.Poe
 {
     public class PortStatus
     {
+        public PortStatus(uint portNumber, bool enabled, string description, string classPowerLimit, string extra)
+        {
+            this.PortNumber = portNumber;
+            this.Enabled = enabled;
+            this.Description = description;
+            this.ClassPowerLimit = classPowerLimit;
+            this.Extra = extra;
+        }
+
+        public uint PortNumber { get; }
+
+        public bool Enabled { get; internal set; }
+
+        public string Description { get; }
+
+        public string ClassPowerLimit { get; }
+
+        public string Extra { get; }
     }
 
     public interface IPoeClient

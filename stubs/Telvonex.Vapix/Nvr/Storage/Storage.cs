@@ -12,10 +12,49 @@ namespace Telvonex.Vapix.Nvr.Storage
 {
     public class NvrListedNetworkShare
     {
+        public NvrListedNetworkShare(string shareId, string description, string path, string userName, string mac, long quotaSizeMB, long usedSizeMB)
+        {
+            this.ShareId = shareId;
+            this.Description = description;
+            this.Path = path;
+            this.UserName = userName;
+            this.Mac = mac;
+            this.QuotaSizeMB = quotaSizeMB;
+            this.UsedSizeMB = usedSizeMB;
+        }
+
+        public string ShareId { get; }
+
+        public string Description { get; }
+
+        public string Path { get; }
+
+        public string UserName { get; }
+
+        public string Mac { get; }
+
+        public long QuotaSizeMB { get; }
+
+        public long UsedSizeMB { get; }
     }
 
     public class NvrStorageDevice
     {
+        public NvrStorageDevice(string serial, string description, string address, string macAddress)
+        {
+            this.Serial = serial;
+            this.Description = description;
+            this.Address = address;
+            this.MacAddress = macAddress;
+        }
+
+        public string Serial { get; }
+
+        public string Description { get; }
+
+        public string Address { get; }
+
+        public string MacAddress { get; }
     }
 
     public interface IStorageClient

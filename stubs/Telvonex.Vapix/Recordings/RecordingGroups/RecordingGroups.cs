@@ -12,14 +12,89 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
 {
     public class RecordingGroup
     {
+        public RecordingGroup(string id, string description, string niceName, int preduration, int postduration, int retentionTime, string streamOptions, string diskId)
+        {
+            this.Id = id;
+            this.Description = description;
+            this.NiceName = niceName;
+            this.Preduration = preduration;
+            this.Postduration = postduration;
+            this.RetentionTime = retentionTime;
+            this.StreamOptions = streamOptions;
+            this.DiskId = diskId;
+        }
+
+        public string Id { get; }
+
+        public string Description { get; }
+
+        public string NiceName { get; }
+
+        public int Preduration { get; }
+
+        public int Postduration { get; }
+
+        public int RetentionTime { get; }
+
+        public string StreamOptions { get; }
+
+        public string DiskId { get; }
     }
 
     public class CreateRecordingGroupRequest
     {
+        public CreateRecordingGroupRequest(string description, string niceName, int preduration, int postduration, int retentionTime, string streamOptions, string id)
+        {
+            this.Description = description;
+            this.NiceName = niceName;
+            this.Preduration = preduration;
+            this.Postduration = postduration;
+            this.RetentionTime = retentionTime;
+            this.StreamOptions = streamOptions;
+            this.Id = id;
+        }
+
+        public string Id { get; }
+
+        public string Description { get; }
+
+        public string NiceName { get; }
+
+        public int Preduration { get; }
+
+        public int Postduration { get; }
+
+        public int RetentionTime { get; }
+
+        public string StreamOptions { get; }
     }
 
     public class UpdateRecordingGroupRequest
     {
+        public UpdateRecordingGroupRequest(string id, string description, string niceName, int preduration, int postduration, int retentionTime, string streamOptions)
+        {
+            this.Id = id;
+            this.Description = description;
+            this.NiceName = niceName;
+            this.Preduration = preduration;
+            this.Postduration = postduration;
+            this.RetentionTime = retentionTime;
+            this.StreamOptions = streamOptions;
+        }
+
+        public string Id { get; }
+
+        public string Description { get; }
+
+        public string NiceName { get; }
+
+        public int Preduration { get; }
+
+        public int Postduration { get; }
+
+        public int RetentionTime { get; }
+
+        public string StreamOptions { get; }
     }
 
     public interface IRecordingGroupClient

@@ -12,5 +12,17 @@ namespace Telvonex.Vapix.Recordings.Storage
 {
     public class StorageLimit
     {
+        public StorageLimit(string diskId, long size, long usedSize)
+        {
+            this.DiskId = diskId;
+            this.Size = size;
+            this.UsedSize = usedSize;
+        }
+
+        public string DiskId { get; }
+
+        public long Size { get; }
+
+        public long UsedSize { get; }
     }
 }

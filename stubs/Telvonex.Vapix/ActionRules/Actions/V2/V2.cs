@@ -10,7 +10,18 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.ActionRules.Actions.V2
 {
-    public class RecordWithRecordingGroup
+    public class RecordWithRecordingGroup : Actions.Action
     {
+        public const string Template = "com.telvonex.action.recording_group.record";
+
+        public RecordWithRecordingGroup(string name, string recordingGroupId)
+            : base(name, Template, new Dictionary<string, string> { { "recording_group", recordingGroupId } })
+        {
+            this.RecordingGroupId = recordingGroupId;
+        }
+
+        public static string TemplateId => Template;
+
+        public string RecordingGroupId { get; }
     }
 }

@@ -17,7 +17,8 @@ namespace Telvonex.Vapix.Nvr.Storage.Volume
     public enum NvrDiskResult
     {
         Ok,
-        Error
+        Error,
+        UnableToAddSameStorageTwice
     }
 
     public class StorageVolumesResponse
