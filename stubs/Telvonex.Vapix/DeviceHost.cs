@@ -14,9 +14,9 @@ namespace Telvonex.Vapix
     /// </summary>
     public static class DeviceHost
     {
-        private static readonly ConcurrentDictionary<string, DeviceState> Devices = new ConcurrentDictionary<string, DeviceState>(StringComparer.OrdinalIgnoreCase);
+        private static readonly ConcurrentDictionary<string, DeviceRecord> Devices = new ConcurrentDictionary<string, DeviceRecord>(StringComparer.OrdinalIgnoreCase);
 
-        public static DeviceState Of(VapixDevice device)
+        public static DeviceRecord Of(VapixDevice device)
         {
             if (device == null)
             {
@@ -26,13 +26,13 @@ namespace Telvonex.Vapix
             return Of(device.Address);
         }
 
-        public static DeviceState Of(string address)
+        public static DeviceRecord Of(string address)
         {
-            return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceState(a));
+            return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
         }
 
         /// <summary>Checks the caller's credentials against the users the device holds, as the device would.</summary>
-        internal static DeviceState Authorized(VapixDevice device)
+        internal static DeviceRecord Authorized(VapixDevice device)
         {
             var state = Of(device);
             lock (state)
@@ -49,11 +49,12 @@ namespace Telvonex.Vapix
         }
     }
 
-    public class DeviceState
+    public class DeviceRecord
     {
         private readonly Dictionary<Type, object> parts = new Dictionary<Type, object>();
+        private readonly Dictionary<string, object> saved = new Dictionary<string, object>();
 
-        internal DeviceState(string address)
+        internal DeviceRecord(string address)
         {
             this.Address = address;
         }
@@ -75,6 +76,35 @@ namespace Telvonex.Vapix
                 }
 
                 return (T)part;
+            }
+        }
+
+        /// <summary>The calls the device took that change nothing a client reads back (restart, autofocus ...), in order.</summary>
+        public IList<string> Calls { get; } = new List<string>();
+
+        /// <summary>Keeps the last value the device was given under a name (a configuration set).</summary>
+        public void Save(string key, object value)
+        {
+            lock (this)
+            {
+                this.saved[key] = value;
+            }
+        }
+
+        /// <summary>The last value the device was given under a name, or the fallback when none was.</summary>
+        public T Load<T>(string key, T fallback = default(T))
+        {
+            lock (this)
+            {
+                return this.saved.TryGetValue(key, out var value) ? (T)value : fallback;
+            }
+        }
+
+        internal void Record(string call)
+        {
+            lock (this)
+            {
+                this.Calls.Add(call);
             }
         }
 

@@ -1,0 +1,124 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.ExportRecording): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.ExportRecording
+{
+    public enum ExportFormat
+    {
+        Matroska,
+        Mp4
+    }
+
+    public class ExportRecordingOptions
+    {
+        public ExportRecordingOptions(string recordingId, string diskId, ExportFormat exportFormat, DateTime? startTime, DateTime? stopTime, string filePath)
+        {
+            this.RecordingId = recordingId;
+            this.DiskId = diskId;
+            this.ExportFormat = exportFormat;
+            this.StartTime = startTime;
+            this.StopTime = stopTime;
+            this.FilePath = filePath;
+        }
+
+        public string RecordingId { get; }
+
+        public string DiskId { get; }
+
+        public ExportFormat ExportFormat { get; }
+
+        public DateTime? StartTime { get; }
+
+        public DateTime? StopTime { get; }
+
+        public string FilePath { get; }
+    }
+
+    public class ExportCgiResult<T>
+    {
+        public ExportCgiResult(T data, string error = null)
+        {
+            this.Data = data;
+            this.Error = error;
+        }
+
+        public T Data { get; }
+
+        public string Error { get; }
+
+        public bool HasError => this.Error != null;
+    }
+
+    public class ExportRecordingProperties
+    {
+        public ExportRecordingProperties(long size)
+        {
+            this.Size = size;
+        }
+
+        public long Size { get; }
+    }
+
+    public class JobStatus
+    {
+        public JobStatus(ExternalExportStatus status, int progress)
+        {
+            this.Status = status;
+            this.Progress = progress;
+        }
+
+        public ExternalExportStatus Status { get; }
+
+        public int Progress { get; }
+    }
+
+    public enum ExternalExportStatus
+    {
+        Fail
+    }
+
+    public interface IExportRecordingClient
+    {
+        Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct);
+
+        Task<ExportCgiResult<ExportRecordingProperties>> GetExportRecordingPropertiesAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct);
+
+        Task<ExportCgiResult<string>> ExportRecordingToExternalDiskAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct);
+
+        Task<ExportCgiResult<JobStatus>> GetStatusOfExportJobAsync(VapixDevice device, string jobId, CancellationToken ct);
+    }
+
+    internal class ExportRecordingClient : IExportRecordingClient
+    {
+        public Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<Stream>("Stream"));
+        }
+
+        public Task<ExportCgiResult<ExportRecordingProperties>> GetExportRecordingPropertiesAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ExportCgiResult<ExportRecordingProperties>>("ExportCgiResult<ExportRecordingProperties>"));
+        }
+
+        public Task<ExportCgiResult<string>> ExportRecordingToExternalDiskAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ExportCgiResult<string>>("ExportCgiResult<string>"));
+        }
+
+        public Task<ExportCgiResult<JobStatus>> GetStatusOfExportJobAsync(VapixDevice device, string jobId, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load<ExportCgiResult<JobStatus>>("ExportCgiResult<JobStatus>"));
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.NetworkSettings.Responses): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.NetworkSettings.Responses
+{
+    public class NetworkInfoDto
+    {
+        public NetworkInfoDto(IList<NetworkDevice> devices, NetworkSystem system)
+        {
+            this.Devices = devices ?? new List<NetworkDevice>();
+            this.System = system;
+        }
+
+        public IList<NetworkDevice> Devices { get; }
+
+        public NetworkSystem System { get; }
+    }
+
+    public class NetworkDevice
+    {
+        public NetworkDevice(string name, string macAddress)
+        {
+            this.Name = name;
+            this.MacAddress = macAddress;
+        }
+
+        public string Name { get; }
+
+        public string MacAddress { get; }
+    }
+
+    public class NetworkSystem
+    {
+        public NetworkSystem(string hostname)
+        {
+            this.Hostname = hostname;
+        }
+
+        public string Hostname { get; }
+    }
+}
