@@ -4,7 +4,7 @@ namespace CameraCompanion.Devices
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Utils;
     using Telvonex.Firmware.FirmwareInfo;
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// A device is simple a container for a serial number

@@ -2,7 +2,7 @@ namespace CameraCompanion.Configuration.ConfigurationTasks
 {
     using System.Collections.Generic;
     using Telvonex.Vapix.ActionRules;
-    using Common;
+    using global::Common;
     using CameraCompanion.Media.StreamProfiles;
     using CameraCompanion.Recordings.ActionRules;
 

@@ -1,7 +1,7 @@
 namespace CameraCompanion.Devices.Name
 {
     using Cameras;
-    using Common.Mediating;
+    using global::Common.Mediating;
 
     /// <summary>
     /// Represents a change of a camera's name.

@@ -1,7 +1,7 @@
 namespace CameraCompanion.Devices.Name
 {
-    using Common;
-    using Common.Mediating;
+    using global::Common;
+    using global::Common.Mediating;
 
     /// <summary>
     /// Represents a change of a device's name.

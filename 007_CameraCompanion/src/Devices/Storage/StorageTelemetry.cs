@@ -1,8 +1,8 @@
 namespace CameraCompanion.Devices.Storage
 {
     using CameraCompanion.Telemetry;
-    using Common;
-    using Common.Telemetry;
+    using global::Common;
+    using global::Common.Telemetry;
 
     internal static class StorageTelemetry
     {

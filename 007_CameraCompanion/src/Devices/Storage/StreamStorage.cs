@@ -2,7 +2,7 @@ namespace CameraCompanion.Devices.Storage
 {
     using Telvonex.Core.Contracts;
     using CameraCompanion.Configuration.ConfigurationTasks;
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// Storage on a recorder, identified by the recorder serial number and its storage id; its

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Media.Streaming
 {
-	using Common;
+	using global::Common;
 
 	using CameraCompanion.LiveView;
 

@@ -1,6 +1,6 @@
 namespace CameraCompanion.NorraRia.Private
 {
-    using NorraRia.Common.Net;
+    using global::NorraRia.Common.Net;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
     using System.Collections.Generic;
     using System.Net.Http.Headers;

@@ -1,6 +1,6 @@
 namespace CameraCompanion.NorraRia.Private
 {
-    using NorraRia.Event;
+    using global::NorraRia.Event;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using global::Common.Timers;

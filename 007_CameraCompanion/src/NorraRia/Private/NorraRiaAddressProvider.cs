@@ -1,6 +1,6 @@
 namespace CameraCompanion.NorraRia.Private
 {
-    using NorraRia;
+    using global::NorraRia;
 
     /// <summary>
     /// The stage is read once at construction, so later changes to the setting are not seen by this

@@ -1,6 +1,6 @@
 namespace CameraCompanion.NorraRia.Private
 {
-    using NorraRia;
+    using global::NorraRia;
     using CameraCompanion.Settings;
     using CameraCompanion.Settings.Migrators;
     using global::Common.Settings;

@@ -4,7 +4,7 @@ namespace CameraCompanion.NorraRia.Private
     using System;
     using System.Reactive.Linq;
     using System.Threading.Tasks;
-    using NorraRia.Common.Net;
+    using global::NorraRia.Common.Net;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using NorraRia;

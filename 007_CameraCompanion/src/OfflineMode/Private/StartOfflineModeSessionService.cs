@@ -7,7 +7,7 @@ namespace CameraCompanion.OfflineMode.Private
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
-    using NorraRia.Common;
+    using global::NorraRia.Common;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using CameraCompanion.NorraRia.Devices;

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Sites.LogIn
 {
-    using Common.Mediating;
+    using global::Common.Mediating;
 
     internal class EnterSiteNotification : IMediatorData
     {

@@ -5,7 +5,7 @@ namespace CameraCompanion.Configuration.ConfigurationTasks.Private
     using System.Threading.Tasks;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
-    using Common;
+    using global::Common;
     using CameraCompanion.ApplicationStartup.Services;
     using CameraCompanion.NorraRia.Events;
     using CameraCompanion.Configuration.Caching;

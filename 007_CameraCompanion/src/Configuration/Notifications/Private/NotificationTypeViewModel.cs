@@ -8,7 +8,7 @@ namespace CameraCompanion.Configuration.Notifications.Private
     using CameraCompanion.Configuration.Notifications.Events;
     using CameraCompanion.Configuration.Notifications.Schedules;
     using CameraCompanion.Properties;
-    using Common.Telemetering;
+    using global::Common.Telemetering;
 
     /// <summary>
     /// View model for one notification event type, holding its schedule and events child view

@@ -9,8 +9,8 @@ namespace CameraCompanion.Configuration.Notifications.Private
     using Telvonex.UI.Mvvm;
     using CameraCompanion.ApplicationStartup.Services;
     using CameraCompanion.Properties;
-    using Common.Help;
-    using Common.Telemetering;
+    using global::Common.Help;
+    using global::Common.Telemetering;
 
     /// <summary>
     /// One shared instance hosts all notification types, and each child keeps a handler pointing

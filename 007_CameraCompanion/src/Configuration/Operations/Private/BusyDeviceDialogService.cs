@@ -7,8 +7,8 @@ namespace CameraCompanion.Configuration.Operations.Private
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Telemetry;
-    using Common;
-    using Common.Telemetering;
+    using global::Common;
+    using global::Common.Telemetering;
     using ApplicationWindow.Error;
     using Devices.Name;
 

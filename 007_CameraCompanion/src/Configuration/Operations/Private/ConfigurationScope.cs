@@ -2,7 +2,7 @@ namespace CameraCompanion.Configuration.Operations.Private
 {
     using System;
     using Telvonex.Core.DependencyInjection;
-    using Common;
+    using global::Common;
 
     [SingleInstance]
     internal class ConfigurationScope : IConfigurationScope

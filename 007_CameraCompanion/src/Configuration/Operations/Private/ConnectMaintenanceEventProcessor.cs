@@ -4,9 +4,9 @@ namespace CameraCompanion.Configuration.Operations.Private
     using Telvonex.Core.Logging;
     using NorraRia.Devices;
     using NorraRia.Events.Private;
-    using NorraRia.Event;
-    using NorraRia.Event.Device;
-    using Common.Mediating;
+    using global::NorraRia.Event;
+    using global::NorraRia.Event.Device;
+    using global::Common.Mediating;
     using Devices;
 
     [SingleInstance]

@@ -4,7 +4,7 @@ namespace CameraCompanion.Configuration.Operations.Private
     using System.Linq;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
-    using Common;
+    using global::Common;
 
     [SingleInstance]
     internal class DevicesInConfigurationService : IDevicesInConfigurationService

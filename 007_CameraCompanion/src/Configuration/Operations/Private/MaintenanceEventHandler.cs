@@ -9,8 +9,8 @@ namespace CameraCompanion.Configuration.Operations.Private
     using Telvonex.Core.Logging;
     using NorraRia.Devices;
     using ApplicationStartup.Services;
-    using Common;
-    using Common.Mediating;
+    using global::Common;
+    using global::Common.Mediating;
     using Properties;
     using Session;
     using Session.Notifications;

@@ -1,7 +1,7 @@
 namespace CameraCompanion.Configuration.Operations.Private
 {
     using Telvonex.Core.Contracts;
-    using Common;
+    using global::Common;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,7 @@ namespace CameraCompanion.Configuration.Operations.Private
 {
     using Telvonex.Core.Contracts;
     using NorraRia.Devices;
-    using Common;
+    using global::Common;
 
     internal class MaintenanceStatusNotification : Common.Mediating.IMediatorData
     {

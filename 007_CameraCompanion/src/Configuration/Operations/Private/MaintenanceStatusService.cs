@@ -6,7 +6,7 @@ namespace CameraCompanion.Configuration.Operations.Private
     using System.Collections.Generic;
     using System.Linq;
     using System.Reactive.Subjects;
-    using Common;
+    using global::Common;
     using Devices.Status;
 
     [SingleInstance]

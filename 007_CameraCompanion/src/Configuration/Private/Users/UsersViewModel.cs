@@ -1,9 +1,9 @@
 namespace CameraCompanion.Configuration.Private.Users
 {
     using System.Collections.ObjectModel;
-    using Common.Help;
-    using Common.Telemetering;
-    using Common.Telemetry;
+    using global::Common.Help;
+    using global::Common.Telemetering;
+    using global::Common.Telemetry;
     using Telvonex.UI.Mvvm;
     using Properties;
 

@@ -8,10 +8,10 @@ namespace CameraCompanion.Configuration.WebRtc.Private
     using System.Net.Sockets;
     using System.Threading;
     using System.Threading.Tasks;
-    using NorraRia;
-    using NorraRia.CloudBridge.Configuration;
-    using NorraRia.Common.Net;
-    using NorraRia.WebRtc;
+    using global::NorraRia;
+    using global::NorraRia.CloudBridge.Configuration;
+    using global::NorraRia.Common.Net;
+    using global::NorraRia.WebRtc;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;

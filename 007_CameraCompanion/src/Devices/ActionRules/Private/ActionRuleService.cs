@@ -11,7 +11,7 @@ namespace CameraCompanion.Devices.ActionRules.Private
   using Telvonex.Vapix.ActionRules;
   using Telvonex.Vapix.ActionRules.Actions.V2;
   using Cameras;
-  using Common;
+  using global::Common;
   using JetBrains.Annotations;
   using Media.StreamProfiles;
   using Recordings;

@@ -1,7 +1,7 @@
 namespace CameraCompanion.Devices.Firmware.Private
 {
     using CameraCompanion.Devices.ProductInfo;
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// Snapshot of a device that has an upgrade waiting, made from a CompanionDevice when counting.

@@ -11,7 +11,7 @@ namespace CameraCompanion.Devices.Firmware.Private
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
-    using NorraRia.Firmware;
+    using global::NorraRia.Firmware;
     using Sites.LogIn;
     using Wrappers.Connect.Firmware;
 

@@ -13,7 +13,7 @@ namespace CameraCompanion.Devices.VideoSources.Private
     using CameraCompanion.Cameras;
     using CameraCompanion.Session;
     using CameraCompanion.Session.Notifications;
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// Single instance so every consumer shares one cache of video sources per device serial

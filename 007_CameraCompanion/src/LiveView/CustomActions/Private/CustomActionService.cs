@@ -13,7 +13,7 @@ namespace CameraCompanion.LiveView.CustomActions.Private
     using Telvonex.Vapix;
     using Telvonex.Vapix.ActionRules;
     using Cameras;
-    using Common;
+    using global::Common;
     using Devices;
     using Devices.IOPorts;
     using Metadata.VirtualInputStateNotification;

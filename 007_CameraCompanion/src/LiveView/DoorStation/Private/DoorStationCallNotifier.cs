@@ -6,7 +6,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     using Telvonex.Core;
     using Telvonex.Core.DependencyInjection;
 
-    using Common;
+    using global::Common;
 
     /// <summary>
     /// Raises FirstCall when the first device starts a call and NoMoreCalls when the last ends.

@@ -12,7 +12,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     using Telvonex.UI.Mvvm;
 
     using Cameras;
-    using Common.Telemetry;
+    using global::Common.Telemetry;
     using LiveView.Private.AudioTransmission;
     using Metadata.CallStateNotification;
     using Media.Video;

@@ -14,7 +14,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     using Devices;
     using Devices.ProductInfo;
     using Devices.Status;
-    using Common.Settings;
+    using global::Common.Settings;
 
     using LiveView.Private;
     

@@ -12,8 +12,8 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Logging.Private;
-    using Common.Mediating;
-    using Common.Settings;
+    using global::Common.Mediating;
+    using global::Common.Settings;
 
     /// <summary>
     /// One shared player serves all door station panels, so several open calls ring with a single

@@ -1,6 +1,6 @@
 namespace CameraCompanion.LiveView.DoorStation.Private
 {
-    using Common.Mediating;
+    using global::Common.Mediating;
 
     /// <summary>
     /// Marker payload with no data for the sound-service mediator.

@@ -7,7 +7,7 @@ namespace CameraCompanion.LiveView.FullScreen.Private
     using Telvonex.Core;
     using Telvonex.Core.Contracts;
     using Telvonex.UI.UIDispatcher;
-    using Common.Settings;
+    using global::Common.Settings;
 
     using CameraCompanion.Cameras;
     using CameraCompanion.LiveView.FullScreen.Split;

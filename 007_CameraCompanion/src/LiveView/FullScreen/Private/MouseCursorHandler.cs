@@ -7,7 +7,7 @@ namespace CameraCompanion.LiveView.FullScreen.Private
     using Telvonex.Core.Contracts;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.UI.UIDispatcher;
-    using Common.Timers;
+    using global::Common.Timers;
 
     /// <summary>
     /// Hides the cursor once the mouse has been idle for five seconds while the timer runs.

@@ -2,7 +2,7 @@ namespace CameraCompanion.LiveView.Overlay.Private
 {
     using CameraCompanion.Properties;
     using Telvonex.UI.Mvvm;
-    using Common.DependencyInjection;
+    using global::Common.DependencyInjection;
 
     /// <summary>
     /// Overlay used in offline mode; it has no state.

@@ -6,9 +6,9 @@ namespace CameraCompanion.LiveView.Overlay.Private
     using CameraCompanion.NorraRia.CloudBridge;
     using CameraCompanion.LiveView.Private;
     using Telvonex.UI.Mvvm;
-    using Common;
+    using global::Common;
     using Common.Extensions;
-    using Common.KeyboardManagement;
+    using global::Common.KeyboardManagement;
 
     /// <summary>
     /// Shows cloud-bridge statistics for the selected live camera, toggled with F12.

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Media.Status.Private
 {
-	using Common.Mediating;
+	using global::Common.Mediating;
 
 	using Telvonex.Core.Contracts;
 	using Telvonex.Core.Logging;

@@ -8,7 +8,7 @@ namespace CameraCompanion.Recordings.ToolBar.Private
     using Telvonex.UI.Mvvm;
 
     using Common.Extensions;
-    using Common.KeyboardManagement;
+    using global::Common.KeyboardManagement;
 
     using CameraCompanion.Recordings.Timeline;
 

@@ -2,7 +2,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
 {
     using System.Collections.Generic;
     using System.Collections.Specialized;
-    using Common.Mediating;
+    using global::Common.Mediating;
     using Finish;
     using System.Threading;
     using Telvonex.Core.Logging;

@@ -1,6 +1,6 @@
 namespace CameraCompanion.SetupWizard.InstallCameras.Private
 {
-    using Common.Mediating;
+    using global::Common.Mediating;
     using Finish;
     using System.Threading;
     using Telvonex.Core.Logging;

@@ -4,7 +4,7 @@ namespace CameraCompanion.Sites.LogIn.Private
     using ApplicationStartup.Utils;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Common.Settings;
+    using global::Common.Settings;
 
     internal class PreviouslyUsedSiteService : IPreviouslyUsedSiteService
     {

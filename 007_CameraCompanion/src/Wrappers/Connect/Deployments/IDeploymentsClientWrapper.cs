@@ -1,6 +1,6 @@
 namespace CameraCompanion.Wrappers.Connect.Deployments
 {
-    using NorraRia.Deployment;
+    using global::NorraRia.Deployment;
     using CameraCompanion.Devices.Chipset;
     using System.Collections.Immutable;
     using System.Threading;

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Wrappers.Connect.Event
 {
-    using NorraRia.Event;
+    using global::NorraRia.Event;
     using CameraCompanion.Sites;
     using System.Collections.Immutable;
     using System.Threading;

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Wrappers.Connect.Firmware
 {
-    using NorraRia.Firmware;
+    using global::NorraRia.Firmware;
     using Telvonex.Firmware;
     using CameraCompanion.Devices.Firmware;
     using System.Collections.Immutable;

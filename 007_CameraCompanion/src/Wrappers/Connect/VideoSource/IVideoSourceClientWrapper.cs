@@ -1,6 +1,6 @@
 namespace CameraCompanion.Wrappers.Connect.VideoSource
 {
-    using NorraRia;
+    using global::NorraRia;
     using CameraCompanion.Common.Service;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.VideoSources;

@@ -2,7 +2,7 @@ using Common.Settings;
 
 namespace CameraCompanion.Wrappers.Connect.VideoSource
 {
-    using NorraRia.Vms;
+    using global::NorraRia.Vms;
 
     public class ProductHeaderProvider : IProductHeaderProvider
     {

@@ -9,7 +9,7 @@ namespace CameraCompanion.Configuration.NonCameraDevice.Private.Commands
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Properties;
     using Common;
-    using Common.Commands;
+    using global::Common.Commands;
     using Task = System.Threading.Tasks.Task;
 
     /// <summary>

@@ -12,8 +12,8 @@ namespace CameraCompanion.Configuration.NonCameraDevice.Private.Commands
     using CameraCompanion.OfflineMode;
     using CameraCompanion.Properties;
     using CameraCompanion.Session;
-    using Common;
-    using Common.Help;
+    using global::Common;
+    using global::Common.Help;
 
     /// <summary>
     /// Confirmation dialog that, on OK, removes the device locally, from the cloud service and from

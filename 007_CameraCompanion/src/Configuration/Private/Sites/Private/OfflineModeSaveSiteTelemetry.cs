@@ -1,7 +1,7 @@
 namespace CameraCompanion.Configuration.Private.Sites.Private
 {
     using Telvonex.Core.Contracts;
-    using Common.Telemetry;
+    using global::Common.Telemetry;
     using OfflineMode.Telemetry;
 
     internal static class OfflineModeSaveSiteTelemetry

@@ -1,7 +1,7 @@
 namespace CameraCompanion.Devices.Firmware.Event.Private
 {
     using System;
-    using NorraRia.Firmware;
+    using global::NorraRia.Firmware;
     using Telvonex.Core.Contracts;
 
     /// <summary>

@@ -3,8 +3,8 @@ namespace CameraCompanion.Devices.Firmware.Event.Private
     using System;
     using System.Reactive.Subjects;
     using CameraCompanion.NorraRia.Events.Private;
-    using NorraRia.Event;
-    using NorraRia.Event.Firmware;
+    using global::NorraRia.Event;
+    using global::NorraRia.Event.Firmware;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
 

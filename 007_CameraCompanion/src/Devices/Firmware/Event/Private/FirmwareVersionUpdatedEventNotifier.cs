@@ -3,8 +3,8 @@ namespace CameraCompanion.Devices.Firmware.Event.Private
     using System;
     using System.Reactive.Subjects;
     using CameraCompanion.NorraRia.Events.Private;
-    using NorraRia.Event;
-    using NorraRia.Event.Device;
+    using global::NorraRia.Event;
+    using global::NorraRia.Event.Device;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;

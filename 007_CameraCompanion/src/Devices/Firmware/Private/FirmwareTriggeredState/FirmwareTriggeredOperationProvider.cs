@@ -4,9 +4,9 @@ namespace CameraCompanion.Devices.Firmware.Private.FirmwareTriggeredState
     using Telvonex.Core.Logging;
     using CameraCompanion.Configuration.Operations;
     using CameraCompanion.Configuration.Operations.Private;
-    using Common;
-    using Common.Events;
-    using Common.Mediating;
+    using global::Common;
+    using global::Common.Events;
+    using global::Common.Mediating;
 
     internal class FirmwareTriggeredOperationProvider : IFirmwareTriggeredOperationProvider
     {

@@ -4,7 +4,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
     using Telvonex.UI.Mvvm;
     using Cameras;
     using Cameras.CameraSnapshot;
-    using Common;
+    using global::Common;
     using Common.Extensions;
     using System;
     using System.Collections.Generic;

@@ -5,8 +5,8 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
     using Telvonex.UI.Components.Windows;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Telemetry;
-    using Common.Help;
-    using Common.Telemetering;
+    using global::Common.Help;
+    using global::Common.Telemetering;
     using System.Threading.Tasks;
     using System.Windows;
 

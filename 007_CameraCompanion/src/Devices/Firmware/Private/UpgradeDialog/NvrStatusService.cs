@@ -4,7 +4,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
     using Telvonex.Core.Logging;
     using Cameras;
     using Cameras.Status;
-    using Common;
+    using global::Common;
     using Devices.Storage.NetworkStorage.Nvr.ConnectedDevices;
     using System;
     using System.Collections.Concurrent;

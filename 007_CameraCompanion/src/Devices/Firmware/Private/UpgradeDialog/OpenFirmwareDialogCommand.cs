@@ -1,7 +1,7 @@
 namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
 {
     using Telvonex.UI.Mvvm;
-    using Common.Commands;
+    using global::Common.Commands;
     using System.Linq;
     using System.Threading.Tasks;
 

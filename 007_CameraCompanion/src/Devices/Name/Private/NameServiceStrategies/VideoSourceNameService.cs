@@ -8,8 +8,8 @@ namespace CameraCompanion.Devices.Name.Private.NameServiceStrategies
     using CameraCompanion.NorraRia.Events.Notifications;
     using CameraCompanion.Cameras;
     using CameraCompanion.Devices.VideoSources;
-    using Common;
-    using Common.ReactiveExtensions;
+    using global::Common;
+    using global::Common.ReactiveExtensions;
 
     /// <summary>
     /// Resolves camera names from the cached video source list rather than from device names, and

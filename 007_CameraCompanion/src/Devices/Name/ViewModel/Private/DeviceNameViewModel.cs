@@ -4,7 +4,7 @@ namespace CameraCompanion.Devices.Name.ViewModel.Private
 {
     using Telvonex.Core.Contracts;
     using Telvonex.UI.Mvvm;
-    using Common;
+    using global::Common;
     using System;
     using System.Linq;
     using System.Reactive.Linq;

@@ -18,7 +18,7 @@ namespace CameraCompanion.Devices.Nvr.Storage.Private
     using CameraCompanion.Devices.Api;
     using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage;
 
-    using Common;
+    using global::Common;
 
     /// <summary>Implements CAP storage and external device features targeting a device.</summary>
     internal class NvrStorageApiService : INvrStorageApiService

@@ -1,6 +1,6 @@
 namespace CameraCompanion.Devices.Nvr.System.Private
 {
-    using Common.Settings;
+    using global::Common.Settings;
 
     /// <summary>
     /// Extended storage is off until the user turns it on.

@@ -4,7 +4,7 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
     using System.Threading;
     using System.Threading.Tasks;
     using ApplicationStartup.Services;
-    using NorraRia.CloudBridge.Configuration;
+    using global::NorraRia.CloudBridge.Configuration;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using OfflineMode;

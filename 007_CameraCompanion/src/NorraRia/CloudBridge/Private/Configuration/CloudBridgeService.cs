@@ -6,8 +6,8 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
     using System.Threading;
     using System.Threading.Tasks;
     using NorraRia.CloudBridge;
-    using NorraRia.CloudBridge.Configuration;
-    using NorraRia.Internal;
+    using global::NorraRia.CloudBridge.Configuration;
+    using global::NorraRia.Internal;
     using NorraRia.Standalone;
     using global::Common;
     using Common.Delay;

@@ -1,10 +1,10 @@
 namespace CameraCompanion.NorraRia.Events.Private.Processors
 {
     using System;
-    using NorraRia.Common;
-    using NorraRia.Event;
-    using NorraRia.Event.Agent;
-    using NorraRia.Event.Device;
+    using global::NorraRia.Common;
+    using global::NorraRia.Event;
+    using global::NorraRia.Event.Agent;
+    using global::NorraRia.Event.Device;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using CameraCompanion.NorraRia.Events.Notifications;

@@ -1,13 +1,13 @@
 namespace CameraCompanion.Wrappers.Connect.Notifications.Private
 {
     using CameraCompanion.Devices;
-    using NorraRia.Notifier;
+    using global::NorraRia.Notifier;
 
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
 
-    using NorraRia.Common.Net;
+    using global::NorraRia.Common.Net;
 
     using CameraCompanion.Wrappers.Connect.Private;
     using static Telvonex.Core.Contracts.Parameter;

@@ -11,8 +11,8 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
     using CameraCompanion.Recordings.RecordedVideoProvider;
     using CameraCompanion.Wrappers.Vapix.ExportRecording;
     using Common.Extensions;
-    using Common.FileSystem;
-    using Common.OS;
+    using global::Common.FileSystem;
+    using global::Common.OS;
     using Polly;
     using System;
     using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.Vapix.ExportRecording;
-    using NorraRia.CloudBridge.Configuration;
+    using global::NorraRia.CloudBridge.Configuration;
     using CameraCompanion.Cameras.TiltOrientations;
 
     /// <summary>

@@ -3,7 +3,7 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Info.Private
     using System;
     using System.Threading.Tasks;
     using Telvonex.Core.Logging;
-    using Common;
+    using global::Common;
     using Configuration.Caching.Nvr;
     using ConnectedDevices;
     using NetworkSettings.NetworkAddress;

@@ -9,8 +9,8 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installatio
 	using Telvonex.Core.Logging;
 	using Telvonex.Vapix;
     using CameraCompanion.Installation;
-    using Common;
-    using Common.Telemetry;
+    using global::Common;
+    using global::Common.Telemetry;
 	using Configuration.Caching.Nvr;
 	using Devices.Api;
 	using Devices.Nvr.System;
