@@ -12,7 +12,6 @@ using Common.DependencyInjection;
 using Common.ExceptionHandling;
 using Common.Localization;
 using Common.Telemetry;
-using Common.Themes;
 using CameraCompanion.OfflineMode;
 using Properties = CameraCompanion.Properties;
 using AppServices = CameraCompanion.ApplicationStartup.Services;

@@ -1,6 +1,4 @@
-using Common.Settings;
-
-namespace CameraCompanion.Settings
+namespace Common.Settings
 {
     /// <summary>
     /// The product's name.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
-using CameraCompanion.NorraRia.Sites;
 
 namespace CameraCompanion.Sites
 {

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using CameraCompanion.NorraRia.Events.Notifications;
 using Common.Mediating;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using CameraCompanion.Common.Settings;
 
 namespace CameraCompanion.SetupWizard.Discovery.Private
 {

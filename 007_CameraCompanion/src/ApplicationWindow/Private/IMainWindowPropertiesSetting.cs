@@ -1,7 +1,7 @@
 using CameraCompanion.Common.UI.ConsistentDialogs;
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationWindow.Private
 {
     /// <summary>
     /// The main window's stored position, size and state.

@@ -1,10 +1,6 @@
-using ApplicationStartup.Services;
 using Common.Settings;
-using NorraRia.Users;
-using Sites.LogIn;
-using Telvonex.Core.DependencyInjection;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Sites
 {
     /// <summary>
     /// The most cameras a site may hold.

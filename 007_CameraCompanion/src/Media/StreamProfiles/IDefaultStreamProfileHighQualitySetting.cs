@@ -1,11 +1,6 @@
-using ApplicationStartup.Services;
-using CameraCompanion.Media.StreamProfiles;
 using Common.Settings;
-using NorraRia.Users;
-using Sites.LogIn;
-using Telvonex.Core.DependencyInjection;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Media.StreamProfiles
 {
     /// <summary>
     /// The default high-quality stream profile.

@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationStartup.Services.Private.Diagnostics
 {
     /// <summary>
     /// How often, in seconds, the diagnostics are logged.

@@ -1,11 +1,6 @@
-using ApplicationStartup.Services;
-using CameraCompanion.SetupWizard.Discovery.Private;
 using Common.Settings;
-using NorraRia.Users;
-using Sites.LogIn;
-using Telvonex.Core.DependencyInjection;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.SetupWizard.Discovery.Private
 {
     /// <summary>
     /// The options of device discovery.
