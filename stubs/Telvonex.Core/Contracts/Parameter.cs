@@ -1,5 +1,6 @@
 // Stand-in for Telvonex.Core.Contracts.Parameter of the maker's core library (not part of this commit):
-// the argument guards that the parts call, also as extension methods; each returns what it checked.
+// the argument guards that the parts call; each returns what it checked (ParameterExtensions has the
+// extension forms).
 namespace Telvonex.Core.Contracts
 {
     using System;

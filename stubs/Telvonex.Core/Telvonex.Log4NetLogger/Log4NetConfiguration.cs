@@ -7,8 +7,10 @@ namespace Telvonex.Log4NetLogger
     using System.Xml.Linq;
     using log4net;
     using log4net.Config;
+    using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
 
+    [ExcludeRegistration]
     public sealed class Log4NetConfiguration
     {
         private readonly XDocument document;

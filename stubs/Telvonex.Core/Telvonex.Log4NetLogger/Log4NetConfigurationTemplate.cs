@@ -4,11 +4,13 @@ namespace Telvonex.Log4NetLogger
 {
     using System;
     using System.IO;
+    using Telvonex.Core.DependencyInjection;
 
     /// <summary>
     /// The text of a log4net XML configuration in which <see cref="ApplicationNamePlaceholder"/> and
     /// <see cref="LogFolderPlaceholder"/> stand for the values <see cref="Resolve"/> fills in.
     /// </summary>
+    [ExcludeRegistration]
     public sealed class Log4NetConfigurationTemplate
     {
         public const string ApplicationNamePlaceholder = "{ApplicationName}";
