@@ -4,6 +4,7 @@ namespace Telvonex.UI.Mvvm
 {
     using System;
     using System.Windows.Input;
+    using Telvonex.UI.Mvvm.Private;
 
     public class RelayCommand : ICommand
     {

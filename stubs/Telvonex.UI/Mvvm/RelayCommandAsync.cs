@@ -4,6 +4,7 @@ namespace Telvonex.UI.Mvvm
 {
     using System;
     using System.Threading.Tasks;
+    using Telvonex.UI.Mvvm.Private;
 
     public class RelayCommandAsync : IAsyncCommand
     {

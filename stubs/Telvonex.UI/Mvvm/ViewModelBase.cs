@@ -1,6 +1,7 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the view model base that
 // keeps property values by name, raises PropertyChanged when a set changes one, and validates the
 // properties that rules are registered for (IDataErrorInfo gives bindings the first failing rule's message).
+// The load hooks run when a view showing the view model loads and unloads (ViewLifetime).
 namespace Telvonex.UI.Mvvm
 {
     using System;
@@ -9,6 +10,8 @@ namespace Telvonex.UI.Mvvm
     using System.Linq;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
+    using System.Threading.Tasks;
+    using Telvonex.UI.Mvvm.Private;
     using Telvonex.UI.Mvvm.Validation;
 
     public abstract class ViewModelBase : IViewModelBase, IDataErrorInfo
@@ -16,12 +19,35 @@ namespace Telvonex.UI.Mvvm
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         private readonly List<PropertyValidator> validators = new List<PropertyValidator>();
 
+        protected ViewModelBase()
+        {
+            ViewLifetime.EnsureRegistered();
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         string IDataErrorInfo.Error => null;
 
         string IDataErrorInfo.this[string columnName] =>
             this.validators.Where(v => v.PropertyName == columnName).Select(v => v.GetError()).FirstOrDefault(e => e != null);
+
+        public virtual void OnLoaded()
+        {
+        }
+
+        public virtual Task OnLoadedAsync()
+        {
+            return Task.CompletedTask;
+        }
+
+        public virtual void OnUnloaded()
+        {
+        }
+
+        public virtual Task OnUnloadedAsync()
+        {
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// The value last set under the name, or the type's default.

@@ -1,12 +1,11 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the view service. It makes
 // the window on the UI thread with the view model as DataContext, owned by the owner's window (else
-// the active or main window), calls the view model's load hooks when the window loads and closes,
-// and shows message boxes and the save-file dialog through WPF.
+// the active or main window; the view model's load hooks run through ViewLifetime), and shows
+// message boxes and the save-file dialog through WPF.
 namespace Telvonex.UI.Mvvm.Private
 {
     using System;
     using System.Linq;
-    using System.Threading.Tasks;
     using System.Windows;
     using Microsoft.Win32;
 
@@ -88,17 +87,7 @@ namespace Telvonex.UI.Mvvm.Private
         {
             var window = new TWindow { DataContext = viewModel };
             WindowCloser.Register(viewModel, window, modal);
-            window.Loaded += (sender, e) =>
-            {
-                viewModel.OnLoaded();
-                viewModel.OnLoadedAsync().FailOnFaulted();
-            };
-            window.Closed += (sender, e) =>
-            {
-                WindowCloser.Unregister(viewModel);
-                viewModel.OnUnloaded();
-                viewModel.OnUnloadedAsync().FailOnFaulted();
-            };
+            window.Closed += (sender, e) => WindowCloser.Unregister(viewModel);
             return window;
         }
 

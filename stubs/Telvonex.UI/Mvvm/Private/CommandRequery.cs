@@ -1,10 +1,9 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): hands a command's
 // CanExecuteChanged handlers to WPF's CommandManager when WPF runs in the process, so buttons
 // re-query CanExecute as WPF suggests; without WPF (the tests) the handlers are kept by the command only.
-namespace Telvonex.UI.Mvvm
+namespace Telvonex.UI.Mvvm.Private
 {
     using System;
-    using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Windows.Input;
 
@@ -12,7 +11,7 @@ namespace Telvonex.UI.Mvvm
     {
         public static void Add(EventHandler handler)
         {
-            if (IsWpfLoaded())
+            if (ViewLifetime.IsWpfLoaded())
             {
                 AddToCommandManager(handler);
             }
@@ -20,15 +19,10 @@ namespace Telvonex.UI.Mvvm
 
         public static void Remove(EventHandler handler)
         {
-            if (IsWpfLoaded())
+            if (ViewLifetime.IsWpfLoaded())
             {
                 RemoveFromCommandManager(handler);
             }
-        }
-
-        private static bool IsWpfLoaded()
-        {
-            return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationCore");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
