@@ -7,7 +7,7 @@ namespace Telvonex.UI.Mvvm
     using System.Windows.Input;
     using Telvonex.UI.Mvvm.Private;
 
-    public abstract class DialogViewModelBase : WindowViewModelBase
+    public abstract class DialogViewModelBase : WindowViewModelBase, IDialogViewModelBase
     {
         protected DialogViewModelBase()
         {

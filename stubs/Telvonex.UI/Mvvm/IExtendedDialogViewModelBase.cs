@@ -2,7 +2,7 @@
 // help and close buttons.
 namespace Telvonex.UI.Mvvm
 {
-    public interface IExtendedDialogViewModelBase : IWindowViewModelBase
+    public interface IExtendedDialogViewModelBase : IDialogViewModelBase
     {
     }
 }

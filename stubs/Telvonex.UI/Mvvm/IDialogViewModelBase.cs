@@ -1,0 +1,7 @@
+// Stand-in for the maker's Telvonex.UI library (not part of this commit): the view model of a dialog.
+namespace Telvonex.UI.Mvvm
+{
+    public interface IDialogViewModelBase : IWindowViewModelBase
+    {
+    }
+}
