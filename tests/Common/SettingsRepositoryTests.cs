@@ -8,10 +8,9 @@ using Xunit;
 namespace Tests.Common
 {
     /// <summary>
-    /// Settings files through Common's repositories, joined by Autofac scanning as the program joins
-    /// them. The product settings that give the folder, the file names, the version and the current
-    /// site are implemented in 007 (not yet in the build): the smallest test doubles of their
-    /// interfaces stand in for them.
+    /// Settings files through Common's repositories. The product settings that give the folder, the
+    /// file names, the version and the current site are implemented in 007 (not yet in the build):
+    /// the smallest test doubles of their interfaces stand in for them.
     /// </summary>
     public sealed class SettingsRepositoryTests : IDisposable
     {
@@ -94,16 +93,16 @@ namespace Tests.Common
 
         private T Resolve<T>(string siteId = null)
         {
-            var builder = new ContainerBuilder();
-            builder.RegisterAssemblyTypes(typeof(ISettingsRepository).Assembly)
-                .Where(t => t.Namespace == "Common.Settings.Private")
-                .AsImplementedInterfaces();
-            builder.RegisterInstance(new DataPath(this.directory)).As<IApplicationDataPath>();
-            builder.RegisterInstance(new ApplicationFileName()).As<IApplicationSettingsFileName>();
-            builder.RegisterInstance(new UserSiteFileName()).As<IUserSiteSettingsFileName>();
-            builder.RegisterInstance(new Version()).As<ISettingsVersion>();
-            builder.RegisterInstance(new CurrentSite(siteId)).As<ICurrentSettingsGroupSetting>();
-            return builder.Build().Resolve<T>();
+            return CommonContainer.Build(
+                builder =>
+                {
+                    builder.RegisterInstance(new DataPath(this.directory)).As<IApplicationDataPath>();
+                    builder.RegisterInstance(new ApplicationFileName()).As<IApplicationSettingsFileName>();
+                    builder.RegisterInstance(new UserSiteFileName()).As<IUserSiteSettingsFileName>();
+                    builder.RegisterInstance(new Version()).As<ISettingsVersion>();
+                    builder.RegisterInstance(new CurrentSite(siteId)).As<ICurrentSettingsGroupSetting>();
+                },
+                "Common.Settings.Private").Resolve<T>();
         }
 
         private sealed class DataPath : ProductSetting<string>, IApplicationDataPath

@@ -77,7 +77,7 @@ namespace Common.Telemetry.Private
         {
             try
             {
-                using var key = Registry.LocalMachine.OpenSubKey(DotNetFrameworkKey);
+                using var key = Registry.LocalMachine?.OpenSubKey(DotNetFrameworkKey);
                 return new DotNetVersion(key?.GetValue("Version")?.ToString() ?? Unknown, key?.GetValue("Release")?.ToString() ?? Unknown);
             }
             catch (Exception e) when (e is PlatformNotSupportedException || e is UnauthorizedAccessException || e is global::System.Security.SecurityException)

@@ -26,10 +26,10 @@ namespace Common.NetUtilities.AddressAvailability.Private
                 {
                     var ping = new Ping();
                     // Any non-success reply, including a timeout after 200 ms, is reported as
-                    // NotAvailable. Slow hosts may therefore read as unavailable.
+                    // Unavailable. Slow hosts may therefore read as unavailable.
                     var reply = await ping.SendPingAsync(address, PingTimeoutMs);
 
-                    availability = reply.Status == IPStatus.Success ? AvailabilityResult.Available : AvailabilityResult.NotAvailable;
+                    availability = reply.Status == IPStatus.Success ? AvailabilityResult.Available : AvailabilityResult.Unavailable;
                 }
                 catch (PingException e)
                 {
