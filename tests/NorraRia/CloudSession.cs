@@ -15,7 +15,7 @@ namespace Tests.NorraRia
 
     /// <summary>
     /// The cloud service stand-in with the NorraRia clients made as the program makes them: an
-    /// Autofac scan of the NorraRia assembly (SingleInstance types as singletons), plus what the program
+    /// Autofac scan of the assemblies (SingleInstance types as singletons), plus what the program
     /// supplies — the service addresses, pointed at the stand-in, and the signed-in session's token.
     /// </summary>
     public sealed class CloudSession : IAccessTokenHeaderProvider, IOpenIdConnectRefreshService, IEnvironmentProvider, IProductHeaderProvider, IAsyncDisposable
@@ -60,7 +60,7 @@ namespace Tests.NorraRia
             var session = new CloudSession { Service = await CloudServiceStandIn.StartAsync() };
             session.Token = session.Service.IssueToken();
 
-            var assemblies = new[] { Assembly.Load("NorraRia") };
+            var assemblies = new[] { Assembly.Load("Telvonex.Core"), Assembly.Load("NorraRia") };
             var builder = new ContainerBuilder();
             builder.RegisterAssemblyTypes(assemblies).Where(t => !IsSingleInstance(t) && !IsExcluded(t)).AsSelf().AsImplementedInterfaces().ExternallyOwned();
             builder.RegisterAssemblyTypes(assemblies).Where(IsSingleInstance).AsSelf().AsImplementedInterfaces().SingleInstance();
