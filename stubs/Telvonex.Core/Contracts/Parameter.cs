@@ -1,5 +1,6 @@
 // Stand-in for Telvonex.Core.Contracts.Parameter of the maker's core library (not part of this commit):
-// the argument guards that the parts call, also as extension methods; each returns what it checked.
+// the argument guards that the parts call; each returns what it checked (ParameterExtensions has the
+// extension forms).
 namespace Telvonex.Core.Contracts
 {
     using System;
@@ -7,7 +8,7 @@ namespace Telvonex.Core.Contracts
 
     public static class Parameter
     {
-        public static T RequiresNotNull<T>(this T value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static T RequiresNotNull<T>(T value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             if (value == null)
             {
@@ -17,7 +18,7 @@ namespace Telvonex.Core.Contracts
             return value;
         }
 
-        public static string RequiresNotNullOrWhiteSpace(this string value, [CallerArgumentExpression("value")] string parameterName = null)
+        public static string RequiresNotNullOrWhiteSpace(string value, [CallerArgumentExpression("value")] string parameterName = null)
         {
             RequiresNotNull(value, parameterName);
             if (string.IsNullOrWhiteSpace(value))
