@@ -1,11 +1,3 @@
-using Common.FileSystem;
-using Common.Settings;
-using Common.Telemetry;
-using NorraRia.CloudBridge;
-using NorraRia.ProcessHelper;
-using Telvonex.Core.Logging;
-using Telvonex.Core.Text;
-
 namespace CameraCompanion.ApplicationUtilities
 {
     /// <summary>

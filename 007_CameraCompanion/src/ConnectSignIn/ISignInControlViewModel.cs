@@ -1,4 +1,3 @@
-using System;
 using CameraCompanion.ApplicationWindow;
 
 namespace CameraCompanion.ConnectSignIn
@@ -8,8 +7,5 @@ namespace CameraCompanion.ConnectSignIn
     /// </summary>
     internal interface ISignInControlViewModel : IMainWindowContent
     {
-        bool SignInPageReady { get; }
-
-        Func<Uri, bool> ShallOpenInDefaultBrowserHandler { get; }
     }
 }

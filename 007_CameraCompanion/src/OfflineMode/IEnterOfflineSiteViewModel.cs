@@ -1,7 +1,4 @@
-using System.Windows.Input;
 using CameraCompanion.ApplicationWindow;
-using CameraCompanion.OfflineMode.Private;
-using Telvonex.UI.Mvvm.ConcurrentCollection;
 
 namespace CameraCompanion.OfflineMode
 {
@@ -10,10 +7,5 @@ namespace CameraCompanion.OfflineMode
     /// </summary>
     internal interface IEnterOfflineSiteViewModel : IMainWindowContent
     {
-        ConcurrentObservableCollection<OfflineSiteViewModel> Sites { get; }
-
-        ICommand CancelCommand { get; }
-
-        string ErrorMessage { get; }
     }
 }

@@ -1,5 +1,3 @@
-using CameraCompanion.NorraRia.Users;
-
 namespace CameraCompanion.ApplicationWindow.Account
 {
     /// <summary>
@@ -7,14 +5,5 @@ namespace CameraCompanion.ApplicationWindow.Account
     /// </summary>
     internal interface IAccountViewModel
     {
-        bool CanSignOut { get; }
-
-        NorraRiaUser NorraRiaUser { get; }
-
-        string Email { get; }
-
-        string Name { get; }
-
-        string Initials { get; }
     }
 }

@@ -1,9 +1,4 @@
-using System.Windows.Input;
 using CameraCompanion.NorraRia.Events.Notifications;
-using Common.Mediating;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.ApplicationWindow.Error
 {
@@ -12,13 +7,7 @@ namespace CameraCompanion.ApplicationWindow.Error
     /// </summary>
     internal interface IErrorOverlayViewModel
     {
-        bool HasError { get; }
-
         EventStreamError CurrentError { get; }
-
-        ICommand SignOutCommand { get; }
-
-        ICommand LogOutCommand { get; }
 
         void ShowOverlay(EventStreamError error);
     }

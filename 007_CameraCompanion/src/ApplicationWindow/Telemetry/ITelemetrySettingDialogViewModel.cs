@@ -6,6 +6,5 @@ namespace CameraCompanion.ApplicationWindow.Telemetry
     /// </summary>
     internal interface ITelemetrySettingDialogViewModel
     {
-        bool SetTelemetryEnabledSetting { get; set; }
     }
 }

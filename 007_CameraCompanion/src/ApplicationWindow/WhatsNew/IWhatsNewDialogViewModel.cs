@@ -6,6 +6,5 @@ namespace CameraCompanion.ApplicationWindow.WhatsNew
     /// </summary>
     internal interface IWhatsNewDialogViewModel
     {
-        string DialogTitle { get; }
     }
 }

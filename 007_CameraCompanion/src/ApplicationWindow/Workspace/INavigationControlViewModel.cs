@@ -1,7 +1,4 @@
 using System.Windows.Input;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.ApplicationWindow.Workspace
 {
@@ -25,7 +22,5 @@ namespace CameraCompanion.ApplicationWindow.Workspace
         bool IsLiveViewWorkspaceShowing { get; }
 
         bool IsRecordingsWorkspaceShowing { get; }
-
-        int ErrorCount { get; }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using CameraCompanion.ApplicationWindow.Workspace.Private;
-using Common.ReactiveExtensions;
-using Telvonex.Core.DependencyInjection;
 
 namespace CameraCompanion.ApplicationWindow.Workspace
 {

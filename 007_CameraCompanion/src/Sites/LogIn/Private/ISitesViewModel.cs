@@ -1,6 +1,4 @@
-using System.Windows.Input;
 using CameraCompanion.ApplicationWindow;
-using Telvonex.UI.Mvvm.ConcurrentCollection;
 
 namespace CameraCompanion.Sites.LogIn.Private
 {
@@ -9,10 +7,5 @@ namespace CameraCompanion.Sites.LogIn.Private
     /// </summary>
     internal interface ISitesViewModel : IMainWindowContent
     {
-        ICommand CancelCommand { get; }
-
-        string ErrorMessage { get; set; }
-
-        ConcurrentObservableCollection<SiteViewModel> Sites { get; }
     }
 }
