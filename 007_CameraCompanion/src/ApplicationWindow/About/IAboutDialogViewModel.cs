@@ -1,10 +1,11 @@
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.ApplicationWindow.About
 {
     /// <summary>
     /// The about dialog.
     /// </summary>
-    internal interface IAboutDialogViewModel
+    internal interface IAboutDialogViewModel : IWindowViewModelBase
     {
     }
 }

@@ -1,10 +1,11 @@
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.ApplicationWindow.Telemetry
 {
     /// <summary>
     /// The dialog that turns telemetry on or off.
     /// </summary>
-    internal interface ITelemetrySettingDialogViewModel
+    internal interface ITelemetrySettingDialogViewModel : IWindowViewModelBase
     {
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using System.Linq;
 using NorraRia.CloudBridge;
 using Common.OS;
 using Common.Telemetry;
@@ -150,7 +151,7 @@ namespace CameraCompanion.ApplicationStartup.InitialSetupWizard.Private
             }
 
             // Could not find change in format, accept string without asking again.
-            if (LicenseAgreementFormatChanges.Contains(change => change.hashWhenCompanionWasUpdated == lastShownHash && change.lastKnownHashInTheOtherVersion == hash))
+            if (LicenseAgreementFormatChanges.Any(change => change.hashWhenCompanionWasUpdated == lastShownHash && change.lastKnownHashInTheOtherVersion == hash))
             {
                 return false;
             }

@@ -12,12 +12,12 @@ namespace CameraCompanion.Common.UI.Progress
     /// </summary>
     internal interface IProgressService
     {
-        Task ShowProgressDialogAsync(IViewModelBase hostViewModel, Task task, string title, string description, string errorMessage = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumTime = null);
+        Task ShowProgressDialogAsync(IViewModelBase hostViewModel, Task task, string title, string description, string errorMessage = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumDialogShowTime = null);
 
-        Task ShowProgressDialogAsync(Task task, string title, string description, string errorMessage = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumTime = null);
+        Task ShowProgressDialogAsync(Task task, string title, string description, string errorMessage = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumDialogShowTime = null);
 
-        Task<T> ShowProgressDialogAsync<T>(IViewModelBase hostViewModel, Task<T> task, string title, string description, string errorMessage = null, Func<T, bool> isResultSuccess = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumTime = null);
+        Task<T> ShowProgressDialogAsync<T>(IViewModelBase hostViewModel, Task<T> task, string title, string description, string errorMessage = null, Func<T, bool> isResultSuccess = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumDialogShowTime = null);
 
-        Task<T> ShowProgressDialogAsync<T>(Task<T> task, string title, string description, string errorMessage = null, Func<T, bool> isResultSuccess = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumTime = null);
+        Task<T> ShowProgressDialogAsync<T>(Task<T> task, string title, string description, string errorMessage = null, Func<T, bool> isResultSuccess = null, IProgressNotifier<double> progressNotifier = null, Action cancelAction = null, bool showErrorOutsideSite = false, TimeSpan? minimumDialogShowTime = null);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using System.Linq;
 using System.Threading.Tasks;
 using CameraCompanion.Properties;
 using Common.Help;
@@ -145,7 +146,7 @@ namespace CameraCompanion.ApplicationStartup.InitialSetupWizard.Private.ViewMode
             }
 
             // Could not find change in format, accept string without asking again.
-            if (LicenseAgreementFormatChanges.Contains(change => change.hashWhenCompanionWasUpdated == lastShownHash && change.lastKnownHashInTheOtherVersion == hash))
+            if (LicenseAgreementFormatChanges.Any(change => change.hashWhenCompanionWasUpdated == lastShownHash && change.lastKnownHashInTheOtherVersion == hash))
             {
                 IsSkipped = true;
                 return Task.CompletedTask;
