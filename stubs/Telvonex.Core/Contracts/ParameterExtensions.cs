@@ -16,5 +16,13 @@ namespace Telvonex.Core.Contracts
         {
             return Parameter.RequiresNotNullOrWhiteSpace(value, parameterName);
         }
+
+        /// <summary>
+        /// The value, after the same check as <see cref="Parameter.RequiresNotNull{T}"/>.
+        /// </summary>
+        public static T CheckIsNotNull<T>(this T value, [CallerArgumentExpression("value")] string parameterName = null)
+        {
+            return Parameter.RequiresNotNull(value, parameterName);
+        }
     }
 }

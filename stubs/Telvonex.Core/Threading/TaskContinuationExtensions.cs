@@ -45,6 +45,16 @@ namespace Telvonex.Core.Threading
         }
 
         /// <summary>
+        /// The task as one with a result (null), for code written for results only; it ends as the
+        /// task does.
+        /// </summary>
+        public static async Task<object> TypedTaskFromTask(this Task task)
+        {
+            await task;
+            return null;
+        }
+
+        /// <summary>
         /// Starts handling the task's fault by exception type: see <see cref="TaskCatch.Exception"/>.
         /// </summary>
         public static TaskCatch Catch(this Task task) => new TaskCatch(task);
