@@ -1,7 +1,8 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): runs a view model's load
 // hooks (OnLoaded, OnLoadedAsync; OnUnloaded, OnUnloadedAsync) when a view that shows it loads and
-// unloads. The view is the element whose DataContext is the view model and whose parent shows another
-// one (or a content presenter's template root), so the elements inside a view do not repeat the hooks.
+// unloads. The view is the element whose DataContext is the view model and whose nearest parent that
+// is not a content presenter shows another one, so the elements inside a view do not repeat the hooks
+// (a content presenter takes its content as DataContext, so its template root is the view).
 // It hooks WPF only once WPF runs in the process; without WPF (the tests) it does nothing.
 namespace Telvonex.UI.Mvvm.Private
 {
@@ -72,8 +73,18 @@ namespace Telvonex.UI.Mvvm.Private
                 return null;
             }
 
-            var parent = (VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element)) as FrameworkElement;
-            return parent == null || parent is ContentPresenter || parent.DataContext != viewModel ? viewModel : null;
+            var parent = Parent(element);
+            while (parent is ContentPresenter)
+            {
+                parent = Parent(parent);
+            }
+
+            return parent == null || parent.DataContext != viewModel ? viewModel : null;
+        }
+
+        private static FrameworkElement Parent(FrameworkElement element)
+        {
+            return (VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element)) as FrameworkElement;
         }
     }
 }
