@@ -26,6 +26,8 @@ namespace AXISFILEWRITERLib
         void WriteStreamSample(int streamType, ulong sampleTime, int flags, byte[] data);
 
         void EndRecording();
+
+        bool CheckRecordingCapability();
     }
 
     /// <summary>
@@ -75,6 +77,12 @@ namespace AXISFILEWRITERLib
             this.writer.Write(flags);
             this.writer.Write(data.Length);
             this.writer.Write(data);
+        }
+
+        /// <summary>Whether this writer can record: the stand-in writes its own layout and always can.</summary>
+        public bool CheckRecordingCapability()
+        {
+            return true;
         }
 
         public void EndRecording()

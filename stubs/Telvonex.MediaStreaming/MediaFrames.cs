@@ -16,6 +16,7 @@ namespace Telvonex.MediaStreaming
         MediaSample,
         MediaAudio,
         MediaTypes,
+        MediaType,
         MediaTypeFrame,
         VideoInfo,
         Configuration,
@@ -224,8 +225,23 @@ namespace Telvonex.MediaStreaming
 
     public class MediaException : Exception
     {
-        public MediaException(string message, Exception innerException = null)
+        public MediaException(string message)
+            : base(message)
+        {
+        }
+
+        public MediaException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        public MediaException(string format, params object[] args)
+            : base(string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args))
+        {
+        }
+
+        public MediaException(Exception innerException, string format, params object[] args)
+            : base(string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args), innerException)
         {
         }
 

@@ -313,11 +313,12 @@ namespace Telvonex.Vapix.Parameters
 
     public static class StreamProfile
     {
-        public static class S
+        public static SGroup S(int index) => new SGroup("StreamProfile.S" + index);
+        public static SGroup S_All => new SGroup("StreamProfile.S*");
+        public sealed class SGroup : ParameterGroup
         {
-            public const string Description = "StreamProfile.S.Description";
-            public const string Name = "StreamProfile.S.Name";
-            public const string Parameters = "StreamProfile.S.Parameters";
+            internal SGroup(string path) : base(path) { }
+            public string Name => this.Path + ".Name";
         }
     }
 

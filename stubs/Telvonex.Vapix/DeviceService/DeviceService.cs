@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.DeviceService
 {
     public class Certificate
     {
-        public Certificate(string certificateIdField, string certificate1Field)
+        public Certificate(string certificateIdField, byte[] certificate1Field)
         {
             this.CertificateIdField = certificateIdField;
             this.Certificate1Field = certificate1Field;
@@ -20,7 +20,8 @@ namespace Telvonex.Vapix.DeviceService
 
         public string CertificateIdField { get; }
 
-        public string Certificate1Field { get; }
+        /// <summary>The certificate's DER bytes.</summary>
+        public byte[] Certificate1Field { get; }
     }
 
     public class CertificateStatus
@@ -136,7 +137,7 @@ namespace Telvonex.Vapix.DeviceService
 
     public class CreateCertificateResponse
     {
-        public CreateCertificateResponse(string certificateIdField, string certificate1Field)
+        public CreateCertificateResponse(string certificateIdField, byte[] certificate1Field)
         {
             this.CertificateIdField = certificateIdField;
             this.Certificate1Field = certificate1Field;
@@ -144,6 +145,7 @@ namespace Telvonex.Vapix.DeviceService
 
         public string CertificateIdField { get; }
 
-        public string Certificate1Field { get; }
+        /// <summary>The certificate's DER bytes.</summary>
+        public byte[] Certificate1Field { get; }
     }
 }

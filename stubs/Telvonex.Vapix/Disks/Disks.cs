@@ -56,8 +56,17 @@ namespace Telvonex.Vapix.Disks
         public bool IsNetworkShare => this.Id.StartsWith("NetworkShare", StringComparison.Ordinal);
     }
 
-    public class DiskCapabilities : Dictionary<DiskFileSystem, FileSystemCapabilities>
+    public class DiskCapabilities
     {
+        public DiskCapabilities(bool isEncryptionSupported, IEnumerable<FileSystemCapabilities> fileSystemCapabilities)
+        {
+            this.IsEncryptionSupported = isEncryptionSupported;
+            this.FileSystemCapabilities = (fileSystemCapabilities ?? Enumerable.Empty<FileSystemCapabilities>()).ToList();
+        }
+
+        public bool IsEncryptionSupported { get; }
+
+        public IReadOnlyList<FileSystemCapabilities> FileSystemCapabilities { get; }
     }
 
     public class DiskHealth
@@ -81,15 +90,15 @@ namespace Telvonex.Vapix.Disks
 
     public class FileSystemCapabilities
     {
-        public FileSystemCapabilities(DiskFileSystem fileSystem, bool isEncryptionSupported)
+        public FileSystemCapabilities(DiskFileSystem fileSystem, bool requiredFileSystemSupported)
         {
             this.FileSystem = fileSystem;
-            this.IsEncryptionSupported = isEncryptionSupported;
+            this.RequiredFileSystemSupported = requiredFileSystemSupported;
         }
 
         public DiskFileSystem FileSystem { get; }
 
-        public bool IsEncryptionSupported { get; }
+        public bool RequiredFileSystemSupported { get; }
     }
 
     public enum DiskFileSystem

@@ -13,6 +13,8 @@ namespace Telvonex.Vapix.ExportRecording
     public enum ExportFormat
     {
         Matroska,
+        Mkv,
+        AdvancedStreamFormat,
         Mp4
     }
 
@@ -58,12 +60,24 @@ namespace Telvonex.Vapix.ExportRecording
 
     public class ExportRecordingProperties
     {
-        public ExportRecordingProperties(long size)
+        public ExportRecordingProperties(string recordingId, DateTime startTime, DateTime stopTime, long estimatedFileSize, ExportFormat exportFormat)
         {
-            this.Size = size;
+            this.RecordingId = recordingId;
+            this.StartTime = startTime;
+            this.StopTime = stopTime;
+            this.EstimatedFileSize = estimatedFileSize;
+            this.ExportFormat = exportFormat;
         }
 
-        public long Size { get; }
+        public string RecordingId { get; }
+
+        public DateTime StartTime { get; }
+
+        public DateTime StopTime { get; }
+
+        public long EstimatedFileSize { get; }
+
+        public ExportFormat ExportFormat { get; }
     }
 
     public class JobStatus

@@ -38,11 +38,29 @@ namespace Telvonex.Vapix.NetworkSettings.Responses
 
     public class NetworkSystem
     {
-        public NetworkSystem(string hostname)
+        public NetworkSystem(string hostname, NetworkResolver resolver)
         {
             this.Hostname = hostname;
+            this.Resolver = resolver;
         }
 
         public string Hostname { get; }
+
+        public NetworkResolver Resolver { get; }
+    }
+
+    public class NetworkResolver
+    {
+        public NetworkResolver(IList<string> nameServers, IList<string> staticNameServers)
+        {
+            this.NameServers = nameServers ?? new List<string>();
+            this.StaticNameServers = staticNameServers ?? new List<string>();
+        }
+
+        /// <summary>The name servers in use.</summary>
+        public IList<string> NameServers { get; }
+
+        /// <summary>The name servers set by hand.</summary>
+        public IList<string> StaticNameServers { get; }
     }
 }
