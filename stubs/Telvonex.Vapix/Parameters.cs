@@ -434,6 +434,11 @@ namespace Telvonex.Vapix.Parameters.Properties
         public const string VMDLite = "Properties.Motion.VMDLite";
     }
 
+    public static class NetworkShare
+    {
+        public const string IPV6 = "Properties.NetworkShare.IPV6";
+    }
+
     public static class PTZ
     {
         public const string DigitalPTZ = "Properties.PTZ.DigitalPTZ";

@@ -30,6 +30,15 @@ namespace Telvonex.Vapix
         }
     }
 
+    /// <summary>A device answered in a form the protocol does not allow.</summary>
+    public class VapixProtocolException : VapixException
+    {
+        public VapixProtocolException(string message, Exception innerException = null)
+            : base(message, innerException)
+        {
+        }
+    }
+
     public class InvalidCredentialsException : VapixException
     {
         public InvalidCredentialsException(string message)

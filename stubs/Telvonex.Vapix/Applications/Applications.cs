@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.Applications
 {
     public class CameraApplicationV2
     {
-        public CameraApplicationV2(string name, string niceName, string version, string status, string applicationId = null)
+        public CameraApplicationV2(string name, string niceName, string version, ApplicationStatus status, string applicationId = null)
         {
             this.Name = name;
             this.NiceName = niceName;
@@ -29,8 +29,13 @@ namespace Telvonex.Vapix.Applications
 
         public string Version { get; }
 
-        /// <summary>Running or Stopped.</summary>
-        public string Status { get; internal set; }
+        public ApplicationStatus Status { get; internal set; }
+    }
+
+    public enum ApplicationStatus
+    {
+        Stopped,
+        Running
     }
 
     public enum ApplicationUploadResult

@@ -14,37 +14,7 @@ namespace Telvonex.Vapix.DateAndTime
     {
     }
 
-    public interface IDateTimeClient
-    {
-        Task<DateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct);
 
-        Task SetDateTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct);
-
-        Task SetTimeZoneAndDaylightSavingAsync(VapixDevice device, string timeZone, bool isDaylightSavingsEnabled, CancellationToken ct);
-    }
-
-    internal class DateTimeClient : IDateTimeClient
-    {
-        public Task<DateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct)
-        {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DateTimeInfo>("DateTimeInfo"));
-        }
-
-        public Task SetDateTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct)
-        {
-            var state = DeviceHost.Authorized(device);
-            state.Save("DateTime", dateTime);
-            return Task.CompletedTask;
-        }
-
-        public Task SetTimeZoneAndDaylightSavingAsync(VapixDevice device, string timeZone, bool isDaylightSavingsEnabled, CancellationToken ct)
-        {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetTimeZoneAndDaylightSavingAsync({timeZone}, {isDaylightSavingsEnabled})");
-            return Task.CompletedTask;
-        }
-    }
 
     public interface ITimeClient
     {

@@ -1,4 +1,5 @@
 // Stand-in for the maker's Vapix PTZ client (com/ptz.cgi): the pan, tilt, zoom and presets a camera keeps.
+using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -240,7 +241,7 @@ namespace Telvonex.Vapix.Ptz
             }
         }
 
-        private PtzPosition Update(VapixVideoSource source, System.Func<PtzPosition, PtzPosition> change)
+        private PtzPosition Update(VapixVideoSource source, Func<PtzPosition, PtzPosition> change)
         {
             var state = DeviceHost.Authorized(source.Device).Get<State>();
             lock (state)

@@ -12,28 +12,15 @@ namespace Telvonex.Vapix.NetworkSettings.Responses
 {
     public class NetworkInfoDto
     {
-        public NetworkInfoDto(IList<NetworkDevice> devices, NetworkSystem system)
+        public NetworkInfoDto(IList<Types.NetworkDeviceDto> devices, NetworkSystem system)
         {
-            this.Devices = devices ?? new List<NetworkDevice>();
+            this.Devices = devices ?? new List<Types.NetworkDeviceDto>();
             this.System = system;
         }
 
-        public IList<NetworkDevice> Devices { get; }
+        public IList<Types.NetworkDeviceDto> Devices { get; }
 
         public NetworkSystem System { get; }
-    }
-
-    public class NetworkDevice
-    {
-        public NetworkDevice(string name, string macAddress)
-        {
-            this.Name = name;
-            this.MacAddress = macAddress;
-        }
-
-        public string Name { get; }
-
-        public string MacAddress { get; }
     }
 
     public class NetworkSystem
