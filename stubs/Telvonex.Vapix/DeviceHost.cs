@@ -100,6 +100,21 @@ namespace Telvonex.Vapix
             }
         }
 
+        /// <summary>A list the device keeps under a name (its rules, disks, shares ...), made empty on first use.</summary>
+        public List<T> Items<T>(string key)
+        {
+            lock (this)
+            {
+                if (!this.saved.TryGetValue(key, out var items))
+                {
+                    items = new List<T>();
+                    this.saved[key] = items;
+                }
+
+                return (List<T>)items;
+            }
+        }
+
         internal void Record(string call)
         {
             lock (this)

@@ -86,59 +86,101 @@ namespace Telvonex.Vapix.ActionRules
     {
         public Task AddActionRuleAsync(VapixDevice device, ActionRule actionRule, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"AddActionRuleAsync({actionRule})");
+            var rules = DeviceHost.Authorized(device).Items<ActionRule>("ActionRules");
+            lock (rules)
+            {
+                if (rules.Any(r => r.Name == actionRule.Name))
+                {
+                    throw new VapixException($"An action rule named {actionRule.Name} exists on {device}.");
+                }
+
+                actionRule.Id = actionRule.Id ?? (rules.Count == 0 ? 1 : rules.Max(r => int.Parse(r.Id)) + 1).ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+                rules.Add(actionRule);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task RemoveActionRuleAsync(VapixDevice device, ActionRule actionRule, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"RemoveActionRuleAsync({actionRule})");
+            var rules = DeviceHost.Authorized(device).Items<ActionRule>("ActionRules");
+            lock (rules)
+            {
+                rules.RemoveAll(r => r.Name == actionRule.Name);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<ActionRule>> ListActionRulesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<ActionRule>>(state.Load<List<ActionRule>>("ActionRule", new List<ActionRule>()).ToList());
+            var rules = DeviceHost.Authorized(device).Items<ActionRule>("ActionRules");
+            lock (rules)
+            {
+                return Task.FromResult<IEnumerable<ActionRule>>(rules.ToList());
+            }
         }
 
         public Task<string> AddScheduleAsync(VapixDevice device, Schedules.Schedule schedule, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("AddSchedule"));
+            var schedules = DeviceHost.Authorized(device).Items<Schedules.Schedule>("Schedules");
+            lock (schedules)
+            {
+                schedule.Id = string.IsNullOrEmpty(schedule.Id) ? "Schedule" + (schedules.Count + 1) : schedule.Id;
+                schedules.RemoveAll(s => s.Id == schedule.Id);
+                schedules.Add(schedule);
+                return Task.FromResult(schedule.Id);
+            }
         }
 
         public Task RemoveScheduleAsync(VapixDevice device, string scheduleId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"RemoveScheduleAsync({scheduleId})");
+            var schedules = DeviceHost.Authorized(device).Items<Schedules.Schedule>("Schedules");
+            lock (schedules)
+            {
+                schedules.RemoveAll(s => s.Id == scheduleId);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<Schedules.Schedule>> ListSchedulesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<Schedules.Schedule>>(state.Load<List<Schedules.Schedule>>("Schedules.Schedule", new List<Schedules.Schedule>()).ToList());
+            var schedules = DeviceHost.Authorized(device).Items<Schedules.Schedule>("Schedules");
+            lock (schedules)
+            {
+                return Task.FromResult<IEnumerable<Schedules.Schedule>>(schedules.ToList());
+            }
         }
 
+        /// <summary>The event topics the device offers; a test or host fills them with Items&lt;Topic&gt;("EventTopics").</summary>
         public Task<IEnumerable<Events.Topic>> GetEventDescriptionsAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<Events.Topic>>(state.Load<List<Events.Topic>>("Events.Topic", new List<Events.Topic>()).ToList());
+            var topics = DeviceHost.Authorized(device).Items<Events.Topic>("EventTopics");
+            lock (topics)
+            {
+                return Task.FromResult<IEnumerable<Events.Topic>>(topics.ToList());
+            }
         }
 
+        /// <summary>The action templates the device offers, kept under Items&lt;string&gt;("ActionTemplates").</summary>
         public Task<IEnumerable<string>> GetActionTemplateIdsAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<string>>(state.Load<List<string>>("string", new List<string>()).ToList());
+            var templates = DeviceHost.Authorized(device).Items<string>("ActionTemplates");
+            lock (templates)
+            {
+                return Task.FromResult<IEnumerable<string>>(templates.ToList());
+            }
         }
 
         public Task ChangeVirtualInputStateAsync(VapixDevice device, uint virtualPort, bool active, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"ChangeVirtualInputStateAsync({virtualPort}, {active})");
+            lock (state)
+            {
+                state.Parameters[$"Input.Virtual{virtualPort}.Active"] = active ? "yes" : "no";
+            }
+
             return Task.CompletedTask;
         }
     }

@@ -76,38 +76,70 @@ namespace Telvonex.Vapix.Applications
     {
         public Task<IEnumerable<CameraApplicationV2>> ListInstalledApplicationsV2Async(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<CameraApplicationV2>>(state.Load<List<CameraApplicationV2>>("CameraApplicationV2", new List<CameraApplicationV2>()).ToList());
+            var apps = DeviceHost.Authorized(device).Items<CameraApplicationV2>("Applications");
+            lock (apps)
+            {
+                return Task.FromResult<IEnumerable<CameraApplicationV2>>(apps.ToList());
+            }
         }
 
         public Task<ApplicationControlResult> RemoveApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+            var apps = DeviceHost.Authorized(device).Items<CameraApplicationV2>("Applications");
+            lock (apps)
+            {
+                return Task.FromResult(apps.RemoveAll(a => a.Name == applicationName) > 0 ? ApplicationControlResult.Success : ApplicationControlResult.ApplicationNotFound);
+            }
         }
 
         public Task<ApplicationControlResult> StartApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+            return Task.FromResult(this.Switch(device, applicationName, ApplicationStatus.Running, ApplicationControlResult.ApplicationAlreadyRunning));
         }
 
         public Task<ApplicationControlResult> StopApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ApplicationControlResult>("ApplicationControlResult"));
+            return Task.FromResult(this.Switch(device, applicationName, ApplicationStatus.Stopped, ApplicationControlResult.ApplicationNotRunning));
         }
 
         public Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, string licenseKey, string applicationName, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<LicenseKeyUploadResult>("LicenseKeyUploadResult"));
+            state.Save("LicenseKey:" + applicationName, licenseKey);
+            return Task.FromResult(new LicenseKeyUploadResult());
         }
 
+        /// <summary>Takes the package; the stand-in cannot read a package's name, so it lists nothing new.</summary>
         public Task<ApplicationUploadResult> UploadApplicationAsync(VapixDevice device, Func<Stream> applicationStreamProvider, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ApplicationUploadResult>("ApplicationUploadResult"));
+            using (var stream = applicationStreamProvider())
+            {
+                state.Record($"UploadApplicationAsync({stream.Length} bytes)");
+            }
+
+            return Task.FromResult(ApplicationUploadResult.Success);
+        }
+
+        private ApplicationControlResult Switch(VapixDevice device, string applicationName, ApplicationStatus status, ApplicationControlResult already)
+        {
+            var apps = DeviceHost.Authorized(device).Items<CameraApplicationV2>("Applications");
+            lock (apps)
+            {
+                var app = apps.FirstOrDefault(a => a.Name == applicationName);
+                if (app == null)
+                {
+                    return ApplicationControlResult.ApplicationNotFound;
+                }
+
+                if (app.Status == status)
+                {
+                    return already;
+                }
+
+                app.Status = status;
+                return ApplicationControlResult.Success;
+            }
         }
     }
 }

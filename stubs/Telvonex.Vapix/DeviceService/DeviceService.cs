@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.DeviceService
 {
     public class Certificate
     {
-        public Certificate(string certificateIdField, byte[] certificate1Field)
+        public Certificate(string certificateIdField, BinaryData certificate1Field)
         {
             this.CertificateIdField = certificateIdField;
             this.Certificate1Field = certificate1Field;
@@ -21,7 +21,7 @@ namespace Telvonex.Vapix.DeviceService
         public string CertificateIdField { get; }
 
         /// <summary>The certificate's DER bytes.</summary>
-        public byte[] Certificate1Field { get; }
+        public BinaryData Certificate1Field { get; }
     }
 
     public class CertificateStatus
@@ -45,6 +45,11 @@ namespace Telvonex.Vapix.DeviceService
         }
 
         public byte[] DataField { get; }
+
+        public static implicit operator byte[](BinaryData data)
+        {
+            return data?.DataField;
+        }
     }
 
     public class CreateCertificateRequest
@@ -137,7 +142,7 @@ namespace Telvonex.Vapix.DeviceService
 
     public class CreateCertificateResponse
     {
-        public CreateCertificateResponse(string certificateIdField, byte[] certificate1Field)
+        public CreateCertificateResponse(string certificateIdField, BinaryData certificate1Field)
         {
             this.CertificateIdField = certificateIdField;
             this.Certificate1Field = certificate1Field;
@@ -146,6 +151,6 @@ namespace Telvonex.Vapix.DeviceService
         public string CertificateIdField { get; }
 
         /// <summary>The certificate's DER bytes.</summary>
-        public byte[] Certificate1Field { get; }
+        public BinaryData Certificate1Field { get; }
     }
 }

@@ -173,62 +173,83 @@ namespace Telvonex.Vapix.Disks
     {
         public Task<IEnumerable<Disk>> ListDisksAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<Disk>>(state.Load<List<Disk>>("Disk", new List<Disk>()).ToList());
+            var disks = DeviceHost.Authorized(device).Items<Disk>("Disks");
+            lock (disks)
+            {
+                return Task.FromResult<IEnumerable<Disk>>(disks.ToList());
+            }
         }
 
         public Task MountDiskAsync(VapixDevice device, string diskId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"MountDiskAsync({diskId})");
+            this.Change(device, diskId, d => d.Status = DiskStatus.Mounted);
             return Task.CompletedTask;
         }
 
         public Task UnmountDiskAsync(VapixDevice device, string diskId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"UnmountDiskAsync({diskId})");
+            this.Change(device, diskId, d => d.Status = DiskStatus.Unmounted);
             return Task.CompletedTask;
         }
 
         public Task FormatDiskAsync(VapixDevice device, string diskId, DiskFileSystem fileSystem, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"FormatDiskAsync({diskId}, {fileSystem})");
+            this.Change(device, diskId, d =>
+            {
+                d.FileSystem = fileSystem;
+                d.Status = DiskStatus.Mounted;
+            });
             return Task.CompletedTask;
         }
 
+        /// <summary>What a disk supports, kept under Load("DiskCapabilities:" + disk id); none is known otherwise.</summary>
         public Task<DiskCapabilities> GetCapabilitiesAsync(VapixDevice device, string diskId, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DiskCapabilities>("DiskCapabilities"));
+            this.Change(device, diskId, d => { });
+            return Task.FromResult(state.Load("DiskCapabilities:" + diskId, new DiskCapabilities(false, null)));
         }
 
         public Task SetRequiredFileSystemAsync(VapixDevice device, string diskId, RequiredFileSystem requiredFileSystem, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetRequiredFileSystemAsync({diskId}, {requiredFileSystem})");
+            this.Change(device, diskId, d => d.RequiredFileSystem = requiredFileSystem);
             return Task.CompletedTask;
         }
 
         public Task EnableEncryptionAsync(VapixDevice device, string diskId, string passphrase, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"EnableEncryptionAsync({diskId}, {passphrase})");
+            if (string.IsNullOrEmpty(passphrase))
+            {
+                throw new VapixException("A passphrase is required to encrypt a disk.");
+            }
+
+            this.Change(device, diskId, d => d.IsDiskEncrypted = true);
             return Task.CompletedTask;
         }
 
         public Task DisableEncryptionAsync(VapixDevice device, string diskId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"DisableEncryptionAsync({diskId})");
+            this.Change(device, diskId, d => d.IsDiskEncrypted = false);
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<DiskHealth>> GetDiskHealthAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<DiskHealth>>(state.Load<List<DiskHealth>>("DiskHealth", new List<DiskHealth>()).ToList());
+            var health = DeviceHost.Authorized(device).Items<DiskHealth>("DiskHealth");
+            lock (health)
+            {
+                return Task.FromResult<IEnumerable<DiskHealth>>(health.ToList());
+            }
+        }
+
+        private void Change(VapixDevice device, string diskId, Action<Disk> change)
+        {
+            var disks = DeviceHost.Authorized(device).Items<Disk>("Disks");
+            lock (disks)
+            {
+                var disk = disks.FirstOrDefault(d => d.Id == diskId) ?? throw new VapixException($"No disk {diskId} on {device}.");
+                change(disk);
+            }
         }
     }
 }

@@ -17,7 +17,8 @@ namespace Telvonex.Vapix.Param
         NONE = None,
         USER,
         OPERATOR,
-        ADMIN
+        ADMIN,
+        Root
     }
 
     public interface IParamClient

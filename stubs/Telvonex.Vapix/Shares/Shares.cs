@@ -70,41 +70,67 @@ namespace Telvonex.Vapix.Shares
 
     internal class ShareClient : IShareClient
     {
+        /// <summary>The stand-in device reaches no share: a test passes when the share is fully named.</summary>
         public Task<NetworkShareTestResult> TestNetworkStorageAsync(VapixDevice device, string niceName, string address, string shareName, string userName, string password, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NetworkShareTestResult>("NetworkShareTestResult"));
+            DeviceHost.Authorized(device);
+            var named = !string.IsNullOrWhiteSpace(address) && !string.IsNullOrWhiteSpace(shareName);
+            return Task.FromResult(new NetworkShareTestResult(named, named ? null : "Address and share name are required."));
         }
 
         public Task<string> AddNetworkShareAsync(VapixDevice device, string niceName, string address, string shareName, string userName, string password, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("AddNetworkShare"));
+            var shares = DeviceHost.Authorized(device).Items<NetworkShare>("NetworkShares");
+            lock (shares)
+            {
+                var id = "share" + (shares.Count + 1);
+                shares.Add(new NetworkShare(id, niceName, address, shareName, userName) { Password = password });
+                return Task.FromResult(id);
+            }
         }
 
         public Task<string> RemoveNetworkShareAsync(VapixDevice device, string shareId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("RemoveNetworkShare"));
+            var shares = DeviceHost.Authorized(device).Items<NetworkShare>("NetworkShares");
+            lock (shares)
+            {
+                shares.RemoveAll(s => s.ShareId == shareId);
+                return Task.FromResult(shareId);
+            }
         }
 
         public Task<string> BindNetworkShareAsync(VapixDevice device, string shareId, CancellationToken ct, bool autoMount = true)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("BindNetworkShare"));
+            var share = this.Find(device, shareId);
+            share.IsBound = true;
+            share.DiskId = "NetworkShare";
+            return Task.FromResult(share.DiskId);
         }
 
         public Task UnbindNetworkShareAsync(VapixDevice device, string shareId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"UnbindNetworkShareAsync({shareId})");
+            var share = this.Find(device, shareId);
+            share.IsBound = false;
+            share.DiskId = null;
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<NetworkShare>> ListNetworkSharesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<NetworkShare>>(state.Load<List<NetworkShare>>("NetworkShare", new List<NetworkShare>()).ToList());
+            var shares = DeviceHost.Authorized(device).Items<NetworkShare>("NetworkShares");
+            lock (shares)
+            {
+                return Task.FromResult<IEnumerable<NetworkShare>>(shares.ToList());
+            }
+        }
+
+        private NetworkShare Find(VapixDevice device, string shareId)
+        {
+            var shares = DeviceHost.Authorized(device).Items<NetworkShare>("NetworkShares");
+            lock (shares)
+            {
+                return shares.FirstOrDefault(s => s.ShareId == shareId) ?? throw new VapixException($"No share {shareId} on {device}.");
+            }
         }
     }
 }

@@ -65,8 +65,14 @@ namespace Telvonex.Vapix.ActionRules.Actions.V2
                 { "storage_id", storageId }
             })
         {
+            this.StreamOptions = streamOptions;
+            this.Duration = duration;
             this.StorageId = storageId;
         }
+
+        public string StreamOptions { get; }
+
+        public int Duration { get; }
 
         public string StorageId { get; }
     }
