@@ -39,14 +39,25 @@ namespace Telvonex.Vapix.Nvr
     {
         public Task<NvrResponse<RecordingStorageResult, IEnumerable<Recordings.Storage.StorageLimit>>> GetRecordingStorageLimitsAsync(VapixDevice device, CancellationToken ct, string diskId = null)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrResponse<RecordingStorageResult, IEnumerable<Recordings.Storage.StorageLimit>>>("NvrResponse<RecordingStorageResult, IEnumerable<Recordings.Storage.StorageLimit>>"));
+            var limits = DeviceHost.Authorized(device).Items<Recordings.Storage.StorageLimit>("StorageLimits");
+            lock (limits)
+            {
+                IEnumerable<Recordings.Storage.StorageLimit> data = limits.Where(l => diskId == null || l.DiskId == diskId).ToList();
+                return Task.FromResult(new NvrResponse<RecordingStorageResult, IEnumerable<Recordings.Storage.StorageLimit>>(RecordingStorageResult.OK, data));
+            }
         }
 
         public Task<NvrResponse<RecordingStorageResult, object>> SetRecordingStorageLimitAsync(VapixDevice device, string diskId, long size, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrResponse<RecordingStorageResult, object>>("NvrResponse<RecordingStorageResult, object>"));
+            var limits = DeviceHost.Authorized(device).Items<Recordings.Storage.StorageLimit>("StorageLimits");
+            lock (limits)
+            {
+                var used = limits.FirstOrDefault(l => l.DiskId == diskId)?.UsedSize ?? 0;
+                limits.RemoveAll(l => l.DiskId == diskId);
+                limits.Add(new Recordings.Storage.StorageLimit(diskId, size, used));
+            }
+
+            return Task.FromResult(new NvrResponse<RecordingStorageResult, object>(RecordingStorageResult.OK, null));
         }
     }
 }

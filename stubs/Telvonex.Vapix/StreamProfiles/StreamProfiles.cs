@@ -40,30 +40,62 @@ namespace Telvonex.Vapix.StreamProfiles
 
     internal class StreamProfileClient : IStreamProfileClient
     {
+        /// <summary>The named profiles, or all of them when no name is given.</summary>
         public Task<IEnumerable<StreamProfile>> ListStreamProfilesAsync(VapixDevice device, IEnumerable<string> streamProfileNames, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<StreamProfile>>(state.Load<List<StreamProfile>>("StreamProfile", new List<StreamProfile>()).ToList());
+            var profiles = DeviceHost.Authorized(device).Items<StreamProfile>("StreamProfiles");
+            var names = streamProfileNames?.ToList() ?? new List<string>();
+            lock (profiles)
+            {
+                return Task.FromResult<IEnumerable<StreamProfile>>(profiles.Where(p => names.Count == 0 || names.Contains(p.Name)).ToList());
+            }
         }
 
         public Task CreateStreamProfilesAsync(VapixDevice device, IEnumerable<StreamProfile> streamProfiles, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"CreateStreamProfilesAsync({streamProfiles})");
+            var profiles = DeviceHost.Authorized(device).Items<StreamProfile>("StreamProfiles");
+            lock (profiles)
+            {
+                foreach (var profile in streamProfiles)
+                {
+                    if (profiles.Any(p => p.Name == profile.Name))
+                    {
+                        throw new VapixException($"Stream profile {profile.Name} exists on {device}.");
+                    }
+
+                    profiles.Add(profile);
+                }
+            }
+
             return Task.CompletedTask;
         }
 
         public Task UpdateStreamProfileAsync(VapixDevice device, StreamProfile streamProfile, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("StreamProfile", streamProfile);
+            var profiles = DeviceHost.Authorized(device).Items<StreamProfile>("StreamProfiles");
+            lock (profiles)
+            {
+                var index = profiles.FindIndex(p => p.Name == streamProfile.Name);
+                if (index < 0)
+                {
+                    throw new VapixException($"No stream profile {streamProfile.Name} on {device}.");
+                }
+
+                profiles[index] = streamProfile;
+            }
+
             return Task.CompletedTask;
         }
 
         public Task RemoveStreamProfilesAsync(VapixDevice device, IEnumerable<string> streamProfileNames, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"RemoveStreamProfilesAsync({streamProfileNames})");
+            var profiles = DeviceHost.Authorized(device).Items<StreamProfile>("StreamProfiles");
+            var names = streamProfileNames.ToList();
+            lock (profiles)
+            {
+                profiles.RemoveAll(p => names.Contains(p.Name));
+            }
+
             return Task.CompletedTask;
         }
     }

@@ -54,36 +54,68 @@ namespace Telvonex.Vapix.Nvr.ExternalDevice
     {
         public Task SetEventsEnabledStateAsync(VapixDevice device, string serialNumber, bool enabled, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetEventsEnabledStateAsync({serialNumber}, {enabled})");
+            var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
+            lock (devices)
+            {
+                var external = devices.FirstOrDefault(d => d.Id == serialNumber) ?? throw new VapixException($"No external device {serialNumber} on {device}.");
+                external.EventsEnabled = enabled;
+            }
+
             return Task.CompletedTask;
         }
 
         public Task CreateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"CreateDeviceAsync({dto})");
+            var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
+            lock (devices)
+            {
+                if (devices.Any(d => d.Id == dto.Id))
+                {
+                    throw new VapixException($"External device {dto.Id} exists on {device}.");
+                }
+
+                devices.Add(dto);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task UpdateDeviceAsync(VapixDevice device, ExternalDeviceDto dto, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("ExternalDeviceDto", dto);
+            var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
+            lock (devices)
+            {
+                var index = devices.FindIndex(d => d.Id == dto.Id);
+                if (index < 0)
+                {
+                    throw new VapixException($"No external device {dto.Id} on {device}.");
+                }
+
+                dto.EventsEnabled = devices[index].EventsEnabled;
+                devices[index] = dto;
+            }
+
             return Task.CompletedTask;
         }
 
         public Task DeleteDeviceAsync(VapixDevice device, string serialNumber, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"DeleteDeviceAsync({serialNumber})");
+            var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
+            lock (devices)
+            {
+                devices.RemoveAll(d => d.Id == serialNumber);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<ExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<ExternalDeviceDto>>(state.Load<List<ExternalDeviceDto>>("ExternalDeviceDto", new List<ExternalDeviceDto>()).ToList());
+            var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
+            lock (devices)
+            {
+                return Task.FromResult<IEnumerable<ExternalDeviceDto>>(devices.ToList());
+            }
         }
     }
 }

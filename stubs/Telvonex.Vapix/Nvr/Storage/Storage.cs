@@ -82,59 +82,101 @@ namespace Telvonex.Vapix.Nvr.Storage
     {
         public Task<string> AddShareAsync(VapixDevice device, string serial, string description, string password, long quota, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("AddShare"));
+            var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
+            lock (shares)
+            {
+                if (shares.Any(s => s.ShareId == serial))
+                {
+                    throw new VapixException($"Share {serial} exists on {device}.");
+                }
+
+                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, null, quota, 0));
+                return Task.FromResult(serial);
+            }
         }
 
         public Task<string> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("CreateStorageDevice"));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, null, null)));
         }
 
         public Task<string> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("CreateTunnelDevice"));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, null)));
         }
 
         public Task<string> UpdateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("TunnelDevice"));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, null)));
         }
 
         public Task DeleteStorageDeviceAsync(VapixDevice device, string serial, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"DeleteStorageDeviceAsync({serial})");
+            var devices = DeviceHost.Authorized(device).Items<NvrStorageDevice>("NvrStorageDevices");
+            lock (devices)
+            {
+                devices.RemoveAll(d => d.Serial == serial);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task<IEnumerable<NvrListedNetworkShare>> ListSharesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<NvrListedNetworkShare>>(state.Load<List<NvrListedNetworkShare>>("NvrListedNetworkShare", new List<NvrListedNetworkShare>()).ToList());
+            var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
+            lock (shares)
+            {
+                return Task.FromResult<IEnumerable<NvrListedNetworkShare>>(shares.ToList());
+            }
         }
 
         public Task<IEnumerable<NvrStorageDevice>> ListStorageDevicesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<NvrStorageDevice>>(state.Load<List<NvrStorageDevice>>("NvrStorageDevice", new List<NvrStorageDevice>()).ToList());
+            var devices = DeviceHost.Authorized(device).Items<NvrStorageDevice>("NvrStorageDevices");
+            lock (devices)
+            {
+                return Task.FromResult<IEnumerable<NvrStorageDevice>>(devices.ToList());
+            }
         }
 
         public Task RemoveShareAsync(VapixDevice device, string serial, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"RemoveShareAsync({serial})");
+            var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
+            lock (shares)
+            {
+                shares.RemoveAll(s => s.ShareId == serial);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task UpdateShareAsync(VapixDevice device, string serial, CancellationToken ct, long? quota = null, string description = null, string userName = null, string password = null)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"UpdateShareAsync({serial}, {quota}, {description}, {userName}, {password})");
+            var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
+            lock (shares)
+            {
+                var index = shares.FindIndex(s => s.ShareId == serial);
+                if (index < 0)
+                {
+                    throw new VapixException($"No share {serial} on {device}.");
+                }
+
+                var old = shares[index];
+                shares[index] = new NvrListedNetworkShare(serial, description ?? old.Description, old.Path, userName ?? old.UserName, old.Mac, quota ?? old.QuotaSizeMB, old.UsedSizeMB);
+            }
+
             return Task.CompletedTask;
+        }
+
+        private string Put(VapixDevice device, NvrStorageDevice storageDevice)
+        {
+            var devices = DeviceHost.Authorized(device).Items<NvrStorageDevice>("NvrStorageDevices");
+            lock (devices)
+            {
+                devices.RemoveAll(d => d.Serial == storageDevice.Serial);
+                devices.Add(storageDevice);
+                return storageDevice.Serial;
+            }
         }
     }
 }

@@ -112,27 +112,54 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
     {
         public Task<IEnumerable<RecordingGroup>> ListRecordingGroupsAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<RecordingGroup>>(state.Load<List<RecordingGroup>>("RecordingGroup", new List<RecordingGroup>()).ToList());
+            var groups = DeviceHost.Authorized(device).Items<RecordingGroup>("RecordingGroups");
+            lock (groups)
+            {
+                return Task.FromResult<IEnumerable<RecordingGroup>>(groups.ToList());
+            }
         }
 
         public Task<string> CreateRecordingGroupAsync(VapixDevice device, CreateRecordingGroupRequest request, string diskId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("CreateRecordingGroup"));
+            var groups = DeviceHost.Authorized(device).Items<RecordingGroup>("RecordingGroups");
+            lock (groups)
+            {
+                var id = request.Id ?? "RecordingGroup" + (groups.Count + 1);
+                if (groups.Any(g => g.Id == id))
+                {
+                    throw new VapixException($"Recording group {id} exists on {device}.");
+                }
+
+                groups.Add(new RecordingGroup(id, request.Description, request.NiceName, request.Preduration, request.Postduration, request.RetentionTime, request.StreamOptions, diskId));
+                return Task.FromResult(id);
+            }
         }
 
         public Task DeleteRecordingGroupAsync(VapixDevice device, string id, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"DeleteRecordingGroupAsync({id})");
+            var groups = DeviceHost.Authorized(device).Items<RecordingGroup>("RecordingGroups");
+            lock (groups)
+            {
+                groups.RemoveAll(g => g.Id == id);
+            }
+
             return Task.CompletedTask;
         }
 
         public Task UpdateRecordingGroupAsync(VapixDevice device, UpdateRecordingGroupRequest request, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("UpdateRecordingGroupRequest", request);
+            var groups = DeviceHost.Authorized(device).Items<RecordingGroup>("RecordingGroups");
+            lock (groups)
+            {
+                var index = groups.FindIndex(g => g.Id == request.Id);
+                if (index < 0)
+                {
+                    throw new VapixException($"No recording group {request.Id} on {device}.");
+                }
+
+                groups[index] = new RecordingGroup(request.Id, request.Description, request.NiceName, request.Preduration, request.Postduration, request.RetentionTime, request.StreamOptions, groups[index].DiskId);
+            }
+
             return Task.CompletedTask;
         }
     }

@@ -12,6 +12,12 @@ namespace Telvonex.Vapix.Nvr.Storage.Volume
 {
     public class NvrDiskResponse
     {
+        public NvrDiskResponse(NvrDiskResult status)
+        {
+            this.Status = status;
+        }
+
+        public NvrDiskResult Status { get; }
     }
 
     public enum NvrDiskResult
@@ -23,10 +29,25 @@ namespace Telvonex.Vapix.Nvr.Storage.Volume
 
     public class StorageVolumesResponse
     {
+        public StorageVolumesResponse(IEnumerable<StorageVolume> data)
+        {
+            this.Data = data.ToList();
+        }
+
+        public IReadOnlyList<StorageVolume> Data { get; }
     }
 
     public class StorageVolume
     {
+        public StorageVolume(string storageId, int maxAge)
+        {
+            this.StorageId = storageId;
+            this.MaxAge = maxAge;
+        }
+
+        public string StorageId { get; }
+
+        public int MaxAge { get; internal set; }
     }
 
     public interface IStorageVolumeClient
@@ -44,26 +65,51 @@ namespace Telvonex.Vapix.Nvr.Storage.Volume
     {
         public Task<NvrDiskResponse> CreateStorageVolumeAsync(VapixDevice device, string storageId, int maxAge, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrDiskResponse>("NvrDiskResponse"));
+            var volumes = DeviceHost.Authorized(device).Items<StorageVolume>("StorageVolumes");
+            lock (volumes)
+            {
+                if (volumes.Any(v => v.StorageId == storageId))
+                {
+                    return Task.FromResult(new NvrDiskResponse(NvrDiskResult.UnableToAddSameStorageTwice));
+                }
+
+                volumes.Add(new StorageVolume(storageId, maxAge));
+                return Task.FromResult(new NvrDiskResponse(NvrDiskResult.Ok));
+            }
         }
 
         public Task<NvrDiskResponse> DeleteStorageVolumeAsync(VapixDevice device, string storageId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrDiskResponse>("NvrDiskResponse"));
+            var volumes = DeviceHost.Authorized(device).Items<StorageVolume>("StorageVolumes");
+            lock (volumes)
+            {
+                return Task.FromResult(new NvrDiskResponse(volumes.RemoveAll(v => v.StorageId == storageId) > 0 ? NvrDiskResult.Ok : NvrDiskResult.Error));
+            }
         }
 
         public Task<NvrDiskResponse> UpdateStorageVolumeAsync(VapixDevice device, string storageId, int maxAge, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrDiskResponse>("NvrDiskResponse"));
+            var volumes = DeviceHost.Authorized(device).Items<StorageVolume>("StorageVolumes");
+            lock (volumes)
+            {
+                var volume = volumes.FirstOrDefault(v => v.StorageId == storageId);
+                if (volume == null)
+                {
+                    return Task.FromResult(new NvrDiskResponse(NvrDiskResult.Error));
+                }
+
+                volume.MaxAge = maxAge;
+                return Task.FromResult(new NvrDiskResponse(NvrDiskResult.Ok));
+            }
         }
 
         public Task<StorageVolumesResponse> ListStorageVolumesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<StorageVolumesResponse>("StorageVolumesResponse"));
+            var volumes = DeviceHost.Authorized(device).Items<StorageVolume>("StorageVolumes");
+            lock (volumes)
+            {
+                return Task.FromResult(new StorageVolumesResponse(volumes.ToList()));
+            }
         }
     }
 }
