@@ -96,26 +96,56 @@ namespace Telvonex.Vapix.DeviceService
     {
         public Task<CertificatesSimpleList> GetCertificatesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<CertificatesSimpleList>("CertificatesSimpleList"));
+            var certificates = DeviceHost.Authorized(device).Items<Certificate>("Certificates");
+            lock (certificates)
+            {
+                return Task.FromResult(new CertificatesSimpleList(certificates.ToList()));
+            }
         }
 
         public Task<CertificateStatusSimpleList> GetCertificatesStatusAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<CertificateStatusSimpleList>("CertificateStatusSimpleList"));
+            var statuses = DeviceHost.Authorized(device).Items<CertificateStatus>("CertificateStatuses");
+            lock (statuses)
+            {
+                return Task.FromResult(new CertificateStatusSimpleList(statuses.ToList()));
+            }
         }
 
+        /// <summary>Makes a self-signed certificate for the subject asked for, as the device would, and keeps it.</summary>
         public Task<CreateCertificateResponse> GenerateCertificatesAsync(VapixDevice device, CreateCertificateRequest request, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<CreateCertificateResponse>("CreateCertificateResponse"));
+            var certificates = DeviceHost.Authorized(device).Items<Certificate>("Certificates");
+            using (var key = global::System.Security.Cryptography.RSA.Create(2048))
+            {
+                var certificateRequest = new global::System.Security.Cryptography.X509Certificates.CertificateRequest(
+                    "CN=" + request.SubjectCommonName, key, global::System.Security.Cryptography.HashAlgorithmName.SHA256, global::System.Security.Cryptography.RSASignaturePadding.Pkcs1);
+                using (var certificate = certificateRequest.CreateSelfSigned(request.ValidFrom, request.ValidTo))
+                {
+                    var data = new BinaryData(certificate.RawData);
+                    lock (certificates)
+                    {
+                        certificates.RemoveAll(c => c.CertificateIdField == request.Id);
+                        certificates.Add(new Certificate(request.Id, data));
+                    }
+
+                    return Task.FromResult(new CreateCertificateResponse(request.Id, data));
+                }
+            }
         }
 
         public Task SetCertificatesStatusAsync(VapixDevice device, SetCertificatesStatusRequest request, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("SetCertificatesStatusRequest", request);
+            var statuses = DeviceHost.Authorized(device).Items<CertificateStatus>("CertificateStatuses");
+            lock (statuses)
+            {
+                foreach (var status in request.Statuses)
+                {
+                    statuses.RemoveAll(s => s.CertificateIdField == status.CertificateIdField);
+                    statuses.Add(status);
+                }
+            }
+
             return Task.CompletedTask;
         }
     }

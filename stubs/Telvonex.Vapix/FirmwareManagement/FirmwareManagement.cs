@@ -36,22 +36,25 @@ namespace Telvonex.Vapix.FirmwareManagement
     {
         public Task CommitAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"CommitAsync()");
+            DeviceHost.Authorized(device).Save("FirmwareCommitted", true);
             return Task.CompletedTask;
         }
 
         public Task PurgeAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"PurgeAsync()");
+            DeviceHost.Authorized(device).Record("PurgeAsync()");
             return Task.CompletedTask;
         }
 
+        /// <summary>The running firmware is the one Properties.Firmware.Version names; it is committed once committed.</summary>
         public Task<FirmwareManagementStatus> StatusAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<FirmwareManagementStatus>("FirmwareManagementStatus"));
+            lock (state)
+            {
+                state.Parameters.TryGetValue("Properties.Firmware.Version", out var version);
+                return Task.FromResult(new FirmwareManagementStatus(version, state.Load("FirmwareCommitted", false)));
+            }
         }
     }
 }

@@ -17,10 +17,23 @@ namespace Telvonex.Vapix.FirmwareUpgrade
 
     internal class FirmwareUpgradeClient : IFirmwareUpgradeClient
     {
-        public Task<bool> StartFirmwareUpgradeAsync(VapixDevice device, Stream firmware, CancellationToken ct, TimeSpan? timeout = null)
+        /// <summary>Takes the firmware file; the new firmware runs uncommitted until it is committed.</summary>
+        public async Task<bool> StartFirmwareUpgradeAsync(VapixDevice device, Stream firmware, CancellationToken ct, TimeSpan? timeout = null)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<bool>("StartFirmwareUpgrade"));
+            using (var copy = new MemoryStream())
+            {
+                await firmware.CopyToAsync(copy, 81920, ct).ConfigureAwait(false);
+                if (copy.Length == 0)
+                {
+                    throw new VapixException($"Empty firmware file for {device}.");
+                }
+
+                state.Record($"StartFirmwareUpgradeAsync({copy.Length} bytes)");
+            }
+
+            state.Save("FirmwareCommitted", false);
+            return true;
         }
     }
 }

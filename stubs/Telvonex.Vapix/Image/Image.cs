@@ -45,10 +45,17 @@ namespace Telvonex.Vapix.Image
 
     internal class ImageClient : IImageClient
     {
+        /// <summary>The image a video source shows, kept under Load("Snapshot:" + source index); the stand-in device has none otherwise.</summary>
         public Task<byte[]> GetSnapshotAsync(VapixVideoSource source, SnapshotOptions snapshotOptions, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(source.Device);
-            return Task.FromResult(state.Load<byte[]>("byte[]"));
+            var snapshot = state.Load<byte[]>("Snapshot:" + source.VideoSourceIndex);
+            if (snapshot == null)
+            {
+                throw new VapixException($"No image from source {source.VideoSourceIndex} of {source.Device}.", global::System.Net.HttpStatusCode.ServiceUnavailable);
+            }
+
+            return Task.FromResult(snapshot);
         }
     }
 }

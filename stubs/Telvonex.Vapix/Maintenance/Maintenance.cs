@@ -60,10 +60,14 @@ namespace Telvonex.Vapix.Maintenance
 
     internal class ServerReportClient : IServerReportClient
     {
+        /// <summary>The device's parameters, one name=value a line.</summary>
         public Task<string> GenerateServerReportAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("GenerateServerReport"));
+            lock (state)
+            {
+                return Task.FromResult(string.Join(Environment.NewLine, state.Parameters.Select(p => $"{p.Key}={p.Value}")));
+            }
         }
     }
 
@@ -74,10 +78,26 @@ namespace Telvonex.Vapix.Maintenance
 
     internal class HttpConnectivityClient : IHttpConnectivityClient
     {
+        /// <summary>Any known device is reached; it is authorized when it holds the caller's credentials, or no users yet.</summary>
         public Task<HttpConnectivity> GetConnectivityAsync(VapixDevice device, Param.UserGroup userGroup, TimeSpan timeout, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<HttpConnectivity>("HttpConnectivity"));
+            var state = DeviceHost.Of(device);
+            bool authorized;
+            try
+            {
+                DeviceHost.Authorized(device);
+                authorized = true;
+            }
+            catch (InvalidCredentialsException)
+            {
+                authorized = false;
+            }
+
+            lock (state)
+            {
+                state.Parameters.TryGetValue("Properties.System.SerialNumber", out var serialNumber);
+                return Task.FromResult(new HttpConnectivity(true, authorized, false, serialNumber));
+            }
         }
     }
 }
