@@ -36,7 +36,7 @@ namespace Telvonex.Vapix.ApiDiscovery
         public Task<IEnumerable<ApiDescription>> GetApiListAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<ApiDescription>>(state.Load<List<ApiDescription>>("ApiDescription", new List<ApiDescription>()).ToList());
+            return Task.FromResult<IEnumerable<ApiDescription>>(state.Items<ApiDescription>("Apis").ToList());
         }
     }
 }

@@ -12,6 +12,21 @@ namespace Telvonex.Vapix.DateAndTime
 {
     public class DateTimeInfo
     {
+        public DateTimeInfo(DateTime utcDateTime, string posixTimeZone, bool isDaylightSavingsEnabled)
+        {
+            this.UtcDateTime = utcDateTime;
+            this.PosixTimeZone = posixTimeZone;
+            this.IsDaylightSavingsEnabled = isDaylightSavingsEnabled;
+        }
+
+        public DateTime UtcDateTime { get; }
+
+        /// <summary>The device's local time; the stand-in keeps no time zone rules, so it is the UTC time.</summary>
+        public DateTime LocalDateTime => DateTime.SpecifyKind(this.UtcDateTime, DateTimeKind.Unspecified);
+
+        public string PosixTimeZone { get; }
+
+        public bool IsDaylightSavingsEnabled { get; }
     }
 
 
@@ -29,22 +44,39 @@ namespace Telvonex.Vapix.DateAndTime
     {
         public Task<DateTimeInfo> GetDateTimeInfoAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DateTimeInfo>("DateTimeInfo"));
+            return Task.FromResult(DeviceClock.Get(DeviceHost.Authorized(device)));
         }
 
         public Task SetDateTimeAsync(VapixDevice device, DateTime dateTimeInUtc, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("DateTime", dateTimeInUtc);
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(dateTimeInUtc, i.PosixTimeZone, i.IsDaylightSavingsEnabled));
             return Task.CompletedTask;
         }
 
         public Task SetPosixTimeZoneAsync(VapixDevice device, string timeZone, bool isDaylightSavingsEnabled, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetPosixTimeZoneAsync({timeZone}, {isDaylightSavingsEnabled})");
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(i.UtcDateTime, timeZone, isDaylightSavingsEnabled));
             return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>A device's clock: the time it was set to runs on from when it was set.</summary>
+    public static class DeviceClock
+    {
+        public static DateTimeInfo Get(DeviceRecord state)
+        {
+            var info = state.Load<DateTimeInfo>("DateTimeInfo") ?? new DateTimeInfo(DateTime.UtcNow, null, false);
+            var setAt = state.Load("DateTimeSetAt", DateTime.UtcNow);
+            return new DateTimeInfo(info.UtcDateTime + (DateTime.UtcNow - setAt), info.PosixTimeZone, info.IsDaylightSavingsEnabled);
+        }
+
+        public static void Set(DeviceRecord state, Func<DateTimeInfo, DateTimeInfo> change)
+        {
+            lock (state)
+            {
+                state.Save("DateTimeInfo", change(Get(state)));
+                state.Save("DateTimeSetAt", DateTime.UtcNow);
+            }
         }
     }
 
@@ -61,21 +93,18 @@ namespace Telvonex.Vapix.DateAndTime
     {
         public Task<DateTime> GetDateAndTimeAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DateTime>("DateAndTime"));
+            return Task.FromResult(DeviceClock.Get(DeviceHost.Authorized(device)).UtcDateTime);
         }
 
         public Task SetDateAndTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("DateAndTime", dateTime);
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(dateTime.ToUniversalTime(), i.PosixTimeZone, i.IsDaylightSavingsEnabled));
             return Task.CompletedTask;
         }
 
         public Task SetLocalDateAndTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("LocalDateAndTime", dateTime);
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc), i.PosixTimeZone, i.IsDaylightSavingsEnabled));
             return Task.CompletedTask;
         }
     }

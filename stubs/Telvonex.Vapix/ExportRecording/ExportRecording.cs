@@ -95,7 +95,9 @@ namespace Telvonex.Vapix.ExportRecording
 
     public enum ExternalExportStatus
     {
-        Fail
+        Fail,
+        Running,
+        Done
     }
 
     public interface IExportRecordingClient
@@ -111,28 +113,57 @@ namespace Telvonex.Vapix.ExportRecording
 
     internal class ExportRecordingClient : IExportRecordingClient
     {
+        /// <summary>The recordings the device holds, kept under Items&lt;ExportRecordingProperties&gt;("Recordings"); their contents are not kept.</summary>
         public Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<Stream>("Stream"));
+            this.Find(device, options.RecordingId);
+            return Task.FromResult<Stream>(new MemoryStream());
         }
 
         public Task<ExportCgiResult<ExportRecordingProperties>> GetExportRecordingPropertiesAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ExportCgiResult<ExportRecordingProperties>>("ExportCgiResult<ExportRecordingProperties>"));
+            var recording = this.Find(device, options.RecordingId);
+            return Task.FromResult(recording == null
+                ? new ExportCgiResult<ExportRecordingProperties>(null, $"No recording {options.RecordingId}.")
+                : new ExportCgiResult<ExportRecordingProperties>(recording));
         }
 
         public Task<ExportCgiResult<string>> ExportRecordingToExternalDiskAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ExportCgiResult<string>>("ExportCgiResult<string>"));
+            if (this.Find(device, options.RecordingId) == null)
+            {
+                return Task.FromResult(new ExportCgiResult<string>(null, $"No recording {options.RecordingId}."));
+            }
+
+            var jobs = state.Items<string>("ExportJobs");
+            lock (jobs)
+            {
+                var jobId = "job" + (jobs.Count + 1);
+                jobs.Add(jobId);
+                return Task.FromResult(new ExportCgiResult<string>(jobId));
+            }
         }
 
+        /// <summary>An export job the device took has finished at once.</summary>
         public Task<ExportCgiResult<JobStatus>> GetStatusOfExportJobAsync(VapixDevice device, string jobId, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<ExportCgiResult<JobStatus>>("ExportCgiResult<JobStatus>"));
+            var jobs = DeviceHost.Authorized(device).Items<string>("ExportJobs");
+            lock (jobs)
+            {
+                return Task.FromResult(jobs.Contains(jobId)
+                    ? new ExportCgiResult<JobStatus>(new JobStatus(ExternalExportStatus.Done, 100))
+                    : new ExportCgiResult<JobStatus>(null, $"No export job {jobId}."));
+            }
+        }
+
+        private ExportRecordingProperties Find(VapixDevice device, string recordingId)
+        {
+            var recordings = DeviceHost.Authorized(device).Items<ExportRecordingProperties>("Recordings");
+            lock (recordings)
+            {
+                return recordings.FirstOrDefault(r => r.RecordingId == recordingId);
+            }
         }
     }
 }

@@ -23,21 +23,20 @@ namespace Telvonex.Vapix.LightControl
     {
         public Task<bool> GetIsLightOnAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<bool>("IsLightOn"));
+            return Task.FromResult(DeviceHost.Authorized(device).Load("IsLightOn", false));
         }
 
         public Task TurnLightOffAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"TurnLightOffAsync()");
+            DeviceHost.Authorized(device).Save("IsLightOn", false);
             return Task.CompletedTask;
         }
 
         public Task TurnLightOnAsync(VapixDevice device, int lightLevel, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"TurnLightOnAsync({lightLevel})");
+            state.Save("IsLightOn", true);
+            state.Save("LightLevel", lightLevel);
             return Task.CompletedTask;
         }
     }

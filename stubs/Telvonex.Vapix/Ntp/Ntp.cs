@@ -51,13 +51,18 @@ namespace Telvonex.Vapix.Ntp
         public Task<NtpClientInfo> GetNtpInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NtpClientInfo>("NtpClientInfo"));
+            return Task.FromResult(state.Load("NtpClientInfo", new NtpClientInfo(true, NtpServersSource.Dhcp, null, null)));
         }
 
         public Task SetNtpClientConfigurationAsync(VapixDevice device, bool enabled, NtpServersSource serversSource, IEnumerable<string> staticServers, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"SetNtpClientConfigurationAsync({enabled}, {serversSource}, {staticServers})");
+            lock (state)
+            {
+                var advertised = state.Load<NtpClientInfo>("NtpClientInfo")?.AdvertisedServers;
+                state.Save("NtpClientInfo", new NtpClientInfo(enabled, serversSource, staticServers?.ToList(), advertised));
+            }
+
             return Task.CompletedTask;
         }
     }

@@ -29,16 +29,19 @@ namespace Telvonex.Vapix.VideoOutput
 
     internal class VideoOutputClient : IVideoOutputClient
     {
+        /// <summary>The sources the device can show on its video output, kept under Items&lt;VideoSource&gt;("VideoSources").</summary>
         public Task<IEnumerable<VideoSource>> GetVideoSourcesAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<VideoSource>>(state.Load<List<VideoSource>>("VideoSource", new List<VideoSource>()).ToList());
+            var sources = DeviceHost.Authorized(device).Items<VideoSource>("VideoSources");
+            lock (sources)
+            {
+                return Task.FromResult<IEnumerable<VideoSource>>(sources.ToList());
+            }
         }
 
         public Task SetVideoSourceAsync(VapixDevice device, VideoSource source, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("VideoSource", source);
+            DeviceHost.Authorized(device).Save("SelectedVideoSource", source);
             return Task.CompletedTask;
         }
     }

@@ -25,21 +25,18 @@ namespace Telvonex.Vapix.Nvr.DateAndTime
     {
         public Task<DateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DateTimeInfo>("DateTimeInfo"));
+            return Task.FromResult(DeviceClock.Get(DeviceHost.Authorized(device)));
         }
 
         public Task SetDateTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("DateTime", dateTime);
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(dateTime.ToUniversalTime(), i.PosixTimeZone, i.IsDaylightSavingsEnabled));
             return Task.CompletedTask;
         }
 
         public Task SetTimeZoneAndDaylightSavingAsync(VapixDevice device, string timeZone, bool isDaylightSavingsEnabled, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetTimeZoneAndDaylightSavingAsync({timeZone}, {isDaylightSavingsEnabled})");
+            DeviceClock.Set(DeviceHost.Authorized(device), i => new DateTimeInfo(i.UtcDateTime, timeZone, isDaylightSavingsEnabled));
             return Task.CompletedTask;
         }
     }

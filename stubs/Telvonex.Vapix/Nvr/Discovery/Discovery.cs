@@ -12,6 +12,16 @@ namespace Telvonex.Vapix.Nvr.Discovery
 {
     public class DiscoveredDevice
     {
+        public DiscoveredDevice(string macAddress, string interfaceType)
+        {
+            this.MacAddress = macAddress;
+            this.InterfaceType = interfaceType;
+        }
+
+        public string MacAddress { get; }
+
+        /// <summary>Where the device is connected, such as a PoE port.</summary>
+        public string InterfaceType { get; }
     }
 
     public interface IDiscoveryClient
@@ -24,7 +34,7 @@ namespace Telvonex.Vapix.Nvr.Discovery
         public Task<IEnumerable<DiscoveredDevice>> GetDiscoveredDevicesAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<DiscoveredDevice>>(state.Load<List<DiscoveredDevice>>("DiscoveredDevice", new List<DiscoveredDevice>()).ToList());
+            return Task.FromResult<IEnumerable<DiscoveredDevice>>(state.Items<DiscoveredDevice>("DiscoveredDevices").ToList());
         }
     }
 }

@@ -51,13 +51,13 @@ namespace Telvonex.Vapix.Nvr.Dns
         public Task<DnsConfiguration> GetDnsConfigurationAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<DnsConfiguration>("DnsConfiguration"));
+            return Task.FromResult(state.Load("DnsConfiguration", new DnsConfiguration(null, null)));
         }
 
         public Task SetDnsConfigurationAsync(VapixDevice device, SetDnsConfiguration configuration, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Save("SetDnsConfiguration", configuration);
+            state.Save("DnsConfiguration", new DnsConfiguration(configuration.FirstServerAddress, configuration.SecondServerAddress));
             return Task.CompletedTask;
         }
     }

@@ -12,6 +12,15 @@ namespace Telvonex.Vapix.Nvr.Info
 {
     public class NvrCapabilities
     {
+        public NvrCapabilities(int maxDevices, long storageCapacityInMB)
+        {
+            this.MaxDevices = maxDevices;
+            this.StorageCapacityInMB = storageCapacityInMB;
+        }
+
+        public int MaxDevices { get; }
+
+        public long StorageCapacityInMB { get; }
     }
 
     public interface IInfoClient

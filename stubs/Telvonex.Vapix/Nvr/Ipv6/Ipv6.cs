@@ -29,15 +29,13 @@ namespace Telvonex.Vapix.Nvr.Ipv6
     {
         public Task EnableIpv6Async(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"EnableIpv6Async()");
+            DeviceHost.Authorized(device).Save("NvrIpv6Status", NvrIpv6Status.Enabled);
             return Task.CompletedTask;
         }
 
         public Task<NvrIpv6Status> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrIpv6Status>("NvrIpv6Status"));
+            return Task.FromResult(DeviceHost.Authorized(device).Load("NvrIpv6Status", NvrIpv6Status.Disabled));
         }
     }
 }

@@ -41,16 +41,25 @@ namespace Telvonex.Vapix.Nvr.Poe
 
     internal class PoeClient : IPoeClient
     {
+        /// <summary>The recorder's PoE ports, kept under Items&lt;PortStatus&gt;("PoePorts").</summary>
         public Task<IEnumerable<PortStatus>> GetPortStatusListAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<PortStatus>>(state.Load<List<PortStatus>>("PortStatus", new List<PortStatus>()).ToList());
+            var ports = DeviceHost.Authorized(device).Items<PortStatus>("PoePorts");
+            lock (ports)
+            {
+                return Task.FromResult<IEnumerable<PortStatus>>(ports.ToList());
+            }
         }
 
         public Task SetPortModeAsync(VapixDevice device, uint port, bool mode, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"SetPortModeAsync({port}, {mode})");
+            var ports = DeviceHost.Authorized(device).Items<PortStatus>("PoePorts");
+            lock (ports)
+            {
+                var status = ports.FirstOrDefault(p => p.PortNumber == port) ?? throw new VapixException($"No PoE port {port} on {device}.");
+                status.Enabled = mode;
+            }
+
             return Task.CompletedTask;
         }
     }
