@@ -116,7 +116,11 @@ namespace Telvonex.Vapix.ExportRecording
         /// <summary>The recordings the device holds, kept under Items&lt;ExportRecordingProperties&gt;("Recordings"); their contents are not kept.</summary>
         public Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
-            this.Find(device, options.RecordingId);
+            if (this.Find(device, options.RecordingId) == null)
+            {
+                throw new VapixException($"No recording {options.RecordingId} on {device}.", global::System.Net.HttpStatusCode.NotFound);
+            }
+
             return Task.FromResult<Stream>(new MemoryStream());
         }
 

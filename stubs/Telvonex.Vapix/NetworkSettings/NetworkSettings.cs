@@ -21,23 +21,47 @@ namespace Telvonex.Vapix.NetworkSettings
 
     internal class NetworkSettingsClient : INetworkSettingsClient
     {
+        /// <summary>The recorder's network devices, kept under Items&lt;NetworkDeviceDto&gt;("NetworkDevices"), and its resolver.</summary>
         public Task<Responses.NetworkInfoDto> GetNetworkInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<Responses.NetworkInfoDto>("Responses.NetworkInfoDto"));
+            var devices = state.Items<Types.NetworkDeviceDto>("NetworkDevices");
+            lock (state)
+            {
+                var resolver = state.Load("NetworkResolver", new Responses.NetworkResolver(null, null));
+                state.Parameters.TryGetValue("Network.HostName", out var hostname);
+                return Task.FromResult(new Responses.NetworkInfoDto(devices.ToList(), new Responses.NetworkSystem(hostname, resolver)));
+            }
         }
 
         public Task SetResolverConfigurationAsync(VapixDevice device, Parameters.SetResolverConfigurationParameters parameters, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Save("Parameters.SetResolverConfigurationParameters", parameters);
+            lock (state)
+            {
+                var servers = parameters.StaticNameServers?.ToList() ?? state.Load("NetworkResolver", new Responses.NetworkResolver(null, null)).StaticNameServers.ToList();
+                state.Save("NetworkResolver", new Responses.NetworkResolver(servers, servers));
+            }
+
             return Task.CompletedTask;
         }
 
         public Task SetIPv6AddressConfigurationAsync(VapixDevice device, Parameters.SetIPv6AddressConfigurationParameters parameters, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("Parameters.SetIPv6AddressConfigurationParameters", parameters);
+            var devices = DeviceHost.Authorized(device).Items<Types.NetworkDeviceDto>("NetworkDevices");
+            lock (devices)
+            {
+                var index = devices.FindIndex(d => d.Name == parameters.DeviceName);
+                if (index < 0)
+                {
+                    throw new VapixException($"No network device {parameters.DeviceName} on {device}.");
+                }
+
+                var old = devices[index];
+                var ipv6 = new Types.Ipv6Dto(parameters.Enabled, old.Ipv6?.Addresses);
+                devices[index] = old is Types.BridgeDeviceDto ? new Types.BridgeDeviceDto(old.Name, old.Ipv4, ipv6) : new Types.NetworkDeviceDto(old.Name, old.Ipv4, ipv6);
+            }
+
             return Task.CompletedTask;
         }
     }
