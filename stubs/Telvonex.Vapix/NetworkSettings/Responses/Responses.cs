@@ -12,37 +12,42 @@ namespace Telvonex.Vapix.NetworkSettings.Responses
 {
     public class NetworkInfoDto
     {
-        public NetworkInfoDto(IList<NetworkDevice> devices, NetworkSystem system)
+        public NetworkInfoDto(IList<Types.NetworkDeviceDto> devices, NetworkSystem system)
         {
-            this.Devices = devices ?? new List<NetworkDevice>();
+            this.Devices = devices ?? new List<Types.NetworkDeviceDto>();
             this.System = system;
         }
 
-        public IList<NetworkDevice> Devices { get; }
+        public IList<Types.NetworkDeviceDto> Devices { get; }
 
         public NetworkSystem System { get; }
     }
 
-    public class NetworkDevice
-    {
-        public NetworkDevice(string name, string macAddress)
-        {
-            this.Name = name;
-            this.MacAddress = macAddress;
-        }
-
-        public string Name { get; }
-
-        public string MacAddress { get; }
-    }
-
     public class NetworkSystem
     {
-        public NetworkSystem(string hostname)
+        public NetworkSystem(string hostname, NetworkResolver resolver)
         {
             this.Hostname = hostname;
+            this.Resolver = resolver;
         }
 
         public string Hostname { get; }
+
+        public NetworkResolver Resolver { get; }
+    }
+
+    public class NetworkResolver
+    {
+        public NetworkResolver(IList<string> nameServers, IList<string> staticNameServers)
+        {
+            this.NameServers = nameServers ?? new List<string>();
+            this.StaticNameServers = staticNameServers ?? new List<string>();
+        }
+
+        /// <summary>The name servers in use.</summary>
+        public IList<string> NameServers { get; }
+
+        /// <summary>The name servers set by hand.</summary>
+        public IList<string> StaticNameServers { get; }
     }
 }
