@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.ApplicationUpdate.Private.ProductUpdates
+{
+    /// <summary>
+    /// Implemented by UpdateAvailableNotificationViewModel.
+    /// </summary>
+    internal interface IUpdateAvailableNotificationViewModel
+    {
+    }
+}

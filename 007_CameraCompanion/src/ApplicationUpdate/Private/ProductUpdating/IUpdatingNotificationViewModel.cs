@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.ApplicationUpdate.Private.ProductUpdating
+{
+    /// <summary>
+    /// Implemented by UpdatingNotificationViewModel.
+    /// </summary>
+    internal interface IUpdatingNotificationViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Cameras.AddCameras
+{
+    /// <summary>
+    /// Implemented by AddDevicesWizardPageViewModel.
+    /// </summary>
+    internal interface IAddDevicesWizardPageViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Cameras.AddCameras.Private
+{
+    /// <summary>
+    /// Implemented by UnlockDeviceViewModel.
+    /// </summary>
+    internal interface IUnlockDeviceViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Cameras.CameraSnapshot
+{
+    /// <summary>
+    /// Implemented by SnapshotViewModel.
+    /// </summary>
+    internal interface ISnapshotViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Common.UI.Progress
+{
+    /// <summary>
+    /// Implemented by ErrorDialogViewModel.
+    /// </summary>
+    internal interface IErrorDialogViewModel
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+using CameraCompanion.Cameras;
+
+namespace CameraCompanion.Configuration.CloudStorage.Private
+{
+    /// <summary>
+    /// Implemented by CloudStorageCameraViewModel.
+    /// </summary>
+    internal interface ICloudStorageCameraViewModel
+    {
+        Camera Camera { get; }
+
+        bool IsLoading { get; }
+
+        Task RefreshAsync();
+    }
+}

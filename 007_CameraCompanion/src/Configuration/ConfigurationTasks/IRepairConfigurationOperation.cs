@@ -1,0 +1,11 @@
+
+namespace CameraCompanion.Configuration.ConfigurationTasks
+{
+    /// <summary>
+    /// Device operation that passes a camera to the configuration error repair service and logs before
+    /// and after the repair.
+    /// </summary>
+    internal interface IRepairConfigurationOperation
+    {
+    }
+}

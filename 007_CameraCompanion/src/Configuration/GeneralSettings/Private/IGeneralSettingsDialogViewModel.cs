@@ -1,0 +1,15 @@
+using Common;
+
+namespace CameraCompanion.Configuration.GeneralSettings.Private
+{
+    /// <summary>
+    /// Created per dialog from parameters; device details are loaded in OnLoadedAsync rather than in
+    /// the constructor.
+    /// </summary>
+    internal interface IGeneralSettingsDialogViewModel
+    {
+        SerialNumber SerialNumber { get; }
+
+        string Name { get; set; }
+    }
+}

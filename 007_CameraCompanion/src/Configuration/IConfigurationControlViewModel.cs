@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration
+{
+    /// <summary>
+    /// Implemented by ConfigurationControlViewModel.
+    /// </summary>
+    internal interface IConfigurationControlViewModel
+    {
+    }
+}

@@ -1,0 +1,18 @@
+
+namespace CameraCompanion.Configuration.NetworkSettings.Private.Dialog
+{
+    /// <summary>
+    /// Collects the addressing for one device and checks, before closing with OK, that a new fixed
+    /// address is not already taken.
+    /// </summary>
+    internal interface INetworkSettingsDialogViewModel
+    {
+        bool UseDhcp { get; set; }
+
+        string StaticIpAddress { get; set; }
+
+        string SubnetMask { get; set; }
+
+        string DefaultRouter { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.PeopleCounter.Private
+{
+    /// <summary>
+    /// Implemented by OpenPeopleCounterAcapCommand.
+    /// </summary>
+    internal interface IOpenPeopleCounterAcapCommand
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.Private.Cameras.Private
+{
+    /// <summary>
+    /// Implemented by ConfigurationErrorDialogViewModel.
+    /// </summary>
+    internal interface IConfigurationErrorDialogViewModel
+    {
+    }
+}

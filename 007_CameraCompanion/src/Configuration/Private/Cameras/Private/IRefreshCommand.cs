@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.Private.Cameras.Private
+{
+    /// <summary>
+    /// Implemented by RefreshCommand.
+    /// </summary>
+    internal interface IRefreshCommand
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Input;
+using CameraCompanion.Devices.Status;
+
+namespace CameraCompanion.Configuration.Private.Cameras.Private.Status
+{
+    /// <summary>
+    /// Shows one camera's configuration and device status and offers repair and refresh; subscriptions
+    /// are released through Dispose once the camera is removed.
+    /// </summary>
+    internal interface IStatusViewModel
+    {
+        ICommand OpenStorageDialogCommand { get; }
+
+        DeviceStatus DeviceStatus { get; }
+    }
+}

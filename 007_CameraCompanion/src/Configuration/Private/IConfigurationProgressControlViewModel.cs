@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.Private
+{
+    /// <summary>
+    /// Implemented by ConfigurationProgressControlViewModel.
+    /// </summary>
+    internal interface IConfigurationProgressControlViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.Private.WebRtc
+{
+    /// <summary>
+    /// Implemented by InstallUpdateWebRtcCommand.
+    /// </summary>
+    internal interface IInstallUpdateWebRtcCommand
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Configuration.WebRtc.WebRtcWizard
+{
+    /// <summary>
+    /// Starts installation on each chosen device and updates each row as its job ends.
+    /// </summary>
+    internal interface IWebRtcInstallWizardPageViewModel
+    {
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace CameraCompanion.LiveView
+{
+    /// <summary>
+    /// One shared instance, so its subscriptions and the fullscreen flag cover every place the live
+    /// view is shown.
+    /// </summary>
+    internal interface ILiveViewControlViewModel
+    {
+    }
+}

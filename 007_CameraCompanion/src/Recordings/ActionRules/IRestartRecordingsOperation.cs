@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Recordings.ActionRules
+{
+    /// <summary>
+    /// Configuration step that restarts the camera's recordings, shown with a progress description.
+    /// </summary>
+    internal interface IRestartRecordingsOperation
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VisualConfirmation
+{
+    /// <summary>
+    /// Implemented by VisualConfirmationViewModel.
+    /// </summary>
+    internal interface IVisualConfirmationViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VmdLite
+{
+    /// <summary>
+    /// Implemented by VmdLiteConfigControlViewModel.
+    /// </summary>
+    internal interface IVmdLiteConfigControlViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Recordings.Playback.Scheduling
+{
+    /// <summary>
+    /// Implemented by RecordingClipComparer.
+    /// </summary>
+    public interface IRecordingClipComparer
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Recordings.Private
+{
+    /// <summary>
+    /// Implemented by PlaybackVolumeIndicatorViewModel.
+    /// </summary>
+    internal interface IPlaybackVolumeIndicatorViewModel
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using Telvonex.Core.DependencyInjection;
+
+namespace CameraCompanion.Recordings.Profiles.Settings.Private.SplitVideo
+{
+    /// <summary>
+    /// One shared instance links the dialog's settings editors to the split preview.
+    /// </summary>
+    internal interface IProfileSettingsObserver
+    {
+        void OnNext(ProfileData value);
+
+        void OnCompleted();
+
+        IDisposable Subscribe(IObserver<ProfileData> observer);
+    }
+}

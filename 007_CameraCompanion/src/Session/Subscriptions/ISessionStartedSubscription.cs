@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Session.Subscriptions
+{
+    /// <summary>
+    /// Implemented by SessionStartedSubscription.
+    /// </summary>
+    internal interface ISessionStartedSubscription
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using CameraCompanion.ApplicationStartup.Services.Private;
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// Read-only settings for the automatic update check.
+    /// </summary>
+    internal interface IAutomaticCheckForUpdateSettings : IReadSetting<AutomaticCheckForUpdateSettings>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using CameraCompanion.ApplicationStartup.Services.Private;
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// Read-only settings for the lowest application version that is still accepted.
+    /// </summary>
+    internal interface IMinimumApplicationVersionSettings : IReadSetting<MinimumApplicationVersionSettings>
+    {
+    }
+}

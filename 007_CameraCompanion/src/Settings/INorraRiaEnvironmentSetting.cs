@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// Read-only environment name for the cloud connection.
+    /// </summary>
+    internal interface INorraRiaEnvironmentSetting : IReadSetting<string>
+    {
+    }
+}

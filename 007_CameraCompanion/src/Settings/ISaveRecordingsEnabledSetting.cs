@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// Feature flag that enables saving recordings.
+    /// </summary>
+    internal interface ISaveRecordingsEnabledSetting : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Settings
+{
+    /// <summary>
+    /// Application setting for showing digital signature options.
+    /// </summary>
+    internal interface IShowDigitalSignatureOptions : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.SetupWizard.Storage
+{
+    /// <summary>
+    /// Implemented by StorageSetupWizardPageViewModel.
+    /// </summary>
+    internal interface IStorageSetupWizardPageViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace CameraCompanion.Sites.CreateSite
+{
+    /// <summary>
+    /// Implemented by CreateSiteWizardPageViewModel.
+    /// </summary>
+    internal interface ICreateSiteWizardPageViewModel
+    {
+    }
+}
