@@ -36,9 +36,11 @@ namespace Telvonex.Vapix
         }
     }
 
-    public class VapixVideoSource
+    /// <summary>One video source of a device; it is reached as its device is.</summary>
+    public class VapixVideoSource : VapixDevice
     {
         public VapixVideoSource(VapixDevice device, int videoSourceIndex)
+            : base(device.Address, device.Port, device.Credentials, device.SecurityMode, device.NetworkInterfaceId)
         {
             this.Device = device;
             this.VideoSourceIndex = videoSourceIndex;
@@ -47,9 +49,5 @@ namespace Telvonex.Vapix
         public VapixDevice Device { get; }
 
         public int VideoSourceIndex { get; }
-
-        public string Address => this.Device.Address;
-
-        public int Port => this.Device.Port;
     }
 }
