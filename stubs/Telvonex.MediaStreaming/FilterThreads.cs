@@ -296,3 +296,79 @@ namespace Telvonex.MediaStreaming
         }
     }
 }
+
+namespace Telvonex.MediaStreaming
+{
+    /// <summary>
+    /// Starts a stream at a time: media samples before it are held back, except the last sync point
+    /// before it, which is passed on with the first sample at or after it so decoding can start there.
+    /// Other frames (media types, configuration) pass at once.
+    /// </summary>
+    public class FramePreRoller : IWriteFilter<MediaFrame>
+    {
+        private readonly DateTime startTime;
+        private MediaFrame lastSyncPoint;
+        private DateTime lastTime = DateTime.MinValue;
+        private bool started;
+
+        public FramePreRoller(DateTime startTime)
+        {
+            this.startTime = startTime;
+        }
+
+        public IWriteFilter<MediaFrame> Output { get; set; }
+
+        public bool VerifyTimestamps { get; set; } = true;
+
+        public void Start()
+        {
+            this.Output.Start();
+        }
+
+        public void Stop()
+        {
+            this.Output.Stop();
+        }
+
+        public void Write(MediaFrame item)
+        {
+            if (item.MajorFormat != MajorFormat.Video && item.MajorFormat != MajorFormat.Audio && item.MajorFormat != MajorFormat.MediaSample)
+            {
+                this.Output.Write(item);
+                return;
+            }
+
+            if (this.VerifyTimestamps && item.StartTime < this.lastTime)
+            {
+                throw new MediaException("Timestamp {0:O} is before the previous {1:O}.", item.StartTime, this.lastTime);
+            }
+
+            this.lastTime = item.StartTime;
+            if (!this.started)
+            {
+                if (item.StartTime < this.startTime)
+                {
+                    if (item.IsSyncPoint)
+                    {
+                        this.lastSyncPoint = item;
+                    }
+
+                    return;
+                }
+
+                this.started = true;
+                if (this.lastSyncPoint != null && !item.IsSyncPoint)
+                {
+                    this.Output.Write(this.lastSyncPoint);
+                }
+            }
+
+            this.Output.Write(item);
+        }
+
+        public FilterInfo GetFilterInfo()
+        {
+            return new FilterInfo(nameof(FramePreRoller), this.GetHashCode());
+        }
+    }
+}

@@ -39,6 +39,15 @@ namespace Telvonex.Vapix
         }
     }
 
+    /// <summary>A device did not answer within the request's time.</summary>
+    public class HttpTimeoutException : VapixException
+    {
+        public HttpTimeoutException(string message, Exception innerException = null)
+            : base(message, HttpStatusCode.RequestTimeout, innerException)
+        {
+        }
+    }
+
     public class InvalidCredentialsException : VapixException
     {
         public InvalidCredentialsException(string message)
