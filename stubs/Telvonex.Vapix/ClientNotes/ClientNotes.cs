@@ -22,7 +22,7 @@ namespace Telvonex.Vapix.ClientNotes
         public Task StoreNoteAsync(VapixDevice device, string group, string key, string value, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"StoreNoteAsync({group}, {key}, {value})");
+            state.Save($"ClientNote:{group}/{key}", value);
             return Task.CompletedTask;
         }
 

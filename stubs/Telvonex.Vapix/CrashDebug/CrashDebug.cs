@@ -20,7 +20,7 @@ namespace Telvonex.Vapix.CrashDebug
         public Task<Stream> GetCrashDumpAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<Stream>("Stream"));
+            return Task.FromResult(state.Load<Stream>("CrashDump", new MemoryStream()));
         }
     }
 }

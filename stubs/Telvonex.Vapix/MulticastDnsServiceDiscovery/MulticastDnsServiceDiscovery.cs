@@ -35,7 +35,7 @@ namespace Telvonex.Vapix.MulticastDnsServiceDiscovery
         public Task<MdnssdConfiguration> GetMdnssdInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<MdnssdConfiguration>("MdnssdConfiguration"));
+            return Task.FromResult(state.Load("MdnssdConfiguration", new MdnssdConfiguration(false, null)));
         }
 
         public Task SetMdnssdConfigurationAsync(VapixDevice device, MdnssdConfiguration configuration, CancellationToken ct)

@@ -66,13 +66,13 @@ namespace Telvonex.Vapix.Optics
         public Task<OpticsSetupPositions> GetPositionsAsync(VapixVideoSource source, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(source.Device);
-            return Task.FromResult(state.Load<OpticsSetupPositions>("OpticsSetupPositions"));
+            return Task.FromResult(state.Load("OpticsSetupPositions", new OpticsSetupPositions(0, 0)));
         }
 
         public Task<OpticsSetupCapabilities> GetOpticsSetupCapabilitiesAsync(VapixVideoSource source, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(source.Device);
-            return Task.FromResult(state.Load<OpticsSetupCapabilities>("OpticsSetupCapabilities"));
+            return Task.FromResult(state.Load("OpticsSetupCapabilities", new OpticsSetupCapabilities(false, false)));
         }
     }
 }

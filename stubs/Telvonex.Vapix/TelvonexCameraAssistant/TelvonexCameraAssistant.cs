@@ -32,7 +32,7 @@ namespace Telvonex.Vapix.TelvonexCameraAssistant
         public Task<AcaInfo> GetAcaInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<AcaInfo>("AcaInfo"));
+            return Task.FromResult(state.Load("AcaInfo", AcaInfo.NotSupported));
         }
     }
 }

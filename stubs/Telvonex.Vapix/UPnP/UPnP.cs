@@ -35,7 +35,7 @@ namespace Telvonex.Vapix.UPnP
         public Task<UPnPConfiguration> GetUPnPInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<UPnPConfiguration>("UPnPConfiguration"));
+            return Task.FromResult(state.Load("UPnPConfiguration", new UPnPConfiguration(false, null)));
         }
 
         public Task SetUPnPConfigurationAsync(VapixDevice device, UPnPConfiguration configuration, CancellationToken ct)

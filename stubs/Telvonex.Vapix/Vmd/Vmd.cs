@@ -127,7 +127,7 @@ namespace Telvonex.Vapix.Vmd
         public Task<Vmd4Configuration> GetConfigurationAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<Vmd4Configuration>("Vmd4Configuration"));
+            return Task.FromResult(state.Load("Vmd4Configuration", new Vmd4Configuration(null, null)));
         }
 
         public Task SetConfigurationAsync(VapixDevice device, Vmd4Configuration configuration, CancellationToken ct)
@@ -164,7 +164,7 @@ namespace Telvonex.Vapix.Vmd
         public Task<VmdLiteConfiguration> GetConfigurationAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<VmdLiteConfiguration>("VmdLiteConfiguration"));
+            return Task.FromResult(state.Load("VmdLiteConfiguration", new VmdLiteConfiguration()));
         }
 
         public Task SetConfigurationAsync(VapixDevice device, VmdLiteConfiguration configuration, CancellationToken ct)

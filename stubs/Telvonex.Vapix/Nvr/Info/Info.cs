@@ -37,19 +37,19 @@ namespace Telvonex.Vapix.Nvr.Info
         public Task<string> GetFirmwareVersionAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("FirmwareVersion"));
+            return Task.FromResult(state.Parameters.TryGetValue("Properties.Firmware.Version", out var version) ? version : null);
         }
 
         public Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<NvrCapabilities>("NvrCapabilities"));
+            return Task.FromResult(state.Load("NvrCapabilities", new NvrCapabilities(0, 0)));
         }
 
         public Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<string>("HardwareId"));
+            return Task.FromResult(state.Parameters.TryGetValue("Properties.System.HardwareID", out var hardwareId) ? hardwareId : null);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Telvonex.Vapix.Nvr.Ipv4
         public Task<Ipv4Configuration> GetIpv4ConfigurationAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load<Ipv4Configuration>("Ipv4Configuration"));
+            return Task.FromResult(state.Load("Ipv4Configuration", new Ipv4Configuration(device.Address, null, false)));
         }
     }
 }
