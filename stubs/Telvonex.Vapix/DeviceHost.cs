@@ -79,6 +79,12 @@ namespace Telvonex.Vapix
             }
         }
 
+        /// <summary>
+        /// The definitions (type, range, allowed values) of parameters by full name; a parameter
+        /// without one is defined by the plainest type its value allows.
+        /// </summary>
+        public IDictionary<string, Param.ParameterDefinitions.Parameter> Definitions { get; } = new Dictionary<string, Param.ParameterDefinitions.Parameter>(StringComparer.OrdinalIgnoreCase);
+
         /// <summary>The calls the device took that change nothing a client reads back (restart, autofocus ...), in order.</summary>
         public IList<string> Calls { get; } = new List<string>();
 

@@ -137,7 +137,7 @@ namespace Telvonex.Vapix.Param
                 var names = string.IsNullOrEmpty(filter) ? state.Parameters.Keys.ToArray() : filter.Split(',');
                 foreach (var p in names.SelectMany(state.Matching).Distinct())
                 {
-                    tree.Add(Parameter.FromValue(p.Key, p.Value));
+                    tree.Add(state.Definitions.TryGetValue(p.Key, out var definition) ? definition.WithValue(p.Value) : Parameter.FromValue(p.Key, p.Value));
                 }
             }
 

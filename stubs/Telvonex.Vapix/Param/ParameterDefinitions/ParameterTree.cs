@@ -68,6 +68,9 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
 
         public string Name => this.FullName.Substring(this.FullName.LastIndexOf('.') + 1);
 
+        /// <summary>The same definition holding another value, as the device reports it now.</summary>
+        internal abstract Parameter WithValue(string value);
+
         /// <summary>The plainest definition a stored value allows: yes/no is a bool, a number an integer, else a string.</summary>
         internal static Parameter FromValue(string fullName, string value)
         {
@@ -94,6 +97,11 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
         }
 
         public string Value { get; }
+
+        internal override Parameter WithValue(string value)
+        {
+            return new StringParameter(this.FullName, value);
+        }
     }
 
     public class BoolParameter : Parameter
@@ -111,6 +119,11 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
         public string TrueValue { get; }
 
         public string FalseValue { get; }
+
+        internal override Parameter WithValue(string value)
+        {
+            return new BoolParameter(this.FullName, value == this.TrueValue, this.TrueValue, this.FalseValue);
+        }
     }
 
     public class IntegerParameter : Parameter
@@ -128,6 +141,11 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
         public int? MinValue { get; }
 
         public int? MaxValue { get; }
+
+        internal override Parameter WithValue(string value)
+        {
+            return new IntegerParameter(this.FullName, int.TryParse(value, out var number) ? number : (int?)null, this.MinValue, this.MaxValue);
+        }
     }
 
     public class EnumParameter : Parameter
@@ -143,5 +161,10 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
 
         /// <summary>The allowed values, each with its display text.</summary>
         public IReadOnlyDictionary<string, string> ValueList { get; }
+
+        internal override Parameter WithValue(string value)
+        {
+            return new EnumParameter(this.FullName, value, this.ValueList);
+        }
     }
 }
