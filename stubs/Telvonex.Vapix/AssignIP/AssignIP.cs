@@ -22,14 +22,25 @@ namespace Telvonex.Vapix.AssignIP
         public Task EnableDhcpAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"EnableDhcpAsync()");
+            lock (state)
+            {
+                state.Parameters["Network.BootProto"] = "dhcp";
+            }
+
             return Task.CompletedTask;
         }
 
         public Task SetStaticIpAsync(VapixDevice device, string address, string subnetMask, string defaultRouter, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Record($"SetStaticIpAsync({address}, {subnetMask}, {defaultRouter})");
+            lock (state)
+            {
+                state.Parameters["Network.BootProto"] = "none";
+                state.Parameters["Network.IPAddress"] = address;
+                state.Parameters["Network.SubnetMask"] = subnetMask;
+                state.Parameters["Network.DefaultRouter"] = defaultRouter;
+            }
+
             return Task.CompletedTask;
         }
     }

@@ -21,15 +21,13 @@ namespace Telvonex.Vapix.Nvr.Event
     {
         public Task SetEventsEnabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("EventsEnabled", cameraSerialNumber);
+            DeviceHost.Authorized(device).Save("EventsEnabled:" + cameraSerialNumber, true);
             return Task.CompletedTask;
         }
 
         public Task SetEventsDisabledAsync(VapixDevice device, string cameraSerialNumber, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Save("EventsDisabled", cameraSerialNumber);
+            DeviceHost.Authorized(device).Save("EventsEnabled:" + cameraSerialNumber, false);
             return Task.CompletedTask;
         }
     }
