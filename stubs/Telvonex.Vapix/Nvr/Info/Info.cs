@@ -1,0 +1,55 @@
+// Stand-in for the maker's Vapix API (Telvonex.Vapix.Nvr.Info): its clients and data, against the device state DeviceHost keeps per address.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Vapix;
+
+namespace Telvonex.Vapix.Nvr.Info
+{
+    public class NvrCapabilities
+    {
+        public NvrCapabilities(int maxDevices, long storageCapacityInMB)
+        {
+            this.MaxDevices = maxDevices;
+            this.StorageCapacityInMB = storageCapacityInMB;
+        }
+
+        public int MaxDevices { get; }
+
+        public long StorageCapacityInMB { get; }
+    }
+
+    public interface IInfoClient
+    {
+        Task<string> GetFirmwareVersionAsync(VapixDevice device, CancellationToken ct);
+
+        Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct);
+
+        Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct);
+    }
+
+    internal class InfoClient : IInfoClient
+    {
+        public Task<string> GetFirmwareVersionAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Parameters.TryGetValue("Properties.Firmware.Version", out var version) ? version : null);
+        }
+
+        public Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Load("NvrCapabilities", new NvrCapabilities(0, 0)));
+        }
+
+        public Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct)
+        {
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(state.Parameters.TryGetValue("Properties.System.HardwareID", out var hardwareId) ? hardwareId : null);
+        }
+    }
+}
