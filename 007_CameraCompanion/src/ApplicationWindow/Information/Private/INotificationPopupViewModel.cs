@@ -1,5 +1,4 @@
-
-namespace CameraCompanion.ApplicationWindow.Information
+namespace CameraCompanion.ApplicationWindow.Information.Private
 {
     /// <summary>
     /// Shared popup state; IsActive drives visibility and is cleared by the close command or the
