@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using NorraRia.Common;
 using System.Collections.Immutable;
 using CameraCompanion.NorraRia.Devices;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 using Common;
 
