@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.EventList.Private
 {
     /// <summary>

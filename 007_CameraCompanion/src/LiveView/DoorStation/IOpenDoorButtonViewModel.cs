@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.LiveView.DoorStation
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.NorraRia.Events
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Recordings.ActionRules
 {
     /// <summary>

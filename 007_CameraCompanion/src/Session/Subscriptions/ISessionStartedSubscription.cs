@@ -1,10 +1,12 @@
+using CameraCompanion.ApplicationStartup.Services;
+using CameraCompanion.Session.Notifications;
 
 namespace CameraCompanion.Session.Subscriptions
 {
     /// <summary>
-    /// Implemented by SessionStartedSubscription.
+    /// The session's Started notifications.
     /// </summary>
-    internal interface ISessionStartedSubscription
+    public interface ISessionStartedSubscription : ISubscription<SessionNotification>
     {
     }
 }

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.SetupWizard.Storage
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.ApplicationStartup.InitialSetupWizard.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.ApplicationUpdate.Private.ProductUpdates
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.ApplicationWindow.Workspace.Private
 {
     /// <summary>

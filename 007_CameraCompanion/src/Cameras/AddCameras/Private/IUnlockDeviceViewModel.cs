@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Cameras.AddCameras.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Common.Utility.Private
 {
     /// <summary>

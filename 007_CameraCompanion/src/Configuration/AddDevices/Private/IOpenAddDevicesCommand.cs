@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Configuration.AddDevices.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Devices.Applications.Acaps
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Media.Audio.Volume
 {
     /// <summary>

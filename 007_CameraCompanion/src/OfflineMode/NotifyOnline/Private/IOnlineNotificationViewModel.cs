@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.OfflineMode.NotifyOnline.Private
 {
     /// <summary>

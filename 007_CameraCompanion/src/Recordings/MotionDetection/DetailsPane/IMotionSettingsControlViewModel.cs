@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Recordings.MotionDetection.DetailsPane
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Sites.UserAccess.Private
 {
     /// <summary>

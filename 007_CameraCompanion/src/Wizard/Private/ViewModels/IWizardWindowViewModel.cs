@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Wizard.Private.ViewModels
 {
     /// <summary>

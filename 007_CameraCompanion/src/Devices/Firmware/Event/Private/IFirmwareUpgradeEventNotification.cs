@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Devices.Firmware.Event.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.NorraRia.CloudBridge.Private.Startup
 {
     /// <summary>

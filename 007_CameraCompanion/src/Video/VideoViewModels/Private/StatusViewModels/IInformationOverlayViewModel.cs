@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Video.VideoViewModels.Private.StatusViewModels
 {
     /// <summary>

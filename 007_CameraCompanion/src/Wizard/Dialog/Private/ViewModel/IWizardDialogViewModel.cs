@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Wizard.Dialog.Private.ViewModel
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.ApplicationWindow.Menu.Private.Feedback.Private
 {
     /// <summary>

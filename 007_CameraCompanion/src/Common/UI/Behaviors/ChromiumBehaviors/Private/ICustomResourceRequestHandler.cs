@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors.Private
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
 {
     /// <summary>

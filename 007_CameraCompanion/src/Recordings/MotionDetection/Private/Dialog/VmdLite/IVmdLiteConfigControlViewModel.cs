@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VmdLite
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installation.Private.Tunnel
 {
     /// <summary>
