@@ -1,0 +1,8 @@
+using CameraCompanion.Wizard;
+
+namespace CameraCompanion.Cameras.AddCameras
+{
+    internal interface IAddDevicesWizardPageViewModel : IWizardPage
+    {
+    }
+}

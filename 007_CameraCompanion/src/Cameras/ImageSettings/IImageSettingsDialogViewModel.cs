@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.Cameras.ImageSettings
+{
+    internal interface IImageSettingsDialogViewModel : IDialogViewModelBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using CameraCompanion.Wizard;
+
+namespace CameraCompanion.Cameras.TiltOrientations
+{
+    internal interface ITiltOrientationWizardPageViewModel : IWizardPage
+    {
+    }
+}

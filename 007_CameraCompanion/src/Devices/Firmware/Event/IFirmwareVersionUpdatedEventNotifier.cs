@@ -1,0 +1,9 @@
+using System;
+
+namespace CameraCompanion.Devices.Firmware.Event
+{
+    internal interface IFirmwareVersionUpdatedEventNotifier : IDisposable
+    {
+        IObservable<IFirmwareVersionUpdatedEventNotification> FirmwareVersionUpdatedEvent { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.Devices.Restart
+{
+    internal interface IRestartCommand : IAsyncCommand
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using CameraCompanion.Configuration.Operations;
+
+namespace CameraCompanion.Devices.Restart
+{
+    internal interface IRestartDeviceOperation : IDeviceOperation
+    {
+    }
+}

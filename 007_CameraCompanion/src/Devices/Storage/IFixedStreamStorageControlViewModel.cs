@@ -1,0 +1,8 @@
+using CameraCompanion.Devices.Storage.Private.Configuration;
+
+namespace CameraCompanion.Devices.Storage
+{
+    internal interface IFixedStreamStorageControlViewModel : IStorageControlViewModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using CameraCompanion.Configuration.Operations;
+
+namespace CameraCompanion.Devices.Storage
+{
+    internal interface ISDCardEncryptionOperation : IDeviceOperation
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.Devices.TimeSettings
+{
+    internal interface ITimeSettingsCommand : IAsyncCommand
+    {
+    }
+}
