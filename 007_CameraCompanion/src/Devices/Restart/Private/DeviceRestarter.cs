@@ -54,7 +54,7 @@ namespace CameraCompanion.Devices.Restart.Private
 
                 // Failing to reconnect is logged and the method returns normally, so callers see
                 // no error.
-                if (connectionStatus != ConnectionStatus.Connected)
+                if (connectionStatus != ConnectionStatus.Ok)
                 {
                     Log.Warn(
                         string.Format(

@@ -209,7 +209,7 @@ namespace CameraCompanion.Devices.Restart.Private
 
             // An unreachable device is only logged. It does not fault the operation, so the rest
             // of the NVR restart continues.
-            if (connectionStatus != ConnectionStatus.Connected)
+            if (connectionStatus != ConnectionStatus.Ok)
             {
                 Log.Warn(
                     string.Format(

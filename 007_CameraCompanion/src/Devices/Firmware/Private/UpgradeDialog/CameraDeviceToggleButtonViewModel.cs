@@ -109,7 +109,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
         private void UpdateDeviceState(ConnectionStatus connectionStatus)
         {
             DeviceState deviceState;
-            if (connectionStatus != ConnectionStatus.Connected)
+            if (connectionStatus != ConnectionStatus.Ok)
             {
                 deviceState = DeviceState.Inaccessible;
                 ConnectionInformationText = Properties.Resources.SearchStatus_NoContact;

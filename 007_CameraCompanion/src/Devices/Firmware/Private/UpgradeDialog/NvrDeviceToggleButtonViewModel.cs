@@ -106,7 +106,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             ConnectionInformationText = string.Empty;
 
             var newDeviceState = DeviceState.Ready;
-            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Connected){
+            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Ok){
                 newDeviceState = DeviceState.Inaccessible;
                 ConnectionInformationText = Resources.SearchStatus_NoContact;
             }

@@ -71,7 +71,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             // Cleared first so the no-contact text disappears once the device reconnects.
             ConnectionInformationText = string.Empty;
 
-            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Connected)
+            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Ok)
             {
                 deviceState = DeviceState.Inaccessible;
                 ConnectionInformationText = Properties.Resources.SearchStatus_NoContact;

@@ -1,4 +1,3 @@
-using CameraCompanion.Cameras.ImageSettings.Private.Groups.DayAndNight.V1;
 using CameraCompanion.Cameras.ImageSettings.Private.Controls;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.DayAndNight

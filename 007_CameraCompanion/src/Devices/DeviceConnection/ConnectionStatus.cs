@@ -1,0 +1,10 @@
+namespace CameraCompanion.Devices.DeviceConnection
+{
+    public enum ConnectionStatus
+    {
+        Unknown,
+        Ok,
+        NoContact,
+        InvalidCredentials
+    }
+}

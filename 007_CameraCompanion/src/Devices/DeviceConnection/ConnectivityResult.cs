@@ -1,0 +1,11 @@
+namespace CameraCompanion.Devices.DeviceConnection
+{
+    public enum ConnectivityResult
+    {
+        Unknown,
+        Ok,
+        NoContact,
+        InvalidCredentials,
+        UntrustedCertificate
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Devices.Nvr.System
+{
+    internal interface IExtendedStorageSetting : IReadWriteSetting<bool>
+    {
+    }
+}
