@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CameraCompanion.DevMan;
-using CameraCompanion.DevMan.DevManNode;
 using JetBrains.Annotations;
 using Telvonex.Core.Contracts;
 using static System.AttributeTargets;

@@ -11,7 +11,7 @@ using CameraCompanion.SetupWizard.Finish;
 using CameraCompanion.Wrappers.Vapix.Param;
 using Common.Mediating;
 using Common.Telemetry;
-using static Telvonex.Vapix.Parameters;
+using Telvonex.Vapix.Parameters;
 using static Telvonex.Core.Logging.Log;
 
 namespace CameraCompanion.Cameras.TiltOrientations.Private

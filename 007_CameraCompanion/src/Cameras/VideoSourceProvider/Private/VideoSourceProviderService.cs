@@ -8,7 +8,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.PublicIntegrations.General;
 using CameraCompanion.NorraRia.Devices;
-using CameraCompanion.Cameras.Products;
 using CameraCompanion.Cameras.TiltOrientations;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Devices;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.Chipset;
-using CameraCompanion.Devices.NetworkSettings.Private;
 using CameraCompanion.Devices.Nvr.System;
 using CameraCompanion.Devices.Private;
 using CameraCompanion.Devices.ProductInfo;

@@ -10,7 +10,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using Telvonex.Vapix.DeviceService;
-using Telvonex.Vapix.Parameters.System;
+using static Telvonex.Vapix.Parameters.System;
 using CameraCompanion.Common.Constants;
 using CameraCompanion.Common.Delay;
 using CameraCompanion.Common.Extensions;

@@ -6,7 +6,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using Telvonex.Vapix.MulticastDnsServiceDiscovery;
-using Telvonex.Vapix.Parameters.Network;
+using static Telvonex.Vapix.Parameters.Network;
 using Telvonex.Vapix.UPnP;
 using CameraCompanion.Devices.Api;
 using CameraCompanion.Wrappers.Vapix.MulticastDnsServiceDiscovery;

@@ -6,7 +6,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using Telvonex.Vapix.Parameters.Properties;
-using Telvonex.Vapix.Parameters.PTZ;
+using static Telvonex.Vapix.Parameters.PTZ;
 using CameraCompanion.Cameras;
 using CameraCompanion.Wrappers.Vapix.Param;
 

@@ -5,7 +5,6 @@ using Telvonex.Vapix.Disks;
 using Telvonex.Vapix.Shares;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Devices.Storage.NetworkStorage;
-using CameraCompanion.Devices.Storage.Recordings;
 using CameraCompanion.Wrappers.Vapix.Disks;
 using NodaTime;
 using NodaTime.Extensions;

@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.Immutable;
 using System.Net;
 using CameraCompanion.Credentials;

@@ -1,5 +1,4 @@
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
-using CameraCompanion.Mediating;
 using Common.Mediating;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Controls

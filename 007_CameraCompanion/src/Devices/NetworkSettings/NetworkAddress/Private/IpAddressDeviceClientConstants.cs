@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using Telvonex.Vapix.Parameters.Network;
+using static Telvonex.Vapix.Parameters.Network;
 
 namespace CameraCompanion.Devices.NetworkSettings.NetworkAddress.Private
 {

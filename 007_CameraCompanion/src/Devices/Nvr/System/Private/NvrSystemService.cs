@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.Firmware.FirmwareInfo;
 using CameraCompanion.Devices.Api;
-using CameraCompanion.Devices.Children.Devices.Management;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Devices.Storage.Disks;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Info;

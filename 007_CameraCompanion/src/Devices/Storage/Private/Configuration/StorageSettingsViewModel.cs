@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;

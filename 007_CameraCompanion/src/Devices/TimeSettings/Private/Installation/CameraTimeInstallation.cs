@@ -9,7 +9,6 @@ using Telvonex.Vapix;
 using Telvonex.Vapix.Parameters;
 using CameraCompanion.Configuration;
 using CameraCompanion.Devices.ProductInfo;
-using CameraCompanion.Devices.Settings;
 using CameraCompanion.Devices.Storage;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp;
 using CameraCompanion.Wrappers.Vapix.Param;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using CameraCompanion.Configuration;
-using CameraCompanion.Devices.Logging;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr;

@@ -3,7 +3,6 @@ using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;
 using CameraCompanion.Cameras.ImageSettings.Private.Groups.FocusAndZoom;
 using CameraCompanion.Cameras.ImageSettings.Private.Groups.FocusAndZoom.GroupInfo;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
-using CameraCompanion.Cameras.ImageSettings.Private.Utils;
 using JetBrains.Annotations;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.OpticsSetup

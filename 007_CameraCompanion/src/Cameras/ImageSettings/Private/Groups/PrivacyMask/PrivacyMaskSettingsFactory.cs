@@ -1,4 +1,3 @@
-using CameraCompanion.Cameras.ImageSettings.Private.Controls.ControlViewModelProviders;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.PrivacyMask

@@ -6,7 +6,6 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Configuration.Operations;
 using CameraCompanion.Devices.Refresh;
 using CameraCompanion.Devices.Storage.CompanionStorageService;
-using CameraCompanion.Devices.Storage.StorageAgent;
 using CameraCompanion.Properties;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using Common.Telemetering;

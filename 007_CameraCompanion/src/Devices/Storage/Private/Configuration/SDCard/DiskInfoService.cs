@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Telvonex.Vapix.Disks;
 using CameraCompanion.Devices.Storage.Disks;
 using CameraCompanion.Devices.Storage.Private.Configuration.SDCard.Encryption;

@@ -1,4 +1,3 @@
-using CameraCompanion.Features;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installation.Private;
 using CameraCompanion.SetupWizard;
 using Common.Logging;
@@ -6,7 +5,6 @@ using Common.ReactiveExtensions;
 using System.Collections.Immutable;
 using System.Threading;
 using System.Threading.Tasks;
-using static CameraCompanion.Devices.FeatureEnums;
 
 namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installation
 {

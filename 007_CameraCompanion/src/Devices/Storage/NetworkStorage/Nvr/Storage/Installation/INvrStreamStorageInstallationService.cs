@@ -2,7 +2,6 @@ using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Info;
 using System.Collections.Generic;
 using CameraCompanion.Cameras;
 using System.Threading.Tasks;
-using CameraCompanion.Devices.Storage.OfflineMode;
 using Common;
 using Telvonex.Vapix.Recordings.Storage;
 using Common.Logging;

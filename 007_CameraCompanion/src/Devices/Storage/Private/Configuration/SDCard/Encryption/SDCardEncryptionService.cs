@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CameraCompanion.Common;
-using CameraCompanion.Devices.Definitions;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Wrappers.Vapix.Disks;
 using externalTelvonexCore::Telvonex.Core.Contracts;

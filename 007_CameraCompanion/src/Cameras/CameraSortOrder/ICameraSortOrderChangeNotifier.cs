@@ -1,0 +1,9 @@
+using System;
+
+namespace CameraCompanion.Cameras.CameraSortOrder
+{
+    internal interface ICameraSortOrderChangeNotifier
+    {
+        IObservable<CameraSortOrderChangeNotification> CameraSortOrderChanges { get; }
+    }
+}
