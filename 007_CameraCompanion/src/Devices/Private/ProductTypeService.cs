@@ -17,7 +17,7 @@ namespace CameraCompanion.Devices.Private
         /// Returns Unknown for serial numbers not in the current session; null or whitespace input
         /// fails validation first.
         /// </summary>
-        public ProductType Get(Common.SerialNumber serialNumber)
+        public ProductType Get(global::Common.SerialNumber serialNumber)
         {
             Parameter.RequiresNotNullOrWhiteSpace(serialNumber);
 

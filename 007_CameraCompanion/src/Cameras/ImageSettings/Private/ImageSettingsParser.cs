@@ -4,6 +4,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Vapix.Param.ParameterDefinitions;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
 using Common.Extensions;
+using Parameter = Telvonex.Core.Contracts.Parameter;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {
@@ -111,7 +112,7 @@ namespace CameraCompanion.Cameras.ImageSettings.Private
     /// The lookup by path can return several parameters, so only an exact full-name match counts.
     /// Returns null when none matches.
     /// </summary>
-    private static Parameter GetParameter(ParameterTree parameterTree, string parameterPath)
+    private static Telvonex.Vapix.Param.ParameterDefinitions.Parameter GetParameter(ParameterTree parameterTree, string parameterPath)
     {
       return parameterTree.Parameters(parameterPath)
                           .FirstOrDefault(param => param.FullName == parameterPath);

@@ -82,7 +82,7 @@ namespace CameraCompanion.Devices.Nvr.Poe.Private
 
         public IConcurrentObservableCollection<IPoePortViewModel> Ports { get; }
 
-        public System.Windows.Input.ICommand RestartPoeCommand { get; }
+        public global::System.Windows.Input.ICommand RestartPoeCommand { get; }
 
         public void Dispose()
         {

@@ -20,9 +20,9 @@ namespace CameraCompanion.Devices.Nvr.Storage.Private
     {
         private readonly IApiService apiService;
         private readonly IDiskClientWrapper diskClientWrapper;
-        private readonly Common.Mediating.IMediator mediator;
+        private readonly global::Common.Mediating.IMediator mediator;
 
-        public NvrDiskEncryptionService(IApiService apiService, IDiskClientWrapper diskClientWrapper, Common.Mediating.IMediator mediator)
+        public NvrDiskEncryptionService(IApiService apiService, IDiskClientWrapper diskClientWrapper, global::Common.Mediating.IMediator mediator)
         {
             this.apiService = apiService;
             this.diskClientWrapper = diskClientWrapper;

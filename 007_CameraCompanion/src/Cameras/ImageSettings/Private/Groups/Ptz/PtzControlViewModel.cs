@@ -16,6 +16,7 @@ using CameraCompanion.Properties;
 using CameraCompanion.SetupWizard.InstallCameras;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
+using AsyncLock = Telvonex.Core.Threading.AsyncLock;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.Ptz
 {

@@ -2,7 +2,7 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage;
 
 using System;
 using static System.FormattableString;
-using Common;
+using global::Common;
 
 /// <summary>
 /// Represents storage provided on the NVR via a network share.

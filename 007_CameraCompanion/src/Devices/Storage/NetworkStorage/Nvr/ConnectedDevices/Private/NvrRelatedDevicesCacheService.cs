@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
-using Common;
+using global::Common;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Devices.Storage;
