@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 
 namespace CameraCompanion.Devices
 {
+    /// <summary>
+    /// Implemented by DoorStationPulseTimeService.
+    /// </summary>
     internal interface IDoorStationPulseTimeService
     {
         Task<bool> SetPulseTimeParameterAsync(Device device, TimeSpan pulseTime, CancellationToken ct);

@@ -1,8 +1,10 @@
-using CameraCompanion.Wizard;
 
 namespace CameraCompanion.Cameras.AddCameras
 {
-    internal interface IAddDevicesWizardPageViewModel : IWizardPage
+    /// <summary>
+    /// Implemented by AddDevicesWizardPageViewModel.
+    /// </summary>
+    internal interface IAddDevicesWizardPageViewModel
     {
     }
 }

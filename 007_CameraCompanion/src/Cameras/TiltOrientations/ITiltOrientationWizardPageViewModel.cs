@@ -1,8 +1,10 @@
-using CameraCompanion.Wizard;
 
 namespace CameraCompanion.Cameras.TiltOrientations
 {
-    internal interface ITiltOrientationWizardPageViewModel : IWizardPage
+    /// <summary>
+    /// Wizard page where the installer picks a mount orientation for each camera that has none set yet.
+    /// </summary>
+    internal interface ITiltOrientationWizardPageViewModel
     {
     }
 }

@@ -1,8 +1,10 @@
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Devices.Restart
 {
-    internal interface IRestartCommand : IAsyncCommand
+    /// <summary>
+    /// One shared instance, so the predicates registered in the constructor are added only once.
+    /// </summary>
+    internal interface IRestartCommand
     {
     }
 }

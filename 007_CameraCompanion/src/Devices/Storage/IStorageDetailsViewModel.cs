@@ -1,8 +1,11 @@
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Devices.Storage
 {
-    internal interface IStorageDetailsViewModel : IViewModelBase
+    /// <summary>
+    /// Holds one subscription set and one lock for the whole view, so the per-camera state below is
+    /// torn down and rebuilt on each selection change rather than kept per camera.
+    /// </summary>
+    internal interface IStorageDetailsViewModel
     {
     }
 }

@@ -1,11 +1,10 @@
-using System.Threading;
-using System.Threading.Tasks;
-using CameraCompanion.Devices.ProductInfo;
 
 namespace CameraCompanion.Devices.Applications.Acaps
 {
+    /// <summary>
+    /// Reads the device processor architecture and lets a subclass choose the matching app package.
+    /// </summary>
     internal interface IAcapInfoBuilder
     {
-        Task<AcapInstallInfo> BuildAsync(Device device, ProductType productType, CancellationToken ct);
     }
 }

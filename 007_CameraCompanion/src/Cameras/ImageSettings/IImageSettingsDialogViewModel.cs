@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.Cameras.ImageSettings
-{
-    internal interface IImageSettingsDialogViewModel : IDialogViewModelBase
-    {
-    }
-}

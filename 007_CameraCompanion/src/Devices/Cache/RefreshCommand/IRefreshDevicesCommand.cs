@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.Devices.Cache.RefreshCommand
-{
-    internal interface IRefreshDevicesCommand : IAsyncCommand
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.Devices.Firmware
-{
-    internal interface IOpenFirmwareDialogCommand : IAsyncCommand
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Devices.Nvr.System
-{
-    internal interface IExtendedStorageSetting : IReadWriteSetting<bool>
-    {
-    }
-}

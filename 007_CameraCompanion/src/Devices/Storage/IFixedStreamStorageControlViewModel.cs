@@ -1,8 +1,0 @@
-using CameraCompanion.Devices.Storage.Private.Configuration;
-
-namespace CameraCompanion.Devices.Storage
-{
-    internal interface IFixedStreamStorageControlViewModel : IStorageControlViewModel
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using CameraCompanion.Configuration.Operations;
-
-namespace CameraCompanion.Devices.Storage
-{
-    internal interface ISDCardEncryptionOperation : IDeviceOperation
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.Devices.TimeSettings
-{
-    internal interface ITimeSettingsCommand : IAsyncCommand
-    {
-    }
-}
