@@ -7,7 +7,7 @@ namespace CameraCompanion.Devices.Firmware.Private
     using System.Reactive.Subjects;
     using System.Threading;
     using System.Threading.Tasks;
-    using Annotations;
+    using JetBrains.Annotations;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;

@@ -2,6 +2,8 @@ namespace CameraCompanion.Devices.Parameters.Private
 {
     using System.Collections.Specialized;
 
+    using JetBrains.Annotations;
+
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Telvonex.Vapix.Parameters;

@@ -1,0 +1,11 @@
+using System.Collections.Immutable;
+
+namespace CameraCompanion.Cameras.CameraSortOrder
+{
+    internal interface ICameraSortOrderStore
+    {
+        IImmutableList<CameraId> SortedCameraIds { get; }
+
+        void SetCameraSortOrder(IImmutableList<CameraId> orderedCameraIds);
+    }
+}

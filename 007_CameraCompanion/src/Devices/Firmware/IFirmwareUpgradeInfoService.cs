@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Immutable;
+using System.Threading.Tasks;
+using CameraCompanion.Devices.Firmware.Private;
+
+namespace CameraCompanion.Devices.Firmware
+{
+    internal interface IFirmwareUpgradeInfoService
+    {
+        FirmwareUpgradeCheckState FirmwareUpgradeCheckState { get; }
+
+        IObservable<int> AvailableFirmwareUpgradeChanged { get; }
+
+        Task<IImmutableList<FirmwareUpgradeDevice>> GetDevicesWithAvailableUpgradesAsync();
+    }
+}
