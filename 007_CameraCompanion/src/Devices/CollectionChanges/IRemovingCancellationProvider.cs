@@ -1,3 +1,4 @@
+using System.Threading;
 using Common;
 using CameraCompanion.Cameras;
 

@@ -1,6 +1,7 @@
 using System;
 using NorraRia.Common;
 using CameraCompanion.Common.Constants;
+using Telvonex.Core;
 using Common;
 
 namespace CameraCompanion.Devices.DeviceConnection

@@ -10,6 +10,7 @@ namespace CameraCompanion.Devices.Restart
     using CameraCompanion.Common.UI.Commands;
     using CameraCompanion.Configuration;
     using CameraCompanion.Properties;
+    using CameraCompanion.Devices.Restart.Private;
 
     using global::Common.Commands;
     using global::Common.Telemetering;

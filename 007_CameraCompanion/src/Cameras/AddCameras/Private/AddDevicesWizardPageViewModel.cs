@@ -40,6 +40,7 @@ using CameraCompanion.Wizard;
 using CameraCompanion.Wizard.Dialog;
 using CameraCompanion.SetupWizard;
 using CameraCompanion.SetupWizard.Discovery;
+using CameraCompanion.Settings;
 using DeviceType = CameraCompanion.SetupWizard.Discovery.DeviceType;
 
 namespace CameraCompanion.Cameras.AddCameras.Private

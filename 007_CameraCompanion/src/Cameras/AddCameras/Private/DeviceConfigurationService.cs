@@ -34,6 +34,7 @@ using Telvonex.Vapix.Param;
 using Telvonex.Vapix.Shares;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Devices.Storage.SDCard;
+using HardwareId = Telvonex.Firmware.FirmwareInfo.HardwareId;
 
 namespace CameraCompanion.Cameras.AddCameras.Private
 {

@@ -12,6 +12,7 @@ namespace CameraCompanion.Cameras.CameraSortOrder.Private
 {
     using System.Reactive.Subjects;
     using Telvonex.Core.DependencyInjection;
+    using CameraCompanion.Settings;
 
     /// <summary>
     /// Holds the saved camera order, reconciles it with the cameras in the session, and publishes

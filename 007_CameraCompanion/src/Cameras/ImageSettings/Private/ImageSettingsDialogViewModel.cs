@@ -25,6 +25,7 @@ using Telvonex.Core.Threading;
 using System.Threading;
 using Telvonex.Vapix;
 using CameraCompanion.Video.Streaming;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {

@@ -9,6 +9,7 @@ using Telvonex.Core.Types.Primitives;
 using CameraCompanion.NorraRia.Events;
 using CameraCompanion.NorraRia.Events.Notifications;
 using CameraCompanion.Session;
+using CameraCompanion.Session.Notifications;
 using Common;
 
 namespace CameraCompanion.Devices.DeviceConnection.Private

@@ -6,6 +6,7 @@ using CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr;
 using Common.Settings;
 using System.Threading;
 using System.Threading.Tasks;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private
 {

@@ -11,6 +11,7 @@ using CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp.Server;
 using Common.OS;
 using Common.System;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private.Installation
 {

@@ -13,6 +13,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Properties;
 using Common.NetUtilities;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private.TimeDialog
 {

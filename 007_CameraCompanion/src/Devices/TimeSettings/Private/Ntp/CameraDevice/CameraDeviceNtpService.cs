@@ -8,6 +8,7 @@ using static Telvonex.Vapix.Parameters.Time;
 using Common.Settings;
 using CameraCompanion.Wrappers.Vapix.Param;
 using NTP = Telvonex.Vapix.Parameters.Time.NTP;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.CameraDevice
 {

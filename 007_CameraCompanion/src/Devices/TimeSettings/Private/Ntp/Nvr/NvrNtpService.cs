@@ -11,6 +11,7 @@ using Common.Settings;
 using CameraCompanion.Devices.Api;
 using CameraCompanion.Wrappers.Vapix.Nvr.Ntp;
 using NtpClientWrapper = CameraCompanion.Devices.TimeSettings.Private.Ntp.Wrappers.INtpClientWrapper;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr
 {

@@ -15,6 +15,7 @@ using Common;
 using Common.Telemetry;
 using CameraCompanion.Installation;
 using CameraCompanion.SetupWizard;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installation.Private.NetworkShare
 {

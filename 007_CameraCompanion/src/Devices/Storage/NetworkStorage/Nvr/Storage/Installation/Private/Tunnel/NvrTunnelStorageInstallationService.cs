@@ -15,7 +15,6 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installatio
 	using Devices.Api;
 	using Devices.Nvr.System;
 	using Info;
-    using Ipv6.Storage;
 	using SetupWizard;
     using Wrappers.Vapix.Nvr.Storage.Volume;
 
