@@ -7,7 +7,7 @@ namespace CameraCompanion.Cameras
     /// <summary>
     /// The cameras (video sources) of the camera and door station devices in the session.
     /// </summary>
-    internal interface ICameraService
+    public interface ICameraService
     {
         IImmutableList<Camera> Cameras { get; }
 

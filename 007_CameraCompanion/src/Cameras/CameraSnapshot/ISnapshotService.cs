@@ -9,12 +9,12 @@ namespace CameraCompanion.Cameras.CameraSnapshot
 {
     internal interface ISnapshotService
     {
-        Task<BitmapImage> TryGetSnapshotAsBitmapAsync(Camera camera, CancellationToken ct, Resolution? desiredResolution = default, bool useOverview = false, bool forceSnapshot = false);
+        Task<BitmapImage> TryGetSnapshotAsBitmapAsync(Camera camera, CancellationToken cancellationToken, Resolution? desiredResolution = default, bool useOverview = false, bool forceSnapshot = false);
 
         Task<Stream> GetSnapshotAsync(Camera camera, CancellationToken ct, Resolution? desiredResolution = default, bool useOverview = false, bool forceSnapshot = false);
 
         Task<Stream> GetSnapshotAsync(VapixVideoSource videoSource, CancellationToken ct, Resolution? desiredResolution = default, bool useOverview = false, bool forceSnapshot = false);
 
-        Task<Stream> GetHighProfileSnapshotAsync(Camera camera, CancellationToken ct);
+        Task<Stream> GetHighProfileSnapshotAsync(Camera camera, CancellationToken ct = default);
     }
 }

@@ -11,13 +11,13 @@ namespace CameraCompanion.Devices.ActionRules
     {
         Task<IImmutableList<ActionRule>> ListAllRecordingActionRulesOnDeviceAsync(Device onDevice, SerialNumber forSerialNumber, CancellationToken ct);
 
-        Task UpdateActionRulesAsync(Device onDevice, IImmutableList<ActionRule> actionRules, CancellationToken ct);
+        Task UpdateActionRulesAsync(Device onDevice, IImmutableList<ActionRule> actionRules, CancellationToken ct = default);
 
         Task<bool> HasOptimizedActionRuleAsync(Device onDevice, Camera camera, CancellationToken ct);
 
         Task AddOrUpdateOptimizedActionRuleAsync(Device onDevice, Camera camera, bool isMultiStreamingEnabled, IImmutableList<ActionRule> actionRules, CancellationToken ct);
 
-        Task UpdateOptimizedActionRulesIfPresentAsync(Device onDevice, Camera camera, CancellationToken ct, string newStorageId = null);
+        Task UpdateOptimizedActionRulesIfPresentAsync(Device onDevice, Camera camera, CancellationToken ct = default, string newStorageId = null);
 
         Task<IImmutableList<string>> GetActionRuleTemplateIdsAsync(Device device, CancellationToken ct);
 

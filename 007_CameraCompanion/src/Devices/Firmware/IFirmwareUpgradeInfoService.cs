@@ -5,12 +5,14 @@ using CameraCompanion.Devices.Firmware.Private;
 
 namespace CameraCompanion.Devices.Firmware
 {
-    internal interface IFirmwareUpgradeInfoService
+    internal interface IFirmwareUpgradeInfoService : IDisposable
     {
         FirmwareUpgradeCheckState FirmwareUpgradeCheckState { get; }
 
         IObservable<int> AvailableFirmwareUpgradeChanged { get; }
 
         Task<IImmutableList<FirmwareUpgradeDevice>> GetDevicesWithAvailableUpgradesAsync();
+
+        void Start();
     }
 }

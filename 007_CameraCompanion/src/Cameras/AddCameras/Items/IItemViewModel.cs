@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,7 +8,7 @@ using Common;
 
 namespace CameraCompanion.Cameras.AddCameras.Items
 {
-    internal interface IItemViewModel : IDisposable
+    internal interface IItemViewModel : INotifyPropertyChanged, IDisposable
     {
         bool IsSelected { get; set; }
 
