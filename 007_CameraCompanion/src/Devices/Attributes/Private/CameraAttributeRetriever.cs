@@ -75,7 +75,7 @@ namespace CameraCompanion.Devices.Attributes.Private
 
          // The sixth argument is true when either local storage or a network share exists. The
          // disk API is never reported for cameras.
-         return new DeviceAttributes(serialNumber, new HardwareId(HardwareIdResolver.GetHardwareId(productShortName, productHardwareId)), architecture, hasLocalStorage, hasNetworkShare, hasLocalStorage || hasNetworkShare, hasDiskApi: false);
+         return new DeviceAttributes(serialNumber, new HardwareId(HardwareIdResolver.GetHardwareId(productShortName, productHardwareId)), architecture, hasLocalStorage, hasNetworkShare, hasLocalStorage || hasNetworkShare, hasVolumeCapabilities: false);
       }
    }
 }

@@ -54,7 +54,7 @@ namespace CameraCompanion.Devices.Attributes.Private
          // must be fetched first.
          HardwareId hardwareId = await GetHardwareIdAsync(device, apiList.Any(a => a.Id == "basic-device-info"), ct).ConfigureAwait(false);
 
-         return new DeviceAttributes(device.SerialNumber, hardwareId, Architecture.ArmV7Hf, hasLocalStorage: false, hasNetworkShare: false, hasDiskApi, !hasDiskApi);
+         return new DeviceAttributes(device.SerialNumber, hardwareId, Architecture.ArmV7Hf, hasLocalStorageSupport: false, hasNetworkStorageSupport: false, hasDiskApi, !hasDiskApi);
       }
 
       private async Task<HardwareId> GetHardwareIdAsync(Device device, bool hasBasicDeviceInfoApi, CancellationToken ct)

@@ -211,15 +211,15 @@ namespace CameraCompanion.Devices.DeviceConnection.Private
             public NetworkStatus AgentStatus { get; }
 
             /// <summary>
-            /// Ok only when both device and agent are Online; any other combination, including
+            /// Ok only when both device and agent are Connected; any other combination, including
             /// Unknown values, is NoContact.
             /// </summary>
             public ConnectionStatus ConnectionStatus
             {
                 get
                 {
-                    if (DeviceStatus == NetworkStatus.Online &&
-                        AgentStatus == NetworkStatus.Online)
+                    if (DeviceStatus == NetworkStatus.Connected &&
+                        AgentStatus == NetworkStatus.Connected)
                     {
                         return ConnectionStatus.Ok;
                     }

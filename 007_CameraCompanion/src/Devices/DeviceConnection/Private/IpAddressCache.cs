@@ -126,7 +126,7 @@ namespace CameraCompanion.Devices.DeviceConnection.Private
 				return;
 			}
 
-			AddOrUpdate(connectionInfo.With(address: notification.Address));
+			AddOrUpdate(connectionInfo.With(ipv4Address: notification.Address));
 		}
 	}
 }

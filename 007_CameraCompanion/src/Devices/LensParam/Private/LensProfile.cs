@@ -81,7 +81,7 @@ namespace CameraCompanion.Devices.LensParam.Private
         {
             try
             {
-                LensParam profile = await lensParamClientWrapper.GetVapixLensParamAsync(device, ct);
+                var profile = await lensParamClientWrapper.GetVapixLensParamAsync(device, ct);
                 return new LensProfile(
                     profile.RadialDistortionX,
                     profile.RadialDistortionY,

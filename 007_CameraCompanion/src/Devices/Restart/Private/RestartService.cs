@@ -193,7 +193,7 @@ namespace CameraCompanion.Devices.Restart.Private
         {
             // A device that was neither connected nor in maintenance before the restart is not
             // expected to come back, so waiting for it would only block.
-            if (deviceStatus != DeviceStatus.Connected
+            if (deviceStatus != DeviceStatus.Ok
                 && deviceStatus != DeviceStatus.InMaintenance)
             {
                 // Nothing to wait for, device should have been OFF prior to restart

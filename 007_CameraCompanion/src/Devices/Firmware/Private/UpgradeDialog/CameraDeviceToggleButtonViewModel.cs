@@ -117,16 +117,16 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             else
             {
                 // Cameras with no known status are skipped; if none have one, the device counts as
-                // Loaded.
+                // Ready.
                 var statusList = cameraIds!.Select(id => configurationStatusService.TryGetCurrentStatus(id))
                     .Where(status => status != null)
                     .ToList()!;
                 
                 ConnectionInformationText = string.Empty;
-                // Any single camera still loading keeps the whole device in Loading.
+                // Any single camera still loading keeps the whole device Busy.
                 deviceState = statusList.Any(cs => cs.Status == ConfigurationStatus.Loading)
-                    ? DeviceState.Loading
-                    : DeviceState.Loaded;
+                    ? DeviceState.Busy
+                    : DeviceState.Ready;
             }
 
             // Assigns and logs only on an actual change, avoiding repeated notifications and log

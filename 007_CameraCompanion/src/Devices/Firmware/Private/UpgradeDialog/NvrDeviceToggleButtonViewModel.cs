@@ -116,7 +116,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
 
                 if (statusResult.IsOkToUpgrade == false)
                 {
-                    newDeviceState = DeviceState.NotReady;
+                    newDeviceState = DeviceState.Busy;
                 }
             }
 

@@ -79,8 +79,8 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             else if (configurationStatusService.TryGetCurrentStatus(SerialNumber, out var status))
             {
                 deviceState = status.Status == ConfigurationStatus.Loading ?
-                    DeviceState.Loading :
-                    DeviceState.Loaded;
+                    DeviceState.Busy :
+                    DeviceState.Ready;
             }
 
             // Assigns and logs only on an actual change, avoiding repeated notifications and log
