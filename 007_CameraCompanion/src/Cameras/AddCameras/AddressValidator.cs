@@ -1,5 +1,6 @@
 using System;
 using Telvonex.Core;
+using Contracts = Telvonex.Core.Contracts;
 
 namespace CameraCompanion.Cameras.AddCameras
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core;
+using Contracts = Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using Telvonex.Vapix.Optics;

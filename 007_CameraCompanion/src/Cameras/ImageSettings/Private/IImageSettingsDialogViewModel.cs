@@ -1,3 +1,4 @@
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {
@@ -5,7 +6,7 @@ namespace CameraCompanion.Cameras.ImageSettings.Private
     /// Hosts the ordered image settings groups beside a live preview, and reloads the preview and
     /// recordings whenever a video reload notification arrives while the dialog is loaded.
     /// </summary>
-    internal interface IImageSettingsDialogViewModel
+    internal interface IImageSettingsDialogViewModel : IDialogViewModelBase, IImageSettingsDialogContext
     {
     }
 }

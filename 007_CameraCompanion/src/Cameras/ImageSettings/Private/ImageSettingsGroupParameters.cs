@@ -3,6 +3,7 @@ using Telvonex.Vapix.Param.ParameterDefinitions;
 using Telvonex.Vapix.Ptz;
 using CameraCompanion.Access;
 using Telvonex.Core.Contracts;
+using Parameter = Telvonex.Core.Contracts.Parameter;
 using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Ptz;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
+using Parameter = Telvonex.Core.Contracts.Parameter;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using Telvonex.Vapix.Param.ParameterDefinitions;

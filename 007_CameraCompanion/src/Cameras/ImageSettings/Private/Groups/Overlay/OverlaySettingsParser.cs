@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Telvonex.Core.Contracts;
+using Parameter = Telvonex.Core.Contracts.Parameter;
 using Telvonex.Vapix.Param.ParameterDefinitions;
 using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;

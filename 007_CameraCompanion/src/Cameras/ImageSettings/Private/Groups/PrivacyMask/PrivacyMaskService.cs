@@ -12,6 +12,7 @@ using CameraCompanion.Properties;
 using CameraCompanion.Wrappers.Vapix.Param;
 using Telvonex.Vapix;
 using static System.FormattableString;
+using static Telvonex.Core.Text.Txt;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.PrivacyMask
 {

@@ -6,6 +6,7 @@ using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
 using Telvonex.Core.Logging;
 using static System.FormattableString;
+using static Telvonex.Core.Text.Txt;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.PrivacyMask
 {
