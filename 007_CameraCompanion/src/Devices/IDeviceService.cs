@@ -1,9 +1,19 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using Common;
+using System.Linq;
+using System;
+using CameraCompanion.Session.Notifications;
+using CameraCompanion.Session;
+using SerialNumber = Common.SerialNumber;
+using Telvonex.Core.Contracts;
+using Telvonex.Core.DependencyInjection;
 
 namespace CameraCompanion.Devices
 {
+    /// <summary>
+    /// Implemented by DeviceService.
+    /// </summary>
     internal interface IDeviceService
     {
         bool TryGetDevice(SerialNumber serialNumber, out CompanionDevice companionDevice);

@@ -1,9 +1,0 @@
-using System;
-
-namespace CameraCompanion.Cameras.CameraSortOrder
-{
-    internal interface ICameraSortOrderChangeNotifier
-    {
-        IObservable<CameraSortOrderChangeNotification> CameraSortOrderChanges { get; }
-    }
-}
