@@ -1,4 +1,5 @@
 using System;
+using CameraCompanion.Devices.Firmware.Event.Private;
 
 namespace CameraCompanion.Devices.Firmware.Event
 {
