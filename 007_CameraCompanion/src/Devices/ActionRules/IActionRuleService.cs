@@ -30,13 +30,13 @@ namespace CameraCompanion.Devices.ActionRules
     {
         Task<IImmutableList<ActionRule>> ListAllRecordingActionRulesOnDeviceAsync( [NotNull] Device onDevice, SerialNumber forSerialNumber, CancellationToken ct);
 
-        Task UpdateActionRulesAsync(Device onDevice, IImmutableList<ActionRule> actionRules, CancellationToken ct);
+        Task UpdateActionRulesAsync(Device onDevice, IImmutableList<ActionRule> actionRules, CancellationToken ct = default);
 
         Task<bool> HasOptimizedActionRuleAsync([NotNull] Device onDevice, [NotNull] Camera camera, CancellationToken ct);
 
         Task AddOrUpdateOptimizedActionRuleAsync([NotNull] Device onDevice, [NotNull] Camera camera, bool isMultiStreamingEnabled, [NotNull] IImmutableList<ActionRule> actionRules, CancellationToken ct);
 
-        Task UpdateOptimizedActionRulesIfPresentAsync(Device onDevice, Camera camera, CancellationToken ct, string newStorageId = null);
+        Task UpdateOptimizedActionRulesIfPresentAsync(Device onDevice, Camera camera, CancellationToken ct = default, string newStorageId = null);
 
         Task<IImmutableList<string>> GetActionRuleTemplateIdsAsync(Device device, CancellationToken ct);
 
