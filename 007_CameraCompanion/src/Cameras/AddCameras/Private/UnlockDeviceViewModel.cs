@@ -76,7 +76,7 @@ namespace CameraCompanion.Cameras.AddCameras.Private
         private async Task ContactDeviceAsync(IItemViewModel itemViewModel, CancellationToken ct)
         {
             await itemViewModel.ContactDeviceAsync(ct, Password);
-            if (itemViewModel.Status == DeviceContactStatus.Succeeded)
+            if (itemViewModel.Status == DeviceItemStatus.Ok)
             {
                 dispatcherService.BeginDispatchOnUIThread(() => itemViewModel.IsSelected = shouldSelectCallback());
             }
