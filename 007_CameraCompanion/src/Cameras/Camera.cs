@@ -1,5 +1,4 @@
 using System;
-using CameraCompanion.Devices;
 using Common;
 
 namespace CameraCompanion.Cameras
@@ -26,8 +25,6 @@ namespace CameraCompanion.Cameras
         public SerialNumber SerialNumber { get; }
 
         public uint VideoSourceIndex { get; }
-
-        public Device Device => new Device(SerialNumber);
 
         public bool Equals(Camera other) => other != null && Id == other.Id;
 

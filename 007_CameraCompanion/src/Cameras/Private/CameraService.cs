@@ -61,7 +61,7 @@ namespace CameraCompanion.Cameras.Private
 
         public bool TryGetDevice(CameraId cameraId, out Device device)
         {
-            device = this.TryGetCamera(cameraId)?.Device;
+            device = this.TryGetCamera(cameraId, out var camera) ? new Device(camera.SerialNumber) : null;
             return device != null;
         }
 
