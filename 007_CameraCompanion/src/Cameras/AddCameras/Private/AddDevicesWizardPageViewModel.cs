@@ -331,7 +331,7 @@ namespace CameraCompanion.Cameras.AddCameras.Private
                 ConnectionInfo connectionInfo = new ConnectionInfo(discoveredDevice.Port, ProtocolScheme.Http, discoveredDevice.Ipv4Address);
                 // Only devices reported as recorders become Nvr; every other discovered type is
                 // treated as a camera.
-                ItemParameters itemViewModelParameters = new ItemParameters(connectionInfo, (SerialNumber)discoveredDevice.Identifier, discoveredDevice.DeviceType == DeviceType.PritaRo ? ProductType.Nvr : ProductType.Camera, discoveredDevice.Name);
+                ItemParameters itemViewModelParameters = new ItemParameters(connectionInfo, (SerialNumber)discoveredDevice.Identifier, discoveredDevice.DeviceType == DeviceType.PritaRo ? ProductType.PritaRo : ProductType.Camera, discoveredDevice.Name);
                 item = itemProvider(itemViewModelParameters);
                 item.PropertyChanged += OnItemPropertyChanged;
                 DeviceItems.Add(item);

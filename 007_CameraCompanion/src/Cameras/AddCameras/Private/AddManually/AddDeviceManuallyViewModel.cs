@@ -229,7 +229,7 @@ internal class AddDeviceManuallyViewModel : DialogViewModelBase, IAddDeviceManua
                 connectionInfo.Address,
                 connectionInfo.Port,
                 (string)deviceInfo.SerialNumber + deviceInfo.ProductShortName,
-                deviceInfo.ProductType == ProductType.PritaRo ? DeviceType.Nvr : DeviceType.GenericTelvonexDevice,
+                deviceInfo.ProductType == ProductType.PritaRo ? DeviceType.PritaRo : DeviceType.GenericTelvonexDevice,
                 null);
         }
         catch (VapixException e) when (e.IsNot<UserSetupRequiredException, InvalidCredentialsException, NoContactException>())
