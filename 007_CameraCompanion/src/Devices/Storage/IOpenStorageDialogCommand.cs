@@ -1,3 +1,6 @@
+using System;
+using Telvonex.UI.Mvvm;
+
 namespace CameraCompanion.Devices.Storage
 {
     /// <summary>
@@ -5,7 +8,7 @@ namespace CameraCompanion.Devices.Storage
     /// the same device or the same recording target blocks it. Call Dispose to drop the notification
     /// subscriptions made in the constructor.
     /// </summary>
-    internal interface IOpenStorageDialogCommand
+    internal interface IOpenStorageDialogCommand : IAsyncCommand, IDisposable
     {
     }
 }

@@ -1,10 +1,12 @@
+using Telvonex.UI.Mvvm;
+
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {
     /// <summary>
     /// Hosts the ordered image settings groups beside a live preview, and reloads the preview and
     /// recordings whenever a video reload notification arrives while the dialog is loaded.
     /// </summary>
-    internal interface IImageSettingsDialogViewModel
+    internal interface IImageSettingsDialogViewModel : IDialogViewModelBase, IImageSettingsDialogContext
     {
     }
 }
