@@ -12,6 +12,7 @@ using CameraCompanion.Wrappers.Vapix.Param;
 using Common.Mediating;
 using Common.Telemetry;
 using Telvonex.Vapix.Parameters;
+using Parameters = Telvonex.Vapix.Parameters;
 using static Telvonex.Core.Logging.Log;
 
 namespace CameraCompanion.Cameras.TiltOrientations.Private

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Telvonex.Vapix;
+using Parameters = Telvonex.Vapix.Parameters;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.Appearance
 {
