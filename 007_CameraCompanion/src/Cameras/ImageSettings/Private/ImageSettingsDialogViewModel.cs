@@ -1,24 +1,16 @@
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras.ImageSettings.Private.Groups.Ptz;
 using CameraCompanion.Cameras.ImageSettings.Private.Groups.PrivacyMask;
-using CameraCompanion.Cameras.Operations.Families;
 using CameraCompanion.Cameras.VideoSourceProvider;
 using CameraCompanion.LiveView.MechanicalPtz;
 using CameraCompanion.Media.StreamProfiles;
 using CameraCompanion.Media.StreamingSessions;
 using CameraCompanion.Recordings.ActionRules;
-using CameraCompanion.Resources;
-using CameraCompanion.Resources.Images;
-using CameraCompanion.Resources.Private;
-using CameraCompanion.Streaming.Video.Streaming;
 using CameraCompanion.UI.Controls;
 using CameraCompanion.Common.UI.ConsistentDialogs;
-using CameraCompanion.UI.Controls.MiniToolbar;
-using CameraCompanion.Video.Lenses;
 using CameraCompanion.Video.VideoViewModels;
 using Common.Help;
 using Common.Mediating;
-using Common.Notifications;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -30,14 +22,10 @@ using System.Windows.Media;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
-using CameraCompanion.Cameras.Operations;
-using CameraCompanion.Cameras.Updating;
-using CameraCompanion.Logging;
-using CameraCompanion.Plugins;
-using CameraCompanion.UI.Help;
 using System.Threading;
 using Telvonex.Vapix;
 using CameraCompanion.Video.Streaming;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.Chipset;
-using CameraCompanion.Devices.NetworkSettings.Private;
 using CameraCompanion.Devices.Nvr.System;
 using CameraCompanion.Devices.Private;
 using CameraCompanion.Devices.ProductInfo;
@@ -55,7 +54,7 @@ namespace CameraCompanion.Devices.Attributes.Private
          // must be fetched first.
          HardwareId hardwareId = await GetHardwareIdAsync(device, apiList.Any(a => a.Id == "basic-device-info"), ct).ConfigureAwait(false);
 
-         return new DeviceAttributes(device.SerialNumber, hardwareId, Architecture.ArmV7Hf, hasLocalStorage: false, hasNetworkShare: false, hasDiskApi, !hasDiskApi);
+         return new DeviceAttributes(device.SerialNumber, hardwareId, Architecture.ArmV7Hf, hasLocalStorageSupport: false, hasNetworkStorageSupport: false, hasDiskApi, !hasDiskApi);
       }
 
       private async Task<HardwareId> GetHardwareIdAsync(Device device, bool hasBasicDeviceInfoApi, CancellationToken ct)

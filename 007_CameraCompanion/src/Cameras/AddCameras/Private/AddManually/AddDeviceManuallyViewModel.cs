@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Net;
@@ -225,7 +229,7 @@ internal class AddDeviceManuallyViewModel : DialogViewModelBase, IAddDeviceManua
                 connectionInfo.Address,
                 connectionInfo.Port,
                 (string)deviceInfo.SerialNumber + deviceInfo.ProductShortName,
-                deviceInfo.ProductType == ProductType.PritaRo ? DeviceType.Nvr : DeviceType.GenericTelvonexDevice,
+                deviceInfo.ProductType == ProductType.PritaRo ? DeviceType.PritaRo : DeviceType.GenericTelvonexDevice,
                 null);
         }
         catch (VapixException e) when (e.IsNot<UserSetupRequiredException, InvalidCredentialsException, NoContactException>())

@@ -71,7 +71,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             // Cleared first so the no-contact text disappears once the device reconnects.
             ConnectionInformationText = string.Empty;
 
-            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Connected)
+            if (connectionStatusService.GetStatus(SerialNumber) != ConnectionStatus.Ok)
             {
                 deviceState = DeviceState.Inaccessible;
                 ConnectionInformationText = Properties.Resources.SearchStatus_NoContact;
@@ -79,8 +79,8 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
             else if (configurationStatusService.TryGetCurrentStatus(SerialNumber, out var status))
             {
                 deviceState = status.Status == ConfigurationStatus.Loading ?
-                    DeviceState.Loading :
-                    DeviceState.Loaded;
+                    DeviceState.Busy :
+                    DeviceState.Ready;
             }
 
             // Assigns and logs only on an actual change, avoiding repeated notifications and log

@@ -5,13 +5,13 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using CameraCompanion.Configuration;
-using CameraCompanion.Devices.Logging;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr;
 using CameraCompanion.Devices.TimeSettings.Private.Ntp.Server;
 using Common.OS;
 using Common.System;
+using CameraCompanion.Settings;
 
 namespace CameraCompanion.Devices.TimeSettings.Private.Installation
 {
