@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.EventList
+{
+    internal interface IEventListButtonViewModel : IViewModelBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.EventList
+{
+    internal interface IShowExtendedEventListFeaturesSetting : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.Audio
+{
+    internal interface ILiveViewVolumeSetting : IReadWriteSetting<int>
+    {
+    }
+}

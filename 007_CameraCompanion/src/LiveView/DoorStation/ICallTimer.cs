@@ -1,0 +1,11 @@
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface ICallTimer
+    {
+        string Text { get; }
+
+        void Start();
+
+        void Stop();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+using CameraCompanion.Cameras;
+
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface IDoorControlService
+    {
+        Task<bool> OpenDoorAsync(CameraId cameraId);
+    }
+}

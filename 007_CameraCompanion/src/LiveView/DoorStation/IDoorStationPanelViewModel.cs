@@ -1,0 +1,12 @@
+using Common.Environment;
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface IDoorStationPanelViewModel : IViewModelBase
+    {
+        CallState CallState { get; set; }
+
+        void EndCall();
+    }
+}

@@ -1,0 +1,6 @@
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface IDoorStationVolumeIndicatorViewModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface IIgnoreDoorStationCallsSetting : IReadWriteSetting<bool>
+    {
+    }
+}

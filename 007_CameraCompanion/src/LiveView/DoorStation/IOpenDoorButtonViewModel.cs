@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface IOpenDoorButtonViewModel : IViewModelBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace CameraCompanion.LiveView.DoorStation
+{
+    internal interface ISoundService : IDisposable
+    {
+        void PlayIncomingCallSound(object soundRequester);
+
+        void StopCallSound(object soundRequester);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using CameraCompanion.Cameras;
+
+namespace CameraCompanion.LiveView.FullScreen
+{
+    internal interface IFullScreenSettingsService
+    {
+        uint DefaultSplitRows { get; }
+
+        uint DefaultSplitColumns { get; }
+
+        IEnumerable<Camera> GetCameras(uint rows, uint columns);
+
+        void SaveSplitConfiguration(IEnumerable<Camera> cameras, uint rows, uint columns);
+    }
+}

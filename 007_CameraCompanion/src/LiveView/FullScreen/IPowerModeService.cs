@@ -1,0 +1,9 @@
+namespace CameraCompanion.LiveView.FullScreen
+{
+    internal interface IPowerModeService
+    {
+        void PreventSleepMode();
+
+        void ResumeDefaultMode();
+    }
+}

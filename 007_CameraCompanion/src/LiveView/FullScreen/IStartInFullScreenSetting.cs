@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.FullScreen
+{
+    internal interface IStartInFullScreenSetting : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.FullScreen
+{
+    internal interface IVideoStretchSetting : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CameraCompanion.LiveView.FullScreen.Sequence
+{
+    internal interface ISequenceTimer
+    {
+        void Start();
+
+        void Stop();
+    }
+}

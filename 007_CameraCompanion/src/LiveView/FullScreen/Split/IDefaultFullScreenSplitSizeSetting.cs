@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.FullScreen.Split
+{
+    internal interface IDefaultFullScreenSplitSizeSetting : IReadWriteSetting<uint[]>
+    {
+    }
+}

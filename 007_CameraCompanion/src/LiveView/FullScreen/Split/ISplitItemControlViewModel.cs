@@ -1,0 +1,24 @@
+using CameraCompanion.Cameras;
+using CameraCompanion.LiveView.FullScreen.Private;
+using Telvonex.UI.Mvvm;
+using Telvonex.UI.Mvvm.Contracts;
+
+namespace CameraCompanion.LiveView.FullScreen.Split
+{
+    internal interface ISplitItemControlViewModel : IViewModelBase
+    {
+        Camera Camera { get; }
+
+        string SelectedCameraName { get; }
+
+        IMainVideoControlViewModel VideoControlViewModel { get; }
+
+        ISelectableCameraViewModel SelectedCamera { get; }
+
+        FullScreenWindowCommands FullScreenWindowCommands { get; }
+
+        bool IsStretchingVideo { get; set; }
+
+        void StartStreaming();
+    }
+}

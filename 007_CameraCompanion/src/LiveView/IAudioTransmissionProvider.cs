@@ -1,0 +1,12 @@
+using CameraCompanion.Cameras;
+using Common;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface IAudioTransmissionProvider
+    {
+        IAudioTransmission Provide(CameraId cameraId);
+
+        IAudioTransmission Provide(SerialNumber serialNumber);
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface IHighQualityTimeoutSetting : IReadWriteSetting<HighQualityTimeoutSerializable>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CameraCompanion.LiveView
+{
+    internal interface ILiveViewVolumeIndicatorViewModel
+    {
+    }
+}

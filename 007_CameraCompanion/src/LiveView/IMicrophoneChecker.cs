@@ -1,0 +1,9 @@
+using NAudio.Wave;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface IMicrophoneChecker
+    {
+        bool IsAnyMicrophoneAvailable { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface ISelectedImageChangeNotifier
+    {
+        IObservable<SelectedImageChangeNotification> SelectedImageChanged { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using CameraCompanion.LiveView.Private.LiveCameraView;
+using Common.Settings;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface ISelectedImageSetting : IReadWriteSetting<SerializableList<SelectedImage>>
+    {
+    }
+}

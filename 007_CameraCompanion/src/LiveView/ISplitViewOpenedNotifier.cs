@@ -1,0 +1,9 @@
+using System;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface ISplitViewOpenedNotifier
+    {
+        event EventHandler SplitViewOpened;
+    }
+}

@@ -1,0 +1,7 @@
+namespace CameraCompanion.LiveView
+{
+    internal interface IToggleMicrophoneCommand
+    {
+        void CancelAnyOngoingTransmissions();
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Specialized;
+using System.Threading;
+using System.Threading.Tasks;
+using CameraCompanion.Cameras;
+
+namespace CameraCompanion.LiveView.MechanicalPtz
+{
+    internal interface IPtzService : IDisposable
+    {
+        IObservable<(int, string)> CameraMovedObservable { get; }
+
+        Task ContinuousPanTiltMoveAsync(PtzDevice device, int panSpeed, int tiltSpeed, CancellationToken ct);
+
+        Task ContinuousZoomAsync(PtzDevice device, int zoomSpeed, CancellationToken ct);
+
+        Task<PtzPreset[]> GetPresetsAsync(PtzDevice device, CancellationToken ct);
+
+        Task GotoPresetAsync(PtzDevice device, int presetId, CancellationToken ct, string context = null);
+
+        Task AddPresetAsync(PtzDevice device, string presetName, CancellationToken ct);
+
+        Task RemovePresetAsync(PtzDevice device, int presetId, CancellationToken ct);
+
+        Task SetParametersAsync(Camera camera, NameValueCollection parameters, CancellationToken ct);
+
+        Task SetHomeAsync(PtzDevice device, int presetId, CancellationToken ct);
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.Private
+{
+    internal interface ICameraSelectionControlHeightLiveViewSetting : IReadWriteSetting<double>
+    {
+    }
+}

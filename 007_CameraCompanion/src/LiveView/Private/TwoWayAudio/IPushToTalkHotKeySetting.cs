@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.LiveView.Private.TwoWayAudio
+{
+    internal interface IPushToTalkHotKeySetting : IReadSetting<string>
+    {
+    }
+}

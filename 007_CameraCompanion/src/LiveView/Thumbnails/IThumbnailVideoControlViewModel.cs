@@ -1,0 +1,7 @@
+namespace CameraCompanion.LiveView.Thumbnails
+{
+    internal interface IThumbnailVideoControlViewModel
+    {
+        bool IsSelected { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using CameraCompanion.Cameras;
+
+namespace CameraCompanion.Media.Audio.Configuration
+{
+    internal interface IAudioConfigurationCache
+    {
+        Task<CameraAudioStatus> GetAudioStatusAsync(CameraId cameraId) => GetCachedValueAsync(cameraId);
+
+        void UpdateAudioStatus(CameraId cameraId, CameraAudioStatus audioStatus) => UpdateCachedValue(cameraId, audioStatus);
+    }
+}

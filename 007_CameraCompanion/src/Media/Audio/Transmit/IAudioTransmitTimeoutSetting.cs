@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.Audio.Transmit
+{
+    internal interface IAudioTransmitTimeoutSetting : IReadWriteSetting<int>
+    {
+    }
+}

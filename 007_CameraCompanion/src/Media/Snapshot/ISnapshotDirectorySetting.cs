@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.Snapshot
+{
+    internal interface ISnapshotDirectorySetting : IReadWriteSetting<string>
+    {
+    }
+}

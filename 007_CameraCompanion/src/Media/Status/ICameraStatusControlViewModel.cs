@@ -1,0 +1,26 @@
+using CameraCompanion.Media.StreamingSessions;
+using CameraCompanion.Media.Video;
+
+namespace CameraCompanion.Media.Status
+{
+    internal interface ICameraStatusControlViewModel
+    {
+        bool IsShowingVideo { get; }
+
+        void StartListening(LiveConnectionPoint connectionPoint);
+
+        void StopListening();
+
+        void ReportConnecting();
+
+        void ReportCameraRemoved();
+
+        void ReportNoContact();
+
+        void ReportInvalidCredentials();
+
+        void ReportVideoControlStatus(ActualState videoControlState);
+
+        void ReportNoStreamingAllowed();
+    }
+}

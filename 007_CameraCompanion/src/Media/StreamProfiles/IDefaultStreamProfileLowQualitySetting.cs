@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.StreamProfiles
+{
+    internal interface IDefaultStreamProfileLowQualitySetting : IReadSetting<DefaultStreamProfile>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CameraCompanion.Media.StreamProfiles
+{
+    internal interface IProfileDescriptionBuilder
+    {
+        string GetProfileDescription(StreamProfile streamProfile);
+    }
+}

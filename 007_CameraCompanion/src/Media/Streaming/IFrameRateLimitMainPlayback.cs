@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.Streaming
+{
+    internal interface IFrameRateLimitMainPlayback : IReadSetting<double>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.Video
+{
+    internal interface IHardwareDecodingSetting : IReadWriteSetting<HardwareDecodingSerializable>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Media.ViewModes.Private
+{
+    internal interface ISelectedViewModesSetting : IReadWriteSetting<SerializableList<ViewModeSettingSerializable>>
+    {
+    }
+}

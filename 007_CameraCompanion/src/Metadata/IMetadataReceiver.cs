@@ -1,0 +1,13 @@
+using Telvonex.MediaStreaming;
+
+namespace CameraCompanion.Metadata
+{
+    internal interface IMetadataReceiver
+    {
+        void Start();
+
+        void Stop();
+
+        void Write(MediaFrame mediaFrame);
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Export
+{
+    internal interface IOpenExportFolderSetting : IReadWriteSetting<bool>
+    {
+    }
+}

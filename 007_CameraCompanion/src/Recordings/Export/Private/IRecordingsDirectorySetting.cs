@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Export.Private
+{
+    internal interface IRecordingsDirectorySetting : IReadWriteSetting<string>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CameraCompanion.Recordings
+{
+    internal interface IPlaybackVolumeIndicatorViewModel
+    {
+    }
+}

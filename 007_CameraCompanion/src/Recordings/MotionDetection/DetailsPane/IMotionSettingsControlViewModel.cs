@@ -1,0 +1,6 @@
+namespace CameraCompanion.Recordings.MotionDetection.DetailsPane
+{
+    internal interface IMotionSettingsControlViewModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Telvonex.UI.Mvvm;
+
+namespace CameraCompanion.Recordings.MotionDetection
+{
+    internal interface IVisualConfirmationViewModel : IViewModelBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Playback
+{
+    internal interface IShowVideoInThumbnailsSetting : IReadWriteSetting<bool>
+    {
+    }
+}

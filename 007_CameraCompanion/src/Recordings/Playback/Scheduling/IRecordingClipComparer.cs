@@ -1,0 +1,7 @@
+namespace CameraCompanion.Recordings.Playback.Scheduling
+{
+    public interface IRecordingClipComparer
+    {
+        int Compare(RecordingClip x, RecordingClip y);
+    }
+}

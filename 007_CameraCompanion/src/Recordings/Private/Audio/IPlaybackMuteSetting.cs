@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Private.Audio
+{
+    internal interface IPlaybackMuteSetting : IReadWriteSetting<bool>
+    {
+    }
+}

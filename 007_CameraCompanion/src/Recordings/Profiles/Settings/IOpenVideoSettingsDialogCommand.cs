@@ -1,0 +1,8 @@
+using System;
+
+namespace CameraCompanion.Recordings.Profiles.Settings
+{
+    internal interface IOpenVideoSettingsDialogCommand : IDisposable
+    {
+    }
+}

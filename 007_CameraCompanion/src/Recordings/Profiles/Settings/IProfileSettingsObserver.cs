@@ -1,0 +1,9 @@
+using System;
+using CameraCompanion.Recordings.Profiles.Settings.Private.SplitVideo;
+
+namespace CameraCompanion.Recordings.Profiles.Settings
+{
+    internal interface IProfileSettingsObserver : IObserver<ProfileData>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Thumbnails
+{
+    internal interface ICameraSelectionControlHeightRecordingsSetting : IReadWriteSetting<double>
+    {
+    }
+}
