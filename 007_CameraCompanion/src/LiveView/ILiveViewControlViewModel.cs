@@ -1,24 +1,11 @@
-using System;
-using CameraCompanion.ApplicationStartup.AutoStart;
-using Common.Help;
-using Common.Mvvm.Composite;
-using Microsoft.Win32;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView
 {
-    internal interface ILiveViewControlViewModel : IViewModelBase
+    /// <summary>
+    /// One shared instance, so its subscriptions and the fullscreen flag cover every place the live
+    /// view is shown.
+    /// </summary>
+    internal interface ILiveViewControlViewModel
     {
-        event EventHandler? SplitViewOpened;
-
-        HelpId HelpId { get; }
-
-        IMainVideoControlViewModel? VideoControlViewModel { get; }
-
-        bool IsHighQualitySelected { get; set; }
-
-        bool CanTakeSnapshot { get; }
-
-        string TrackName { get; }
     }
 }

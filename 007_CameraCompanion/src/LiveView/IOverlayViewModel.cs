@@ -1,10 +1,10 @@
-using CameraCompanion.NorraRia.CloudBridge;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView
 {
-    internal interface IOverlayViewModel : IViewModelBase
+    /// <summary>
+    /// Overlay used in offline mode; it has no state.
+    /// </summary>
+    internal interface IOverlayViewModel
     {
-        CloudBridgeDeviceStatus Status { get; }
     }
 }

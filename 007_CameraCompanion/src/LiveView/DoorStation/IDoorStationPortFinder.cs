@@ -4,6 +4,9 @@ using Common;
 
 namespace CameraCompanion.LiveView.DoorStation
 {
+    /// <summary>
+    /// Finds the I/O port whose usage is configured as the door.
+    /// </summary>
     internal interface IDoorStationPortFinder
     {
         Task<IOPort> TryGetDoorStationPortAsync(SerialNumber serialNumber);

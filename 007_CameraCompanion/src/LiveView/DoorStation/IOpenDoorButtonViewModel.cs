@@ -1,8 +1,11 @@
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.DoorStation
 {
-    internal interface IOpenDoorButtonViewModel : IViewModelBase
+    /// <summary>
+    /// Shows the open-door button only while the camera is a door station and online, and mirrors the
+    /// ignore-calls setting.
+    /// </summary>
+    internal interface IOpenDoorButtonViewModel
     {
     }
 }

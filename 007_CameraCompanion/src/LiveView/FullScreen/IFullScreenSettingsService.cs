@@ -3,6 +3,9 @@ using CameraCompanion.Cameras;
 
 namespace CameraCompanion.LiveView.FullScreen
 {
+    /// <summary>
+    /// Implemented by FullScreenSettingsService.
+    /// </summary>
     internal interface IFullScreenSettingsService
     {
         uint DefaultSplitRows { get; }

@@ -1,5 +1,9 @@
+
 namespace CameraCompanion.LiveView.FullScreen
 {
+    /// <summary>
+    /// Hides the cursor once the mouse has been idle for five seconds while the timer runs.
+    /// </summary>
     internal interface IMouseCursorHandler
     {
         void StartHideCursorTimer();

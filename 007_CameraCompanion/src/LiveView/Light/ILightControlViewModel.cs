@@ -1,10 +1,13 @@
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.Light
 {
-    internal interface ILightControlViewModel : IViewModelBase
+    /// <summary>
+    /// Backs the light menu item; the item is shown only when a camera is selected, it reports light
+    /// support and it is not a door station.
+    /// </summary>
+    internal interface ILightControlViewModel
     {
         Task UpdateCameraAsync(Camera updatedCamera);
     }

@@ -1,9 +1,12 @@
 using CameraCompanion.Cameras;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.MechanicalPtz
 {
-    internal interface IPtzPresetsMenuItemViewModel : IViewModelBase
+    /// <summary>
+    /// Lists the saved PTZ presets of the camera currently shown and offers a command on each preset
+    /// that moves that camera to it.
+    /// </summary>
+    internal interface IPtzPresetsMenuItemViewModel
     {
         bool HasPtzSupport { get; }
 

@@ -5,6 +5,9 @@ using CameraCompanion.Devices;
 
 namespace CameraCompanion.Media.StreamProfiles
 {
+    /// <summary>
+    /// Installs and removes the default profiles for a camera on a device.
+    /// </summary>
     internal interface IStreamProfilesConfigurationService
     {
         Task InstallMissingDefaultProfilesAsync(StreamProfileParameters streamProfileParameters, CancellationToken ct);

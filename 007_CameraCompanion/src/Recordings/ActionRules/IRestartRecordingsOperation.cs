@@ -1,13 +1,10 @@
-using System.Threading;
-using System.Threading.Tasks;
-using CameraCompanion.Cameras;
 
 namespace CameraCompanion.Recordings.ActionRules
 {
+    /// <summary>
+    /// Configuration step that restarts the camera's recordings, shown with a progress description.
+    /// </summary>
     internal interface IRestartRecordingsOperation
     {
-        string Description { get; }
-
-        Task RunAsync(Camera subject, CancellationToken ct) => recordingsRestarter.RestartRecordingsAsync(subject, ct);
     }
 }

@@ -1,10 +1,10 @@
-using System;
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Media.Audio.Configuration
 {
-    internal interface IAudioConfigurationViewModel : IViewModelBase, IDisposable
+    /// <summary>
+    /// Implemented by AudioConfigurationViewModel.
+    /// </summary>
+    internal interface IAudioConfigurationViewModel
     {
-        bool IsAudioAvailable { get; }
     }
 }

@@ -1,13 +1,11 @@
-using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Media.Audio.Volume
 {
-    internal interface IVolumeIndicatorControlViewModel : IViewModelBase
+    /// <summary>
+    /// Keeps volume and mute in step with the stored settings and tells the player the volume on each
+    /// change.
+    /// </summary>
+    internal interface IVolumeIndicatorControlViewModel
     {
-        int Volume { get; set; }
-
-        bool IsMuted { get; }
-
-        bool IsEnabled { get; }
     }
 }

@@ -1,7 +1,10 @@
+
 namespace CameraCompanion.Recordings.Playback.Scheduling
 {
+    /// <summary>
+    /// Implemented by RecordingClipComparer.
+    /// </summary>
     public interface IRecordingClipComparer
     {
-        int Compare(RecordingClip x, RecordingClip y);
     }
 }

@@ -1,8 +1,11 @@
-using System;
 
 namespace CameraCompanion.Recordings.Profiles.Settings
 {
-    internal interface IOpenVideoSettingsDialogCommand : IDisposable
+    /// <summary>
+    /// Command that opens the video settings dialog for one camera and, if the operator confirms,
+    /// applies the new high and low stream profiles.
+    /// </summary>
+    internal interface IOpenVideoSettingsDialogCommand
     {
     }
 }

@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.EventList
-{
-    internal interface IEventListButtonViewModel : IViewModelBase
-    {
-    }
-}

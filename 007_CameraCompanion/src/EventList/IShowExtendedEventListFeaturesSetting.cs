@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.EventList
-{
-    internal interface IShowExtendedEventListFeaturesSetting : IReadWriteSetting<bool>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.Audio
-{
-    internal interface ILiveViewVolumeSetting : IReadWriteSetting<int>
-    {
-    }
-}

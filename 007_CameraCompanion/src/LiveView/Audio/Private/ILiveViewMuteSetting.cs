@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.Audio.Private
-{
-    internal interface ILiveViewMuteSetting : IReadWriteSetting<bool>
-    {
-    }
-}

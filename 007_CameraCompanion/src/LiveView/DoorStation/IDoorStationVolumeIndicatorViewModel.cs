@@ -1,6 +1,0 @@
-namespace CameraCompanion.LiveView.DoorStation
-{
-    internal interface IDoorStationVolumeIndicatorViewModel
-    {
-    }
-}

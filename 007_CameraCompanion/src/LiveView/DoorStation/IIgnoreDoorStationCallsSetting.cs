@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.DoorStation
-{
-    internal interface IIgnoreDoorStationCallsSetting : IReadWriteSetting<bool>
-    {
-    }
-}

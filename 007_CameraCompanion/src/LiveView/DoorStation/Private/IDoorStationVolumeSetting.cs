@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.DoorStation.Private
-{
-    internal interface IDoorStationVolumeSetting : IReadWriteSetting<int>
-    {
-    }
-}

@@ -1,9 +1,0 @@
-namespace CameraCompanion.LiveView.FullScreen
-{
-    internal interface IPowerModeService
-    {
-        void PreventSleepMode();
-
-        void ResumeDefaultMode();
-    }
-}

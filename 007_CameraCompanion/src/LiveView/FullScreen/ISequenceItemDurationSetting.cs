@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.FullScreen
-{
-    internal interface ISequenceItemDurationSetting : IReadWriteSetting<int>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.FullScreen.Private
-{
-    internal interface IFullScreenOverlaySetting : IReadWriteSetting<bool>
-    {
-    }
-}

@@ -1,9 +1,0 @@
-namespace CameraCompanion.LiveView.FullScreen.Sequence
-{
-    internal interface ISequenceTimer
-    {
-        void Start();
-
-        void Stop();
-    }
-}

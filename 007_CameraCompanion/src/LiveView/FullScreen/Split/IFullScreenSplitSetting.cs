@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.FullScreen.Split
-{
-    internal interface IFullScreenSplitSetting : IReadWriteSetting<SerializableList<SplitConfiguration>>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView
-{
-    internal interface IHighQualityTimeoutSetting : IReadWriteSetting<HighQualityTimeoutSerializable>
-    {
-    }
-}

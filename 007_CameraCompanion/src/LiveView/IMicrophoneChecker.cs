@@ -1,9 +1,0 @@
-using NAudio.Wave;
-
-namespace CameraCompanion.LiveView
-{
-    internal interface IMicrophoneChecker
-    {
-        bool IsAnyMicrophoneAvailable { get; }
-    }
-}

@@ -1,9 +1,0 @@
-using System;
-
-namespace CameraCompanion.LiveView
-{
-    internal interface ISplitViewOpenedNotifier
-    {
-        event EventHandler SplitViewOpened;
-    }
-}

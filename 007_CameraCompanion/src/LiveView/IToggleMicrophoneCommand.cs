@@ -1,7 +1,0 @@
-namespace CameraCompanion.LiveView
-{
-    internal interface IToggleMicrophoneCommand
-    {
-        void CancelAnyOngoingTransmissions();
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.Light.Private
-{
-    internal interface ILightLevelSetting : IReadWriteSetting<int>
-    {
-    }
-}

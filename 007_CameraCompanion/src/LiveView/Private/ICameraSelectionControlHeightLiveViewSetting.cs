@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.Private
-{
-    internal interface ICameraSelectionControlHeightLiveViewSetting : IReadWriteSetting<double>
-    {
-    }
-}

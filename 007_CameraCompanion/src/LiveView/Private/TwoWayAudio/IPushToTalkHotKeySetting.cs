@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.LiveView.Private.TwoWayAudio
-{
-    internal interface IPushToTalkHotKeySetting : IReadSetting<string>
-    {
-    }
-}

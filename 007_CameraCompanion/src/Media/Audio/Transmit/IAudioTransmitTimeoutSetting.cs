@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.Audio.Transmit
-{
-    internal interface IAudioTransmitTimeoutSetting : IReadWriteSetting<int>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.Snapshot
-{
-    internal interface IOpenSnapshotFolderSetting : IReadWriteSetting<bool>
-    {
-    }
-}

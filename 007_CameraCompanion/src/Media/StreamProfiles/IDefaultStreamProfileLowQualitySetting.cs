@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.StreamProfiles
-{
-    internal interface IDefaultStreamProfileLowQualitySetting : IReadSetting<DefaultStreamProfile>
-    {
-    }
-}

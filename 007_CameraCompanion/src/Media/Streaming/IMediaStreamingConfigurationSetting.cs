@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.Streaming
-{
-    internal interface IMediaStreamingConfigurationSetting : IReadSetting<MediaStreamingConfiguration>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.Video
-{
-    internal interface IForceSoftwareRenderingSetting : IReadWriteSetting<bool>
-    {
-    }
-}

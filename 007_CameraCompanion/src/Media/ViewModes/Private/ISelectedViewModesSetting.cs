@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Media.ViewModes.Private
-{
-    internal interface ISelectedViewModesSetting : IReadWriteSetting<SerializableList<ViewModeSettingSerializable>>
-    {
-    }
-}

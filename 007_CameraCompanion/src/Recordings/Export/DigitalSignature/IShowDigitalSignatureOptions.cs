@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Export.DigitalSignature
-{
-    internal interface IShowDigitalSignatureOptions : IReadWriteSetting<bool>
-    {
-    }
-}

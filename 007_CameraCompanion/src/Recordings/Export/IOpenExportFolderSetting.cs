@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Export
-{
-    internal interface IOpenExportFolderSetting : IReadWriteSetting<bool>
-    {
-    }
-}

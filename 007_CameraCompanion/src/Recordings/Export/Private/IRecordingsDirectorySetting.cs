@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Export.Private
-{
-    internal interface IRecordingsDirectorySetting : IReadWriteSetting<string>
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace CameraCompanion.Recordings
-{
-    internal interface IPlaybackVolumeIndicatorViewModel
-    {
-    }
-}

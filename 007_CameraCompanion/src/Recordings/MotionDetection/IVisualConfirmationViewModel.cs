@@ -1,8 +1,0 @@
-using Telvonex.UI.Mvvm;
-
-namespace CameraCompanion.Recordings.MotionDetection
-{
-    internal interface IVisualConfirmationViewModel : IViewModelBase
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Playback
-{
-    internal interface IShowVideoInThumbnailsSetting : IReadWriteSetting<bool>
-    {
-    }
-}

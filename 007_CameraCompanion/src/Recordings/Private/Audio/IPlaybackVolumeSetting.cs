@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Private.Audio
-{
-    internal interface IPlaybackVolumeSetting : IReadWriteSetting<int>
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Common.Settings;
-
-namespace CameraCompanion.Recordings.Thumbnails
-{
-    internal interface ICameraSelectionControlHeightRecordingsSetting : IReadWriteSetting<double>
-    {
-    }
-}
