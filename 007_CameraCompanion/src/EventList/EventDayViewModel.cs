@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using CameraCompanion.Common.Utility;
+using CameraCompanion.EventList.Private;
 using Common;
 using Common.Mediating;
 
