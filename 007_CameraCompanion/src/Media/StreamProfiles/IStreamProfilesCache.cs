@@ -1,23 +1,24 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Threading;
+using System.Linq;
 using System.Threading.Tasks;
+using System.Threading;
+using System;
 using CameraCompanion.Cameras;
+using CameraCompanion.Configuration.Caching;
+using Telvonex.Core.Contracts;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
+using Telvonex.Core.Threading;
 
 namespace CameraCompanion.Media.StreamProfiles
 {
+    /// <summary>
+    /// Implemented by StreamProfilesCache.
+    /// </summary>
     internal interface IStreamProfilesCache
     {
-        RefreshPriority RefreshPriority { get; }
-
         Task<IImmutableList<StreamProfile>> GetStreamProfilesAsync(CameraId cameraId);
-
-        Task RefreshAsync(Camera camera, CancellationToken ct);
-
-        Task RefreshAsync(IEnumerable<Camera> cameras, CancellationToken ct);
-
-        void Initialize(IEnumerable<Camera> cameras);
-
-        Task RemoveAsync(Camera camera);
     }
 }

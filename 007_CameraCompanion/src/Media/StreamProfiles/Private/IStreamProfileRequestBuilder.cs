@@ -1,12 +1,18 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using Common;
+using Telvonex.Core.Contracts;
 using Telvonex.Core.Extensions.Collections;
 using Telvonex.Vapix.Parameters.Properties;
 using Telvonex.Vapix.StreamProfiles;
 
-namespace CameraCompanion.Media.StreamProfiles
+namespace CameraCompanion.Media.StreamProfiles.Private
 {
+    /// <summary>
+    /// Builds the parameter requests for stream profiles; every profile is encoded into one query
+    /// string by BuildStreamProfileParameters.
+    /// </summary>
     internal interface IStreamProfileRequestBuilder
     {
         NameValueCollection MakeAddStreamProfileRequest(StreamProfile profile);
@@ -16,7 +22,5 @@ namespace CameraCompanion.Media.StreamProfiles
         NameValueCollection MakeUpdateStreamProfileRequest(SerialNumber serialNumber, string index, StreamProfile profile);
 
         Telvonex.Vapix.StreamProfiles.StreamProfile ConvertStreamProfile(StreamProfile streamProfile);
-
-        string BuildStreamProfileParameters(StreamProfile profile);
     }
 }
