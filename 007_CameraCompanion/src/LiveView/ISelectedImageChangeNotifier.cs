@@ -1,4 +1,5 @@
 using System;
+using CameraCompanion.LiveView.Private;
 
 namespace CameraCompanion.LiveView
 {
