@@ -1,7 +1,6 @@
 using Telvonex.UI.Mvvm;
 using CameraCompanion.NorraRia.Events.Notifications;
 using CameraCompanion.Common;
-using CameraCompanion.EventList.Private.Persisted;
 using Common;
 using System.Threading.Tasks;
 using System.Threading;

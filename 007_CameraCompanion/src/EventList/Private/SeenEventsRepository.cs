@@ -15,7 +15,6 @@ using Telvonex.Core.Threading;
 using CameraCompanion.ApplicationWindow.Information;
 using CameraCompanion.NorraRia.Events.Notifications;
 using CameraCompanion.NorraRia.Users;
-using CameraCompanion.EventList.Private.Abstract;
 using CameraCompanion.Properties;
 using CameraCompanion.Sites;
 using Common;

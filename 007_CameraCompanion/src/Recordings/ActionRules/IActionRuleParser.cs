@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Telvonex.Vapix.ActionRules;
 using Common;
-using CameraCompanion.Logger.Logger;
 using CameraCompanion.Recordings.ActionRules.Private;
 using CameraCompanion.Recordings.ActionRules.RecordingGroups;
-using CameraCompanion.Recordings.Extensions;
 using CameraCompanion.Recordings.Schedules;
 
 namespace CameraCompanion.Recordings.ActionRules

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
-using CameraCompanion.Media.FetchingFrames;
 
 namespace CameraCompanion.Recordings.Scrubbing
 {

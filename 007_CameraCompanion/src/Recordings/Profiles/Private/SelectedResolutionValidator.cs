@@ -3,7 +3,7 @@ namespace CameraCompanion.Recordings.Profiles.Private
 	using Telvonex.UI.Mvvm.Validation;
 	using Media.StreamProfiles.Resolutions;
 	using Resources = Properties.Resources;
-	using ResolutionViewModel = CameraCompanion.Recordings.Profiles.Settings.Resolution.ResolutionViewModel;
+	using ResolutionViewModel = CameraCompanion.Recordings.Profiles.ResolutionViewModel;
 
 	/// <summary>
 	/// Fails for anything that isn't a resolution view model, including null, and for an unknown

@@ -9,7 +9,6 @@ using CameraCompanion.Configuration.Caching.CacheService;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Attributes;
 using CameraCompanion.Media.StreamProfiles;
-using CameraCompanion.Recordings.Profiles.Settings.Interfaces;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 
 using Common;
