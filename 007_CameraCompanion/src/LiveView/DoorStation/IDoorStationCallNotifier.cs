@@ -3,7 +3,7 @@ using Common;
 
 namespace CameraCompanion.LiveView.DoorStation
 {
-    internal interface IDoorStationCallNotifier
+    public interface IDoorStationCallNotifier
     {
         event EventHandler FirstCall;
 

@@ -6,6 +6,7 @@ using CameraCompanion.Recordings.Playback.Scheduling;
 using System;
 using System.ComponentModel;
 using Telvonex.UI.Mvvm;
+using TiltOrientation = CameraCompanion.Cameras.TiltOrientations.TiltOrientation;
 
 namespace CameraCompanion.Recordings.Private
 {

@@ -32,6 +32,8 @@ using CameraCompanion.Devices.LensParam;
 using System.Windows.Media.Media3D;
 using Telvonex.Dewarp;
 using CameraCompanion.Media.Streaming;
+using Camera = CameraCompanion.Cameras.Camera;
+using TiltOrientation = CameraCompanion.Cameras.TiltOrientations.TiltOrientation;
 
 namespace CameraCompanion.Recordings.Private
 {

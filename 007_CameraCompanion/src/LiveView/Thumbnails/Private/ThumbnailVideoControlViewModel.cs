@@ -20,6 +20,7 @@ using CameraCompanion.Media;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Telvonex.UI.Mvvm;
+using AsyncLock = Telvonex.Core.Threading.AsyncLock;
 
 namespace CameraCompanion.LiveView.Thumbnails.Private
 {

@@ -17,6 +17,7 @@ using System.Collections.Immutable;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
+using Action = Telvonex.Vapix.ActionRules.Actions.Action;
 
 namespace CameraCompanion.Recordings.ActionRules.Private
 {

@@ -32,6 +32,7 @@ using System.Windows.Media.Imaging;
 using NorraRia;
 using Common.Telemetry;
 using EventArgs = System.EventArgs;
+using TiltOrientation = CameraCompanion.Cameras.TiltOrientations.TiltOrientation;
 
 namespace CameraCompanion.Recordings.Investigation.Private
 {

@@ -4,6 +4,7 @@ using Telvonex.Dewarp;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras.TiltOrientations;
 using CameraCompanion.Media.Snapshot.Result;
+using TiltOrientation = CameraCompanion.Cameras.TiltOrientations.TiltOrientation;
 
 namespace CameraCompanion.Recordings.Investigation.Private
 {

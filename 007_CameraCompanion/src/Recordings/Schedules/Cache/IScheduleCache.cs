@@ -12,6 +12,6 @@ namespace CameraCompanion.Recordings.Schedules.Cache
         /// <summary>
         /// Returns the cached ScheduleInfo for one device, keyed by its serial number.
         /// </summary>
-        Task<ScheduleInfo> GetSchedulesAsync(Common.SerialNumber serialNumber);
+        Task<ScheduleInfo> GetSchedulesAsync(global::Common.SerialNumber serialNumber);
     }
 }

@@ -20,7 +20,7 @@ namespace CameraCompanion.Recordings.ActionRules.Private.BufferDuration
             this.defaultMotionBuffersSetting = defaultMotionBuffersSetting;
         }
 
-        public (int PreBufferMilliseconds, int PostBufferMilliseconds) GetBufferSizes(RecordingType recordingType, string diskId)
+        public (int preTrigger, int postTrigger) GetBufferSizes(RecordingType recordingType, string diskId)
         {
             Parameter.RequiresNotNull(diskId);
 

@@ -11,6 +11,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Configuration
     using Vmd4;
     using VmdLite;
     using Vmd4Configuration = Vmd4.Vmd4Configuration;
+    using VmdLiteConfiguration = VmdLite.VmdLiteConfiguration;
     using VapixVmd4Configuration = Telvonex.Vapix.Vmd.Vmd4Configuration;
 
     internal static class VmdConfigurationConverterExtensions

@@ -23,6 +23,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.Vapix.ExportRecording;
+    using ExportFormat = CameraCompanion.Recordings.Export.Private.RecordingExport.ExportFormat;
     using global::NorraRia.CloudBridge.Configuration;
     using CameraCompanion.Cameras.TiltOrientations;
 

@@ -8,6 +8,7 @@ using Telvonex.Core.Logging;
 using Telvonex.MediaStreaming;
 using CameraCompanion.Media.Streaming;
 using CameraCompanion.Recordings.Private.FrameDecoding.DirectShow;
+using VideoInformation = Telvonex.MediaStreaming.VideoInformation;
 
 namespace CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Private
 {

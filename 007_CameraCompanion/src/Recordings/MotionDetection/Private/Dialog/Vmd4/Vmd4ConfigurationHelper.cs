@@ -8,6 +8,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.Vmd4
     using Telvonex.Core.Logging;
     using Telvonex.Vapix.Vmd;
     using CameraCompanion.Recordings.MotionDetection.Private.Configuration.Vmd4;
+    using Vmd4Configuration = CameraCompanion.Recordings.MotionDetection.Private.Configuration.Vmd4.Vmd4Configuration;
 
     internal class Vmd4ConfigurationHelper
     {
