@@ -15,7 +15,7 @@ namespace CameraCompanion.EventList
             string name,
             string siteName,
             string siteId,
-            NorraRia.MetadataEventType type,
+            MetadataEventType type,
             DateTime timestamp,
             string organizationId)
         {
@@ -35,7 +35,7 @@ namespace CameraCompanion.EventList
 
         public uint VideoSourceIndex { get; }
 
-        public NorraRia.MetadataEventType Type { get; }
+        public MetadataEventType Type { get; }
 
         public DateTime Timestamp { get; }
 

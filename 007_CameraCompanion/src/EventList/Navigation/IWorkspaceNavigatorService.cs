@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using CameraCompanion.Devices.Cache;
-using CameraCompanion.Recording;
 using CameraCompanion.Sites;
 using Common;
 using Common.Logging;

@@ -14,10 +14,10 @@ namespace CameraCompanion.Media.Video
             StreamProfileQuality quality,
             string viewModeIdentifier,
             bool isViewModesLinked,
-            bool hasPtzSupport,
-            bool isInSplit,
-            bool isInFullScreen,
-            bool isInSequence)
+            bool hasPtzSupport = false,
+            bool isInSplit = false,
+            bool isInFullScreen = false,
+            bool isInSequence = false)
         {
             this.Camera = camera;
             this.Quality = quality;

@@ -19,7 +19,6 @@ namespace CameraCompanion.Recordings.Profiles.Settings
     using Telvonex.Vapix.ActionRules;
     using global::Common;
     using Devices.Cache;
-    using Media.StreamProfiles.Quality;
 
     /// <summary>
     /// Builds the parameters for the video settings dialog and applies the edited high and low
