@@ -5,6 +5,8 @@ namespace CameraCompanion.Recordings.MotionDetection
 {
     internal interface IVmdConfiguration
     {
+        int ShortLivedObjectsTime { get; set; }
+
         int SmallObjectsHeight { get; set; }
 
         int SmallObjectsWidth { get; set; }

@@ -1,14 +1,19 @@
+using System;
 using System.Windows.Input;
-using CameraCompanion.LiveView.FullScreen.Split.Private;
-using Microsoft.Win32;
 
 namespace CameraCompanion.LiveView.FullScreen.Split
 {
     internal interface ISplitViewWindowViewModel
     {
+        event EventHandler<FullScreenEventArgs> FullscreenEvent;
+
         ISplitControlViewModel SplitControlViewModel { get; }
 
+        ICommand ShowSplitCommand { get; }
+
         ICommand ToggleShowSequenceCommand { get; }
+
+        bool IsLoaded { get; }
 
         bool IsInSequence { get; set; }
     }

@@ -6,6 +6,8 @@ namespace CameraCompanion.Media.Audio.Configuration
 {
     internal interface IAudioConfigurationService
     {
+        Task<CameraAudioStatus> GetAudioStatusAsync(CameraId cameraId, CancellationToken ct);
+
         Task<bool> SetAudioAsync(CameraId cameraId, bool enableAudio, CancellationToken ct);
     }
 }
