@@ -1,0 +1,10 @@
+using System;
+using CameraCompanion.LiveView.Private;
+
+namespace CameraCompanion.LiveView
+{
+    internal interface ISelectedImageChangeNotifier
+    {
+        IObservable<SelectedImageChangeNotification> SelectedImageChanged { get; }
+    }
+}
