@@ -6,10 +6,7 @@ namespace CameraCompanion.Configuration.Notifications
     /// One shared instance hosts all notification types, and each child keeps a handler pointing back
     /// to it until Dispose.
     /// </summary>
-    internal interface INotificationsConfigurationViewModel
+    internal interface INotificationsConfigurationViewModel : IConfigurationItem
     {
-        HelpId HelpId { get; }
-
-        string TrackName { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace CameraCompanion.Configuration.Notifications.Private
     /// View model for one notification event type, holding its schedule and events child view models
     /// and its display and telemetry names.
     /// </summary>
-    internal interface INotificationTypeViewModel
+    internal interface INotificationTypeViewModel : IConfigurationSubItem
     {
         bool IsVisible { get; }
     }

@@ -5,10 +5,7 @@ namespace CameraCompanion.Configuration.Private.Customize
     /// <summary>
     /// Implemented by CustomizeControlViewModel.
     /// </summary>
-    internal interface ICustomizeControlViewModel
+    internal interface ICustomizeControlViewModel : IConfigurationItem
     {
-        HelpId HelpId { get; }
-
-        string TrackName { get; }
     }
 }

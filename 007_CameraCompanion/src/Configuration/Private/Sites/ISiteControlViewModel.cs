@@ -6,10 +6,7 @@ namespace CameraCompanion.Configuration.Private.Sites
     /// The site page has no sub-items and never reports errors; it supplies fixed title, help and
     /// telemetry ids.
     /// </summary>
-    internal interface ISiteControlViewModel
+    internal interface ISiteControlViewModel : IConfigurationItem
     {
-        HelpId HelpId { get; }
-
-        string TrackName { get; }
     }
 }

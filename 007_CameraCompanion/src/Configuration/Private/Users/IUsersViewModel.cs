@@ -6,10 +6,7 @@ namespace CameraCompanion.Configuration.Private.Users
     /// A page with no sub-items and no validation errors; only the fixed title, help and telemetry ids
     /// set it apart.
     /// </summary>
-    internal interface IUsersViewModel
+    internal interface IUsersViewModel : IConfigurationItem
     {
-        HelpId HelpId { get; }
-
-        string TrackName { get; }
     }
 }

@@ -1,0 +1,21 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Threading;
+using System;
+using Telvonex.Core.Threading;
+using CameraCompanion.Configuration.Private;
+
+namespace CameraCompanion.Configuration
+{
+    /// <summary>
+    /// Implemented by ConfigurationLocker.
+    /// </summary>
+    internal interface IConfigurationLocker<T>
+    {
+        Task<IDisposable> LockAsync(IEnumerable<T> keys, CancellationToken ct);
+
+        Task<IDisposable> LockAsync(T key, CancellationToken ct);
+    }
+}
