@@ -6,6 +6,7 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Common.UI.Progress;
 using CameraCompanion.Session;
 using CameraCompanion.SignOut;
+using TelvonexCommon = global::Common;
 
 namespace CameraCompanion.Configuration
 {

@@ -3,8 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System;
 using Telvonex.Core.Contracts;
-using Devices.Refresh;
+using CameraCompanion.Devices.Refresh;
 using CameraCompanion.Configuration.Operations.Private;
+using Common;
 
 namespace CameraCompanion.Configuration.Operations
 {

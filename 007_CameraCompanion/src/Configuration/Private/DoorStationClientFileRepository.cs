@@ -70,7 +70,7 @@ namespace CameraCompanion.Configuration.Private
                 }
 
                 await CopyAsync(sourceFilename);
-                return SaveSoundResult.Ok;
+                return SaveSoundResult.Success;
             }
             catch (UnauthorizedAccessException e)
             {

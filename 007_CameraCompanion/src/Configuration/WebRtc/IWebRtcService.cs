@@ -23,6 +23,13 @@ using CameraCompanion.Configuration.Private.WebRtc;
 using CameraCompanion.Devices.DeviceConnection;
 using Telvonex.Webrtc.Proxy;
 using CameraCompanion.Configuration.WebRtc.Private;
+using NorraRia;
+using NorraRia.CloudBridge.Configuration;
+using NorraRia.Common.Net;
+using NorraRia.WebRtc;
+using Common;
+using Common.Settings;
+using Common.Telemetry;
 
 namespace CameraCompanion.Configuration.WebRtc
 {

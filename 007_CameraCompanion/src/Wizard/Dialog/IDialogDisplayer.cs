@@ -1,6 +1,7 @@
 namespace CameraCompanion.Wizard.Dialog
 {
     using Telvonex.Firmware;
+    using FirmwareInfo = Telvonex.Firmware.FirmwareInfo;
     using CameraCompanion.Cameras.AddCameras.Items;
     using CameraCompanion.Devices.ProductInfo;
     using System.Collections.Immutable;

@@ -49,7 +49,7 @@ namespace CameraCompanion.SetupWizard.Onboarding.Private
             this.requestPolicyService = requestPolicyService;
         }
 
-        public async Task<IImmutableList<(WizardDevice device, bool isSuccess)>> DownloadRequiredAgentAcapsAsync(IImmutableList<WizardDevice> devices, CancellationToken ct)
+        public async Task<IImmutableList<(WizardDevice device, bool succeeded)>> DownloadRequiredAgentAcapsAsync(IImmutableList<WizardDevice> devices, CancellationToken ct)
         {
             Parameter.RequiresNotNull(devices);
 

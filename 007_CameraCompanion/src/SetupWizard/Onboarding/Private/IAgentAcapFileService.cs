@@ -13,7 +13,7 @@ namespace CameraCompanion.SetupWizard.Onboarding.Private
         /// <summary>
         /// Pairs each device with whether it has an agent.
         /// </summary>
-        Task<IImmutableList<(WizardDevice device, bool HasAgent)>> DownloadRequiredAgentAcapsAsync(
+        Task<IImmutableList<(WizardDevice device, bool succeeded)>> DownloadRequiredAgentAcapsAsync(
             IImmutableList<WizardDevice> devices, CancellationToken ct);
 
 

@@ -8,7 +8,7 @@ namespace CameraCompanion.Configuration.NonCameraDevice.Private.Commands
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Properties;
-    using Common;
+    using global::Common;
     using global::Common.Commands;
     using Task = System.Threading.Tasks.Task;
 

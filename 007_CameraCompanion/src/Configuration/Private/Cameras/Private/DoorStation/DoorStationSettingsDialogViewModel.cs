@@ -1,7 +1,7 @@
 namespace CameraCompanion.Configuration.Private.Cameras.Private.DoorStation;
-using Common;
-using Common.Settings;
-using Common.Help;
+using global::Common;
+using global::Common.Settings;
+using global::Common.Help;
 using System.Threading.Tasks;
 using CameraCompanion.Rules;
 using Telvonex.Core.Logging;

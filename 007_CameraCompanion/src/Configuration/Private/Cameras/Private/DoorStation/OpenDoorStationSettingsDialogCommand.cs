@@ -1,5 +1,5 @@
 namespace CameraCompanion.Configuration.Private.Cameras.Private.DoorStation;
-using Common.Commands;
+using global::Common.Commands;
 using System;
 using Telvonex.UI.Mvvm;
 using System.Reactive.Disposables;

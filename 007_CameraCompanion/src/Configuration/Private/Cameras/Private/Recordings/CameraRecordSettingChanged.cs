@@ -1,5 +1,5 @@
 namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings;
-using Common.Mediating;
+using global::Common.Mediating;
 using CameraCompanion.Cameras;
 using CameraCompanion.Recordings;
 

@@ -14,7 +14,7 @@ using Telvonex.Core.Logging;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Common;
+using global::Common;
 using static System.FormattableString;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;

@@ -1,4 +1,5 @@
 using Telvonex.Firmware;
+using FirmwareInfo = Telvonex.Firmware.FirmwareInfo;
 using Common;
 
 namespace CameraCompanion.SetupWizard.Storage.Private.StorageSelection.Space.Slot
