@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Telvonex.UI.Mvvm;
 using CameraCompanion.ApplicationWindow.Error;
 using CameraCompanion.Cameras;
 using CameraCompanion.Common.UI.Progress;
 using CameraCompanion.Session;
 using CameraCompanion.SignOut;
+using Telvonex.UI.Mvvm;
 using TelvonexCommon = global::Common;
 
 namespace CameraCompanion.Configuration

@@ -1,13 +1,14 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using Telvonex.Core.Contracts;
 using CameraCompanion.Cameras;
 using Common;
+using Telvonex.Core.Contracts;
 
 namespace CameraCompanion.Configuration.Caching
 {
     /// <summary>
-    /// Implemented by DeviceParameterCacheBase.
+    /// Device cache whose values are parsed from device parameters; the parser defines which parameters
+    /// to request.
     /// </summary>
     public interface IDeviceParameterCache
     {

@@ -1,11 +1,18 @@
-using CameraCompanion.Devices;
-
 namespace CameraCompanion.Configuration.Operations
 {
     /// <summary>
-    /// An operation run on a device; implemented by DeviceOperation.
+    /// Wraps a delegate as a device operation so callers can pass lambdas or method groups where an
+    /// IDeviceOperation is expected.
     /// </summary>
-    public interface IDeviceOperation : IOperation<Device>
+    using System;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Devices;
+
+    public interface IDeviceOperation
     {
+        string Description { get; }
+
+        Task RunAsync(Device subject, CancellationToken ct);
     }
 }

@@ -1,17 +1,16 @@
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
-using System;
-using Telvonex.Core.Contracts;
-using CameraCompanion.Devices.Refresh;
-using CameraCompanion.Configuration.Operations.Private;
-using Common;
-
 namespace CameraCompanion.Configuration.Operations
 {
     /// <summary>
     /// Implemented by MaintenanceOperationService.
     /// </summary>
+    using Telvonex.Core.Contracts;
+    using global::Common;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using Devices.Refresh;
+
     internal interface IMaintenanceOperationService
     {
         Task<bool> RunAsync(SerialNumber serialNumber, params IDeviceOperation[] deviceOperationsToExecute);

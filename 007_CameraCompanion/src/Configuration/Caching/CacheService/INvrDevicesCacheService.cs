@@ -2,16 +2,16 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
 using CameraCompanion.Configuration.Caching.Nvr;
-using CameraCompanion.Devices;
 using CameraCompanion.Devices.Nvr;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage;
+using CameraCompanion.Devices;
 using Common;
-using CameraCompanion.Configuration.Caching.CacheService.Private;
 
 namespace CameraCompanion.Configuration.Caching.CacheService
 {
     /// <summary>
-    /// Implemented by NvrDevicesCacheService.
+    /// Finds the recorders whose cached storage device list contains a matching entry for a given
+    /// serial number.
     /// </summary>
     internal interface INvrDevicesCacheService
     {

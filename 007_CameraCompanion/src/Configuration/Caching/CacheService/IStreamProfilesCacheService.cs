@@ -6,12 +6,12 @@ using CameraCompanion.Configuration.Caching.Nvr;
 using CameraCompanion.Devices.Nvr;
 using CameraCompanion.Media.StreamProfiles;
 using Common;
-using CameraCompanion.Configuration.Caching.CacheService.Private;
 
 namespace CameraCompanion.Configuration.Caching.CacheService
 {
     /// <summary>
-    /// Implemented by StreamProfilesCacheService.
+    /// Joins the profiles a camera reports with the profiles each recorder keeps for that camera's
+    /// video source.
     /// </summary>
     internal interface IStreamProfilesCacheService
     {

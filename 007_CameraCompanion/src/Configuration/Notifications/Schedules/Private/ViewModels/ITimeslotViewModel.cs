@@ -11,24 +11,14 @@ using Telvonex.UI.Mvvm;
 namespace CameraCompanion.Configuration.Notifications.Schedules.Private.ViewModels
 {
     /// <summary>
-    /// Implemented by TimeslotViewModel.
+    /// Editable copy of one weekly slot; any change to its days, start or end raises TimeslotChanged.
     /// </summary>
     internal interface ITimeslotViewModel
     {
         IObservable<TimeslotChangedNotification> TimeslotChanged { get; }
 
-        ICommand DeleteCommand { get; }
-
-        IList<string> Labels { get; }
-
         ObservableCollection<DayOfWeek> Days { get; }
 
-        Time Start { get; set; }
-
-        Time End { get; set; }
-
         Timeslot GetTimeSlot();
-
-        void Dispose();
     }
 }
