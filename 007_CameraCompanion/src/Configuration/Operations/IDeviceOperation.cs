@@ -9,7 +9,7 @@ namespace CameraCompanion.Configuration.Operations
     using System.Threading.Tasks;
     using Devices;
 
-    public interface IDeviceOperation
+    public interface IDeviceOperation : IOperation<Device>
     {
         string Description { get; }
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CameraCompanion.Cameras;
-using CameraCompanion.Configuration.ChangePublisher;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.CollectionChanges;
 using Common;

@@ -20,7 +20,7 @@ using CameraCompanion.Wrappers.Vapix.FirmwareUpgrade;
 using Common;
 using Common.FileSystem;
 using Common.Mediating;
-using IFirmwareFileOperations = CameraCompanion.SetupWizard.FirmwareUpgrade.IFirmwareFileOperations;
+using IFirmwareFileOperations = CameraCompanion.SetupWizard.FirmwareUpgrade.Private.IFirmwareFileOperations;
 
 namespace CameraCompanion.SetupWizard.FirmwareUpgrade.Private
 {

@@ -21,7 +21,6 @@ using CameraCompanion.Devices.Storage.SDCard;
 using CameraCompanion.Devices.Storage.SDCard.Private;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.SetupWizard.Finish;
-using CameraCompanion.SetupWizard.InstallCameras.Private.Https;
 using CameraCompanion.SetupWizard.InstallCameras.Private.Notifications;
 using CameraCompanion.SetupWizard.InstallCameras.Private.TimeMeasurements;
 using CameraCompanion.Sites;

@@ -7,7 +7,6 @@ using Telvonex.UI.Extensions;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.Cache;
 using CameraCompanion.Devices.Cache;
-using CameraCompanion.SetupWizard.Storage.Private.Helpers;
 using CameraCompanion.Sites.Access.User;
 using Common;
 

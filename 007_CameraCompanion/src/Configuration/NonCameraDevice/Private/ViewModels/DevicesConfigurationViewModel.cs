@@ -5,7 +5,6 @@ using Telvonex.UI.UIDispatcher;
 using CameraCompanion.ApplicationWindow.Workspace;
 using CameraCompanion.Configuration.NonCameraDevice.Private.Commands;
 using CameraCompanion.Configuration.NonCameraDevice.Private.ViewModels.Item;
-using CameraCompanion.Configuration.NonCameraDevice.Public;
 using CameraCompanion.Devices.Cache.RefreshCommand;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Session;

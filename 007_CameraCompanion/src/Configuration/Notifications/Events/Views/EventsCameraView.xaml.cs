@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CameraCompanion.Configuration.Notifications.Events.ViewModels;
 
 namespace CameraCompanion.Configuration.Notifications.Events.Views
 {

@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using Telvonex.Core;
 using Telvonex.Core.Contracts;
+using JetBrains.Annotations;
 using CameraCompanion.Sites;
 using CameraCompanion.Wizard;
 

@@ -6,7 +6,6 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Logging.Private;
 using Telvonex.Vapix.Parameters;
 using CameraCompanion.Devices;
-using CameraCompanion.SetupWizard.Diagnostic;
 using CameraCompanion.Wrappers.Vapix.Param;
 
 namespace CameraCompanion.SetupWizard.InstallCameras.Private.Ptz

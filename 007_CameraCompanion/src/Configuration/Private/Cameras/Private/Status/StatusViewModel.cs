@@ -6,7 +6,6 @@ using CameraCompanion.Cameras.CollectionChanges;
 using CameraCompanion.Cameras.Status;
 using CameraCompanion.Configuration.ConfigurationTasks;
 using CameraCompanion.Configuration.Operations;
-using CameraCompanion.Configuration.Private.Shared.Trace;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Refresh;
 using CameraCompanion.Devices.Status;

@@ -1,7 +1,6 @@
-using CameraCompanion.Configuration.Private.Cameras.Private.DoorStation;
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Configuration.Private.Cameras.Private.DoorStation
 {
     /// <summary>
     /// Application setting for the door station pulse time limit.

@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Sites.Private
 {
     /// <summary>
     /// Implemented by DefaultSiteName.

@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Sites.LogIn.Private
 {
     /// <summary>
     /// Per-user site ID from the last sign-in.

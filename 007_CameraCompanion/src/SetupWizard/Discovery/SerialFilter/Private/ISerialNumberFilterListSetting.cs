@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.SetupWizard.Discovery.SerialFilter.Private
 {
     /// <summary>
     /// Application list of serial numbers used to filter discovery.
