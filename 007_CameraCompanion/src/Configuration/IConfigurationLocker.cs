@@ -1,10 +1,7 @@
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using System;
-using Telvonex.Core.Threading;
 using CameraCompanion.Configuration.Private;
 
 namespace CameraCompanion.Configuration

@@ -1,10 +1,5 @@
 using System.IO;
-using System.Media;
 using System.Threading.Tasks;
-using System;
-using NorraRia.Common.Delay;
-using Telvonex.Core.Logging;
-using Common.Settings;
 using CameraCompanion.Configuration.Private;
 
 namespace CameraCompanion.Configuration

@@ -1,25 +1,6 @@
-using System.Collections.Immutable;
-using System.Linq;
-using System.Reactive.Linq;
-using System.Windows.Input;
-using System;
-using Telvonex.Core.Contracts;
-using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Telvonex.UI.UIDispatcher;
 using CameraCompanion.ApplicationWindow.Workspace;
-using CameraCompanion.Configuration.NonCameraDevice.Private.Commands;
 using CameraCompanion.Configuration.NonCameraDevice.Private.ViewModels.Item;
-using CameraCompanion.Devices.Cache.RefreshCommand;
-using CameraCompanion.Devices.ProductInfo;
-using CameraCompanion.Session;
-using CameraCompanion.Session.Notifications;
-using Common;
-using Common.Extensions;
-using Common.Help;
-using Common.KeyboardManagement;
-using Common.Telemetering;
-using Telvonex.Core.Logging;
 using CameraCompanion.Configuration.NonCameraDevice.Private.ViewModels;
 
 namespace CameraCompanion.Configuration.NonCameraDevice

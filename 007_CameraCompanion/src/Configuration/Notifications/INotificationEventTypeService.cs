@@ -1,18 +1,6 @@
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using System;
-using CameraCompanion.Devices.ProductInfo;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
-using Telvonex.Vapix;
-using CameraCompanion.Cameras;
 using CameraCompanion.Devices;
-using CameraCompanion.Devices.Applications.Acaps;
-using CameraCompanion.Devices.Attributes;
-using CameraCompanion.Devices.IOPorts;
 using CameraCompanion.Configuration.Notifications.Private;
 
 namespace CameraCompanion.Configuration.Notifications

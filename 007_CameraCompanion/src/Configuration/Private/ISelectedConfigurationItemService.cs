@@ -1,5 +1,3 @@
-using Telvonex.Core.DependencyInjection;
-
 namespace CameraCompanion.Configuration.Private
 {
     /// <summary>

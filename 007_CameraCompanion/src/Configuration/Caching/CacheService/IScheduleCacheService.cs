@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.Vapix.ActionRules;
-using CameraCompanion.Configuration.Caching.Nvr;
-using CameraCompanion.Devices.Nvr;
-using CameraCompanion.Recordings.Schedules;
-using CameraCompanion.Recordings.Schedules.Cache;
 using Common;
 using CameraCompanion.Configuration.Caching.CacheService.Private;
+using CameraCompanion.Recordings.Schedules;
 
 namespace CameraCompanion.Configuration.Caching.CacheService
 {

@@ -1,4 +1,3 @@
-using Telvonex.UI.Mvvm;
 using CameraCompanion.Devices.ProductInfo;
 using Common;
 

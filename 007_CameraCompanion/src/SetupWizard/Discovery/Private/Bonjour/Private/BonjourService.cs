@@ -12,7 +12,7 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.Bonjour.Private
 
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
-    using Common.Net;
+    using global::Common.Net;
 
     /// <summary>
     /// Searches for devices over multicast DNS on every local interface address at once and reports
