@@ -7,6 +7,7 @@ using CameraCompanion.Devices.DeviceConnection;
 using CameraCompanion.Devices.NetworkSettings;
 
 using ConnectionStatus = CameraCompanion.Devices.DeviceConnection.ConnectionStatus;
+using NetworkAddress = CameraCompanion.Devices.NetworkSettings.NetworkAddress;
 
 namespace CameraCompanion.Sites.ConfigurationSheet
 {
