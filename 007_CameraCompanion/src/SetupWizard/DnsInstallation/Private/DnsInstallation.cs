@@ -10,7 +10,6 @@ namespace CameraCompanion.SetupWizard.DnsInstallation.Private
 
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Telvonex.Vapix.Parameters.Network;
 
     using global::Common;
     using global::Common.Net;
