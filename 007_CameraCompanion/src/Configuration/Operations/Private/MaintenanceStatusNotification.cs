@@ -4,7 +4,7 @@ namespace CameraCompanion.Configuration.Operations.Private
     using NorraRia.Devices;
     using global::Common;
 
-    internal class MaintenanceStatusNotification : Common.Mediating.IMediatorData
+    internal class MaintenanceStatusNotification : global::Common.Mediating.IMediatorData
     {
         /// <summary>
         /// Rejects a null or whitespace serial number before it can key the handler's dictionaries.
