@@ -6,7 +6,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private
     /// Settings panel model for one camera. Status and configuration-state subscriptions live until the
     /// camera is removed, not until this model is dropped.
     /// </summary>
-    internal interface ICameraConfigurationViewModel
+    internal interface ICameraConfigurationViewModel : ISortableCamera
     {
         CameraId CameraId { get; }
 

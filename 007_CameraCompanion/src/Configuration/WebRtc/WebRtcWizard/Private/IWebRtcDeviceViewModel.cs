@@ -1,12 +1,14 @@
 using CameraCompanion.Devices.ProductInfo;
 using Common;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Configuration.WebRtc.WebRtcWizard.Private
 {
     /// <summary>
-    /// Implemented by WebRtcDeviceViewModel.
+    /// A device in the WebRTC installation wizard, selectable for installation; implemented by
+    /// WebRtcDeviceViewModel.
     /// </summary>
-    internal interface IWebRtcDeviceViewModel
+    internal interface IWebRtcDeviceViewModel : ISelectable
     {
         string Model { get; }
 

@@ -3,13 +3,15 @@ using CameraCompanion.Cameras.CameraSnapshot;
 using CameraCompanion.Common.UI.ViewModels;
 using Common;
 using Telvonex.UI.Mvvm;
+using System.ComponentModel;
 
 namespace CameraCompanion.Configuration.Notifications.Events.Private.ViewModels
 {
     /// <summary>
-    /// Implemented by EventsCameraViewModel.
+    /// One camera's row for a notification event type, sorted with the other cameras;
+    /// implemented by EventsCameraViewModel.
     /// </summary>
-    internal interface IEventsCameraViewModel
+    internal interface IEventsCameraViewModel : ISortableCamera, INotifyPropertyChanged
     {
         AsyncCommand ToggleEventsCommand { get; }
 
