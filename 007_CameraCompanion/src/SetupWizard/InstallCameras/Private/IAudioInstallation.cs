@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using CameraCompanion.Audio.Outputs;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.ProductInfo;
 

@@ -1,6 +1,5 @@
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using CameraCompanion.Credentials.Authorization;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Storage;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr;

@@ -1,7 +1,6 @@
 namespace CameraCompanion.Sites.LogIn.Private
 {
     using System;
-    using ApplicationStartup.Utils;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using global::Common.Settings;

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Telvonex.Core.Logging;
-using CameraCompanion.Common.Context.Private;
-using CameraCompanion.Common.UseCases;
 
 
 namespace CameraCompanion.Sites.Name.Private

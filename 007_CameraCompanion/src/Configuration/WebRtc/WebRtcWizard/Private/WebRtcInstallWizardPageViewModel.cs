@@ -9,8 +9,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Telvonex.UI.UIDispatcher;
 using CameraCompanion.NorraRia.Events;
-using CameraCompanion.NorraRia.WebRtc;
-using CameraCompanion.DataAccess.Logging;
 using CameraCompanion.Properties;
 using CameraCompanion.Sites;
 using CameraCompanion.Wizard;

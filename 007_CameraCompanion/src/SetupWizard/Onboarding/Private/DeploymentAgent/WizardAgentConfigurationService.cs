@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using NorraRia.Communication;
-using NorraRia.Internal;
+using global::NorraRia.Internal;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using CameraCompanion.Common.Delay;
@@ -21,7 +21,7 @@ using global::Common;
 using global::Common.Net;
 using Newtonsoft.Json;
 using ICommunicationAgentService = CameraCompanion.NorraRia.Communication.ICommunicationAgentService;
-using IUriHelper = NorraRia.Internal.IUriHelper;
+using IUriHelper = global::NorraRia.Internal.IUriHelper;
 
 /// <summary>
 /// Installs, registers and claims the cloud agent on an onboarding device and returns the

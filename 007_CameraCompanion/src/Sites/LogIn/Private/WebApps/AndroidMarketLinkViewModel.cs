@@ -1,5 +1,4 @@
 using Common.OS;
-using Common.SimpleMvvm;
 
 namespace CameraCompanion.Sites.LogIn.Private.WebApps
 {

@@ -3,7 +3,6 @@ using global::Common;
 using global::Common.Settings;
 using global::Common.Help;
 using System.Threading.Tasks;
-using CameraCompanion.Rules;
 using Telvonex.Core.Logging;
 using System;
 using CameraCompanion.Configuration.Operations;
@@ -14,8 +13,6 @@ using System.Xml.Serialization;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.IOPorts;
 using CameraCompanion.LiveView.DoorStation;
-using CameraCompanion.Devices.Rules;
-using CameraCompanion.Devices.Rules.ActionRules;
 
 /// <summary>
 /// Serialized limits for the door-release pulse time in seconds; defaults of 1 to 60 apply when a
