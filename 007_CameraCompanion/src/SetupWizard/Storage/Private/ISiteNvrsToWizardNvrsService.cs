@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
 using Telvonex.Firmware;
-using Telvonex.UI.Extensions;
 using CameraCompanion.Cameras;
-using CameraCompanion.Cameras.Cache;
 using CameraCompanion.Devices.Cache;
-using CameraCompanion.SetupWizard.Storage.Private.Helpers;
 using CameraCompanion.Sites.Access.User;
 using Common;
 
