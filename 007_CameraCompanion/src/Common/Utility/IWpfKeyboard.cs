@@ -1,0 +1,9 @@
+using System.Windows.Input;
+
+namespace CameraCompanion.Common.Utility
+{
+    internal interface IWpfKeyboard
+    {
+        void ClearFocus();
+    }
+}

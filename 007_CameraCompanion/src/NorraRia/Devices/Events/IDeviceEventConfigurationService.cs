@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Subjects;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Core.Contracts;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
+using CameraCompanion.Configuration.Notifications;
+using CameraCompanion.Wrappers.Connect.Devices;
+using Common;
+
+namespace CameraCompanion.NorraRia.Devices.Events
+{
+    internal interface IDeviceEventConfigurationService
+    {
+        IObservable<DeviceEventTopicChangedNotification> DeviceEventTopicChanged { get; }
+
+        Task<bool> AddEventTopicsAsync(SerialNumber serialNumber, NotificationEventType notificationEventType, uint videoSourceIndex, CancellationToken ct);
+
+        Task<bool> RemoveEventTopicsAsync(SerialNumber serialNumber, NotificationEventType notificationEventType, uint videoSourceIndex, CancellationToken ct);
+
+        Task<EventTopicsStatus> HasEventTopicsAsync(SerialNumber serialNumber, NotificationEventType notificationEventType, uint videoSourceIndex, CancellationToken ct);
+
+        void NotifyDeviceEventTopicChanged(SerialNumber serialNumber, uint videoSourceIndex, NotificationEventType notificationEventType, bool enableTopic);
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using NorraRia.Event;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
+
+namespace CameraCompanion.NorraRia.Events
+{
+    internal interface IConnectEventReceiver
+    {
+        void ProcessEventInformation(IEnumerable<EventDto> events);
+    }
+}

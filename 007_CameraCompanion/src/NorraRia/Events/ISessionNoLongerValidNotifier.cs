@@ -1,0 +1,12 @@
+using System;
+using System.Reactive.Subjects;
+using CameraCompanion.NorraRia.Events.Notifications;
+using Telvonex.Core.DependencyInjection;
+
+namespace CameraCompanion.NorraRia.Events
+{
+    internal interface ISessionNoLongerValidNotifier
+    {
+        IObservable<RefreshTokenChangedNotification> RefreshTokenChangedObservable { get; }
+    }
+}

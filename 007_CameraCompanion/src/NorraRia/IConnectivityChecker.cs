@@ -1,0 +1,21 @@
+using global::NorraRia.Event;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
+using global::Common.Timers;
+using CameraCompanion.NorraRia.Events;
+using CameraCompanion.NorraRia.Events.Notifications;
+using System;
+using System.Reactive.Subjects;
+using System.Timers;
+
+namespace CameraCompanion.NorraRia
+{
+    internal interface IConnectivityChecker : IDisposable
+    {
+        IObservable<EventStreamConnectionNotification> ConnectionChanged { get; }
+
+        void Start();
+
+        void Stop();
+    }
+}
