@@ -10,10 +10,8 @@ using System.Timers;
 
 namespace CameraCompanion.NorraRia
 {
-    internal interface IConnectivityChecker : IDisposable
+    internal interface IConnectivityChecker : IEventStreamConnectionNotifier, IDisposable
     {
-        IObservable<EventStreamConnectionNotification> ConnectionChanged { get; }
-
         void Start();
 
         void Stop();

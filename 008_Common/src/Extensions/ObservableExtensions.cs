@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Windows.Input;
@@ -37,6 +39,23 @@ namespace Common.Extensions
         public static IObservable<KeyboardEvent> Where(this IObservable<KeyboardEvent> source, Key key, ModifierKeys modifierKeys = ModifierKeys.None)
         {
             return Observable.Where(source, e => e.Key == key && e.ModifierKeys == modifierKeys);
+        }
+
+        /// <summary>
+        /// The property's new value each time the source raises PropertyChanged for it (or for all properties);
+        /// the value it has when subscribed is not sent.
+        /// </summary>
+        public static IObservable<TProperty> ToObservable<TSource, TProperty>(this TSource source, Expression<Func<TSource, TProperty>> property)
+            where TSource : INotifyPropertyChanged
+        {
+            var body = property.Body is UnaryExpression unary ? unary.Operand : property.Body;
+            var name = ((MemberExpression)body).Member.Name;
+            var read = property.Compile();
+            return Observable.FromEventPattern<PropertyChangedEventHandler, PropertyChangedEventArgs>(
+                    handler => source.PropertyChanged += handler,
+                    handler => source.PropertyChanged -= handler)
+                .Where(e => string.IsNullOrEmpty(e.EventArgs.PropertyName) || e.EventArgs.PropertyName == name)
+                .Select(_ => read(source));
         }
     }
 }

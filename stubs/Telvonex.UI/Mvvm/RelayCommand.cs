@@ -6,7 +6,7 @@ namespace Telvonex.UI.Mvvm
     using System.Windows.Input;
     using Telvonex.UI.Mvvm.Private;
 
-    public class RelayCommand : ICommand
+    public class RelayCommand : IRelayCommand
     {
         private readonly Action<object> execute;
         private readonly Func<object, bool> canExecute;

@@ -90,6 +90,18 @@ namespace Telvonex.UI.Mvvm
         }
 
         /// <summary>
+        /// Raises PropertyChanged for each property named by the expressions, in order.
+        /// </summary>
+        protected void OnPropertiesChanged(params Expression<Func<object>>[] properties)
+        {
+            foreach (var property in properties)
+            {
+                var body = property.Body is UnaryExpression unary ? unary.Operand : property.Body;
+                this.OnPropertyChanged(((MemberExpression)body).Member.Name);
+            }
+        }
+
+        /// <summary>
         /// An empty property name tells bindings that every property may have changed.
         /// </summary>
         protected void NotifyAllPropertiesChanged()

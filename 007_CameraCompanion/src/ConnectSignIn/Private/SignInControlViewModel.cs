@@ -9,12 +9,12 @@ using CameraCompanion.ApplicationWindow;
 using CameraCompanion.ApplicationWindow.ThemeSelector;
 using CameraCompanion.NorraRia.CloudBridge;
 using CameraCompanion.NorraRia.Users;
-using CameraCompanion.Common.Logging;
 using CameraCompanion.ConnectSignIn.OpenIdConnect;
 using Common.Help;
 using Common.Mediating;
 using Common.Telemetry;
 using Common.Timers;
+using ITimer = Common.Timers.ITimer;
 
 namespace CameraCompanion.ConnectSignIn.Private
 {

@@ -1,4 +1,4 @@
-using System.StringFormatExtensions;
+using System;
 using NorraRia.CloudBridge.Configuration;
 using Telvonex.Core.Contracts;
 using Common;

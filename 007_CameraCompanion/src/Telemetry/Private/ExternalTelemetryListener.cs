@@ -58,7 +58,7 @@ namespace CameraCompanion.Telemetry.Private
         /// Only Connect and Camera are mapped; any other category throws, and the exception would
         /// surface inside the subscription callback.
         /// </summary>
-        private static TelemetryCategory ConvertConnectCategory(NorraRia.Telemetry.TelemetryCategory connectCategory)
+        private static TelemetryCategory ConvertConnectCategory(global::NorraRia.Telemetry.TelemetryCategory connectCategory)
         {
             switch (connectCategory)
             {

@@ -6,6 +6,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Common.Security;
 using Common.Settings;
+using CameraCompanion.Settings;
 using Newtonsoft.Json;
 
 namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private

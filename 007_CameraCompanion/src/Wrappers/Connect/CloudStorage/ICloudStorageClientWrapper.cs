@@ -13,9 +13,9 @@ namespace CameraCompanion.Wrappers.Connect.CloudStorage
     public interface ICloudStorageClientWrapper
     {
         /// <summary>
-        /// Returns the storage address and any recorders that failed, wrapped in a ServiceResponse.
+        /// Returns the cloud storage status and its triggers, wrapped in a ServiceResponse.
         /// </summary>
-        Task<ServiceResponse<(string StorageAddress, string[] FailedRecorders)>> GetStatusAsync(SerialNumber serialNumber, CancellationToken ct);
+        Task<ServiceResponse<(string status, string[] trigger)>> GetStatusAsync(SerialNumber serialNumber, CancellationToken ct);
         Task<bool> ActivateCloudStorageAsync(SerialNumber serialNumber, string actionRuleName, CancellationToken ct);
         Task<bool> DeactivateCloudStorageAsync(SerialNumber serialNumber, string actionRuleName, CancellationToken ct);
         Task<ServiceResponse<int>> GetNumberOfRecordingsAsync(SerialNumber serialNumber, string actionRuleName, CancellationToken ct);

@@ -23,13 +23,13 @@ namespace CameraCompanion.Wrappers.Connect.Folders
         Task<Folder> UpdateFolderAsync(string id, string name, string parentId, CancellationToken ct);
         Task<bool> RemoveFolderAsync(string id, CancellationToken ct);
         /// <summary>
-        /// The Success flag tells a failed call apart from an empty role list.
+        /// The hasNetworkError flag tells a failed call apart from an empty role list.
         /// </summary>
-        Task<(bool Success, IReadOnlyList<UserAccessLevel> Roles)> GetRolesInFolderAsync(string folderId, CancellationToken ct);
+        Task<(bool hasNetworkError, IReadOnlyList<UserAccessLevel> userAccessLevels)> GetRolesInFolderAsync(string folderId, CancellationToken ct);
         /// <summary>
         /// Predefined roles come back with a success flag in the same way.
         /// </summary>
-        Task<(bool Success, IReadOnlyList<NorraRia.Folders.PredefinedRoleDto>)> GetPredefinedRolesAsync(CancellationToken ct);
+        Task<(bool Success, IReadOnlyList<global::NorraRia.Folders.PredefinedRoleDto>)> GetPredefinedRolesAsync(CancellationToken ct);
         /// <summary>
         /// Roles are added and removed per user and folder, one access level at a time.
         /// </summary>

@@ -30,9 +30,9 @@ namespace CameraCompanion.Wrappers.IcalNet.Private
         }
 
         /// <summary>
-        ///     Parses a <see cref="IDateTime"/> into a <see cref="Time"/>.
+        ///     Parses a <see cref="CalDateTime"/> into a <see cref="Time"/>.
         /// </summary>
-        public static Time ParseTime(IDateTime time)
+        public static Time ParseTime(CalDateTime time)
         {
             // Only the hour and minute are kept; the date, seconds and time zone are dropped.
             Parameter.RequiresNotNull(time, nameof(time));

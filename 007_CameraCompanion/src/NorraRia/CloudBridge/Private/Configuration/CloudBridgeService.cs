@@ -18,8 +18,8 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
     using Credentials;
     using Telemetry;
     using Wrappers.Connect.CloudBridge;
-    using IEnvironmentProvider = NorraRia.IEnvironmentProvider;
-    using ICloudBridgeCredentialsService = NorraRia.CloudBridge.Configuration.ICloudBridgeCredentialsService;
+    using IEnvironmentProvider = global::NorraRia.IEnvironmentProvider;
+    using ICloudBridgeCredentialsService = global::NorraRia.CloudBridge.Configuration.ICloudBridgeCredentialsService;
     using TelemetryLabel = global::Common.Telemetry.TelemetryLabel;
 
     internal class CloudBridgeService : ICloudBridgeService

@@ -5,7 +5,7 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Startup
     using System.Threading;
     using System.Threading.Tasks;
     using ApplicationStartup.Services;
-    using NorraRia.CloudBridge;
+    using global::NorraRia.CloudBridge;
     using NorraRia.Standalone;
     using NorraRia.Standalone.Private;
     using Telvonex.Core.Contracts;

@@ -33,7 +33,7 @@ namespace CameraCompanion.NorraRia.Events.Private.Processors
             subject.Dispose();
         }
 
-        public void Process(NorraRia.Event.EventDto eventDto)
+        public void Process(global::NorraRia.Event.EventDto eventDto)
         {
             if (ShouldParseEvent(eventDto) && eventDtoConverter.TryConvert(eventDto, out ConnectMetadataEvent connectEvent))
             {
@@ -41,7 +41,7 @@ namespace CameraCompanion.NorraRia.Events.Private.Processors
             }
         }
 
-        private bool ShouldParseEvent(NorraRia.Event.EventDto eventDto)
+        private bool ShouldParseEvent(global::NorraRia.Event.EventDto eventDto)
         {
             if (!(eventDto is MetadataEventDto metadataEvent))
             {

@@ -27,7 +27,7 @@ namespace CameraCompanion.NorraRia.Events.Private.Processors
             subject.Dispose();
         }
 
-        public void Process(NorraRia.Event.EventDto eventDto)
+        public void Process(global::NorraRia.Event.EventDto eventDto)
         {
             if (!(eventDto is VideoSourceEventDto videoSourceEventDto))
             {

@@ -5,6 +5,7 @@ using NorraRia.Firmware;
 using Telvonex.Core;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
+using CameraCompanion.Settings;
 using CameraCompanion.Wrappers.Connect.Firmware;
 
 namespace CameraCompanion.NorraRia.Folders.Private.FirmwarePolicy

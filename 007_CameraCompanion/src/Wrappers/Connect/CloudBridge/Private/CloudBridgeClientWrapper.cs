@@ -22,7 +22,7 @@ namespace CameraCompanion.Wrappers.Connect.CloudBridge.Private
     internal class CloudBridgeClientWrapper : ICloudBridgeClientWrapper
     {
         public CloudBridgeClientWrapper(
-            NorraRia.CloudBridge.Configuration.ICloudBridgeClient client,
+            global::NorraRia.CloudBridge.Configuration.ICloudBridgeClient client,
             IProxyProvider proxyProvider,
             ICloudBridgeEnvironmentProvider cloudBridgeEnvironmentProvider, NorraRia.CloudBridge.ICloudBridgeCommunicationModeSetting cloudBridgeCommunicationModeSetting)
         {
@@ -151,7 +151,7 @@ namespace CameraCompanion.Wrappers.Connect.CloudBridge.Private
             Track.Event(TelemetryCategory.Error, TelemetryLabel.CloudBridge, additionalInfo);
         }
 
-        private readonly NorraRia.CloudBridge.Configuration.ICloudBridgeClient client;
+        private readonly global::NorraRia.CloudBridge.Configuration.ICloudBridgeClient client;
         private readonly IProxyProvider proxyProvider;
         private readonly ICloudBridgeEnvironmentProvider cloudBridgeEnvironmentProvider;
         private readonly NorraRia.CloudBridge.ICloudBridgeCommunicationModeSetting cloudBridgeCommunicationModeSetting;

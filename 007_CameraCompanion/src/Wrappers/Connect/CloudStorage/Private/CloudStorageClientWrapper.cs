@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using NorraRia.CloudStorage;
+using global::NorraRia.CloudStorage;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using NorraRia.Devices;

@@ -4,9 +4,9 @@ using System;
 using System.Collections.Immutable;
 using System.Threading;
 using System.Threading.Tasks;
-using NorraRia.Deployment;
+using global::NorraRia.Deployment;
 using CameraCompanion.Wrappers.Connect.Private;
-using Devices.Chipset;
+using CameraCompanion.Devices.Chipset;
 
 /// <summary>
 /// Wraps the deployments client so callers pass the app's Architecture enum and get an immutable

@@ -28,13 +28,13 @@ namespace CameraCompanion.Wrappers.Connect.Devices.Private
     [SingleInstance]
     internal class DevicesClientWrapper : IDevicesClientWrapper
     {
-        private readonly NorraRia.Devices.IDevicesClient deviceClient;
+        private readonly global::NorraRia.Devices.IDevicesClient deviceClient;
         private readonly IDeviceIdStore deviceIdStore;
         private readonly IJobAwaiter jobAwaiter;
         private readonly IStandaloneDeviceService standaloneDeviceService;
         private readonly TimeSpan waitForDeviceTimeout = TimeSpan.FromSeconds(200);
 
-        public DevicesClientWrapper(NorraRia.Devices.IDevicesClient deviceClient,
+        public DevicesClientWrapper(global::NorraRia.Devices.IDevicesClient deviceClient,
             IDeviceIdStore deviceIdStore,
             IJobAwaiter jobAwaiter,
             IStandaloneDeviceService standaloneDeviceService)

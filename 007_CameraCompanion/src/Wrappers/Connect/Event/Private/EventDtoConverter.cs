@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Text.RegularExpressions;
-using NorraRia.Common.DataTypes;
 using NorraRia.Event;
 using NorraRia.Event.Device.Metadata;
 using Telvonex.Core.Logging;
@@ -13,7 +12,7 @@ using CameraCompanion.EventList;
 using CameraCompanion.Sites;
 using Common;
 using static Telvonex.Core.Contracts.Parameter;
-using MetadataEventType = CameraCompanion.NorraRia.Events.Notifications.MetadataEventType;
+using MetadataEventType = CameraCompanion.EventList.MetadataEventType;
 
 namespace CameraCompanion.Wrappers.Connect.Event.Private;
 

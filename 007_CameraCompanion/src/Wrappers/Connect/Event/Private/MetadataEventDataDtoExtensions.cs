@@ -6,6 +6,7 @@ using NorraRia.Event.Device.Metadata;
 using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.Events.Notifications;
 using CameraCompanion.Devices.ProductInfo;
+using CameraCompanion.EventList;
 
 namespace CameraCompanion.Wrappers.Connect.Event.Private
 {

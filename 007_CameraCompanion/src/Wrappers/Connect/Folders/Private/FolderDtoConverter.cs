@@ -1,7 +1,7 @@
 namespace CameraCompanion.Wrappers.Connect.Folders.Private
 {
-    using NorraRia.Common.Extensions;
-    using NorraRia.Folders;
+    using global::NorraRia.Common.Extensions;
+    using global::NorraRia.Folders;
 
     using CameraCompanion.NorraRia.Folders;
 

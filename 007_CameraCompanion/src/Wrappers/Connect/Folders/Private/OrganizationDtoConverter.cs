@@ -1,6 +1,6 @@
 namespace CameraCompanion.Wrappers.Connect.Folders.Private
 {
-    using NorraRia.Folders;
+    using global::NorraRia.Folders;
 
     using CameraCompanion.NorraRia.Folders;
 

@@ -7,7 +7,7 @@ namespace CameraCompanion.Wrappers.Connect.Users.Private
     using System.Threading.Tasks;
 
     using NorraRia.Folders;
-    using NorraRia.Users;
+    using global::NorraRia.Users;
 
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.Wrappers.Connect.Private;

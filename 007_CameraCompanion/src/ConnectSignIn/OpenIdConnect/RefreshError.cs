@@ -1,0 +1,11 @@
+namespace CameraCompanion.ConnectSignIn.OpenIdConnect
+{
+    /// <summary>
+    /// Why refreshing the access token failed.
+    /// </summary>
+    public enum RefreshError
+    {
+        UnspecifiedError,
+        InvalidGrant
+    }
+}

@@ -1,0 +1,12 @@
+namespace CameraCompanion.ConnectSignIn.Private
+{
+    /// <summary>
+    /// What the sign-in browser reported.
+    /// </summary>
+    public enum AuthenticationState
+    {
+        SignInPageReady,
+        AuthenticationResponseReceived,
+        Error
+    }
+}
