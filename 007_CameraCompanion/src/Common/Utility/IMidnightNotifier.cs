@@ -1,11 +1,10 @@
 using System;
-using System.Reactive.Subjects;
-using System.Timers;
-using Telvonex.Core.DependencyInjection;
-using Microsoft.Win32;
 
 namespace CameraCompanion.Common.Utility
 {
+    /// <summary>
+    /// Helper class that notifies when the clock rolls over to midnight.
+    /// </summary>
     internal interface IMidnightNotifier
     {
         IObservable<MidnightNotification> MidnightOccured { get; }

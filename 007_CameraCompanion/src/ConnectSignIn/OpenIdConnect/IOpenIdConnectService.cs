@@ -1,25 +1,15 @@
-using System;
-using System.Collections.Generic;
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using NorraRia.Common.Net;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.Logging;
 using CameraCompanion.Common.Service;
 using CameraCompanion.ConnectSignIn.Private;
-using CameraCompanion.Telemetry;
-using Common.Telemetry;
-using Newtonsoft.Json;
-using Polly;
-using Polly.Timeout;
-using Polly.Wrap;
 
 namespace CameraCompanion.ConnectSignIn.OpenIdConnect
 {
+    /// <summary>
+    /// Authorization-code sign-in with a PKCE challenge, plus refresh and revocation against the
+    /// vendor's token endpoints. Every HTTP call goes through CallAsync, so failures come back as
+    /// failed responses rather than exceptions.
+    /// </summary>
     internal interface IOpenIdConnectService
     {
         AuthenticationRequest CreateAuthenticationRequest();

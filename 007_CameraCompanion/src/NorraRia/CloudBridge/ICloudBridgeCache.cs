@@ -1,10 +1,10 @@
-using System.Collections.Concurrent;
 using Common;
-using Common.DependencyInjection;
-using Common.Telemetry;
 
 namespace CameraCompanion.NorraRia.CloudBridge
 {
+    /// <summary>
+    /// Implemented by OfflineCloudBridgeCache.
+    /// </summary>
     internal interface ICloudBridgeCache
     {
         bool TryGet(SerialNumber serialNumber, out CloudBridgeDevice cloudBridgeDevice);

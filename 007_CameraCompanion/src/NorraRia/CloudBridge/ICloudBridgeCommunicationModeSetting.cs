@@ -3,7 +3,7 @@ using Common.Settings;
 namespace CameraCompanion.NorraRia.CloudBridge
 {
     /// <summary>
-    /// How the cloud bridge communicates ("auto" by default).
+    /// Read-only setting whose default value is "auto".
     /// </summary>
     internal interface ICloudBridgeCommunicationModeSetting : IReadSetting<string>
     {

@@ -1,9 +1,10 @@
 using System;
-using CameraCompanion.Common.Jobs;
-using Telvonex.Core.DependencyInjection;
 
 namespace CameraCompanion.NorraRia.CloudBridge
 {
+    /// <summary>
+    /// Implemented by CloudBridgeStatisticsPoller.
+    /// </summary>
     internal interface ICloudBridgeStatisticsPoller
     {
         void Start();

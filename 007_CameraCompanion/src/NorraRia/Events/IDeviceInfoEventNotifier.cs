@@ -1,13 +1,12 @@
 using System;
-using System.Reactive.Subjects;
-using NorraRia.Event.Device;
 using CameraCompanion.NorraRia.Events.Notifications;
-using CameraCompanion.Devices;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Turns device info events into notifications, but only for devices the device service already
+    /// knows, since the serial number comes from there.
+    /// </summary>
     internal interface IDeviceInfoEventNotifier
     {
         IObservable<DeviceInfoNotification> DeviceInfoUpdated { get; }

@@ -1,14 +1,12 @@
 using System;
-using System.Reactive.Subjects;
-using NorraRia.Event;
-using NorraRia.Event.Device;
 using CameraCompanion.NorraRia.Events.Notifications;
-using CameraCompanion.Devices;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Reports removed devices, taking the id from the previous snapshot because a deleted device has
+    /// no current data.
+    /// </summary>
     internal interface IDeviceRemovedEventNotifier
     {
         IObservable<DeviceRemovedEventNotification> DeviceRemovedEvent { get; }

@@ -1,14 +1,9 @@
-using System;
-using System.Threading;
-using System.Threading.Tasks;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
-using CameraCompanion.NorraRia.Users;
-using Common;
-using Common.Mediating;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Implemented by EventPollerStarter.
+    /// </summary>
     internal interface IEventPollerStarter
     {
         void Start();

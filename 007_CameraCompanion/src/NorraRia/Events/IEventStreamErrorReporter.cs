@@ -1,17 +1,12 @@
 using System;
-using System.Reactive.Linq;
-using System.Reactive.Subjects;
-using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.NorraRia.Events.Notifications;
-using CameraCompanion.NorraRia.Users;
-using CameraCompanion.Common.Constants;
-using CameraCompanion.SignOut;
-using CameraCompanion.Sites;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Merges connection, sign-in token, membership, role and site-removal signals into one
+    /// StatusChanged stream of error notifications; the bool says whether the condition is now active.
+    /// </summary>
     internal interface IEventStreamErrorReporter
     {
         IObservable<EventStreamErrorNotification> StatusChanged { get; }

@@ -1,16 +1,9 @@
-using System;
-using System.Threading;
-using System.Threading.Tasks;
-using NorraRia.Event;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
-using CameraCompanion.NorraRia.Users;
-using Common;
-using Common.Mediating;
-using Common.Telemetry;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Implemented by EventStreamListenerStarter.
+    /// </summary>
     internal interface IEventStreamListenerStarter
     {
         void Start();

@@ -1,14 +1,11 @@
 using System;
-using System.Reactive.Subjects;
-using NorraRia.Event;
-using NorraRia.Event.Device.Metadata;
 using CameraCompanion.EventList;
-using CameraCompanion.Sites;
-using CameraCompanion.Wrappers.Connect.Event;
-using Telvonex.Core.DependencyInjection;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Forwards metadata events that convert successfully and belong to the current site.
+    /// </summary>
     internal interface IMetadataEventNotifier
     {
         IObservable<ConnectMetadataEvent> MetadataEventReceived { get; }

@@ -1,17 +1,13 @@
 using System;
-using global::NorraRia.Common;
-using global::NorraRia.Event;
-using global::NorraRia.Event.Agent;
-using global::NorraRia.Event.Device;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.Events.Notifications;
-using global::Common;
-using System.Reactive.Subjects;
 
 namespace CameraCompanion.NorraRia.Events
 {
-    internal interface INetworkStatusEventNotifier : IDisposable
+    /// <summary>
+    /// Single shared instance, so every subscriber to NetworkStatusChanged sees the same stream of
+    /// device and agent status changes.
+    /// </summary>
+    internal interface INetworkStatusEventNotifier
     {
         IObservable<NetworkStatusChangedNotificationBase> NetworkStatusChanged { get; }
     }

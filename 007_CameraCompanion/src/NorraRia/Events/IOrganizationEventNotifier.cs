@@ -1,16 +1,12 @@
 using System;
-using System.Linq;
-using System.Reactive.Subjects;
-using NorraRia.Event;
-using NorraRia.Event.Organization;
-using Telvonex.Core;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.Events.Notifications;
 
 namespace CameraCompanion.NorraRia.Events
 {
-    internal interface IOrganizationEventNotifier : IDisposable
+    /// <summary>
+    /// Implemented by OrganizationEventNotifier.
+    /// </summary>
+    internal interface IOrganizationEventNotifier
     {
         IObservable<OrganizationEventNotification> OrganizationEvent { get; }
 

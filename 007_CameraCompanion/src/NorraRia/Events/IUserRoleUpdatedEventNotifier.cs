@@ -1,17 +1,12 @@
 using System;
-using System.Collections.Immutable;
-using System.Linq;
-using System.Reactive.Subjects;
-using NorraRia.Event;
-using NorraRia.Event.Role;
 using CameraCompanion.NorraRia.Events.Notifications;
-using CameraCompanion.Sites;
-using CameraCompanion.Wrappers.Connect;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Publishes per-user role additions and deletions for the current site, computed as differences
+    /// between the previous and current role sets.
+    /// </summary>
     internal interface IUserRoleUpdatedEventNotifier
     {
         IObservable<UserRoleUpdatedNotification> UserRoleUpdatedEvent { get; }

@@ -1,12 +1,11 @@
 using System;
-using System.Reactive.Subjects;
-using NorraRia.Event.VideoSource;
 using CameraCompanion.NorraRia.Events.Notifications;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 
 namespace CameraCompanion.NorraRia.Events
 {
+    /// <summary>
+    /// Maps video source events from the cloud to notifications; other event types are ignored.
+    /// </summary>
     internal interface IVideoSourceEventNotifier
     {
         IObservable<VideoSourceEventNotification> VideoSourceEvent { get; }

@@ -1,14 +1,11 @@
-using System;
 using System.Threading;
 using System.Threading.Tasks;
-using NorraRia.Firmware;
-using Telvonex.Core;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.Logging;
-using CameraCompanion.Wrappers.Connect.Firmware;
 
 namespace CameraCompanion.NorraRia.Folders
 {
+    /// <summary>
+    /// Implemented by FirmwarePolicyService.
+    /// </summary>
     internal interface IFirmwarePolicyService
     {
         Task<bool> SetFirmwarePolicyAsync(string folderId, CancellationToken ct);

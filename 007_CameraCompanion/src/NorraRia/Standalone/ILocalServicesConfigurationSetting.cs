@@ -1,10 +1,10 @@
-using Common.Settings;
 using CameraCompanion.NorraRia.Standalone.Private;
+using Common.Settings;
 
 namespace CameraCompanion.NorraRia.Standalone
 {
     /// <summary>
-    /// The addresses of the local services and the devices of the standalone agent.
+    /// Implemented by LocalServicesConfigurationSetting.
     /// </summary>
     internal interface ILocalServicesConfigurationSetting : IReadSetting<LocalServicesConfiguration>
     {

@@ -1,18 +1,12 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.Devices;
-using CameraCompanion.Cameras.TiltOrientations;
-using CameraCompanion.Devices.ProductInfo;
-using Common;
-using Common.Extensions;
-using Common.Settings;
 
 namespace CameraCompanion.NorraRia.Standalone
 {
+    /// <summary>
+    /// Lists test devices from local settings instead of the cloud; the service is in standalone mode
+    /// only while those settings hold a device list.
+    /// </summary>
     internal interface IStandaloneDeviceService
     {
         bool RunsInStandaloneMode { get; }

@@ -1,10 +1,9 @@
-using System;
-using System.Collections.ObjectModel;
-using System.Linq;
-using System.Windows;
 
 namespace CameraCompanion.Common.UI.MarkupExtensions.FilterSource
 {
+    /// <summary>
+    /// Implemented by TypeFilter.
+    /// </summary>
     public interface IFilter
     {
         bool Filter(object item);

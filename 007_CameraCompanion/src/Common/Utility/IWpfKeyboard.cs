@@ -1,9 +1,0 @@
-using System.Windows.Input;
-
-namespace CameraCompanion.Common.Utility
-{
-    internal interface IWpfKeyboard
-    {
-        void ClearFocus();
-    }
-}
