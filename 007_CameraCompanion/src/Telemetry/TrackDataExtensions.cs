@@ -156,7 +156,7 @@ namespace CameraCompanion.Telemetry
                 : trackData.Add(DeviceType, deviceModelInfo.ProductType.ToInvariantString());
         }
 
-        public static TrackData AddProductType(this TrackData trackData, ProductInfo.ProductType productType)
+        public static TrackData AddProductType(this TrackData trackData, ProductType productType)
         {
             return trackData.Add(DeviceType, productType.ToInvariantString());
         }

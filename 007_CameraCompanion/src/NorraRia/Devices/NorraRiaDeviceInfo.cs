@@ -3,6 +3,7 @@ using Telvonex.Core;
 using Telvonex.Core.Contracts;
 using CameraCompanion.Cameras.TiltOrientations;
 using CameraCompanion.Devices.ProductInfo;
+using TiltOrientation = CameraCompanion.Cameras.TiltOrientations.TiltOrientation;
 using Common;
 
 namespace CameraCompanion.NorraRia.Devices

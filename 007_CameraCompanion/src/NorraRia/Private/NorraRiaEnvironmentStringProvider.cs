@@ -2,7 +2,6 @@ namespace CameraCompanion.NorraRia.Private
 {
     using global::NorraRia;
     using CameraCompanion.Settings;
-    using CameraCompanion.Settings.Migrators;
     using global::Common.Settings;
 
     /// <summary>

@@ -7,6 +7,7 @@ using CameraCompanion.Media.Snapshot;
 using CameraCompanion.Media.Video;
 using CameraCompanion.Recordings.Export;
 using CameraCompanion.Recordings.Export.Private.RecordingExport;
+using CameraCompanion.Settings;
 using Common.Telemetry;
 
 namespace CameraCompanion.Telemetry.Private

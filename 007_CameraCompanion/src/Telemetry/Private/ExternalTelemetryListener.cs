@@ -62,9 +62,9 @@ namespace CameraCompanion.Telemetry.Private
         {
             switch (connectCategory)
             {
-                case NorraRia.Telemetry.TelemetryCategory.Connect:
+                case global::NorraRia.Telemetry.TelemetryCategory.Connect:
                     return TelemetryCategory.Connect;
-                case NorraRia.Telemetry.TelemetryCategory.Camera:
+                case global::NorraRia.Telemetry.TelemetryCategory.Camera:
                     return TelemetryCategory.Camera;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(connectCategory), connectCategory, null);

@@ -9,7 +9,6 @@ using Telvonex.Core.DependencyInjection;
 using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.ApplicationWindow.Workspace;
 using CameraCompanion.Cameras;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Devices.Cache;
 using CameraCompanion.Devices.Firmware;
 using CameraCompanion.Devices.Storage;

@@ -1,17 +1,13 @@
 using System.Collections.Generic;
-using System.Linq;
-using System.Windows;
-using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
-using CameraCompanion.Devices;
-using CameraCompanion.Devices.ProductInfo;
-using Common;
-using Common.Extensions;
-using Properties;
+using CameraCompanion.Common.UI.Progress.Private;
 
 namespace CameraCompanion.Common.UI.Progress
 {
-    internal interface IErrorDialogExtendedViewModel
+    /// <summary>
+    /// Implemented by ErrorDialogExtendedViewModel.
+    /// </summary>
+    internal interface IErrorDialogExtendedViewModel : IExtendedDialogViewModelBase
     {
         IReadOnlyList<IDeviceGroupViewModel> DevicesWithError { get; }
 

@@ -114,7 +114,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
         private async Task RevokeTokenizerAsync(string accessToken, CancellationToken ct)
         {
             Log.Debug("Revoking access token in tokenizer.");
-            NorraRia.Response response = await tokenizerClient.RevokeAccessAsync(accessToken, ct);
+            global::NorraRia.Response response = await tokenizerClient.RevokeAccessAsync(accessToken, ct);
             if (response.HasError)
             {
                 Log.Info($"Could not revoke access token in tokenizer. {response.ErrorInfo}");

@@ -126,6 +126,6 @@ internal sealed class CommunicationAgentService : ICommunicationAgentService
 
     private static CommunicationAgent ConvertFromDtoToCommunicationAgent(AgentClaimDto responseData)
     {
-        return new CommunicationAgent(responseData.Id, responseData.Name, NorraRia.Common.NetworkStatus.Unknown);
+        return new CommunicationAgent(responseData.Id, responseData.Name, global::NorraRia.Common.NetworkStatus.Unknown);
     }
 }

@@ -30,7 +30,7 @@ namespace CameraCompanion.NorraRia.Session.Private
                 return SessionValidationResult.Valid;
             }
 
-            if (roleResponse.Status == NorraRia.Common.Net.ResponseStatus.Unauthorized)
+            if (roleResponse.Status == global::NorraRia.Common.Net.ResponseStatus.Unauthorized)
             {
                 Log.Trace("Validate response had status Unauthorized, returning result invalid.");
                 return SessionValidationResult.Invalid;

@@ -2,6 +2,7 @@ namespace CameraCompanion.Wrappers.Connect.Firmware
 {
     using global::NorraRia.Firmware;
     using Telvonex.Firmware;
+    using FirmwareInfo = Telvonex.Firmware.FirmwareInfo;
     using CameraCompanion.Devices.Firmware;
     using System.Collections.Immutable;
     using System.Threading;

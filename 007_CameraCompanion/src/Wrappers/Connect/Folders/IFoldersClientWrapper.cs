@@ -27,9 +27,9 @@ namespace CameraCompanion.Wrappers.Connect.Folders
         /// </summary>
         Task<(bool hasNetworkError, IReadOnlyList<UserAccessLevel> userAccessLevels)> GetRolesInFolderAsync(string folderId, CancellationToken ct);
         /// <summary>
-        /// Predefined roles come back with a success flag in the same way.
+        /// Predefined roles come back with the network error flag in the same way.
         /// </summary>
-        Task<(bool Success, IReadOnlyList<global::NorraRia.Folders.PredefinedRoleDto>)> GetPredefinedRolesAsync(CancellationToken ct);
+        Task<(bool hasNetworkError, IReadOnlyList<global::NorraRia.Folders.PredefinedRoleDto> predefinedRoles)> GetPredefinedRolesAsync(CancellationToken ct);
         /// <summary>
         /// Roles are added and removed per user and folder, one access level at a time.
         /// </summary>

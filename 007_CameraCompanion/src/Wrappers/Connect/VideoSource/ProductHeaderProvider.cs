@@ -4,7 +4,7 @@ namespace CameraCompanion.Wrappers.Connect.VideoSource
 {
     using global::NorraRia.Vms;
 
-    public class ProductHeaderProvider : IProductHeaderProvider
+    internal class ProductHeaderProvider : IProductHeaderProvider
     {
         /// <summary>
         /// Both values are read once here, so later setting changes are not seen.

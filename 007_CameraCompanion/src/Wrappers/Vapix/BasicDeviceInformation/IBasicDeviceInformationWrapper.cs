@@ -1,6 +1,7 @@
 namespace CameraCompanion.Wrappers.Vapix.BasicDeviceInformation
 {
     using Telvonex.Firmware;
+    using FirmwareInfo = Telvonex.Firmware.FirmwareInfo;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.ProductInfo;

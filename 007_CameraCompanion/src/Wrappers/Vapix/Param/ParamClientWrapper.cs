@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Vapix;
 using Telvonex.Vapix.Param;
+using ParameterDefinitions = Telvonex.Vapix.Param.ParameterDefinitions;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.ImageSettings;
 using CameraCompanion.Devices;

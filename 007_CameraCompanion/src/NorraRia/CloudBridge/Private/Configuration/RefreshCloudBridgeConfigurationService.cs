@@ -81,7 +81,7 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
                                                             norraRiaDeviceInfo.FolderId,
                                                             ct);
                 }
-                catch (NorraRia.CloudBridge.CloudBridgeException ex)
+                catch (global::NorraRia.CloudBridge.CloudBridgeException ex)
                 {
                     Log.Warn($"Failed to add device to CloudBridge. Exception: {ex}");
                 }

@@ -194,7 +194,7 @@ namespace CameraCompanion.Wrappers.Connect.Devices.Private
             // service's enum and keeps null as null.
             var response = await deviceClient.UpdateDeviceAsync(deviceId, folderId, ct, name,
                 videoSourceProvider, recordedVideoProvider, videoSourceCount, certificateThumbprint, 
-                tiltOrientation is null ? null : (NorraRia.Common.TiltOrientation)tiltOrientation);
+                tiltOrientation is null ? null : (global::NorraRia.Common.TiltOrientation)tiltOrientation);
             if (response.IsError())
                 return false;
 

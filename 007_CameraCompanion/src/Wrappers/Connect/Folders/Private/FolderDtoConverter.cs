@@ -1,6 +1,5 @@
 namespace CameraCompanion.Wrappers.Connect.Folders.Private
 {
-    using global::NorraRia.Common.Extensions;
     using global::NorraRia.Folders;
 
     using CameraCompanion.NorraRia.Folders;

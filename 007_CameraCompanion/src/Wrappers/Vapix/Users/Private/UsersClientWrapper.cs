@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Telvonex.Vapix.Users;
 using Telvonex.Core.Contracts;
 using Telvonex.Vapix;
+using Common;
 
 namespace CameraCompanion.Wrappers.Vapix.Users.Private
 {

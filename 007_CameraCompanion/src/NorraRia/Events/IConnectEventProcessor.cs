@@ -1,0 +1,12 @@
+using NorraRia.Event;
+
+namespace CameraCompanion.NorraRia.Events
+{
+    /// <summary>
+    /// Handles the cloud events it is concerned with; the event receiver hands every event to each processor.
+    /// </summary>
+    internal interface IConnectEventProcessor
+    {
+        void Process(EventDto eventDto);
+    }
+}
