@@ -1,7 +1,4 @@
 using System.Threading.Tasks;
-using Telvonex.Core.Logging;
-using CameraCompanion.NorraRia.Session;
-using CameraCompanion.Settings;
 
 namespace CameraCompanion.ConnectSignIn
 {

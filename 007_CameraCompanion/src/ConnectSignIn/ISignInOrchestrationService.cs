@@ -1,12 +1,4 @@
-using Telvonex.Core.Contracts;
-using Telvonex.Core.Logging;
-using CameraCompanion.Common.Service;
-using CameraCompanion.Common.UI.Behaviors;
-using CameraCompanion.ConnectSignIn.OpenIdConnect;
 using System;
-using System.Reactive.Subjects;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace CameraCompanion.ConnectSignIn
 {

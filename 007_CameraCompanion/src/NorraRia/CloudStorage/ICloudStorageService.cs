@@ -1,14 +1,8 @@
 using System;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Logging;
 using CameraCompanion.Cameras;
-using CameraCompanion.Cameras.VideoSourceProvider;
-using CameraCompanion.Recordings.ActionRules;
-using Common;
 using CameraCompanion.Common.Service;
-using CameraCompanion.Wrappers.Connect.CloudStorage;
 
 namespace CameraCompanion.NorraRia.CloudStorage
 {

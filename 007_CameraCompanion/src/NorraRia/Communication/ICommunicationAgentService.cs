@@ -1,13 +1,6 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.Logging;
-using NorraRia.Communication.CommunicationAgents;
-using CameraCompanion.NorraRia.Events;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Devices;
 

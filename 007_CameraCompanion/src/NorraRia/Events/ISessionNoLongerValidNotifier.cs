@@ -1,7 +1,5 @@
 using System;
-using System.Reactive.Subjects;
 using CameraCompanion.NorraRia.Events.Notifications;
-using Telvonex.Core.DependencyInjection;
 
 namespace CameraCompanion.NorraRia.Events
 {

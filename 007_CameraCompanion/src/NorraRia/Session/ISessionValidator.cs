@@ -1,8 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using NorraRia;
-using Telvonex.Core.Logging;
-using NorraRia.Folders;
 
 namespace CameraCompanion.NorraRia.Session
 {

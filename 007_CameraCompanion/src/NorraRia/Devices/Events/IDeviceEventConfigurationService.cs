@@ -1,14 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Contracts;
-using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging;
 using CameraCompanion.Configuration.Notifications;
-using CameraCompanion.Wrappers.Connect.Devices;
 using Common;
 
 namespace CameraCompanion.NorraRia.Devices.Events
