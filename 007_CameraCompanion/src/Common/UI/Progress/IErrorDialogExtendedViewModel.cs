@@ -7,7 +7,7 @@ namespace CameraCompanion.Common.UI.Progress
     /// <summary>
     /// Implemented by ErrorDialogExtendedViewModel.
     /// </summary>
-    internal interface IErrorDialogExtendedViewModel : IExtendedDialogViewModelBase
+    public interface IErrorDialogExtendedViewModel : IExtendedDialogViewModelBase
     {
         IReadOnlyList<IDeviceGroupViewModel> DevicesWithError { get; }
 

@@ -5,7 +5,7 @@ namespace CameraCompanion.Common.UI.Progress
     /// <summary>
     /// Implemented by ErrorDialogViewModel.
     /// </summary>
-    internal interface IErrorDialogViewModel : IExtendedDialogViewModelBase
+    public interface IErrorDialogViewModel : IExtendedDialogViewModelBase
     {
     }
 }

@@ -5,7 +5,7 @@ namespace CameraCompanion.Common.UI.Progress.Private
     /// <summary>
     /// Failed recorders shown under one heading in the error dialog.
     /// </summary>
-    internal interface IDeviceGroupViewModel
+    public interface IDeviceGroupViewModel
     {
         IEnumerable<string> Devices { get; }
     }
