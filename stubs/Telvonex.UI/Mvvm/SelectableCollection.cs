@@ -1,11 +1,10 @@
-// Stand-in for the maker's Telvonex.UI library (not part of this commit): a list of selectable items that raises
-// SelectionChanged whenever one of its items is selected or deselected.
+// Stand-in for the maker's Telvonex.UI library (not part of this commit): a list of selectable items that passes on
+// each item's IsSelectedChanged as SelectionChanged, naming the item.
 namespace Telvonex.UI.Mvvm
 {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
-    using System.ComponentModel;
     using System.Linq;
 
     public class SelectableCollection<T> : ObservableCollection<T>
@@ -38,19 +37,19 @@ namespace Telvonex.UI.Mvvm
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
-            item.PropertyChanged += this.OnItemPropertyChanged;
+            item.IsSelectedChanged += this.OnItemSelectedChanged;
         }
 
         protected override void SetItem(int index, T item)
         {
-            this[index].PropertyChanged -= this.OnItemPropertyChanged;
+            this[index].IsSelectedChanged -= this.OnItemSelectedChanged;
             base.SetItem(index, item);
-            item.PropertyChanged += this.OnItemPropertyChanged;
+            item.IsSelectedChanged += this.OnItemSelectedChanged;
         }
 
         protected override void RemoveItem(int index)
         {
-            this[index].PropertyChanged -= this.OnItemPropertyChanged;
+            this[index].IsSelectedChanged -= this.OnItemSelectedChanged;
             base.RemoveItem(index);
         }
 
@@ -58,18 +57,15 @@ namespace Telvonex.UI.Mvvm
         {
             foreach (var item in this)
             {
-                item.PropertyChanged -= this.OnItemPropertyChanged;
+                item.IsSelectedChanged -= this.OnItemSelectedChanged;
             }
 
             base.ClearItems();
         }
 
-        private void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void OnItemSelectedChanged(object sender, SelectedStateChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ISelectable.IsSelected) || string.IsNullOrEmpty(e.PropertyName))
-            {
-                this.SelectionChanged?.Invoke(this, new SelectionStateChangedEventArgs((ISelectable)sender));
-            }
+            this.SelectionChanged?.Invoke(this, new SelectionStateChangedEventArgs((ISelectable)sender, e.Action));
         }
     }
 }
