@@ -1,5 +1,6 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): calls a handler whenever the source raises
 // PropertyChanged for the property the handler was registered with (or for all properties, with an empty name).
+// The source is typed by the view model interface the caller holds; the object behind it must notify changes.
 namespace Telvonex.UI.Mvvm
 {
     using System;
@@ -8,7 +9,7 @@ namespace Telvonex.UI.Mvvm
     using System.Linq.Expressions;
 
     public class PropertyObserver<TSource>
-        where TSource : INotifyPropertyChanged
+        where TSource : class
     {
         private readonly TSource source;
         private readonly Dictionary<string, Action<TSource>> handlers = new Dictionary<string, Action<TSource>>();
@@ -16,7 +17,7 @@ namespace Telvonex.UI.Mvvm
         public PropertyObserver(TSource source)
         {
             this.source = source ?? throw new ArgumentNullException(nameof(source));
-            this.source.PropertyChanged += this.OnPropertyChanged;
+            ((INotifyPropertyChanged)source).PropertyChanged += this.OnPropertyChanged;
         }
 
         public PropertyObserver<TSource> RegisterHandler(Expression<Func<TSource, object>> property, Action<TSource> handler)
