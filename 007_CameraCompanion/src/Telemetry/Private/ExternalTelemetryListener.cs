@@ -58,13 +58,13 @@ namespace CameraCompanion.Telemetry.Private
         /// Only Connect and Camera are mapped; any other category throws, and the exception would
         /// surface inside the subscription callback.
         /// </summary>
-        private static TelemetryCategory ConvertConnectCategory(NorraRia.Telemetry.TelemetryCategory connectCategory)
+        private static TelemetryCategory ConvertConnectCategory(global::NorraRia.Telemetry.TelemetryCategory connectCategory)
         {
             switch (connectCategory)
             {
-                case NorraRia.Telemetry.TelemetryCategory.Connect:
+                case global::NorraRia.Telemetry.TelemetryCategory.Connect:
                     return TelemetryCategory.Connect;
-                case NorraRia.Telemetry.TelemetryCategory.Camera:
+                case global::NorraRia.Telemetry.TelemetryCategory.Camera:
                     return TelemetryCategory.Camera;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(connectCategory), connectCategory, null);

@@ -1,9 +1,11 @@
+using Telvonex.UI.Mvvm;
+
 namespace CameraCompanion.Common.UI.Progress
 {
     /// <summary>
     /// Implemented by ErrorDialogViewModel.
     /// </summary>
-    internal interface IErrorDialogViewModel
+    public interface IErrorDialogViewModel : IExtendedDialogViewModelBase
     {
     }
 }

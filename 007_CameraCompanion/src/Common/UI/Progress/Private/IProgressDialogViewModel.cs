@@ -1,3 +1,4 @@
+using Telvonex.UI.Mvvm;
 using System;
 
 namespace CameraCompanion.Common.UI.Progress.Private
@@ -5,7 +6,7 @@ namespace CameraCompanion.Common.UI.Progress.Private
     /// <summary>
     /// Implemented by ProgressDialogViewModel.
     /// </summary>
-    internal interface IProgressDialogViewModel
+    internal interface IProgressDialogViewModel : IExtendedDialogViewModelBase
     {
         string Title { get; set; }
 

@@ -28,13 +28,13 @@ namespace CameraCompanion.Wrappers.Connect.Devices.Private
     [SingleInstance]
     internal class DevicesClientWrapper : IDevicesClientWrapper
     {
-        private readonly NorraRia.Devices.IDevicesClient deviceClient;
+        private readonly global::NorraRia.Devices.IDevicesClient deviceClient;
         private readonly IDeviceIdStore deviceIdStore;
         private readonly IJobAwaiter jobAwaiter;
         private readonly IStandaloneDeviceService standaloneDeviceService;
         private readonly TimeSpan waitForDeviceTimeout = TimeSpan.FromSeconds(200);
 
-        public DevicesClientWrapper(NorraRia.Devices.IDevicesClient deviceClient,
+        public DevicesClientWrapper(global::NorraRia.Devices.IDevicesClient deviceClient,
             IDeviceIdStore deviceIdStore,
             IJobAwaiter jobAwaiter,
             IStandaloneDeviceService standaloneDeviceService)
@@ -194,7 +194,7 @@ namespace CameraCompanion.Wrappers.Connect.Devices.Private
             // service's enum and keeps null as null.
             var response = await deviceClient.UpdateDeviceAsync(deviceId, folderId, ct, name,
                 videoSourceProvider, recordedVideoProvider, videoSourceCount, certificateThumbprint, 
-                tiltOrientation is null ? null : (NorraRia.Common.TiltOrientation)tiltOrientation);
+                tiltOrientation is null ? null : (global::NorraRia.Common.TiltOrientation)tiltOrientation);
             if (response.IsError())
                 return false;
 

@@ -1,0 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
+namespace CameraCompanion.NorraRia.Events
+{
+    internal interface IJobAwaiter
+    {
+        Task<JobCompletionStatus> WaitAsync(string id, TimeSpan timeout);
+    }
+}
