@@ -6,7 +6,7 @@ namespace Tests.UI
     using CameraCompanion.ApplicationWindow.ThemeSelector;
     using CameraCompanion.ApplicationWindow.ThemeSelector.Private;
     using CameraCompanion.Themes;
-    using Common.Mediating;
+    using global::Common.Mediating;
     using Telvonex.UI.Components;
     using Xunit;
 

@@ -67,6 +67,10 @@ namespace Common.Help
         /// <summary>
         /// Add new pages at the end.
         /// </summary>
-        NetworkSettingsDialog
+        NetworkSettingsDialog,
+        None,
+        ParentPaths,
+        SendTelemetrySetting,
+        DevicesMenu
     }
 }

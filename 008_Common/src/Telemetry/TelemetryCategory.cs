@@ -14,6 +14,8 @@ namespace Common.Telemetry {
         Update,
         Offline,
         FollowUp,
-        UserInteraction
+        UserInteraction,
+        ExceptionsApplication,
+        Menu
     }
 }

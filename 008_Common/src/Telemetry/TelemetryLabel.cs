@@ -103,6 +103,7 @@ public enum TelemetryLabel
     ThemeChange,
     StreamTime,
     UIThreadDelay,
+    LicenseAgreementFileNotFound,
     /// <summary>
     /// Keep this as the last entry unless the numeric values of all earlier labels are meant to
     /// change.

@@ -365,6 +365,10 @@ internal static class TelemetryLabelStringConverter
             "UI thread delay"
         },
         {
+            TelemetryLabel.LicenseAgreementFileNotFound,
+            "LicenseAgreementFileNotFound"
+        },
+        {
             TelemetryLabel.AdvancedSettingsUsingWebRtc,
             "AdvancedSettingsUsingWebRtc"
         }

@@ -41,7 +41,7 @@ namespace CameraCompanion.ApplicationWindow.Private
     		IsInitializing = true;
     	}
 
-    	public HelpId HelpId { get { return HelpId.InitializeWorkspace; } }
+    	public HelpId HelpId { get { return HelpId.InitializeControl; } }
 
     	public bool IsInitializing
     	{

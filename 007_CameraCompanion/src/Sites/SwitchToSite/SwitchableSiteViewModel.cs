@@ -35,7 +35,7 @@ namespace CameraCompanion.Sites.SwitchToSite
         private void SwitchSite()
         {
             Log.Info("ControlEvent - Switching Site to {0}", site.Name);
-            Track.Event(TelemetryCategory.Menu, TelemetryLabel.SwitchSite);
+            Track.Event(TelemetryCategory.Menu, TelemetryLabel.SwitchedSite);
             // The owner decides what switching means, such as completing the fly-out task.
             switchSiteAction.Invoke(site);
         }

@@ -72,7 +72,7 @@ namespace CameraCompanion.ApplicationWindow.ThemeSelector.Private
             mediator.NotifyNewData(new ThemeSelectionChangedNotification(theme));
 
             TrackData trackData = TrackData.Create().Add(TelemetryThemeKey, theme.ToString());
-            Track.Event(TelemetryCategory.UserInterfaceInteraction, TelemetryLabel.ThemeSelection, trackData);
+            Track.Event(TelemetryCategory.UserInteraction, TelemetryLabel.ThemeChange, trackData);
         }
     }
 }
