@@ -6,7 +6,6 @@ using Common.Help;
 using Common.Mediating;
 using Common.OS;
 using Common.WindowsFirewall;
-using Common.WindowsFirewall.Events;
 using CameraCompanion.Wizard;
 using Telvonex.Core.Logging;
 

@@ -6,7 +6,6 @@ using Common.Extensions;
 using Common.Help;
 using Common.Localization;
 using Common.Mediating;
-using Common.Mediating.Messages;
 using Common.OS;
 using CameraCompanion.Wizard;
 

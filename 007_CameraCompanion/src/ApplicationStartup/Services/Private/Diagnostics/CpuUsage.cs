@@ -1,5 +1,6 @@
 namespace CameraCompanion.ApplicationStartup.Services.Private.Diagnostics
 {
+    using System;
     using Telvonex.Core;
 
     internal class CpuUsage : ICpuUsage
