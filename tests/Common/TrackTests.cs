@@ -16,6 +16,7 @@ namespace Tests.Common
     /// Telemetry through Common's Track and a command. The telemetry library, the telemetry switch
     /// (007) and the firewall (COM) are test doubles.
     /// </summary>
+    [Collection("Track")]
     public sealed class TrackTests
     {
         [Fact]

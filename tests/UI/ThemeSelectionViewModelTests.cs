@@ -13,6 +13,7 @@ namespace Tests.UI
     /// <summary>
     /// The theme menu's view model over the Telvonex.UI MVVM bases: its command changes the theme.
     /// </summary>
+    [Collection("Track")]
     public class ThemeSelectionViewModelTests
     {
         private readonly ThemeSelector selector = new ThemeSelector();
