@@ -78,6 +78,7 @@ namespace CloudService
             service.MapUsers();
             service.MapCloudStorageAndEvents();
             service.MapVideoSources();
+            service.MapTokenizerAndVmd();
 
             await service.app.StartAsync();
             var address = service.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
