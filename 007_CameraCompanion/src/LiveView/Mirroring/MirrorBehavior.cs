@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CameraCompanion.Common.UI.Controls;
 using CameraCompanion.Media.Video;
+using CameraCompanion.Recordings.Thumbnails;
 using System.Windows.Media;
 using Common.DependencyInjection;
 using Telvonex.Core.Contracts;

@@ -1,15 +1,12 @@
 using CameraCompanion.ApplicationWindow.Workspace;
-using CameraCompanion.Localization;
 using CameraCompanion.Media.Audio.Volume;
 using CameraCompanion.Recordings.Export;
-using CameraCompanion.Recordings.Hotkeys;
 using CameraCompanion.Recordings.Investigation;
 using CameraCompanion.Recordings.Playback;
 using CameraCompanion.Recordings.Thumbnails;
 using CameraCompanion.Recordings.Timeline;
 using CameraCompanion.Recordings.ToolBar;
 using CameraCompanion.Sites.LogIn;
-using CameraCompanion.Utils;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Common.Help;

@@ -1,3 +1,4 @@
+using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 
 namespace CameraCompanion.LiveView.FullScreen.Private
@@ -5,11 +6,9 @@ namespace CameraCompanion.LiveView.FullScreen.Private
     /// <summary>
     /// Implemented by SelectableCameraViewModel.
     /// </summary>
-    internal interface ISelectableCameraViewModel
+    internal interface ISelectableCameraViewModel : ISelectable
     {
         string CameraName { get; }
-
-        bool IsSelected { get; set; }
 
         Camera Camera { get; }
     }

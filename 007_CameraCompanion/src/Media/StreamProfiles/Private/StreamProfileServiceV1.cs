@@ -13,7 +13,7 @@ using Telvonex.Vapix;
 using CameraCompanion.Devices;
 using CameraCompanion.Recordings.ActionRules;
 using CameraCompanion.Wrappers.Vapix.Param;
-using Common.Extensions.ExceptionExtensions;
+using static Common.Extensions.ExceptionExtensions;
 
 namespace CameraCompanion.Media.StreamProfiles.Private
 {

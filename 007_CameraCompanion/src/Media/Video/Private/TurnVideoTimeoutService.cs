@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
 using CameraCompanion.LiveView;
-using CameraCompanion.Media.VideoAdvanced;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 

@@ -11,6 +11,7 @@ using Telvonex.Vapix;
 using Telvonex.Vapix.Disks;
 using CameraCompanion.Cameras;
 using CameraCompanion.Common.Service.Cache;
+using CameraCompanion.Configuration.Caching;
 using CameraCompanion.Configuration.Caching.Manual;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Storage.Disks;

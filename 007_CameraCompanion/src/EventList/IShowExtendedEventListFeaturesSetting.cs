@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.EventList
+{
+    /// <summary>
+    /// Application flag for the extended event list features.
+    /// </summary>
+    internal interface IShowExtendedEventListFeaturesSetting : IReadWriteSetting<bool>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Common.Settings;
+
+namespace CameraCompanion.Recordings.Export.Private
+{
+    /// <summary>
+    /// Per-user folder for saved recordings.
+    /// </summary>
+    internal interface IRecordingsDirectorySetting : IReadWriteSetting<string>
+    {
+    }
+}
