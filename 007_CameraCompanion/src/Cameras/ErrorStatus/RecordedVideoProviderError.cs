@@ -1,6 +1,5 @@
 using Telvonex.PublicIntegrations.General;
 using CameraCompanion.Configuration.ConfigurationTasks;
-using CameraCompanion.Validation;
 using Common.Telemetry;
 
 namespace CameraCompanion.Cameras.ErrorStatus

@@ -1,7 +1,6 @@
 using Telvonex.PublicIntegrations.General;
 using CameraCompanion.Cameras.ErrorStatus.ConfigurableError;
 using CameraCompanion.Configuration.ConfigurationTasks;
-using CameraCompanion.Validation;
 using Common.Telemetry;
 
 namespace CameraCompanion.Cameras.ErrorStatus

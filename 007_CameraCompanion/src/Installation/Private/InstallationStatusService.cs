@@ -14,7 +14,6 @@ using CameraCompanion.SetupWizard.InstallCameras.Private.TimeMeasurements;
 using CameraCompanion.Telemetry;
 using Common;
 using Common.Extensions;
-using Common.IO;
 using Common.Mediating;
 using Common.Telemetry;
 

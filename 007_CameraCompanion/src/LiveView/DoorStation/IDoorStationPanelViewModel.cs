@@ -1,4 +1,3 @@
-using Common.Environment;
 using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.DoorStation

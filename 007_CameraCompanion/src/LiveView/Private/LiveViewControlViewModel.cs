@@ -45,8 +45,6 @@ using Common.Events;
 using Common.Extensions;
 using Common.Help;
 using Common.KeyboardManagement;
-using Common.Mvvm.Composite;
-using Common.ResourcesManagement;
 using Microsoft.Win32;
 
 namespace CameraCompanion.LiveView.Private

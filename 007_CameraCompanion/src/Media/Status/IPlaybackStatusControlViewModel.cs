@@ -1,7 +1,6 @@
 using CameraCompanion.Media.StreamingSessions;
 using CameraCompanion.Media.Video;
 using CameraCompanion.Recordings.Playback;
-using CameraCompanion.Utilities;
 
 namespace CameraCompanion.Media.Status
 {

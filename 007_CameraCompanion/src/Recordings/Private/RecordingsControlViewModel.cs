@@ -1,5 +1,4 @@
 using CameraCompanion.ApplicationWindow.Workspace;
-using CameraCompanion.Localization;
 using CameraCompanion.Media.Audio.Volume;
 using CameraCompanion.Recordings.Export;
 using CameraCompanion.Recordings.Hotkeys;
@@ -9,7 +8,6 @@ using CameraCompanion.Recordings.Thumbnails;
 using CameraCompanion.Recordings.Timeline;
 using CameraCompanion.Recordings.ToolBar;
 using CameraCompanion.Sites.LogIn;
-using CameraCompanion.Utils;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Common.Help;

@@ -7,7 +7,6 @@ using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.CloudBridge;
 using CameraCompanion.NorraRia.Communication;
 using CameraCompanion.NorraRia.Devices;
-using CameraCompanion.NorraRia.Devices.LocalDevices;
 using CameraCompanion.Cameras.VideoSourceCount;
 using CameraCompanion.Common.Constants;
 using CameraCompanion.Devices;

@@ -8,7 +8,6 @@ using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras.AddCameras.Firmware;
 using CameraCompanion.Devices.Firmware;
 using CameraCompanion.Devices.ProductInfo;
-using CameraCompanion.Extensions;
 using CameraCompanion.Properties;
 using CameraCompanion.SetupWizard.FirmwareUpgrade;
 using Common;

@@ -5,9 +5,6 @@ using Telvonex.UI;
 using Telvonex.UI.Mvvm;
 using Common.Help;
 using Common.Mediating;
-using CameraCompanion.Common.Logging;
-using CameraCompanion.Common.Resources;
-using CameraCompanion.Common.Wpf;
 
 namespace CameraCompanion.ApplicationWindow.Workspace.Private
 {

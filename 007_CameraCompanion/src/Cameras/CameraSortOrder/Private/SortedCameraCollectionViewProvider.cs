@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Data;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.UIDispatcher;
-using Common.MVVM;
 
 namespace CameraCompanion.Cameras.CameraSortOrder.Private
 {

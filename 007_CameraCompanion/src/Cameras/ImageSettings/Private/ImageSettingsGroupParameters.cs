@@ -1,7 +1,6 @@
 using Telvonex.Vapix.Optics;
 using Telvonex.Vapix.Param.ParameterDefinitions;
 using Telvonex.Vapix.Ptz;
-using CameraCompanion.Access;
 using Telvonex.Core.Contracts;
 using Parameter = Telvonex.Core.Contracts.Parameter;
 using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;

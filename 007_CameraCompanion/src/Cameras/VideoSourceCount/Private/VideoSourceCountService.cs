@@ -3,7 +3,6 @@
 using Autofac;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using CameraCompanion.NorraRia.Base;
 using CameraCompanion.NorraRia.Devices;
 using CameraCompanion.Cameras.TiltOrientations;
 using CameraCompanion.Common.Service;

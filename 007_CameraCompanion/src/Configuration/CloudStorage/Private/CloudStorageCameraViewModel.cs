@@ -5,7 +5,6 @@ using Telvonex.UI.Mvvm;
 using CameraCompanion.NorraRia.CloudStorage;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Devices.Name;
 using static System.Reactive.Linq.Observable;
 using static System.ObservableExtensions;

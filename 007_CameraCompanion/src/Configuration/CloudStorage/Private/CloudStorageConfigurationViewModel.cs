@@ -7,7 +7,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.Cameras;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Common.FeatureSettings;
 using CameraCompanion.Session;
 using CameraCompanion.Session.Notifications;

@@ -4,7 +4,6 @@ using Telvonex.Core.Logging;
 using CameraCompanion.Cameras.Status;
 using CameraCompanion.Common.BrowserDialog;
 using CameraCompanion.Common.ConfirmationDialog;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Common.UI.Commands;
 using CameraCompanion.Common.UI.Progress;
 using CameraCompanion.Configuration.WebRtc;

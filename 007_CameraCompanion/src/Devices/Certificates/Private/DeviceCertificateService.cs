@@ -13,7 +13,6 @@ using Telvonex.Vapix.DeviceService;
 using static Telvonex.Vapix.Parameters.System;
 using CameraCompanion.Common.Constants;
 using CameraCompanion.Common.Delay;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Devices.DeviceConnection;
 using CameraCompanion.Devices.ProductInfo;

@@ -17,7 +17,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     using Metadata.CallStateNotification;
     using Media.Video;
 
-    using Common.Environment;
+    using global::Common;
 
     /// <summary>
     /// ViewModel definition for door station control.

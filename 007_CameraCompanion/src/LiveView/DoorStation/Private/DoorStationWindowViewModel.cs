@@ -14,7 +14,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.Vapix;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
-using CameraCompanion.Common.CustomUI.TimeSelection;
 using CameraCompanion.Common.UI.ConsistentDialogs;
 using CameraCompanion.Common.UI.Scheduling.UI.Scheduling;
 using CameraCompanion.LiveView.FullScreen;

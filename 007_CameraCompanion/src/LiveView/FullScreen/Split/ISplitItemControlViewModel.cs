@@ -2,7 +2,6 @@ using CameraCompanion.Cameras;
 using CameraCompanion.LiveView.FullScreen.Private;
 using CameraCompanion.LiveView.Private;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Contracts;
 
 namespace CameraCompanion.LiveView.FullScreen.Split
 {

@@ -7,7 +7,7 @@ namespace CameraCompanion.LiveView.Overlay.Private
     using CameraCompanion.LiveView.Private;
     using Telvonex.UI.Mvvm;
     using global::Common;
-    using Common.Extensions;
+    using global::Common.Extensions;
     using global::Common.KeyboardManagement;
 
     /// <summary>

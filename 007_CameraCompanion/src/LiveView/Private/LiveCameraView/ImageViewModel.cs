@@ -1,8 +1,6 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using Telvonex.UI.Components.LiveView.ToolBar.ImageSelection;
 using Telvonex.UI.Mvvm;
-using CameraCompanion.Resources;
 
 namespace CameraCompanion.LiveView.Private.LiveCameraView
 {

@@ -5,7 +5,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
-using Telvonex.UI.Components.LiveView;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Telemetry;

@@ -9,7 +9,6 @@ namespace CameraCompanion.Media.Status.Private
 	using CameraCompanion.Media.StreamingSessions;
 	using CameraCompanion.Media.Video;
 	using CameraCompanion.Recordings.Playback;
-	using CameraCompanion.Utilities;
 	using Properties;
 
 	/// <summary>

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using CameraCompanion.DependencyInjection;
 using System.Text.RegularExpressions;
 using System.Web;
 using VapixStreamProfile = Telvonex.Vapix.StreamProfiles.StreamProfile;

@@ -1,6 +1,4 @@
-using CameraCompanion.DependencyInjection;
 using CameraCompanion.Devices;
-using CameraCompanion.Services.VapixServices;
 using CameraCompanion.Wrappers.Vapix.StreamProfiles;
 using System.Collections.Generic;
 using Telvonex.Core.Contracts;

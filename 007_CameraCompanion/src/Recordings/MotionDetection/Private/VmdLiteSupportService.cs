@@ -12,7 +12,6 @@ using CameraCompanion.Configuration;
 using CameraCompanion.Devices;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Wrappers.Vapix.Param;
-using Common.Lang;
 
 namespace CameraCompanion.Recordings.MotionDetection.Private
 {

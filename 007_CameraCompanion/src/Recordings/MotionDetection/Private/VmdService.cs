@@ -9,7 +9,6 @@ using Telvonex.Core.Logging;
 using Telvonex.Vapix.Applications;
 using CameraCompanion.NorraRia.Devices;
 using CameraCompanion.Common.Delay;
-using CameraCompanion.Common.Exceptions;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Devices;
 using CameraCompanion.Recordings.MotionDetection.Private.Configuration;

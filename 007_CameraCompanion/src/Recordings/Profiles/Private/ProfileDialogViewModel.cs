@@ -9,7 +9,6 @@ namespace CameraCompanion.Recordings.Profiles.Private
 	using Telvonex.Core.Logging;
 	using Telvonex.UI.Mvvm;
 	using Telvonex.UI.Telemetry;
-	using Telvonex.UI.Theme;
 	using global::Common;
 	using global::Common.Help;
 	using global::Common.Telemetering;

@@ -7,7 +7,7 @@ namespace CameraCompanion.Recordings.ToolBar.Private
 
     using Telvonex.UI.Mvvm;
 
-    using Common.Extensions;
+    using global::Common.Extensions;
     using global::Common.KeyboardManagement;
 
     using CameraCompanion.Recordings.Timeline;

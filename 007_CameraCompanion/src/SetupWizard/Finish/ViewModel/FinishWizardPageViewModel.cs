@@ -5,7 +5,6 @@ using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Installation;
 using CameraCompanion.Sites;

@@ -13,7 +13,6 @@ using Telvonex.Web;
 using CameraCompanion.Common.Retries;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Firmware;
-using CameraCompanion.ProductCatalogue;
 using CameraCompanion.SetupWizard.Discovery;
 using CameraCompanion.SetupWizard.Finish;
 using CameraCompanion.Wrappers.Vapix.FirmwareUpgrade;

@@ -31,7 +31,6 @@ using CameraCompanion.SetupWizard.Passphrase;
 using CameraCompanion.Wrappers.Vapix.Param;
 using Common;
 using Common.Mediating;
-using Common.Networking.Dns;
 using CameraCompanion.SetupWizard.Finish;
 using Device = CameraCompanion.Devices.Device;
 using ProductType = CameraCompanion.Devices.ProductInfo.ProductType;

@@ -9,7 +9,6 @@ using CameraCompanion.SetupWizard.Storage.Private.StorageSelection.Space;
 using CameraCompanion.SetupWizard.Storage.Private.StorageSelection.Space.Slot;
 using Common;
 using Common.Extensions;
-using Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

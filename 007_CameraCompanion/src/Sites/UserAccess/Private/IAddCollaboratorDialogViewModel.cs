@@ -1,7 +1,6 @@
 using Telvonex.UI.Mvvm;
 using System.Collections.Immutable;
 using System.ComponentModel;
-using Telvonex.UI.Extensions;
 using CameraCompanion.Sites.Access.User;
 
 namespace CameraCompanion.Sites.UserAccess.Private

@@ -1,6 +1,5 @@
 using Telvonex.UI.Mvvm;
 using System;
-using Telvonex.UI.Extensions;
 
 namespace CameraCompanion.Sites.UserAccess.Private
 {

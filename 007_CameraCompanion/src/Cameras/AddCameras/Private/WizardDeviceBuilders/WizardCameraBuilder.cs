@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Collections.Specialized;
 using System.Linq;
 using CameraCompanion.Cameras.TiltOrientations;
-using CameraCompanion.Common.Utilities;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Cache;
 using CameraCompanion.Devices.DeviceConnection;

@@ -7,7 +7,6 @@ using CameraCompanion.Devices;
 using CameraCompanion.Devices.Nvr;
 using CameraCompanion.Media.StreamProfiles;
 using CameraCompanion.Sites.Access.User;
-using CameraCompanion.Utilities;
 using CameraCompanion.Wrappers.Vapix.StreamProfiles;
 using Common;
 

@@ -1,5 +1,4 @@
 using System.Windows;
-using CameraCompanion.Common.ExceptionReporting.Telemetry;
 using CameraCompanion.Properties;
 using Common;
 using Common.Help;

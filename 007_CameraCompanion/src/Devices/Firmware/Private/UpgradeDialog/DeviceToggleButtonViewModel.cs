@@ -5,7 +5,7 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
     using Cameras;
     using Cameras.CameraSnapshot;
     using global::Common;
-    using Common.Extensions;
+    using global::Common.Extensions;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,6 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
 {
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
-    using Telvonex.UI.Components.Windows;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Telemetry;
     using global::Common.Help;

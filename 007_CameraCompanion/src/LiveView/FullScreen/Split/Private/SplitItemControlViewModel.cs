@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Contracts;
 using CameraCompanion.Cameras;
 using CameraCompanion.LiveView.Audio;
 using CameraCompanion.LiveView.CustomActions;

@@ -12,7 +12,6 @@ using Telvonex.Vapix.ActionRules.Actions.V2;
 using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.Cameras;
 using CameraCompanion.Configuration.Validators;
-using CameraCompanion.Extensions;
 using CameraCompanion.Metadata.Nvr.RecordingStatus;
 using CameraCompanion.Recordings.ActionRules;
 using CameraCompanion.Recordings.ActionRules.RecordingGroups;

@@ -11,7 +11,6 @@ using CameraCompanion.Common.UI.Progress;
 using CameraCompanion.Properties;
 using CameraCompanion.Recordings.MotionDetection.Private.Configuration;
 using CameraCompanion.Recordings.MotionDetection.Private.Dialog.Vmd4;
-using CameraCompanion.Ui.Utils;
 using IVmdConfigurationService = CameraCompanion.Recordings.MotionDetection.Private.Configuration.IVmdConfigurationService;
 
 namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog

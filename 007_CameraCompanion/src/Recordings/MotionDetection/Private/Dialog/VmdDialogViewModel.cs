@@ -4,7 +4,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Media.ViewModes;
 using CameraCompanion.Recordings.MotionDetection.Private.Dialog.VisualConfirmation;
-using CameraCompanion.Ui.Framework.Mvvm;
 using Common.Help;
 
 namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog

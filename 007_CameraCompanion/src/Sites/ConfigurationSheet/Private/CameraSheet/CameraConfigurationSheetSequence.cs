@@ -13,7 +13,6 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
 using CameraCompanion.Cameras.Model;
 using CameraCompanion.Cameras.VideoSourceProvider;
-using CameraCompanion.Common.Extensions;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Configuration.Caching;
 using CameraCompanion.Configuration.Caching.Nvr;

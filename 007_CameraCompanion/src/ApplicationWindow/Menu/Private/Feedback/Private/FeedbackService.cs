@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
-using CameraCompanion.Common.Resources;
 using CameraCompanion.Common.Service.Dialog.ErrorMessage;
 using CameraCompanion.Common.UI.Progress;
 using CameraCompanion.Properties;

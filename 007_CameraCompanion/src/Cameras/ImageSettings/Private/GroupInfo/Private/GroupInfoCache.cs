@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
-using Common.ExecutionCapabilities;
 using Common.Extensions;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.GroupInfo.Private

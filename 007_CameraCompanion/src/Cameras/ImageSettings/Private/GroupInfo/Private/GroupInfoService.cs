@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using Common.ExecutionCapabilities;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.GroupInfo.Private
 {

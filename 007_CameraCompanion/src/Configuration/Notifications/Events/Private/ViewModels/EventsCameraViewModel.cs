@@ -10,7 +10,6 @@ using Telvonex.UI.Mvvm;
 using CameraCompanion.NorraRia.Devices.Events;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
-using CameraCompanion.Common.UI.ViewModels;
 using CameraCompanion.Devices.Name;
 using CameraCompanion.Devices.Schedules;
 using Common;

@@ -1,6 +1,5 @@
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
-using CameraCompanion.Common.UI.ViewModels;
 using Common;
 using Telvonex.UI.Mvvm;
 using System.ComponentModel;

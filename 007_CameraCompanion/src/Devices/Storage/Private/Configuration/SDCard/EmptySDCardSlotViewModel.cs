@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Telvonex.Core.Contracts;
-using Telvonex.UI.Infrastructure;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 

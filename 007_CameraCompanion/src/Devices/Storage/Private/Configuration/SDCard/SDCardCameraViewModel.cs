@@ -6,7 +6,6 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Devices.Name;
 using CameraCompanion.Properties;
 using Telvonex.Core.Contracts;
-using Telvonex.UI.Infrastructure;
 using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using Telvonex.UI.Infrastructure;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.Name;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Extensions;
-using Telvonex.UI.Mvvm.Commands;
 using Telvonex.Vapix.Disks;
 using CameraCompanion.Properties;
 

@@ -9,7 +9,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
     using Telvonex.Core.Logging;
     using Telvonex.MediaStreaming;
     using CameraCompanion.Cameras;
-    using Common.Extensions;
+    using global::Common.Extensions;
     using ErrorMediaType = Telvonex.MediaStreaming.ErrorMediaType;
 
     /// <summary>

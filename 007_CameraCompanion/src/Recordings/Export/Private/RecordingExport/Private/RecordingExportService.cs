@@ -10,7 +10,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
     using CameraCompanion.Recordings.Playback.Scheduling;
     using CameraCompanion.Recordings.RecordedVideoProvider;
     using CameraCompanion.Wrappers.Vapix.ExportRecording;
-    using Common.Extensions;
+    using global::Common.Extensions;
     using global::Common.FileSystem;
     using global::Common.OS;
     using Polly;

@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.Common.FeatureSettings
 {
     /// <summary>
     /// Read-only feature flag for cloud storage.
