@@ -138,16 +138,6 @@ namespace Telvonex.Vapix.Disks
         freeze
     }
 
-    public enum StorageStatus
-    {
-        Unknown,
-        NetworkShare,
-        NetworkShareError,
-        SDCard,
-        SDCardError,
-        StreamStorage
-    }
-
     public interface IDiskClient
     {
         Task<IEnumerable<Disk>> ListDisksAsync(VapixDevice device, CancellationToken ct);
