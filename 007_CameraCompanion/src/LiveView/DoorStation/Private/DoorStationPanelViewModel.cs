@@ -13,11 +13,12 @@ namespace CameraCompanion.LiveView.DoorStation.Private
 
     using Cameras;
     using global::Common.Telemetry;
+    using SerialNumber = global::Common.SerialNumber;
     using LiveView.Private.AudioTransmission;
     using Metadata.CallStateNotification;
     using Media.Video;
 
-    using Common.Environment;
+    using global::Common;
 
     /// <summary>
     /// ViewModel definition for door station control.
