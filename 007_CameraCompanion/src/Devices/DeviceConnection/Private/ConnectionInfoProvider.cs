@@ -1,7 +1,6 @@
 using Telvonex.Core.DependencyInjection;
 using CameraCompanion.NorraRia.CloudBridge;
 using CameraCompanion.Common.Constants;
-using CameraCompanion.Configuration.DeviceConfiguration;
 using Common;
 
 namespace CameraCompanion.Devices.DeviceConnection.Private

@@ -7,7 +7,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CameraCompanion.Configuration.Caching;
-using CameraCompanion.Configuration.DeviceConfiguration.Ssdp;
 using CameraCompanion.NorraRia.Events;
 using CameraCompanion.NorraRia.Events.Notifications;
 using Common;

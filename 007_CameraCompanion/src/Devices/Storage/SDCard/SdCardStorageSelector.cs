@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using CameraCompanion.SetupWizard;
-using CameraCompanion.SetupWizard.CameraTile;
 
 namespace CameraCompanion.Devices.Storage.SDCard
 {
