@@ -324,6 +324,12 @@ namespace Telvonex.Vapix.Parameters
 
     public static class System
     {
+        public static class BoaGroupPolicy
+        {
+            public const string admin = "System.BoaGroupPolicy.admin";
+            public const string @operator = "System.BoaGroupPolicy.operator";
+            public const string viewer = "System.BoaGroupPolicy.viewer";
+        }
         public const string CameraOrientationSet = "System.CameraOrientationSet";
         public const string CaptureFrequencySet = "System.CaptureFrequencySet";
         public const string CaptureModeSet = "System.CaptureModeSet";

@@ -56,6 +56,15 @@ namespace Telvonex.Vapix
         }
     }
 
+    /// <summary>A device that does not accept digest authentication.</summary>
+    public class DigestNotSupportedException : VapixException
+    {
+        public DigestNotSupportedException(string message)
+            : base(message, HttpStatusCode.Unauthorized)
+        {
+        }
+    }
+
     public class UserSetupRequiredException : VapixException
     {
         public UserSetupRequiredException(string message)

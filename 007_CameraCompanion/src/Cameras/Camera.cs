@@ -1,4 +1,5 @@
 using System;
+using CameraCompanion.Devices;
 using Common;
 
 namespace CameraCompanion.Cameras
@@ -25,6 +26,11 @@ namespace CameraCompanion.Cameras
         public SerialNumber SerialNumber { get; }
 
         public uint VideoSourceIndex { get; }
+
+        /// <summary>
+        /// The device this camera is a video source of.
+        /// </summary>
+        public Device Device => new Device(SerialNumber);
 
         public bool Equals(Camera other) => other != null && Id == other.Id;
 

@@ -10,8 +10,18 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.LensParameters
 {
+    /// <summary>The lens profile a device reports: radial distortion and optical centre.</summary>
     public class LensParam
     {
+        public double RadialDistortionX { get; set; }
+
+        public double RadialDistortionY { get; set; }
+
+        public double RadialDistortionZ { get; set; }
+
+        public double OpticalCenterX { get; set; }
+
+        public double OpticalCenterY { get; set; }
     }
 
     public interface ILensParamClient

@@ -21,6 +21,16 @@ namespace CameraCompanion.Cameras.ImageSettings.Private
             ChangingRequiresVideoReload = changingRequiresVideoReload;
         }
 
+        /// <summary>
+        /// The form the settings groups call; a setting made this way never requires a video reload.
+        /// </summary>
+        public ImageSettingViewModelParameter(
+            IImageSettingsChangedHandler paramImageSettingsChangedHandler, string name, T imageSetting,
+            bool listenToParameterChanges = true, bool supportsInvertedValue = false)
+            : this(paramImageSettingsChangedHandler, name, imageSetting, false)
+        {
+        }
+
         public IImageSettingsChangedHandler ImageSettingsChangedHandler
         {
             get;
