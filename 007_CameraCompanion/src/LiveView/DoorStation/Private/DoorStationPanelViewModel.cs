@@ -13,7 +13,6 @@ namespace CameraCompanion.LiveView.DoorStation.Private
 
     using Cameras;
     using global::Common.Telemetry;
-    using SerialNumber = global::Common.SerialNumber;
     using LiveView.Private.AudioTransmission;
     using Metadata.CallStateNotification;
     using Media.Video;
