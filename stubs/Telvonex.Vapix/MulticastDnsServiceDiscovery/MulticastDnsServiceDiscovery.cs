@@ -12,15 +12,9 @@ namespace Telvonex.Vapix.MulticastDnsServiceDiscovery
 {
     public class MdnssdConfiguration
     {
-        public MdnssdConfiguration(bool enabled, string friendlyName)
-        {
-            this.Enabled = enabled;
-            this.FriendlyName = friendlyName;
-        }
+        public bool Enabled { get; set; }
 
-        public bool Enabled { get; }
-
-        public string FriendlyName { get; }
+        public string FriendlyName { get; set; }
     }
 
     public interface IMulticastDnsServiceDiscoveryClient
@@ -35,7 +29,7 @@ namespace Telvonex.Vapix.MulticastDnsServiceDiscovery
         public Task<MdnssdConfiguration> GetMdnssdInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load("MdnssdConfiguration", new MdnssdConfiguration(false, null)));
+            return Task.FromResult(state.Load("MdnssdConfiguration", new MdnssdConfiguration()));
         }
 
         public Task SetMdnssdConfigurationAsync(VapixDevice device, MdnssdConfiguration configuration, CancellationToken ct)

@@ -12,15 +12,9 @@ namespace Telvonex.Vapix.UPnP
 {
     public class UPnPConfiguration
     {
-        public UPnPConfiguration(bool enabled, string friendlyName)
-        {
-            this.Enabled = enabled;
-            this.FriendlyName = friendlyName;
-        }
+        public bool Enabled { get; set; }
 
-        public bool Enabled { get; }
-
-        public string FriendlyName { get; }
+        public string FriendlyName { get; set; }
     }
 
     public interface IUPnPClient
@@ -35,7 +29,7 @@ namespace Telvonex.Vapix.UPnP
         public Task<UPnPConfiguration> GetUPnPInfoAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load("UPnPConfiguration", new UPnPConfiguration(false, null)));
+            return Task.FromResult(state.Load("UPnPConfiguration", new UPnPConfiguration()));
         }
 
         public Task SetUPnPConfigurationAsync(VapixDevice device, UPnPConfiguration configuration, CancellationToken ct)

@@ -18,24 +18,45 @@ namespace Telvonex.Vapix.Nvr.Ipv6
         Enabled
     }
 
+    /// <summary>A recorder's IPv6 state and the address it reports.</summary>
+    public class NvrIpv6Info
+    {
+        public NvrIpv6Info(NvrIpv6Status ipv6Status, string ipv6Address)
+        {
+            this.Ipv6Status = ipv6Status;
+            this.Ipv6Address = ipv6Address;
+        }
+
+        public NvrIpv6Status Ipv6Status { get; }
+
+        public string Ipv6Address { get; }
+    }
+
     public interface IIpv6Client
     {
-        Task EnableIpv6Async(VapixDevice device, CancellationToken ct);
+        Task<bool> EnableIpv6Async(VapixDevice device, CancellationToken ct);
 
-        Task<NvrIpv6Status> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null);
+        Task<NvrIpv6Info> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null);
     }
 
     internal class Ipv6Client : IIpv6Client
     {
-        public Task EnableIpv6Async(VapixDevice device, CancellationToken ct)
+        public Task<bool> EnableIpv6Async(VapixDevice device, CancellationToken ct)
         {
-            DeviceHost.Authorized(device).Save("NvrIpv6Status", NvrIpv6Status.Enabled);
-            return Task.CompletedTask;
+            var state = DeviceHost.Authorized(device);
+            if (state.Load("NvrIpv6Status", NvrIpv6Status.Disabled) == NvrIpv6Status.NotSupported)
+            {
+                return Task.FromResult(false);
+            }
+
+            state.Save("NvrIpv6Status", NvrIpv6Status.Enabled);
+            return Task.FromResult(true);
         }
 
-        public Task<NvrIpv6Status> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
+        public Task<NvrIpv6Info> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
         {
-            return Task.FromResult(DeviceHost.Authorized(device).Load("NvrIpv6Status", NvrIpv6Status.Disabled));
+            var state = DeviceHost.Authorized(device);
+            return Task.FromResult(new NvrIpv6Info(state.Load("NvrIpv6Status", NvrIpv6Status.Disabled), state.Load<string>("NvrIpv6Address")));
         }
     }
 }
