@@ -200,6 +200,8 @@ namespace Telvonex.Vapix.Parameters
         public const string IPAddress = "Network.IPAddress";
         public static class IPv6
         {
+            public const string AcceptRA = "Network.IPv6.AcceptRA";
+            public const string DHCPv6 = "Network.IPv6.DHCPv6";
             public const string Enabled = "Network.IPv6.Enabled";
             public const string IPAddress = "Network.IPv6.IPAddress";
         }
@@ -261,7 +263,6 @@ namespace Telvonex.Vapix.Parameters
             public string ShareId => this.Path + ".ShareId";
             public string Username => this.Path + ".Username";
         }
-        // NetworkShare: a member cannot carry its group's name; not given.
     }
 
     public static class Output
@@ -383,9 +384,18 @@ namespace Telvonex.Vapix.Parameters
 
 namespace Telvonex.Vapix.Parameters.Properties
 {
-    public static class Audio
+    /// <summary>Holds Audio.Audio: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class AudioGroupNames
     {
-        // Audio: a member cannot carry its group's name; not given.
+        public const string Audio = "Properties.Audio.Audio";
+    }
+
+    public sealed class Audio : AudioGroupNames
+    {
+        private Audio()
+        {
+        }
+
         public static class Decoder
         {
             public const string Format = "Properties.Audio.Decoder.Format";
@@ -403,6 +413,38 @@ namespace Telvonex.Vapix.Parameters.Properties
                 public string Output => this.Path + ".Output";
             }
         }
+    }
+
+    public static class EmbeddedDevelopment
+    {
+        public const string Version = "Properties.EmbeddedDevelopment.Version";
+        public static class RuleEngine
+        {
+            public const string MultiConfiguration = "Properties.EmbeddedDevelopment.RuleEngine.MultiConfiguration";
+        }
+    }
+
+    /// <summary>Holds LocalStorage.LocalStorage: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class LocalStorageGroupNames
+    {
+        public const string LocalStorage = "Properties.LocalStorage.LocalStorage";
+    }
+
+    public sealed class LocalStorage : LocalStorageGroupNames
+    {
+        private LocalStorage()
+        {
+        }
+    }
+
+    public static class PIRSensor
+    {
+        public const string Sensitivity = "Properties.PIRSensor.Sensitivity";
+    }
+
+    public static class Sensor
+    {
+        public const string PIR = "Properties.Sensor.PIR";
     }
 
     public static class Firmware
@@ -425,14 +467,32 @@ namespace Telvonex.Vapix.Parameters.Properties
         public const string Resolution = "Properties.Image.Resolution";
     }
 
-    public static class LensParams
+    /// <summary>Holds LensParams.LensParams: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class LensParamsGroupNames
     {
-        // LensParams: a member cannot carry its group's name; not given.
+        public const string LensParams = "Properties.LensParams.LensParams";
     }
 
-    public static class LightControl
+    public sealed class LensParams : LensParamsGroupNames
     {
-        // LightControl: a member cannot carry its group's name; not given.
+        private LensParams()
+        {
+        }
+
+    }
+
+    /// <summary>Holds LightControl.LightControl: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class LightControlGroupNames
+    {
+        public const string LightControl = "Properties.LightControl.LightControl";
+    }
+
+    public sealed class LightControl : LightControlGroupNames
+    {
+        private LightControl()
+        {
+        }
+
     }
 
     public static class Motion
@@ -440,8 +500,18 @@ namespace Telvonex.Vapix.Parameters.Properties
         public const string VMDLite = "Properties.Motion.VMDLite";
     }
 
-    public static class NetworkShare
+    /// <summary>Holds NetworkShare.NetworkShare: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class NetworkShareGroupNames
     {
+        public const string NetworkShare = "Properties.NetworkShare.NetworkShare";
+    }
+
+    public sealed class NetworkShare : NetworkShareGroupNames
+    {
+        private NetworkShare()
+        {
+        }
+
         public const string IPV6 = "Properties.NetworkShare.IPV6";
     }
 
@@ -450,68 +520,19 @@ namespace Telvonex.Vapix.Parameters.Properties
         public const string DigitalPTZ = "Properties.PTZ.DigitalPTZ";
     }
 
-    public static class PrivacyMask
+    /// <summary>Holds PrivacyMask.PrivacyMask: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class PrivacyMaskGroupNames
     {
-        public const string MaxNbrOfPrivacyMasks = "Properties.PrivacyMask.MaxNbrOfPrivacyMasks";
-        // PrivacyMask: a member cannot carry its group's name; not given.
+        public const string PrivacyMask = "Properties.PrivacyMask.PrivacyMask";
     }
 
-    public static class Resources
+    public sealed class PrivacyMask : PrivacyMaskGroupNames
     {
-        public const string ConfigSheet_Port = "Properties.Resources.ConfigSheet_Port";
-        public const string ConfigurationProgress_Encrypting = "Properties.Resources.ConfigurationProgress_Encrypting";
-        public static class DeleteSchedule_Confirmation
+        private PrivacyMask()
         {
-            public static FormatUIGroup FormatUI(int index) => new FormatUIGroup("Properties.Resources.DeleteSchedule_Confirmation.FormatUI" + index);
-            public static FormatUIGroup FormatUI_All => new FormatUIGroup("Properties.Resources.DeleteSchedule_Confirmation.FormatUI*");
-            public sealed class FormatUIGroup : ParameterGroup
-            {
-                internal FormatUIGroup(string path) : base(path) { }
-            }
         }
-        public const string ExportViewModel_DisableExportInputGesture = "Properties.Resources.ExportViewModel_DisableExportInputGesture";
-        public const string ExportViewModel_EnableExportInputGesture = "Properties.Resources.ExportViewModel_EnableExportInputGesture";
-        public static class ExportViewModel_Export
-        {
-            public static FormatUIGroup FormatUI(int index) => new FormatUIGroup("Properties.Resources.ExportViewModel_Export.FormatUI" + index);
-            public static FormatUIGroup FormatUI_All => new FormatUIGroup("Properties.Resources.ExportViewModel_Export.FormatUI*");
-            public sealed class FormatUIGroup : ParameterGroup
-            {
-                internal FormatUIGroup(string path) : base(path) { }
-            }
-        }
-        public static class ExportViewModel_ExportTimeText
-        {
-            public static FormatUIGroup FormatUI(int index) => new FormatUIGroup("Properties.Resources.ExportViewModel_ExportTimeText.FormatUI" + index);
-            public static FormatUIGroup FormatUI_All => new FormatUIGroup("Properties.Resources.ExportViewModel_ExportTimeText.FormatUI*");
-            public sealed class FormatUIGroup : ParameterGroup
-            {
-                internal FormatUIGroup(string path) : base(path) { }
-            }
-        }
-        public const string ExportViewModel_ExternalExport = "Properties.Resources.ExportViewModel_ExternalExport";
-        public const string ExportViewModel_NoCameraSelectedForExport = "Properties.Resources.ExportViewModel_NoCameraSelectedForExport";
-        public static class ExportViewModel_SaveInformation
-        {
-            public static FormatUIGroup FormatUI(int index) => new FormatUIGroup("Properties.Resources.ExportViewModel_SaveInformation.FormatUI" + index);
-            public static FormatUIGroup FormatUI_All => new FormatUIGroup("Properties.Resources.ExportViewModel_SaveInformation.FormatUI*");
-            public sealed class FormatUIGroup : ParameterGroup
-            {
-                internal FormatUIGroup(string path) : base(path) { }
-            }
-        }
-        public const string ExportViewModel_SaveRecordingsFromSeveralCameras = "Properties.Resources.ExportViewModel_SaveRecordingsFromSeveralCameras";
-        public const string SaveRecordingsButtonToolTipText = "Properties.Resources.SaveRecordingsButtonToolTipText";
-        public static class Schedule_DeleteError
-        {
-            public static FormatUIGroup FormatUI(int index) => new FormatUIGroup("Properties.Resources.Schedule_DeleteError.FormatUI" + index);
-            public static FormatUIGroup FormatUI_All => new FormatUIGroup("Properties.Resources.Schedule_DeleteError.FormatUI*");
-            public sealed class FormatUIGroup : ParameterGroup
-            {
-                internal FormatUIGroup(string path) : base(path) { }
-            }
-        }
-        public const string ViewRecordingsButtonToolTipText = "Properties.Resources.ViewRecordingsButtonToolTipText";
+
+        public const string MaxNbrOfPrivacyMasks = "Properties.PrivacyMask.MaxNbrOfPrivacyMasks";
     }
 
     public static class System
@@ -522,10 +543,19 @@ namespace Telvonex.Vapix.Parameters.Properties
         public const string Soc = "Properties.System.Soc";
     }
 
-    public static class VideoOutputControl
+    /// <summary>Holds VideoOutputControl.VideoOutputControl: C# lets no member carry its own class's name, so the derived class inherits it.</summary>
+    public abstract class VideoOutputControlGroupNames
     {
+        public const string VideoOutputControl = "Properties.VideoOutputControl.VideoOutputControl";
+    }
+
+    public sealed class VideoOutputControl : VideoOutputControlGroupNames
+    {
+        private VideoOutputControl()
+        {
+        }
+
         public const string OutputType = "Properties.VideoOutputControl.OutputType";
-        // VideoOutputControl: a member cannot carry its group's name; not given.
     }
 
 }

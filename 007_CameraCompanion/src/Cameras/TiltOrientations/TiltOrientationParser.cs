@@ -7,6 +7,8 @@ using Telvonex.Vapix.Parameters;
 
 namespace CameraCompanion.Cameras.TiltOrientations
 {
+    using Properties = Telvonex.Vapix.Parameters.Properties;
+
     /// <summary>
     /// Utility class to determine the type of camera tilt orientation from raw Telvonex parameter response values.
     /// </summary>

@@ -38,6 +38,9 @@ using HardwareId = Telvonex.Firmware.FirmwareInfo.HardwareId;
 
 namespace CameraCompanion.Cameras.AddCameras.Private
 {
+	using Properties = Telvonex.Vapix.Parameters.Properties;
+	using NetworkShare = Telvonex.Vapix.Shares.NetworkShare;
+
 	internal class DeviceConfigurationService : IDeviceConfigurationService
 	{
 		public DeviceConfigurationService(

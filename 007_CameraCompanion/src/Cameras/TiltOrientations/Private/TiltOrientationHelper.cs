@@ -12,6 +12,8 @@ using System.Linq;
 
 namespace CameraCompanion.Cameras.TiltOrientations.Private
 {
+    using Properties = Telvonex.Vapix.Parameters.Properties;
+
     internal class TiltOrientationHelper : ITiltOrientationHelper
     {
         //The following parameters will have the values "no" and "1" when a camera tilt orientation has not yet been set.

@@ -13,6 +13,8 @@ using Telvonex.Vapix;
 
 namespace CameraCompanion.Cameras.TiltOrientations.Private
 {
+    using Properties = Telvonex.Vapix.Parameters.Properties;
+
     internal class TiltOrientationRetriever : ITiltOrientationRetriever
     {
         /// <summary>

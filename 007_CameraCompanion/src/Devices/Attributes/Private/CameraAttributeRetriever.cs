@@ -15,6 +15,7 @@ using Common;
 using JetBrains.Annotations;
 using Telvonex.Core.Logging;
 using VapixSystem = Telvonex.Vapix.Parameters.Properties.System;
+using NetworkShare = Telvonex.Vapix.Parameters.Properties.NetworkShare;
 
 namespace CameraCompanion.Devices.Attributes.Private
 {

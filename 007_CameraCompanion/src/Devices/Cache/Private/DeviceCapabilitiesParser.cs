@@ -7,6 +7,8 @@ using Telvonex.Vapix.Parameters;
 using Telvonex.Vapix.Parameters.Properties;
 using Telvonex.Vapix;
 using CameraCompanion.Configuration.Caching;
+using NetworkShare = Telvonex.Vapix.Parameters.Properties.NetworkShare;
+using System = Telvonex.Vapix.Parameters.Properties.System;
 
 internal class DeviceCapabilitiesParser : IDeviceParameterParser<DeviceCapabilities>
 {

@@ -10,6 +10,7 @@ using Devices.ProductInfo;
 using Parameters;
 using CameraCompanion.Configuration.Caching;
 using Image = Telvonex.Vapix.Parameters.Image;
+using System = Telvonex.Vapix.Parameters.Properties.System;
 
 #nullable enable
 

@@ -4,6 +4,7 @@ namespace CameraCompanion.Devices.Firmware.Private
     using System.Collections.Specialized;
     using Configuration.Caching;
     using Telvonex.Vapix.Parameters;
+    using Properties = Telvonex.Vapix.Parameters.Properties;
 
     /// <summary>
     /// Asks a device for its firmware version parameter only; the result is null if the response
