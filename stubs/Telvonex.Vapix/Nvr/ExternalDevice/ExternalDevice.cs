@@ -37,6 +37,23 @@ namespace Telvonex.Vapix.Nvr.ExternalDevice
         public bool EventsEnabled { get; internal set; }
     }
 
+    /// <summary>An external device as the recorder lists it.</summary>
+    public class ListedExternalDeviceDto
+    {
+        public ListedExternalDeviceDto(string id, string address, string description)
+        {
+            this.Id = id;
+            this.Address = address;
+            this.Description = description;
+        }
+
+        public string Id { get; }
+
+        public string Address { get; }
+
+        public string Description { get; }
+    }
+
     public interface IExternalDeviceClientV2
     {
         Task SetEventsEnabledStateAsync(VapixDevice device, string serialNumber, bool enabled, CancellationToken ct);
@@ -47,7 +64,7 @@ namespace Telvonex.Vapix.Nvr.ExternalDevice
 
         Task DeleteDeviceAsync(VapixDevice device, string serialNumber, CancellationToken ct);
 
-        Task<IEnumerable<ExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct);
+        Task<IReadOnlyList<ListedExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct);
     }
 
     internal class ExternalDeviceClientV2 : IExternalDeviceClientV2
@@ -109,12 +126,13 @@ namespace Telvonex.Vapix.Nvr.ExternalDevice
             return Task.CompletedTask;
         }
 
-        public Task<IEnumerable<ExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct)
+        public Task<IReadOnlyList<ListedExternalDeviceDto>> ListDevicesAsync(VapixDevice device, CancellationToken ct)
         {
             var devices = DeviceHost.Authorized(device).Items<ExternalDeviceDto>("ExternalDevices");
             lock (devices)
             {
-                return Task.FromResult<IEnumerable<ExternalDeviceDto>>(devices.ToList());
+                return Task.FromResult<IReadOnlyList<ListedExternalDeviceDto>>(
+                    devices.Select(d => new ListedExternalDeviceDto(d.Id, d.Address, d.Description)).ToList());
             }
         }
     }

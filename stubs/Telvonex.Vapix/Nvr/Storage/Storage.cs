@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.Nvr.Storage
 {
     public class NvrListedNetworkShare
     {
-        public NvrListedNetworkShare(string shareId, string description, string path, string userName, string mac, long quotaSizeMB, long usedSizeMB)
+        public NvrListedNetworkShare(string shareId, string description, string path, string userName, string mac, uint quotaSizeMB, uint usedSizeMB)
         {
             this.ShareId = shareId;
             this.Description = description;
@@ -33,9 +33,9 @@ namespace Telvonex.Vapix.Nvr.Storage
 
         public string Mac { get; }
 
-        public long QuotaSizeMB { get; }
+        public uint QuotaSizeMB { get; }
 
-        public long UsedSizeMB { get; }
+        public uint UsedSizeMB { get; }
     }
 
     public class NvrStorageDevice
@@ -57,30 +57,55 @@ namespace Telvonex.Vapix.Nvr.Storage
         public string MacAddress { get; }
     }
 
+    /// <summary>The outcome a recorder reports for a storage or tunnel device request.</summary>
+    public enum NvrDeviceResult
+    {
+        Success,
+        AlreadyExists,
+        NotFound
+    }
+
+    /// <summary>A share the recorder created: where it is and the account that reaches it.</summary>
+    public class NvrNetworkShare
+    {
+        public NvrNetworkShare(string sharePath, string userName, string password)
+        {
+            this.SharePath = sharePath;
+            this.UserName = userName;
+            this.Password = password;
+        }
+
+        public string SharePath { get; }
+
+        public string UserName { get; }
+
+        public string Password { get; }
+    }
+
     public interface IStorageClient
     {
-        Task<string> AddShareAsync(VapixDevice device, string serial, string description, string password, long quota, CancellationToken ct);
+        Task<NvrNetworkShare> AddShareAsync(VapixDevice device, string serial, string description, string password, long quota, CancellationToken ct);
 
-        Task<string> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct);
+        Task<NvrDeviceResult> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct);
 
-        Task<string> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct);
+        Task<NvrDeviceResult> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct);
 
-        Task<string> UpdateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct);
+        Task<NvrDeviceResult> UpdateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct);
 
-        Task DeleteStorageDeviceAsync(VapixDevice device, string serial, CancellationToken ct);
+        Task<NvrDeviceResult> DeleteStorageDeviceAsync(VapixDevice device, string serial, CancellationToken ct);
 
-        Task<IEnumerable<NvrListedNetworkShare>> ListSharesAsync(VapixDevice device, CancellationToken ct);
+        Task<IReadOnlyList<NvrListedNetworkShare>> ListSharesAsync(VapixDevice device, CancellationToken ct);
 
         Task<IEnumerable<NvrStorageDevice>> ListStorageDevicesAsync(VapixDevice device, CancellationToken ct);
 
-        Task RemoveShareAsync(VapixDevice device, string serial, CancellationToken ct);
+        Task<bool> RemoveShareAsync(VapixDevice device, string serial, CancellationToken ct);
 
-        Task UpdateShareAsync(VapixDevice device, string serial, CancellationToken ct, long? quota = null, string description = null, string userName = null, string password = null);
+        Task<bool> UpdateShareAsync(VapixDevice device, string serial, CancellationToken ct, long? quota = null, string description = null, string userName = null, string password = null);
     }
 
     internal class StorageClient : IStorageClient
     {
-        public Task<string> AddShareAsync(VapixDevice device, string serial, string description, string password, long quota, CancellationToken ct)
+        public Task<NvrNetworkShare> AddShareAsync(VapixDevice device, string serial, string description, string password, long quota, CancellationToken ct)
         {
             var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
             lock (shares)
@@ -90,43 +115,41 @@ namespace Telvonex.Vapix.Nvr.Storage
                     throw new VapixException($"Share {serial} exists on {device}.");
                 }
 
-                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, null, quota, 0));
-                return Task.FromResult(serial);
+                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, string.Empty, (uint)quota, 0));
+                return Task.FromResult(new NvrNetworkShare("/" + serial, serial, password));
             }
         }
 
-        public Task<string> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct)
+        public Task<NvrDeviceResult> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct)
         {
-            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, null, null)));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, null, serial), false));
         }
 
-        public Task<string> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
+        public Task<NvrDeviceResult> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
         {
-            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, null)));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, serial), false));
         }
 
-        public Task<string> UpdateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
+        public Task<NvrDeviceResult> UpdateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)
         {
-            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, null)));
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, address, serial), true));
         }
 
-        public Task DeleteStorageDeviceAsync(VapixDevice device, string serial, CancellationToken ct)
+        public Task<NvrDeviceResult> DeleteStorageDeviceAsync(VapixDevice device, string serial, CancellationToken ct)
         {
             var devices = DeviceHost.Authorized(device).Items<NvrStorageDevice>("NvrStorageDevices");
             lock (devices)
             {
-                devices.RemoveAll(d => d.Serial == serial);
+                return Task.FromResult(devices.RemoveAll(d => d.Serial == serial) > 0 ? NvrDeviceResult.Success : NvrDeviceResult.NotFound);
             }
-
-            return Task.CompletedTask;
         }
 
-        public Task<IEnumerable<NvrListedNetworkShare>> ListSharesAsync(VapixDevice device, CancellationToken ct)
+        public Task<IReadOnlyList<NvrListedNetworkShare>> ListSharesAsync(VapixDevice device, CancellationToken ct)
         {
             var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
             lock (shares)
             {
-                return Task.FromResult<IEnumerable<NvrListedNetworkShare>>(shares.ToList());
+                return Task.FromResult<IReadOnlyList<NvrListedNetworkShare>>(shares.ToList());
             }
         }
 
@@ -139,18 +162,16 @@ namespace Telvonex.Vapix.Nvr.Storage
             }
         }
 
-        public Task RemoveShareAsync(VapixDevice device, string serial, CancellationToken ct)
+        public Task<bool> RemoveShareAsync(VapixDevice device, string serial, CancellationToken ct)
         {
             var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
             lock (shares)
             {
-                shares.RemoveAll(s => s.ShareId == serial);
+                return Task.FromResult(shares.RemoveAll(s => s.ShareId == serial) > 0);
             }
-
-            return Task.CompletedTask;
         }
 
-        public Task UpdateShareAsync(VapixDevice device, string serial, CancellationToken ct, long? quota = null, string description = null, string userName = null, string password = null)
+        public Task<bool> UpdateShareAsync(VapixDevice device, string serial, CancellationToken ct, long? quota = null, string description = null, string userName = null, string password = null)
         {
             var shares = DeviceHost.Authorized(device).Items<NvrListedNetworkShare>("NvrShares");
             lock (shares)
@@ -158,24 +179,31 @@ namespace Telvonex.Vapix.Nvr.Storage
                 var index = shares.FindIndex(s => s.ShareId == serial);
                 if (index < 0)
                 {
-                    throw new VapixException($"No share {serial} on {device}.");
+                    return Task.FromResult(false);
                 }
 
                 var old = shares[index];
-                shares[index] = new NvrListedNetworkShare(serial, description ?? old.Description, old.Path, userName ?? old.UserName, old.Mac, quota ?? old.QuotaSizeMB, old.UsedSizeMB);
+                shares[index] = new NvrListedNetworkShare(serial, description ?? old.Description, old.Path, userName ?? old.UserName, old.Mac, quota.HasValue ? (uint)quota.Value : old.QuotaSizeMB, old.UsedSizeMB);
             }
 
-            return Task.CompletedTask;
+            return Task.FromResult(true);
         }
 
-        private string Put(VapixDevice device, NvrStorageDevice storageDevice)
+        /// <summary>Adds a device entry, or replaces one when updating; adding one that exists, or updating one that doesn't, changes nothing.</summary>
+        private NvrDeviceResult Put(VapixDevice device, NvrStorageDevice storageDevice, bool update)
         {
             var devices = DeviceHost.Authorized(device).Items<NvrStorageDevice>("NvrStorageDevices");
             lock (devices)
             {
+                var exists = devices.Any(d => d.Serial == storageDevice.Serial);
+                if (exists != update)
+                {
+                    return update ? NvrDeviceResult.NotFound : NvrDeviceResult.AlreadyExists;
+                }
+
                 devices.RemoveAll(d => d.Serial == storageDevice.Serial);
                 devices.Add(storageDevice);
-                return storageDevice.Serial;
+                return NvrDeviceResult.Success;
             }
         }
     }
