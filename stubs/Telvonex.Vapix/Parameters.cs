@@ -308,6 +308,7 @@ namespace Telvonex.Vapix.Parameters
             {
                 internal VGroup(string path) : base(path) { }
                 public string IrCutFilter => this.Path + ".IrCutFilter";
+                public string Locked => this.Path + ".Locked";
             }
         }
     }
@@ -369,7 +370,10 @@ namespace Telvonex.Vapix.Parameters
 
     public static class Time
     {
-        public const string DST = "Time.DST";
+        public static class DST
+        {
+            public const string Enabled = "Time.DST.Enabled";
+        }
         public static class NTP
         {
             public const string Server = "Time.NTP.Server";

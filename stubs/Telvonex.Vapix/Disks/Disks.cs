@@ -23,7 +23,7 @@ namespace Telvonex.Vapix.Disks
             this.Group = group ?? id;
         }
 
-        public const string SDCardIdSuffix = "SD_DISK";
+        private const string SDCardIdPrefix = "SD_DISK";
 
         public string Id { get; }
 
@@ -51,7 +51,10 @@ namespace Telvonex.Vapix.Disks
 
         public bool IsDiskFull => this.TotalSize > 0 && this.FreeSize <= 0;
 
-        public bool IsSDCard => this.Id.EndsWith(SDCardIdSuffix, StringComparison.Ordinal);
+        public bool IsSDCard => this.Id.StartsWith(SDCardIdPrefix, StringComparison.Ordinal);
+
+        /// <summary>What follows "SD_DISK" in a memory card's id ("2" for SD_DISK2); empty for the first card and for other disks.</summary>
+        public string SDCardIdSuffix => this.IsSDCard ? this.Id.Substring(SDCardIdPrefix.Length).TrimStart('_') : string.Empty;
 
         public bool IsNetworkShare => this.Id.StartsWith("NetworkShare", StringComparison.Ordinal);
     }
@@ -71,7 +74,7 @@ namespace Telvonex.Vapix.Disks
 
     public class DiskHealth
     {
-        public DiskHealth(string diskId, int temperature, int wear, string overallHealth)
+        public DiskHealth(string diskId, int? temperature, int wear, int overallHealth)
         {
             this.DiskId = diskId;
             this.Temperature = temperature;
@@ -81,11 +84,12 @@ namespace Telvonex.Vapix.Disks
 
         public string DiskId { get; }
 
-        public int Temperature { get; }
+        /// <summary>In kelvin; null when the disk reports none.</summary>
+        public int? Temperature { get; }
 
         public int Wear { get; }
 
-        public string OverallHealth { get; }
+        public int OverallHealth { get; }
     }
 
     public class FileSystemCapabilities

@@ -22,7 +22,7 @@ namespace Telvonex.Vapix.VideoOutput
 
     public interface IVideoOutputClient
     {
-        Task<IEnumerable<VideoSource>> GetVideoSourcesAsync(VapixDevice device, CancellationToken ct);
+        Task<IReadOnlyList<VideoSource>> GetVideoSourcesAsync(VapixDevice device, CancellationToken ct);
 
         Task SetVideoSourceAsync(VapixDevice device, VideoSource source, CancellationToken ct);
     }
@@ -30,12 +30,12 @@ namespace Telvonex.Vapix.VideoOutput
     internal class VideoOutputClient : IVideoOutputClient
     {
         /// <summary>The sources the device can show on its video output, kept under Items&lt;VideoSource&gt;("VideoSources").</summary>
-        public Task<IEnumerable<VideoSource>> GetVideoSourcesAsync(VapixDevice device, CancellationToken ct)
+        public Task<IReadOnlyList<VideoSource>> GetVideoSourcesAsync(VapixDevice device, CancellationToken ct)
         {
             var sources = DeviceHost.Authorized(device).Items<VideoSource>("VideoSources");
             lock (sources)
             {
-                return Task.FromResult<IEnumerable<VideoSource>>(sources.ToList());
+                return Task.FromResult<IReadOnlyList<VideoSource>>(sources.ToList());
             }
         }
 

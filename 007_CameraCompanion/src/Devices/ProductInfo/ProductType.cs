@@ -12,6 +12,9 @@ namespace CameraCompanion.Devices.ProductInfo
         PritaRo,
         StrobeSiren, 
         IoModule,
-        PeopleCounter
+        PeopleCounter,
+        Device,
+        Multisensor,
+        IoGateway
     }
 }

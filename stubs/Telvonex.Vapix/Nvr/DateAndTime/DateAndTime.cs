@@ -12,9 +12,23 @@ using Telvonex.Vapix.DateAndTime;
 
 namespace Telvonex.Vapix.Nvr.DateAndTime
 {
+    /// <summary>A recorder's clock as getdatetime.cgi reports it: the time and its time zone.</summary>
+    public class NvrDateTimeInfo
+    {
+        public NvrDateTimeInfo(DateTime dateTime, string timeZone)
+        {
+            this.DateTime = dateTime;
+            this.TimeZone = timeZone;
+        }
+
+        public DateTime DateTime { get; }
+
+        public string TimeZone { get; }
+    }
+
     public interface IDateTimeClient
     {
-        Task<DateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct);
+        Task<NvrDateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct);
 
         Task SetDateTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct);
 
@@ -23,9 +37,10 @@ namespace Telvonex.Vapix.Nvr.DateAndTime
 
     internal class DateTimeClient : IDateTimeClient
     {
-        public Task<DateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct)
+        public Task<NvrDateTimeInfo> GetDateTimeAsync(VapixDevice device, CancellationToken ct)
         {
-            return Task.FromResult(DeviceClock.Get(DeviceHost.Authorized(device)));
+            var info = DeviceClock.Get(DeviceHost.Authorized(device));
+            return Task.FromResult(new NvrDateTimeInfo(info.UtcDateTime, info.PosixTimeZone));
         }
 
         public Task SetDateTimeAsync(VapixDevice device, DateTime dateTime, CancellationToken ct)

@@ -12,26 +12,26 @@ namespace Telvonex.Vapix.Nvr.Disk
 {
     public class DiskInformation
     {
-        public DiskInformation(long capacity, long usedCapacity)
+        public DiskInformation(uint capacity, uint usedCapacity)
         {
             this.Capacity = capacity;
             this.UsedCapacity = usedCapacity;
         }
 
-        public long Capacity { get; }
+        public uint Capacity { get; }
 
-        public long UsedCapacity { get; }
+        public uint UsedCapacity { get; }
     }
 
     public class DiskSmartStatus
     {
-        public DiskSmartStatus(string smartDiskStatus, int diskTemperature)
+        public DiskSmartStatus(bool smartDiskStatus, int diskTemperature)
         {
             this.SmartDiskStatus = smartDiskStatus;
             this.DiskTemperature = diskTemperature;
         }
 
-        public string SmartDiskStatus { get; }
+        public bool SmartDiskStatus { get; }
 
         public int DiskTemperature { get; }
     }

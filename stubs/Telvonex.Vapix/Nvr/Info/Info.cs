@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.Nvr.Info
 {
     public class NvrCapabilities
     {
-        public NvrCapabilities(int maxDevices, long storageCapacityInMB)
+        public NvrCapabilities(int maxDevices, int storageCapacityInMB)
         {
             this.MaxDevices = maxDevices;
             this.StorageCapacityInMB = storageCapacityInMB;
@@ -20,7 +20,7 @@ namespace Telvonex.Vapix.Nvr.Info
 
         public int MaxDevices { get; }
 
-        public long StorageCapacityInMB { get; }
+        public int StorageCapacityInMB { get; }
     }
 
     public interface IInfoClient

@@ -166,10 +166,10 @@ namespace CameraCompanion.Devices.Firmware.Private
 
             this.FirmwareUpgradeCheckState = FirmwareUpgradeCheckState.Successful;
 
-            // A device counts only if some status entry matches its id and is Available; devices
+            // A device counts only if some status entry matches its id and can deploy firmware; devices
             // the service does not report are left out.
             return this.deviceService.GetDevices()
-                .Where(d => firmwareStatusList.Any(fs => fs.DeviceId == (string)d.Id && fs.Status == FirmwareStatus.Available))
+                .Where(d => firmwareStatusList.Any(fs => fs.DeviceId == (string)d.Id && fs.Status == FirmwareStatus.CanDeployFirmware))
                 .Select(CreateDevice)
                 .ToImmutableArray();
         }

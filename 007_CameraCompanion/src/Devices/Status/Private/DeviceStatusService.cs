@@ -252,8 +252,8 @@ namespace CameraCompanion.Devices.Status.Private
         /// </summary>
         private static DeviceStatus ConvertFromNetworkStatuses(NetworkStatus deviceStatus, NetworkStatus agentStatus)
         {
-            if (deviceStatus == NetworkStatus.Ok
-                && agentStatus == NetworkStatus.Ok)
+            if (deviceStatus == NetworkStatus.Connected
+                && agentStatus == NetworkStatus.Connected)
             {
                 return DeviceStatus.Ok;
             }

@@ -71,7 +71,7 @@ namespace CameraCompanion.Devices.Nvr.Storage.Private
 
                 return true;
             }
-            catch (System.Exception e) when (e.IsNotFatal())
+            catch (global::System.Exception e) when (e.IsNotFatal())
             {
                 Log.Warn($"Failed to enable disk encryption on {device}. {e}");
                 return false;
@@ -96,7 +96,7 @@ namespace CameraCompanion.Devices.Nvr.Storage.Private
                     return !disk.IsDiskEncrypted;
                 }
             }
-            catch (System.Exception e) when (e.IsNotFatal())
+            catch (global::System.Exception e) when (e.IsNotFatal())
             {
                 Log.Warn($"Failed to determine if disk encryption should be enabled: {device}. {e}");
             }

@@ -80,7 +80,7 @@ namespace CameraCompanion.Devices.Storage.SDCard.Private
             // SingleOrDefault throws if more than one entry has the same disk id.
             var diskHealth = sdCardsAndHealth?.SingleOrDefault(h => h.DiskId == diskId);
 
-            // A missing entry or the no-card value yields Unknown rather than NotSupported.
+            // A missing entry or the no-card value yields Unknown rather than ThirdPartySdCard.
             if (diskHealth == null || diskHealth.Wear == WearDeviceWithoutSdCard)
             {
                 return SdCardType.Unknown;
@@ -89,8 +89,8 @@ namespace CameraCompanion.Devices.Storage.SDCard.Private
             // Any wear value other than the not-supported marker, including the no-card value
             // already excluded, counts as supported.
             return diskHealth.Wear != WearSdCardTypeNotSupported
-                ? SdCardType.Supported
-                : SdCardType.NotSupported;
+                ? SdCardType.TelvonexSdCard
+                : SdCardType.ThirdPartySdCard;
         }
 
         private static void SendSdCardTelemetry(Device device)

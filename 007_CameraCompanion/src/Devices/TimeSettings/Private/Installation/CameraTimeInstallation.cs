@@ -101,7 +101,7 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Installation
                 var dateTime = await this.installationTimeService.GetInitialDateTimeAsync(streamStorage?.NvrSerialNumber, ct);
                 Log.Info($"Setting local date and time to {dateTime} on device: {device}.");
 
-                await this.dateTimeService.SetDateTimeAsync(device, productType, dateTime, ct, useTimeCgi: true).ConfigureAwait(false);
+                await this.dateTimeService.SetDateTimeAsync(device, productType, dateTime, ct, setLocalDateTime: true).ConfigureAwait(false);
                 // For stream storage the NVR's IPv6 address, if any, is passed to the NTP
                 // parameter; otherwise null.
                 var parameter = new NtpParameter(device, productType, streamStorage?.NvrIpv6Info?.Ipv6Address);

@@ -115,7 +115,7 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Installation
         {
             Log.Info($"NVR: Set date and time {dateTimeToSet} for {device}.");
             // NVRs are always set through the date-time CGI here, never through the time CGI.
-            var result = await this.dateTimeService.SetDateTimeAsync(device, ProductType.PritaRo, dateTimeToSet, ct, useTimeCgi: false);
+            var result = await this.dateTimeService.SetDateTimeAsync(device, ProductType.PritaRo, dateTimeToSet, ct, setLocalDateTime: false);
             if (!result)
             {
                 Log.Warn($"Failed to set date and time on NVR {device}");

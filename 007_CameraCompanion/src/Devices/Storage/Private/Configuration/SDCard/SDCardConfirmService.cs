@@ -30,7 +30,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
             // confirmation dialog is ever shown per apply.
             var encryptionAction = sdCardEncryptionGetter.GetSDCardEncryptionAction();
             
-            if (encryptionAction != EncryptionAction.None)
+            if (encryptionAction != EncryptionAction.Nothing)
                 return ConfirmEncryptionToggling(encryptionAction, numberOfSdCards);
 
             // Confirmation is skipped when no in-use card needs a format warning; otherwise the

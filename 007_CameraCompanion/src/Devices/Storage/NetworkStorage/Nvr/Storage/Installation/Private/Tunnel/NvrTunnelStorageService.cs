@@ -1,6 +1,7 @@
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using Telvonex.Core.Contracts;
 using Telvonex.Core.ExceptionHandling;
 using Telvonex.Core.Logging;
 using Telvonex.Vapix;
