@@ -195,6 +195,14 @@ namespace Telvonex.Vapix.Parameters
 
     public static class Network
     {
+        public static class Bonjour
+        {
+            public const string FriendlyName = "Network.Bonjour.FriendlyName";
+        }
+        public static class UPnP
+        {
+            public const string FriendlyName = "Network.UPnP.FriendlyName";
+        }
         public const string BootProto = "Network.BootProto";
         public const string DefaultRouter = "Network.DefaultRouter";
         public const string IPAddress = "Network.IPAddress";

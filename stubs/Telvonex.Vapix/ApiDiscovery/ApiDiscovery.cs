@@ -10,9 +10,9 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.ApiDiscovery
 {
-    public class ApiDescription
+    public class ApiInformation
     {
-        public ApiDescription(string id, string version, string name = null)
+        public ApiInformation(string id, string version, string name = null)
         {
             this.Id = id;
             this.Version = version;
@@ -28,15 +28,15 @@ namespace Telvonex.Vapix.ApiDiscovery
 
     public interface IApiDiscoveryClient
     {
-        Task<IEnumerable<ApiDescription>> GetApiListAsync(VapixDevice device, CancellationToken ct);
+        Task<IEnumerable<ApiInformation>> GetApiListAsync(VapixDevice device, CancellationToken ct);
     }
 
     internal class ApiDiscoveryClient : IApiDiscoveryClient
     {
-        public Task<IEnumerable<ApiDescription>> GetApiListAsync(VapixDevice device, CancellationToken ct)
+        public Task<IEnumerable<ApiInformation>> GetApiListAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult<IEnumerable<ApiDescription>>(state.Items<ApiDescription>("Apis").ToList());
+            return Task.FromResult<IEnumerable<ApiInformation>>(state.Items<ApiInformation>("Apis").ToList());
         }
     }
 }

@@ -23,6 +23,32 @@ namespace Telvonex.Vapix.NetworkSettings.Responses
         public NetworkSystem System { get; }
     }
 
+    /// <summary>A switch port of the recorder and the addresses of what is plugged into it.</summary>
+    public class SwitchPort
+    {
+        public SwitchPort(int portNumber, IList<string> remoteAddresses)
+        {
+            this.PortNumber = portNumber;
+            this.RemoteAddresses = remoteAddresses ?? new List<string>();
+        }
+
+        public int PortNumber { get; }
+
+        public IList<string> RemoteAddresses { get; }
+    }
+
+    /// <summary>A network device entry that is one of the recorder's switch ports.</summary>
+    public class SwitchPortDeviceDto : Types.NetworkDeviceDto
+    {
+        public SwitchPortDeviceDto(string name, Types.Ipv4Dto ipv4, Types.Ipv6Dto ipv6, SwitchPort switchPort)
+            : base(name, ipv4, ipv6)
+        {
+            this.SwitchPort = switchPort;
+        }
+
+        public SwitchPort SwitchPort { get; }
+    }
+
     public class NetworkSystem
     {
         public NetworkSystem(string hostname, NetworkResolver resolver)

@@ -61,7 +61,7 @@ namespace CameraCompanion.Devices.Attributes.Private
       {
          if (hasBasicDeviceInfoApi)
          {
-            BasicDeviceInformation basicDeviceInformation = await basicDeviceInformationClientWrapper.GetAllPropertiesAsync(device, ct).ConfigureAwait(false);
+            IBasicDeviceInformation basicDeviceInformation = await basicDeviceInformationClientWrapper.GetAllPropertiesAsync(device, ct).ConfigureAwait(false);
             return basicDeviceInformation.HardwareId;
          }
          else
