@@ -39,7 +39,7 @@ namespace Telvonex.Vapix.Ptz
 
     public class PtzPosition
     {
-        public PtzPosition(float pan, float tilt, float zoom, float? focus = null)
+        public PtzPosition(float pan, float tilt, int zoom, int? focus = null)
         {
             this.Pan = pan;
             this.Tilt = tilt;
@@ -51,9 +51,9 @@ namespace Telvonex.Vapix.Ptz
 
         public float Tilt { get; }
 
-        public float Zoom { get; }
+        public int Zoom { get; }
 
-        public float? Focus { get; }
+        public int? Focus { get; }
 
         public bool? Autofocus { get; set; }
     }

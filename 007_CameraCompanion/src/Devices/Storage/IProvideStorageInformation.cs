@@ -13,7 +13,7 @@ namespace CameraCompanion.Devices.Storage
         /// videoSourceIndex picks the storage information for one video source of a multi-source
         /// device.
         /// </summary>
-        IStorageInformation Get(uint videoSourceIndex);
+        IStorageInformation Get(uint videoSourceIndex = 0);
 
         /// <summary>
         /// Type test on the storage information.

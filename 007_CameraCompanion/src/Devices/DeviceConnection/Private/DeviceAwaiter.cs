@@ -79,7 +79,7 @@ namespace CameraCompanion.Devices.DeviceConnection.Private
                 // The stream carries both device and agent notifications; the type test keeps only
                 // device ones.
                 await networkStatusEventNotifier.NetworkStatusChanged
-                    .Where(n => n is DeviceNetworkStatusChangedNotification deviceNetworkStatus && deviceNetworkStatus.SerialNumber == serialNumber && deviceNetworkStatus.NewStatus == NorraRia.Common.NetworkStatus.Connected)
+                    .Where(n => n is DeviceNetworkStatusChangedNotification deviceNetworkStatus && deviceNetworkStatus.SerialNumber == serialNumber && deviceNetworkStatus.NewStatus == global::NorraRia.Common.NetworkStatus.Connected)
                     .Take(1)
                     .Timeout(DateTime.Now.AddMilliseconds(timeout.TotalMilliseconds))
                     .ToTask(ct);
@@ -109,7 +109,7 @@ namespace CameraCompanion.Devices.DeviceConnection.Private
             {
                 Log.Debug($"Started waiting for agent with id {agentId}.");
                 await networkStatusEventNotifier.NetworkStatusChanged
-                    .Where(n => n is AgentNetworkStatusChangedNotification agentNetworkStatus && agentNetworkStatus.Id == agentId && agentNetworkStatus.NewStatus == NorraRia.Common.NetworkStatus.Connected)
+                    .Where(n => n is AgentNetworkStatusChangedNotification agentNetworkStatus && agentNetworkStatus.Id == agentId && agentNetworkStatus.NewStatus == global::NorraRia.Common.NetworkStatus.Connected)
                     .Take(1)
                     .Timeout(DateTime.Now.AddMilliseconds(timeout.TotalMilliseconds))
                     .ToTask(ct);

@@ -5,7 +5,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
     /// applies the retention age, and tracks whether card encryption should be enabled, disabled or
     /// left alone.
     /// </summary>
-    internal interface ISDCardStorageControlViewModel
+    internal interface ISDCardStorageControlViewModel : IStorageControlViewModel
     {
     }
 }

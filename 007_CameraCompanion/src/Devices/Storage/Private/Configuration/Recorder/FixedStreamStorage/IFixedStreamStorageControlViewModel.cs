@@ -4,7 +4,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.Recorder.FixedSt
     /// Storage control for a camera recording to stream storage on a recorder, reinstalling it when
     /// unhealthy and otherwise updating retention.
     /// </summary>
-    internal interface IFixedStreamStorageControlViewModel
+    internal interface IFixedStreamStorageControlViewModel : IStorageControlViewModel
     {
     }
 }
