@@ -9,7 +9,7 @@ namespace CameraCompanion.Devices.Storage
         /// <summary>
         /// Only the recorder is required; the other arguments may be null.
         /// </summary>
-        StreamStorageInfo Create(SelectableNvr wizardNvr, Ipv6Info? ipv6Info, string? nvrName, string? cameraSerialNumber, int? retentionTimeInDays);
+        StreamStorageInfo Create(SelectableNvr wizardNvr, Ipv6Info? ipv6Info, string? nvrName, string? cameraSerialNumber, int? retentionTimeInDays = null);
     }
 #nullable disable
 }

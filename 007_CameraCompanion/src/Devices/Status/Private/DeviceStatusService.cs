@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using System.Threading.Tasks;
 using NorraRia.Common;
 using CameraCompanion.ApplicationWindow.Error;
@@ -130,7 +131,7 @@ namespace CameraCompanion.Devices.Status.Private
                 // Without a current site nothing is published on reconnect.
                 if (siteService.TryGetCurrentSite(out var currentSite))
                 {
-                    var infos = await devicesClientWrapper.TryGetDevicesAsync(currentSite.Id);
+                    var infos = await devicesClientWrapper.TryGetDevicesAsync(currentSite.Id, CancellationToken.None);
                     // An empty or failed device fetch publishes nothing, leaving earlier NoContact
                     // statuses in place.
                     if (infos == null || infos.IsEmpty())
@@ -138,7 +139,7 @@ namespace CameraCompanion.Devices.Status.Private
                         return;
                     }
 
-                    var agents = await communicationAgentService.GetAllAgentsInFolderAsync(currentSite.Id);
+                    var agents = await communicationAgentService.GetAllAgentsInFolderAsync(currentSite.Id, CancellationToken.None);
                     // A null agent list aborts all updates for this site.
                     if (agents == null)
                     {

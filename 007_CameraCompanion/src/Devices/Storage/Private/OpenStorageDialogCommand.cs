@@ -184,7 +184,7 @@ namespace CameraCompanion.Devices.Storage.Private {
                 .WhereCameras().Subscribe(notification => {
                     // The handling is moved to the UI thread because it touches the blocking set
                     // and raises a requery.
-                    dispatcherService.BeginDispatchOnUIThread(() => AddOrRemoveCameras(notification.Device, notification.Cameras));
+                    dispatcherService.BeginDispatchOnUIThread(() => AddOrRemoveCameras(notification.SessionDeviceNotification, notification.Cameras));
                 });
         }
 

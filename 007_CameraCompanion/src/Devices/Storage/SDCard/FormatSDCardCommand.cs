@@ -29,7 +29,7 @@ namespace CameraCompanion.Devices.Storage.SDCard
     /// refreshes every camera that records to that storage. CanExecute depends on state loaded
     /// asynchronously from status notifications.
     /// </summary>
-    internal class FormatSDCardCommand : AsyncCommandBase, IFormatSDCardCommand
+    internal class FormatSDCardCommand : AsyncCommandBase, IFormatSDCardCommand, IDisposable
     {
         private readonly IConfigurationService configurationService;
         private readonly ICameraService cameraService;
@@ -88,7 +88,7 @@ namespace CameraCompanion.Devices.Storage.SDCard
             // loading, so CanExecute reflects the current card without polling.
             statusSubscription = configurationStatusService
                 .CameraConfigurationStatusChanged
-                .Where(n => n.CameraId == cameraId && (n.IsConfigurable || n.Status == ConfigurationTasks.ConfigurationStatus.Loading))
+                .Where(n => n.CameraId == cameraId && (n.IsConfigurable || n.Status == Configuration.ConfigurationTasks.ConfigurationStatus.Loading))
                 .Subscribe(notification =>
                 {
                     RetrieveSelectedStorageAsync().FailOnFaulted();

@@ -150,7 +150,7 @@ internal class StorageSettingsViewModel : ViewModelBase, IStorageSettingsViewMod
         }
 
         bool statusIsOk = configurationStatusNotification.Status == ConfigurationStatus.Ok;
-        bool hasStorageError = configurationStatusNotification.Error is ErrorStatus.StorageError;
+        bool hasStorageError = configurationStatusNotification.Error is Cameras.ErrorStatus.StorageError;
         if (!statusIsOk && !hasStorageError)
         {
             return;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
@@ -250,7 +251,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
             // Started without awaiting; FailOnFaulted handles a fault, and the dialog reports
             // success as soon as the change has been started. camerasSameSerial must not be empty
             // here, or First throws.
-            changeSDCardStorageService.ChangeConfigurationAsync(camerasSameSerial.First(), CanSDCardsBeEncrypted, storageConfigurations, maxAgeChanged).FailOnFaulted();
+            changeSDCardStorageService.ChangeConfigurationAsync(camerasSameSerial.First(), CanSDCardsBeEncrypted, storageConfigurations, maxAgeChanged, CancellationToken.None).FailOnFaulted();
             return Task.FromResult(true);
         }
 

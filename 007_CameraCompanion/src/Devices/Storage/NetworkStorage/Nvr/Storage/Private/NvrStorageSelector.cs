@@ -71,7 +71,7 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Private
 
             // Cameras that need pairing are skipped unless they are compatible with this
             // recorder's disk CGI support.
-            if (wizardCamera.RequirePairing && wizardCamera.CanPair(directlyConnected.NvrInfo.NvrCapabilitiesInfo.SupportsDiskCgi) != Compatibility.Compatible)
+            if (wizardCamera.RequirePairing && wizardCamera.CanPair(directlyConnected.NvrInfo.NvrCapabilitiesInfo.SupportsDiskCgi) != SetupWizard.Storage.PairingStatus.Ok)
             {
                 Log.Info($"{deviceSerialNumber} requires pairing, but cannot be paired to recorder {directlyConnected}.");
                 return false;
