@@ -18,5 +18,14 @@ namespace CameraCompanion.Configuration.Caching
     /// </summary>
     public interface ICache<TKey>
     {
+        void RemoveCachedValue(TKey key);
+
+        void SetLastCachedValueOrDefault(TKey key);
+
+        void InitializeCachedValue(TKey key);
+
+        void InvalidateCachedValue(TKey key);
+
+        void Clear();
     }
 }

@@ -15,7 +15,7 @@ namespace CameraCompanion.Configuration.Caching
     /// 1:1 to the parameters requested. The data can be (parts of it) retrieved by different subsets of
     /// parameters at different points in time.
     /// </summary>
-    public interface ICameraParameterCache
+    public interface ICameraParameterCache : ICache<CameraId>
     {
         IReadOnlyList<string> GetRequestParameters(uint videoSourceIndex);
 

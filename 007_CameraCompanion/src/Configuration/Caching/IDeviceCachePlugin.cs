@@ -15,5 +15,7 @@ namespace CameraCompanion.Configuration.Caching
         Task RefreshAsync(SerialNumber serial, CancellationToken ct);
 
         Task RemoveAsync(SerialNumber serial);
+
+        void Clear();
     }
 }

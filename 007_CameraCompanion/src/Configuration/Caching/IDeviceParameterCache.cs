@@ -10,7 +10,7 @@ namespace CameraCompanion.Configuration.Caching
     /// Device cache whose values are parsed from device parameters; the parser defines which parameters
     /// to request.
     /// </summary>
-    public interface IDeviceParameterCache
+    public interface IDeviceParameterCache : ICache<SerialNumber>
     {
         IReadOnlyList<string> RequestParameters { get; }
 

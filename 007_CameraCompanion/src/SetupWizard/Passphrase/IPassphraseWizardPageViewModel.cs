@@ -1,3 +1,4 @@
+using CameraCompanion.Wizard;
 namespace CameraCompanion.SetupWizard.Passphrase
 {
     /// <summary>
@@ -5,7 +6,7 @@ namespace CameraCompanion.SetupWizard.Passphrase
     /// passphrase, or no action, and records the result in the configuration result when moving
     /// forward.
     /// </summary>
-    internal interface IPassphraseWizardPageViewModel
+    internal interface IPassphraseWizardPageViewModel : IWizardPage
     {
         string Passphrase { get; }
     }

@@ -1,9 +1,10 @@
+using CameraCompanion.Wizard;
 namespace CameraCompanion.SetupWizard.Storage
 {
     /// <summary>
     /// Implemented by StorageSetupWizardPageViewModel.
     /// </summary>
-    internal interface IStorageSetupWizardPageViewModel
+    internal interface IStorageSetupWizardPageViewModel : IWizardPage
     {
     }
 }

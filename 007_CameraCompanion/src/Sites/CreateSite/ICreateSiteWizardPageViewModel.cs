@@ -1,9 +1,10 @@
+using CameraCompanion.Wizard;
 namespace CameraCompanion.Sites.CreateSite
 {
     /// <summary>
     /// Implemented by CreateSiteWizardPageViewModel.
     /// </summary>
-    internal interface ICreateSiteWizardPageViewModel
+    internal interface ICreateSiteWizardPageViewModel : IWizardPage
     {
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
 
@@ -6,7 +7,7 @@ namespace CameraCompanion.Configuration.CloudStorage.Private
     /// <summary>
     /// Implemented by CloudStorageCameraViewModel.
     /// </summary>
-    internal interface ICloudStorageCameraViewModel
+    internal interface ICloudStorageCameraViewModel : IDisposable
     {
         Camera Camera { get; }
 

@@ -1,3 +1,4 @@
+using System;
 namespace CameraCompanion.Configuration.Notifications.Schedules
 {
     /// <summary>
@@ -5,7 +6,7 @@ namespace CameraCompanion.Configuration.Notifications.Schedules
     /// pushed to the schedule service shortly after it happens, and the schedules of the other event
     /// types are offered as templates.
     /// </summary>
-    internal interface INotificationsScheduleViewModel
+    internal interface INotificationsScheduleViewModel : IDisposable
     {
     }
 }

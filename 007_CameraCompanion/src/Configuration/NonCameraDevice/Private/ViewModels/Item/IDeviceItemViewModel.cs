@@ -1,3 +1,4 @@
+using System;
 using CameraCompanion.Devices.ProductInfo;
 using Common;
 
@@ -7,7 +8,7 @@ namespace CameraCompanion.Configuration.NonCameraDevice.Private.ViewModels.Item
     /// One row of the device list. It owns the name and status child view models and disposes them
     /// together.
     /// </summary>
-    internal interface IDeviceItemViewModel
+    internal interface IDeviceItemViewModel : IDisposable
     {
         SerialNumber SerialNumber { get; }
 

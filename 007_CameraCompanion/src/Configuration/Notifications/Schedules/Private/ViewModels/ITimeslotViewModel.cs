@@ -13,7 +13,7 @@ namespace CameraCompanion.Configuration.Notifications.Schedules.Private.ViewMode
     /// <summary>
     /// Editable copy of one weekly slot; any change to its days, start or end raises TimeslotChanged.
     /// </summary>
-    internal interface ITimeslotViewModel
+    internal interface ITimeslotViewModel : IDisposable
     {
         IObservable<TimeslotChangedNotification> TimeslotChanged { get; }
 
