@@ -19,6 +19,6 @@ namespace CameraCompanion.OfflineMode
         /// <summary>
         /// Tells, per site id, whether offline mode is enabled.
         /// </summary>
-        Task<bool> IsOfflineModeEnabledAsync(string id, CancellationToken ct);
+        Task<bool> IsOfflineModeEnabledAsync(string id, CancellationToken ct = default);
     }
 }

@@ -14,7 +14,7 @@ namespace CameraCompanion.Configuration.WebRtc
     /// </summary>
     internal interface IWebRtcService
     {
-        Task<JobCompletionStatus> OnboardAsync(Site site, SerialNumber serialNumber, CancellationToken ct);
+        Task<JobCompletionStatus> OnboardAsync(Site site, SerialNumber serialNumber, CancellationToken ct = default);
 
         Task<bool> PromptCanUseWebRtcCommunicationAsync(SerialNumber serialNumber);
 

@@ -133,8 +133,8 @@ namespace CameraCompanion.Installation.Private
         {
             var device = devices.Single(d => d.SerialNumber == notification.SerialNumber);
 
-            // Any non-Info status, including warnings, is reported as an install error.
-            if (notification.StatusType != StatusType.Info)
+            // Any non-Trace status is reported as an install error.
+            if (notification.StatusType != StatusType.Trace)
             {
                 TrackInstallError(device, installationId, notification);
             }

@@ -117,7 +117,7 @@ namespace CameraCompanion.OfflineMode.Private
 
             var videoSourceCount = GetVideoSourceCount(offlineDevice);
 
-            // Both network statuses are set to reachable because no check is made while offline.
+            // Both network statuses are set to connected because no check is made while offline.
             return new StartSessionDevice(
                 new DeviceId(offlineDevice.Id),
                 offlineDevice.SerialNumber,
@@ -129,8 +129,8 @@ namespace CameraCompanion.OfflineMode.Private
                 scheme.Port,
                 scheme.ProtocolScheme,
                 offlineDevice.ProductType,
-                NetworkStatus.Reachable,
-                NetworkStatus.Reachable,
+                NetworkStatus.Connected,
+                NetworkStatus.Connected,
                 GetVideoSources(offlineDevice, videoSourceCount),
                 videoSourceCount,
                 MaintenanceOperationStatus.None,

@@ -72,6 +72,8 @@ namespace CameraCompanion.SetupWizard.Finish
         FailedToConfigureHttps,
         FailedToConfigureDisk,
         FailedToConfigureDiskPassphraseHint,
+        FailedToEncryptDisk,
+        DiskEncryptionUnsupported,
         NoFirmwareFound,
         FailedToSetupOfflineAccess,
         GatewayTimeout,

@@ -17,7 +17,7 @@ namespace CameraCompanion.Sites.LogIn
         /// </summary>
         public LogInAttemptResult(LogInResult logInResult) : this(logInResult, UserAccessLevel.Unknown)
         {
-            Parameter.Requires(logInResult != LogInResult.Success);
+            Parameter.Requires(logInResult != LogInResult.Ok);
         }
 
         public LogInResult LogInResult { get; }

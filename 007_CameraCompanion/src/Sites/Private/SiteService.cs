@@ -379,7 +379,7 @@ namespace CameraCompanion.Sites.Private
             if (wasSuccessful)
             {
                 var action = siteRemotelyRemoved
-                    ? SiteUpdatedAction.RemovedRemotely
+                    ? SiteUpdatedAction.RemotelyRemoved
                     : SiteUpdatedAction.Removed;
 
                 siteUpdatedSubject.OnNext(new SiteUpdatedNotification(removedSite, action));

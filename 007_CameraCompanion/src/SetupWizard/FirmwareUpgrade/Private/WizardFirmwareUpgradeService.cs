@@ -85,7 +85,7 @@ namespace CameraCompanion.SetupWizard.FirmwareUpgrade.Private
                 {
                     // A skipped device counts as up to date only if a latest firmware is known for
                     // it; otherwise it is reported as having none available.
-                    NotifyInstallationProgressForDevice(device, device.TryGetLatestFirmware(out _) ? DeviceInstallationStatus.UpToDate : DeviceInstallationStatus.NoFirmwareAvailable);
+                    NotifyInstallationProgressForDevice(device, device.TryGetLatestFirmware(out _) ? DeviceInstallationStatus.UpToDate : DeviceInstallationStatus.NoFirmwareFound);
                 }
 
                 /* For NVR devices we need to first download all the firmware deployments.

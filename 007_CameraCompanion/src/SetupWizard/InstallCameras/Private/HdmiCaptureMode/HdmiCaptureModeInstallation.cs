@@ -136,7 +136,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private.HdmiCaptureMode
         {
             // Unknown orientation gives no way to choose between Panorama and Quad View, so the
             // step is dropped after a warning, without an install status notification.
-            if (tiltOrientation == TiltOrientation.Unknown)
+            if (tiltOrientation == TiltOrientation.NotApplicable)
             {
                 Log.Warn($"Invalid tilt orientation to configure HDMI Capture Mode on {device}.");
                 return;
