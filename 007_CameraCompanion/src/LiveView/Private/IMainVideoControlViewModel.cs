@@ -43,6 +43,12 @@ namespace CameraCompanion.LiveView.Private
 
         bool HasPtzSupport { get; }
 
+        bool IsStreamingEnabled { get; set; }
+
+        int Volume { get; set; }
+
+        bool ReuseControl { get; set; }
+
         void TakeSnapshot(string path);
     }
 }

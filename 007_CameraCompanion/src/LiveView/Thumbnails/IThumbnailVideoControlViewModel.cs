@@ -1,3 +1,5 @@
+using TelvonexVideoElementLib;
+
 namespace CameraCompanion.LiveView.Thumbnails
 {
     /// <summary>
@@ -6,5 +8,11 @@ namespace CameraCompanion.LiveView.Thumbnails
     internal interface IThumbnailVideoControlViewModel
     {
         bool IsSelected { get; set; }
+
+        bool IsStreamingEnabled { get; set; }
+
+        int Volume { get; set; }
+
+        H264QualityMode QualityMode { get; set; }
     }
 }

@@ -7,6 +7,10 @@ namespace CameraCompanion.Media.Status
     {
         bool IsShowingVideo { get; }
 
+        bool IsWaiting { get; }
+
+        CameraStatusBase Status { get; }
+
         void StartListening(LiveConnectionPoint connectionPoint);
 
         void StopListening();

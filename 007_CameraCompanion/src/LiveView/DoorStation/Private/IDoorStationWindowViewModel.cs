@@ -1,4 +1,5 @@
 using System;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.DoorStation.Private
 {
@@ -6,8 +7,12 @@ namespace CameraCompanion.LiveView.DoorStation.Private
     /// View model for one door-station pop-up; it ends the call when video loses contact, closes when
     /// the call ends, and nudges itself away from other open pop-ups.
     /// </summary>
-    internal interface IDoorStationWindowViewModel
+    internal interface IDoorStationWindowViewModel : IWindowViewModelBase
     {
         event EventHandler<DoorStationWindowClosedEventArgs> WindowClosed;
+
+        double Left { get; }
+
+        double Top { get; }
     }
 }

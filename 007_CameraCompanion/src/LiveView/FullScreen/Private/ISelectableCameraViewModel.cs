@@ -1,3 +1,4 @@
+using System;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 
@@ -6,7 +7,7 @@ namespace CameraCompanion.LiveView.FullScreen.Private
     /// <summary>
     /// Implemented by SelectableCameraViewModel.
     /// </summary>
-    internal interface ISelectableCameraViewModel : ISelectable
+    internal interface ISelectableCameraViewModel : ISelectable, IDisposable
     {
         string CameraName { get; }
 

@@ -14,5 +14,7 @@ namespace CameraCompanion.LiveView.FullScreen.Split
         void ChangeStretchMode(bool isStretching);
 
         void ChangeStreamQuality();
+
+        void OnUnloaded();
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using CameraCompanion.Cameras;
 using CameraCompanion.LiveView.FullScreen.Sequence;
 
@@ -6,7 +7,7 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence.Private
     /// <summary>
     /// Implemented by SequenceItemControlViewModel.
     /// </summary>
-    internal interface ISequenceItemControlViewModel
+    internal interface ISequenceItemControlViewModel : IDisposable
     {
         CameraId CameraId { get; }
 
@@ -15,5 +16,7 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence.Private
         SequenceWindowCommands SequenceWindowCommands { get; }
 
         bool IsStretchingVideo { get; set; }
+
+        void StartStreaming();
     }
 }
