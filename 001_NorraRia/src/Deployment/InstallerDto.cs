@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json;
 
 namespace NorraRia.Deployment
@@ -7,7 +8,7 @@ namespace NorraRia.Deployment
     /// </summary>
     public sealed class InstallerDto
     {
-        public InstallerDto(string os, string file, string sha256Checksum, string downloadUrl)
+        public InstallerDto(string os, string file, string sha256Checksum, Uri downloadUrl)
         {
             OS = os;
             File = file;
@@ -25,6 +26,6 @@ namespace NorraRia.Deployment
         public string Sha256Checksum { get; }
 
         [JsonProperty]
-        public string DownloadUrl { get; }
+        public Uri DownloadUrl { get; }
     }
 }

@@ -8,7 +8,7 @@ namespace CameraCompanion.Configuration.Operations
     /// Barrier shared by several devices: each device's run removes its serial number, and every run
     /// waits until all listed serial numbers are gone.
     /// </summary>
-    internal interface ISynchronizeOperation
+    internal interface ISynchronizeOperation : IDeviceOperation
     {
         Task RunAsync(Device subject, CancellationToken ct);
     }

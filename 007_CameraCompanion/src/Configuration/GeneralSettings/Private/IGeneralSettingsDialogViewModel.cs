@@ -1,3 +1,4 @@
+using Telvonex.UI.Mvvm;
 using Common;
 
 namespace CameraCompanion.Configuration.GeneralSettings.Private
@@ -6,7 +7,7 @@ namespace CameraCompanion.Configuration.GeneralSettings.Private
     /// Created per dialog from parameters; device details are loaded in OnLoadedAsync rather than in
     /// the constructor.
     /// </summary>
-    internal interface IGeneralSettingsDialogViewModel
+    internal interface IGeneralSettingsDialogViewModel : IWindowViewModelBase
     {
         SerialNumber SerialNumber { get; }
 

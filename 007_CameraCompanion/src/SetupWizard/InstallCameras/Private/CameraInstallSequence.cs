@@ -310,7 +310,7 @@ internal class CameraInstallSequence : ICameraInstallSequence
         uint source,
         DeviceInstallationStatus status,
         StatusType statusType = StatusType.Trace
-    ) => mediator.NotifyNewData(new DeviceInstallStatusNotification(device.SerialNumber, status, statusType, Source: source));
+    ) => mediator.NotifyNewData(new DeviceInstallStatusNotification(device.SerialNumber, status, statusType, source: source));
 
     /// <summary>
     /// Returns true when the feature is switched off, so a disabled inventory never counts as a

@@ -225,7 +225,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
             
             foreach (var device in devicesWithFailedEnableHttp)
             {
-                this.protocolSchemePublisher.Notify(new ProtocolSchemeChangedNotification(device.SerialNumber, Constants.ProtocolScheme.Http));
+                this.protocolSchemePublisher.Notify(new ProtocolSchemeChangedNotification(device.SerialNumber, Common.Constants.ProtocolScheme.Http));
             }
 
             // Only devices that onboarded go on to configuration. Devices that failed are dropped

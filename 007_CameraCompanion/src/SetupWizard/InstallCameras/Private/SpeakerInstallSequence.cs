@@ -42,7 +42,7 @@ internal sealed class SpeakerInstallSequence : ISpeakerInstallSequence
 
         // Index 0 and the speaker product type are fixed, so this sequence only handles one audio
         // channel per speaker.
-        await audioInstallation.InstallAudioAsync(speaker, 0u, ProductInfo.ProductType.Speaker, ct);
+        await audioInstallation.InstallAudioAsync(speaker, 0u, Devices.ProductInfo.ProductType.Speaker, ct);
 
         NotifyInstallationProgressForDevice(speaker, DeviceInstallationStatus.CompletedInstallation);
         Log.Info($"Install sequence completed for: {speaker}.");

@@ -46,7 +46,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
                 catch (VapixException ex)
                 {
                     Log.Warn($"Failed to configure stream profiles for {camera}. {ex}");
-                    mediator.NotifyNewData(new DeviceInstallStatusNotification(camera.SerialNumber, DeviceInstallationStatus.FailedToConfigureStreamProfiles, statusType: StatusType.Error, videoSourceIndex: camera.VideoSourceIndex));
+                    mediator.NotifyNewData(new DeviceInstallStatusNotification(camera.SerialNumber, DeviceInstallationStatus.FailedToConfigureStreamProfiles, statusType: StatusType.Error, source: camera.VideoSourceIndex));
                 }
             }
         }

@@ -1,3 +1,8 @@
+using System.Threading;
+using System.Threading.Tasks;
+using CameraCompanion.Devices;
+using CameraCompanion.Devices.Applications.Acaps;
+using CameraCompanion.Devices.ProductInfo;
 namespace CameraCompanion.SetupWizard.Onboarding.DeploymentAcap
 {
     /// <summary>
@@ -6,5 +11,6 @@ namespace CameraCompanion.SetupWizard.Onboarding.DeploymentAcap
     /// </summary>
     internal interface IAgentAcapInfoBuilder
     {
+        Task<AcapInstallInfo> BuildAsync(Device device, ProductType productType, CancellationToken ct);
     }
 }

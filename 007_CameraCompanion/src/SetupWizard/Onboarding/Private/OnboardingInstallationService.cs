@@ -129,7 +129,7 @@ namespace CameraCompanion.SetupWizard.Onboarding.Private
                     }
 
                     // Everything for host device is (almost) the same as for a device without pairing.
-                    var onboardingDevice = new OnboardingDevice(host.SerialNumber, host.Credentials, host.ProductType, host.Name, hostSerialNumber: null);
+                    var onboardingDevice = new OnboardingDevice(host.SerialNumber, host.Credentials, host.ProductType, host.Name, externalAgentHost: null);
                     var result = await PerformOnboardingProcessAsync(host, onboardingDevice, ct);
                     results.Add(result);
                 }

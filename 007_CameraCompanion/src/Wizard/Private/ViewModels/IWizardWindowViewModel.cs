@@ -1,3 +1,4 @@
+using Telvonex.UI.Mvvm;
 using System;
 namespace CameraCompanion.Wizard.Private.ViewModels
 {
@@ -5,7 +6,7 @@ namespace CameraCompanion.Wizard.Private.ViewModels
     /// Drives a multi-page wizard. Pages come from the page builder when the window loads, and
     /// navigation arrives as mediator notifications rather than direct calls.
     /// </summary>
-    internal interface IWizardWindowViewModel : IDisposable
+    internal interface IWizardWindowViewModel : IDisposable, IWindowViewModelBase
     {
     }
 }

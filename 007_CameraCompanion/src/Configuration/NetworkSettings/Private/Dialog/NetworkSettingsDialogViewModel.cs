@@ -74,10 +74,10 @@ namespace CameraCompanion.Configuration.NetworkSettings.Private.Dialog
             // Keeping the device's own current address must not count as a conflict, since that
             // address is in use by this very device.
             var addressUnchanged = this.currentIpv4Address == this.StaticIpAddress;
-            // Only an explicit AddressInUse result blocks; any other availability result lets the
+            // Only a host answering at the address (Available) blocks; any other availability result lets the
             // change through.
             var addressAvailable = addressUnchanged || 
-                                    AvailabilityResult.AddressInUse != await this.addressAvailabilityService.IsAddressAvailableAsync(this.StaticIpAddress);
+                                    AvailabilityResult.Available != await this.addressAvailabilityService.IsAddressAvailableAsync(this.StaticIpAddress);
             
             if (!addressAvailable)
             {

@@ -9,7 +9,7 @@ namespace CameraCompanion.OfflineMode.Private.OfflineSites.Model
     /// </summary>
     internal sealed class OfflineSite
     {
-        public OfflineSite(string id, string name, IReadOnlyList<OfflineDevice> devices)
+        public OfflineSite(string id, string name, IList<OfflineDevice> devices)
         {
             Parameter.RequiresNotNull(devices, nameof(devices));
 
@@ -22,6 +22,6 @@ namespace CameraCompanion.OfflineMode.Private.OfflineSites.Model
 
         public string Name { get; }
 
-        public IReadOnlyList<OfflineDevice> Devices { get; }
+        public IList<OfflineDevice> Devices { get; }
     }
 }

@@ -63,7 +63,7 @@ namespace CameraCompanion.Configuration.Notifications.Events.Private.ViewModels
             // Added devices are filtered by asking the service per camera, while cameras from
             // application events are added without that check, so the two routes can race;
             // AddCamera drops the duplicate.
-            sessionDeviceNotifier.SessionDeviceChanged.WhereCameras().Subscribe(n => OnCameraCollectionChanged(n.device, n.cameras));
+            sessionDeviceNotifier.SessionDeviceChanged.WhereCameras().Subscribe(n => OnCameraCollectionChanged(n.SessionDeviceNotification, n.Cameras));
             cameraApplicationEventProcessor.EventReceived.Subscribe(HandleCameraApplicationEventReceived);
 
             // The sorted view wraps the same collection instance, so additions and removals show

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using CameraCompanion.Devices.Status;
 
@@ -7,7 +8,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Status
     /// Shows one camera's configuration and device status and offers repair and refresh; subscriptions
     /// are released through Dispose once the camera is removed.
     /// </summary>
-    internal interface IStatusViewModel
+    internal interface IStatusViewModel : IDisposable
     {
         ICommand OpenStorageDialogCommand { get; }
 

@@ -395,7 +395,7 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.Bonjour.Private
                         GetDiscoveredDevice(
                             new DiscoveredBonjourDevice(
                                 parsedDevice.HostAddress,
-                                (Common.SerialNumber)parsedDevice.Identifier,
+                                (global::Common.SerialNumber)parsedDevice.Identifier,
                                 parsedDevice.Name,
                                 networkInterface,
                                 parsedDevice.DeviceType,

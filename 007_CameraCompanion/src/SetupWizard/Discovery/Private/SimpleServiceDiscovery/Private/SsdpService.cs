@@ -216,7 +216,7 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.SimpleServiceDiscovery.P
                     (searchInfos.FirstOrDefault(x => x.Service == device.ServiceType)?.ValidDeviceType ?? 0);
 
                 var reportDevice = new DiscoveredDevice(device.SerialNumber, deviceUri.Host, (uint)deviceUri.Port, device.Name,
-                    validDeviceType: validDeviceType, originalUri: null); 
+                    deviceType: validDeviceType); 
 
                 // Each report runs on its own task so a slow callback does not stall packet
                 // processing.
