@@ -5,6 +5,7 @@ using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Common;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 
 namespace CameraCompanion.Session

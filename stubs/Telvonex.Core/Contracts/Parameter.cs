@@ -4,6 +4,7 @@
 namespace Telvonex.Core.Contracts
 {
     using System;
+    using System.Globalization;
     using System.Runtime.CompilerServices;
 
     public static class Parameter
@@ -37,6 +38,14 @@ namespace Telvonex.Core.Contracts
             }
 
             return condition;
+        }
+
+        /// <summary>
+        /// The same check with a message whose placeholders are filled from args.
+        /// </summary>
+        public static bool Requires(bool condition, string format, params object[] args)
+        {
+            return Requires(condition, string.Format(CultureInfo.InvariantCulture, format, args));
         }
     }
 }

@@ -7,7 +7,7 @@ namespace CameraCompanion.ConnectSignIn.Private
     /// Turns browser redirect and load events into sign-in notifications; a replay subject means late
     /// subscribers still see every earlier notification.
     /// </summary>
-    internal interface IChromiumEventProcessor
+    internal interface IChromiumEventProcessor : IDisposable
     {
         IObservable<ChromiumProcessorNotification> OnNotificationObservable { get; }
 

@@ -10,7 +10,7 @@ namespace CameraCompanion.NorraRia.CloudBridge
     /// </summary>
     internal interface ICloudBridgeService
     {
-        Task<bool> ConfigureCloudBridgeAsync(CancellationToken ct);
+        Task<bool> ConfigureCloudBridgeAsync(CancellationToken ct = default);
 
         Task<IReadOnlyList<CloudBridgeDevice>> GetDeviceConfigurationsAsync(CancellationToken ct);
 
@@ -20,6 +20,6 @@ namespace CameraCompanion.NorraRia.CloudBridge
 
         Task RemoveAllDevicesAsync(CancellationToken ct);
 
-        Task<bool> UpdateAccessTokenAsync(string accessToken, CancellationToken ct);
+        Task<bool> UpdateAccessTokenAsync(string accessToken, CancellationToken ct = default);
     }
 }

@@ -3,7 +3,7 @@ namespace CameraCompanion.NorraRia.Events
     /// <summary>
     /// Implemented by EventPollerStarter.
     /// </summary>
-    internal interface IEventPollerStarter
+    internal interface IEventPollerStarter : System.IDisposable
     {
         void Start();
     }

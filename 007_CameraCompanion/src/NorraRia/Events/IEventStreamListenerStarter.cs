@@ -3,7 +3,7 @@ namespace CameraCompanion.NorraRia.Events
     /// <summary>
     /// Implemented by EventStreamListenerStarter.
     /// </summary>
-    internal interface IEventStreamListenerStarter
+    internal interface IEventStreamListenerStarter : System.IDisposable
     {
         void Start();
     }

@@ -6,5 +6,7 @@ namespace CameraCompanion.NorraRia.Events
     internal interface ISessionNoLongerValidNotifier
     {
         IObservable<RefreshTokenChangedNotification> RefreshTokenChangedObservable { get; }
+
+        void Notify(RefreshTokenChangedState state);
     }
 }

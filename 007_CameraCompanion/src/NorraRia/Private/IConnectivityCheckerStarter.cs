@@ -3,7 +3,7 @@ namespace CameraCompanion.NorraRia.Private
     /// <summary>
     /// Implemented by ConnectivityCheckerStarter.
     /// </summary>
-    internal interface IConnectivityCheckerStarter
+    internal interface IConnectivityCheckerStarter : System.IDisposable
     {
         void Start();
     }

@@ -5,6 +5,6 @@ namespace CameraCompanion.NorraRia.Session
 {
     internal interface ISessionValidator
     {
-        Task<SessionValidationResult> ValidateAsync(CancellationToken ct);
+        Task<SessionValidationResult> ValidateAsync(CancellationToken ct = default);
     }
 }

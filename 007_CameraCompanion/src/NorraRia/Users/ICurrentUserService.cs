@@ -12,6 +12,6 @@ namespace CameraCompanion.NorraRia.Users
 
         Task ClearUserAsync();
 
-        Task<bool> UpdateCurrentUserAsync(CancellationToken ct);
+        Task<bool> UpdateCurrentUserAsync(CancellationToken ct = default);
     }
 }

@@ -1,11 +1,12 @@
 using CameraCompanion.Cameras;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.FullScreen.Private
 {
     /// <summary>
     /// Implemented by SelectableCameraViewModel.
     /// </summary>
-    internal interface ISelectableCameraViewModel
+    internal interface ISelectableCameraViewModel : ISelectable
     {
         string CameraName { get; }
 

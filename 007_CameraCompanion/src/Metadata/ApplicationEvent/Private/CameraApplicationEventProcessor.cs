@@ -2,6 +2,7 @@ using Telvonex.Core.DependencyInjection;
 using System;
 using System.Reactive.Subjects;
 using CameraCompanion.Metadata.Private;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 
 namespace CameraCompanion.Metadata.ApplicationEvent.Private

@@ -1,6 +1,7 @@
 using CameraCompanion.Metadata.Private;
 using System;
 using System.Globalization;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 using System.Linq;
 using CameraCompanion.Devices.IOPorts;

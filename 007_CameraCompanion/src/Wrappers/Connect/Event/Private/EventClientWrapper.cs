@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using NorraRia.Event;
 using CameraCompanion.Sites;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 using static CameraCompanion.Wrappers.Connect.Private.ConnectResponseExtensions;
 

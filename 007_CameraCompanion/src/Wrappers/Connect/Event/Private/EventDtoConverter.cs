@@ -11,6 +11,7 @@ using CameraCompanion.Devices.Name;
 using CameraCompanion.EventList;
 using CameraCompanion.Sites;
 using Common;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 using MetadataEventType = CameraCompanion.EventList.MetadataEventType;
 

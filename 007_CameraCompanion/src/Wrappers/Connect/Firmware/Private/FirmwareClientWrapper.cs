@@ -8,6 +8,7 @@ using Telvonex.Core.Logging;
 using CameraCompanion.Cameras.AddCameras.Firmware;
 using CameraCompanion.Devices.Firmware;
 using static NorraRia.Common.Net.ResponseStatus;
+using Telvonex.Core.Contracts;
 using static Telvonex.Core.Contracts.Parameter;
 using static CameraCompanion.Wrappers.Connect.Private.ConnectResponseExtensions;
 using HwId = Telvonex.Firmware.FirmwareInfo.HardwareId;
