@@ -15,7 +15,7 @@ namespace CameraCompanion.Recordings.Playback
                 case SearchResultType.None:
                     return SchedulerResult.None;
                 case SearchResultType.Ok:
-                    return anyRecordingsFound ? SchedulerResult.Ok : SchedulerResult.NoRecordingsFound;
+                    return anyRecordingsFound ? SchedulerResult.RecordingsFound : SchedulerResult.NoRecordingsFound;
                 case SearchResultType.NoContact:
                     return SchedulerResult.NoContact;
                 case SearchResultType.InvalidCredentials:

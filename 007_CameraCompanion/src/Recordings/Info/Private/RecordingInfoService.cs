@@ -110,10 +110,10 @@ namespace CameraCompanion.Recordings.Info.Private
                 return new InvalidRecordingInfo(camera.Id, recordingMode);
             }
 
-            // Only motion asks the parser for a type; continuous is always reported as images.
+            // Only motion asks the parser for a type; any other mode reports Continuous.
             var recordingType = recordingMode == RecordingMode.Motion
                 ? recordActionRuleParser.GetMotionRecordingType(actionRules.ActionRules)
-                : RecordingType.Images;
+                : RecordingType.Continuous;
 
             var recordingGroupActionRules = actionRules.ActionRules
                 .Select(ar => ar.Action)

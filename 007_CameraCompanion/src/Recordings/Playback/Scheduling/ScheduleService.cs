@@ -417,8 +417,8 @@ namespace CameraCompanion.Recordings.Playback.Scheduling
                         // A position before the current start means a gap with a later clip ahead;
                         // otherwise playback has run past the last clip.
                         ScheduleTrigger trigger = position < schedule.CurrentScheduledStartTime
-                                                      ? ScheduleTrigger.PlaybackStart
-                                                      : ScheduleTrigger.PlaybackStop;
+                                                      ? ScheduleTrigger.BeforePlayback
+                                                      : ScheduleTrigger.NoRecordingAvailable;
                         triggeredEvents.Add(new ScheduleTriggeredEventArgs(schedule.CameraId, true, trigger));
                     }
                 }
@@ -463,8 +463,8 @@ namespace CameraCompanion.Recordings.Playback.Scheduling
                     else
                     {
                         ScheduleTrigger trigger = position < schedule.CurrentScheduledStartTime
-                                                      ? ScheduleTrigger.PlaybackStart
-                                                      : ScheduleTrigger.PlaybackStop;
+                                                      ? ScheduleTrigger.BeforePlayback
+                                                      : ScheduleTrigger.NoRecordingAvailable;
                         triggeredEvents.Add(new ScheduleTriggeredEventArgs(schedule.CameraId, false, trigger));
                     }
                 }

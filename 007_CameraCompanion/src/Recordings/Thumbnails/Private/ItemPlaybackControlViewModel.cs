@@ -186,7 +186,6 @@ namespace CameraCompanion.Recordings.Thumbnails.Private
 			{
 				switch (e.SearchStatus)
 				{
-					case SearchStatus.Started:
 					case SearchStatus.Searching:
 						StatusControlViewModel.ReportSearching();
 						break;

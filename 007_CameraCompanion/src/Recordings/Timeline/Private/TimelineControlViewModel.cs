@@ -588,7 +588,7 @@ namespace CameraCompanion.Recordings.Timeline.Private
         {
             switch ((ZoomAction)zoomAction)
             {
-                case ZoomAction.ZommIn:
+                case ZoomAction.ZoomIn:
                     ZoomLevel *= 2.0;
                     break;
                 default:

@@ -117,7 +117,7 @@ namespace CameraCompanion.Metadata.Nvr.RecordingStatus.Private
             if (!string.IsNullOrWhiteSpace(serialNumber))
             {
                 
-                if (notification.Status == StorageRecordingStatus.Error || notification.Status == StorageRecordingStatus.Unknown) 
+                if (notification.Status == StorageRecordingStatus.Error || notification.Status == StorageRecordingStatus.Unparsable) 
                     Log.Warn($"Status on {serialNumber} for {notification.NiceName}: {notification.Status}.");
                 
                 // The previous state is read before the cache is updated. Reading it afterwards

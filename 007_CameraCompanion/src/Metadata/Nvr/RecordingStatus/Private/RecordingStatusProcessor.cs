@@ -59,10 +59,10 @@ namespace CameraCompanion.Metadata.Nvr.RecordingStatus.Private
 
             Log.Debug($"RecorderStatus for {serialNumber}: {actionRuleName}:{status}.");
             // Enum.TryParse here is case-sensitive. Any unrecognised text, or a numeric string
-            // that is not a defined value, becomes Unknown; Unknown is still published rather than
+            // that is not a defined value, becomes Unparsable; Unparsable is still published rather than
             // dropped.
-            var storageRecordingStatus = Enum.TryParse(status, out StorageRecordingStatus result) ? result : StorageRecordingStatus.Unknown;
-            if(storageRecordingStatus == StorageRecordingStatus.Unknown) Log.Warn($"Unable to parse storage status '{status}' sent from {serialNumber}.");
+            var storageRecordingStatus = Enum.TryParse(status, out StorageRecordingStatus result) ? result : StorageRecordingStatus.Unparsable;
+            if(storageRecordingStatus == StorageRecordingStatus.Unparsable) Log.Warn($"Unable to parse storage status '{status}' sent from {serialNumber}.");
             
             streamStatePublisher.Publish(new RecordingStatusNotification(serialNumber, actionRuleName, storageRecordingStatus));
         }

@@ -58,7 +58,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Configuration
             Log.Info($"Configuring {installedVmd} on {device}.");
             return await plugin.ConfigureAsync(device, ct)
                 ? VmdConfigureResult.Success
-                : VmdConfigureResult.Failure;
+                : VmdConfigureResult.Failed;
         }
 
         public async Task<bool> SetAsync(Camera camera, IVmdConfiguration vmdConfiguration, CancellationToken ct)

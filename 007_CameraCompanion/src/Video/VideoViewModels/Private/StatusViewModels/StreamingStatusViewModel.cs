@@ -60,8 +60,8 @@ namespace CameraCompanion.Video.VideoViewModels.Private.StatusViewModels
         private void HandleStreamingError(ErrorNotification error)
         {
             log.Debug("Streaming error occurred: {0}", error);
-            // An unauthorized error gets its own status; every other error shows as Stopped.
-            Status = error.IsUnauthorized ? StreamingStatus.Unauthorized : StreamingStatus.Stopped;
+            // An unauthorized error gets its own status; every other error shows as Error.
+            Status = error.IsUnauthorized ? StreamingStatus.UnauthorizedAccess : StreamingStatus.Error;
         }
     }
 }
