@@ -17,5 +17,7 @@ namespace CameraCompanion.LiveView.MechanicalPtz
         bool HasPtzSupport { get; set; }
 
         bool HasZoomSupport { get; set; }
+
+        uint VideoSourceIndex { get; set; }
     }
 }

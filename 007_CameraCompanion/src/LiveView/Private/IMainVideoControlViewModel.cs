@@ -7,6 +7,7 @@ using System.Windows;
 using System;
 using CameraCompanion.Cameras.TiltOrientations;
 using CameraCompanion.Cameras;
+using CameraCompanion.Media.Snapshot;
 using CameraCompanion.Devices.Cache;
 using CameraCompanion.Devices.LensParam;
 using CameraCompanion.Devices.Name;
@@ -35,7 +36,7 @@ namespace CameraCompanion.LiveView.Private
     /// <summary>
     /// Implemented by MainVideoControlViewModel.
     /// </summary>
-    internal interface IMainVideoControlViewModel
+    internal interface IMainVideoControlViewModel : ISnapshotVisualizerViewModel, ISnapshotSubscriber
     {
         bool IsStretchingVideo { get; set; }
 

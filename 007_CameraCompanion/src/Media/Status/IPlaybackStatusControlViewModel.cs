@@ -8,6 +8,8 @@ namespace CameraCompanion.Media.Status
     {
         bool IsShowingVideo { get; }
 
+        CameraStatusBase Status { get; }
+
         bool HasStreamingSessionError { get; }
 
         void StartListening(PlaybackConnectionPoint connectionPoint);

@@ -5,5 +5,6 @@ namespace CameraCompanion.Recordings.Private
     /// </summary>
     internal interface IPlaybackVolumeIndicatorViewModel
     {
+        int Volume { get; }
     }
 }

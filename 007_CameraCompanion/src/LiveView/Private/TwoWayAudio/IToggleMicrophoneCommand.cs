@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace CameraCompanion.LiveView.Private.TwoWayAudio
 {
     /// <summary>
@@ -6,5 +8,7 @@ namespace CameraCompanion.LiveView.Private.TwoWayAudio
     internal interface IToggleMicrophoneCommand
     {
         void CancelAnyOngoingTransmissions();
+
+        Task ExecuteAsync(object parameter = null);
     }
 }

@@ -1,9 +1,11 @@
+using System.Collections.Generic;
+
 namespace CameraCompanion.Recordings.Playback.Scheduling
 {
     /// <summary>
     /// Implemented by RecordingClipComparer.
     /// </summary>
-    public interface IRecordingClipComparer
+    public interface IRecordingClipComparer : IComparer<RecordingClip>
     {
     }
 }

@@ -3,7 +3,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VmdLite
     /// <summary>
     /// Implemented by VmdLiteConfigControlViewModel.
     /// </summary>
-    internal interface IVmdLiteConfigControlViewModel
+    internal interface IVmdLiteConfigControlViewModel : IVmdConfigControlViewModel
     {
     }
 }
