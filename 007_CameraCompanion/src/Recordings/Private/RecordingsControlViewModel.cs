@@ -1,7 +1,6 @@
 using CameraCompanion.ApplicationWindow.Workspace;
 using CameraCompanion.Media.Audio.Volume;
 using CameraCompanion.Recordings.Export;
-using CameraCompanion.Recordings.Hotkeys;
 using CameraCompanion.Recordings.Investigation;
 using CameraCompanion.Recordings.Playback;
 using CameraCompanion.Recordings.Thumbnails;

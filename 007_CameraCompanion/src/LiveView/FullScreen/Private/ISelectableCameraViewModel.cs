@@ -1,3 +1,5 @@
+using System;
+using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 using Telvonex.UI.Mvvm;
 
@@ -6,11 +8,9 @@ namespace CameraCompanion.LiveView.FullScreen.Private
     /// <summary>
     /// Implemented by SelectableCameraViewModel.
     /// </summary>
-    internal interface ISelectableCameraViewModel : ISelectable
+    internal interface ISelectableCameraViewModel : ISelectable, IDisposable
     {
         string CameraName { get; }
-
-        bool IsSelected { get; set; }
 
         Camera Camera { get; }
     }
