@@ -1,6 +1,7 @@
 using System;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.FullScreen.Private
 {
