@@ -30,6 +30,7 @@ namespace CameraCompanion.Configuration.WebRtc.Private
     using global::Common.Telemetry;
     using CameraCompanion.Configuration.Private.WebRtc;
     using CameraCompanion.Devices.DeviceConnection;
+    using Telvonex.Webrtc;
     using Telvonex.Webrtc.Proxy;
 
     /// <summary>
@@ -202,7 +203,7 @@ namespace CameraCompanion.Configuration.WebRtc.Private
                 signalServiceUrl,
                 this.cloudBridgeCredentialsService.Credential,
                 refreshAccessToken: () => this.openIdConnectRefreshService.RefreshAsync(),
-                readAccessToken: () => this.accessTokenStore.TryGetAccessToken(out var accessToken) ? accessToken : string.Empty);
+                accessTokenProvider: () => this.accessTokenStore.TryGetAccessToken(out var accessToken) ? accessToken : string.Empty);
 
             // The start task is not awaited; the continuation logs the stop whatever the outcome,
             // and the chain is handed to FailOnFaulted.
@@ -281,7 +282,7 @@ namespace CameraCompanion.Configuration.WebRtc.Private
                         + $" Minimum required version: {minimumVersion}");
             }
 
-            var supportedArchitectures = ImmutableArray<Architecture>.Create(
+            var supportedArchitectures = ImmutableArray.Create<Architecture>(
                 Architecture.ArmV7Hf,
                 Architecture.AArch64);
 

@@ -1,6 +1,7 @@
 using Telvonex.Core;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
+using CameraCompanion.Devices.DeviceConnection;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;

@@ -333,7 +333,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
 
             string ipv6Address = await GetNvrIpv6AddressOrEmptyAsync(cameraStorage);
             string nvrName = nameService.GetNameOrSerialNumber(nvrSerial);
-            BasicNvrInfo cachedBasicNvrInfo = await nvrInfoCacheService.TryGetBasicNvrInfoAsync(nvrSerial);
+            BasicAccessibleNvrInfo cachedBasicNvrInfo = await nvrInfoCacheService.TryGetBasicNvrInfoAsync(nvrSerial);
             // False both when the NVR has no cached info and when it lacks disk CGI support.
             bool hasDiskCgi = cachedBasicNvrInfo?.NvrCapabilitiesInfo.SupportsDiskCgi ?? false;
             return new CameraStorageData(cameraStorage, nvrName, ipv6Address, hasDiskCgi);
@@ -374,7 +374,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
                 case StreamStorage streamStorage:
                     try
                     {
-                        NvrIpv6 cachedNvrIpv6 = await nvrIpv6Cache.TryGetAsync(streamStorage.NvrSerial);
+                        Ipv6Info cachedNvrIpv6 = await nvrIpv6Cache.TryGetAsync(streamStorage.NvrSerial);
                         return cachedNvrIpv6?.Ipv6Address ?? string.Empty;
                     }
                     catch (VapixException ex)
@@ -390,7 +390,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
 
         private async Task<int> GetNumberOfSDSlotsOnDeviceAsync(SerialNumber serialNumber)
         {
-            DiskInfo diskInfo = await diskCache.GetDiskInfoAsync(serialNumber);
+            DiskCapabilitiesInfo diskInfo = await diskCache.GetDiskInfoAsync(serialNumber);
             // Counts only SD card disks. A device with other disks but no SD card gives 0.
             return diskInfo.Disks.Count(d => d.IsSDCard);
         }

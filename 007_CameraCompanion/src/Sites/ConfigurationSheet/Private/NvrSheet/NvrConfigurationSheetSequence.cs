@@ -110,7 +110,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.NvrSheet
             var storageAmountInMb = await GetUsedStorageCapacityAsync(device, ct);
 
             return new NvrConfigurationData(device.SerialNumber, device, nvrAddress, modelName, firmwareVersion,
-                                             connectedDevices, ipv6Info.Status, ipv6Info.Value, ipv4Configuration, dataRetrievalTimestamp,
+                                             connectedDevices, ipv6Info.Ipv6Status, ipv6Info.Ipv6Address, ipv4Configuration, dataRetrievalTimestamp,
                                              capabilities, numberOfDevices, applications, diskStatus, nvrPoePortStatus, storageAmountInMb);
         }
 

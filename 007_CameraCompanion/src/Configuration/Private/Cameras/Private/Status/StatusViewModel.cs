@@ -2,6 +2,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Status;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
+using ErrorStatus = CameraCompanion.Cameras.ErrorStatus;
 using CameraCompanion.Cameras.CollectionChanges;
 using CameraCompanion.Cameras.Status;
 using CameraCompanion.Configuration.ConfigurationTasks;
