@@ -15,9 +15,6 @@ using CameraCompanion.Common.Constants;
 using CameraCompanion.Configuration;
 using CameraCompanion.Credentials;
 using CameraCompanion.Devices;
-using CameraCompanion.Devices.Connection;
-using CameraCompanion.Devices.Connection.Discovery;
-using CameraCompanion.Devices.Connection.Discovery.HostResolution;
 using CameraCompanion.Devices.DeviceConnection;
 using CameraCompanion.Devices.Firmware;
 using CameraCompanion.Devices.Nvr.System;
@@ -228,7 +225,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
             
             foreach (var device in devicesWithFailedEnableHttp)
             {
-                this.protocolSchemePublisher.Notify(new ProtocolSchemeChangedNotification(device.SerialNumber, Constants.ProtocolScheme.Http));
+                this.protocolSchemePublisher.Notify(new ProtocolSchemeChangedNotification(device.SerialNumber, Common.Constants.ProtocolScheme.Http));
             }
 
             // Only devices that onboarded go on to configuration. Devices that failed are dropped

@@ -11,16 +11,12 @@ using Telvonex.Vapix;
 using Telvonex.Vapix.Parameters;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.CameraSnapshot;
-using CameraCompanion.Cameras.Model;
 using CameraCompanion.Cameras.VideoSourceProvider;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Configuration.Caching;
 using CameraCompanion.Configuration.Caching.Nvr;
 using CameraCompanion.Configuration.ConfigurationTasks;
-using CameraCompanion.Device.Status;
-using CameraCompanion.Devices.Data;
 using CameraCompanion.Devices.DeviceConnection;
-using CameraCompanion.Devices.Discovery.NextGen.Properties;
 using CameraCompanion.Devices.Name;
 using CameraCompanion.Devices.NetworkSettings.NetworkAddress;
 using CameraCompanion.Devices.ProductInfo;
@@ -29,7 +25,6 @@ using CameraCompanion.Devices.Storage.Disks;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Info;
 using CameraCompanion.Devices.TimeSettings;
 using CameraCompanion.Media.Audio.Configuration;
-using CameraCompanion.Media.Streaming.JPEG;
 using CameraCompanion.Media.StreamProfiles.Resolutions;
 using CameraCompanion.Recordings.ActionRules;
 using CameraCompanion.Recordings.RecordedVideoProvider;
@@ -338,7 +333,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
 
             string ipv6Address = await GetNvrIpv6AddressOrEmptyAsync(cameraStorage);
             string nvrName = nameService.GetNameOrSerialNumber(nvrSerial);
-            BasicNvrInfo cachedBasicNvrInfo = await nvrInfoCacheService.TryGetBasicNvrInfoAsync(nvrSerial);
+            BasicAccessibleNvrInfo cachedBasicNvrInfo = await nvrInfoCacheService.TryGetBasicNvrInfoAsync(nvrSerial);
             // False both when the NVR has no cached info and when it lacks disk CGI support.
             bool hasDiskCgi = cachedBasicNvrInfo?.NvrCapabilitiesInfo.SupportsDiskCgi ?? false;
             return new CameraStorageData(cameraStorage, nvrName, ipv6Address, hasDiskCgi);
@@ -379,7 +374,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
                 case StreamStorage streamStorage:
                     try
                     {
-                        NvrIpv6 cachedNvrIpv6 = await nvrIpv6Cache.TryGetAsync(streamStorage.NvrSerial);
+                        Ipv6Info cachedNvrIpv6 = await nvrIpv6Cache.TryGetAsync(streamStorage.NvrSerial);
                         return cachedNvrIpv6?.Ipv6Address ?? string.Empty;
                     }
                     catch (VapixException ex)
@@ -395,7 +390,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
 
         private async Task<int> GetNumberOfSDSlotsOnDeviceAsync(SerialNumber serialNumber)
         {
-            DiskInfo diskInfo = await diskCache.GetDiskInfoAsync(serialNumber);
+            DiskCapabilitiesInfo diskInfo = await diskCache.GetDiskInfoAsync(serialNumber);
             // Counts only SD card disks. A device with other disks but no SD card gives 0.
             return diskInfo.Disks.Count(d => d.IsSDCard);
         }
