@@ -6,7 +6,7 @@ using CameraCompanion.Cameras;
 
 namespace CameraCompanion.LiveView.MechanicalPtz
 {
-    internal interface IPtzService : IDisposable
+    internal interface IPtzService : Cameras.ImageSettings.IImageSettingsPersister, IDisposable
     {
         IObservable<(int, string)> CameraMovedObservable { get; }
 

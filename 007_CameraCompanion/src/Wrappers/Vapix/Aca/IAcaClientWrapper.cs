@@ -2,7 +2,6 @@ namespace CameraCompanion.Wrappers.Vapix.Aca
 {
     using Telvonex.Vapix.TelvonexCameraAssistant;
     using CameraCompanion.Devices;
-    using CameraCompanion.Devices.Aca;
     using System.Threading;
     using System.Threading.Tasks;
 
