@@ -104,7 +104,7 @@ namespace CameraCompanion.Devices.Api.Private
             // The cache is cleared only once the firmware is applied, because the set of APIs can
             // change after an upgrade. Devices no longer known to the device service are ignored.
             connectFirmwareUpgradeSubscription = firmwareUpgradeEventNotifier.FirmwareUpgradeEvent
-                .Where(f => f.State == global::NorraRia.Firmware.FirmwareInstallState.Applied)
+                .Where(f => f.State == global::NorraRia.Firmware.FirmwareInstallState.Completed)
                 .Subscribe(n =>
                 {
                     if(deviceService.TryGetDeviceById(n.DeviceId, out var device))

@@ -10,6 +10,7 @@ using CameraCompanion.Recordings.ActionRules.RecordingGroups;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace CameraCompanion.Devices.Storage.Private.StorageResolver
@@ -56,7 +57,7 @@ namespace CameraCompanion.Devices.Storage.Private.StorageResolver
         {
             camera.RequiresNotNull();
 
-            var nvrSerialNumber = await recordedVideoProviderService.GetAsync(camera.SerialNumber);
+            var nvrSerialNumber = await recordedVideoProviderService.GetAsync(camera.SerialNumber, CancellationToken.None);
             
             // The recorded video provider equals the camera itself when the camera records to its
             // own storage, so NVR stream storage does not apply.
@@ -130,14 +131,14 @@ namespace CameraCompanion.Devices.Storage.Private.StorageResolver
 
         private async Task<NvrStorageVolumeInfo> TryGetVolumeAsync(Device nvrDevice, Camera camera)
         {
-            IList<NvrStorageVolumeInfo> volumes = await nvrVolumesCache.GetAsync(nvrDevice.SerialNumber).ConfigureAwait(false);
+            IEnumerable<NvrStorageVolumeInfo> volumes = await nvrVolumesCache.GetAsync(nvrDevice.SerialNumber).ConfigureAwait(false);
             // This also throws on duplicate volumes for one camera MAC address.
             return volumes.SingleOrDefault(v => v.MacAddress == camera.SerialNumber.ToString());
         }
 
         private async Task<StorageLimit> TryGetStorageLimitAsync(Device nvrDevice, NvrStorageVolumeInfo volumeForCamera)
         {
-            IList<StorageLimit> limits = await storageLimitCache.GetAsync(nvrDevice.SerialNumber).ConfigureAwait(false);
+            IEnumerable<StorageLimit> limits = await storageLimitCache.GetAsync(nvrDevice.SerialNumber).ConfigureAwait(false);
             return limits.SingleOrDefault(v => v.DiskId == volumeForCamera?.StorageId);
         }
 
