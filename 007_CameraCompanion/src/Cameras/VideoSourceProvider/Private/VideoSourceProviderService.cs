@@ -175,7 +175,7 @@ namespace CameraCompanion.Cameras.VideoSourceProvider.Private
             // when the update below fails.
             this.cache.AddOrUpdate(serialNumber, vspSerialNumber, (k, v) => vspSerialNumber);
 
-            var updated = await this.devicesClientWrapper.UpdateDeviceAsync(serialNumber, currentSite.Id, ct, videoSourceProviderId: vspId).ConfigureAwait(false);
+            var updated = await this.devicesClientWrapper.UpdateDeviceAsync(serialNumber, currentSite.Id, ct, videoSourceProvider: vspId).ConfigureAwait(false);
             if (!updated)
             {
                 Log.Warn($"Could not set video source provider {vspId} for camera {serialNumber}");

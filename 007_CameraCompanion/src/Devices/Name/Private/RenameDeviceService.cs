@@ -114,7 +114,7 @@ namespace CameraCompanion.Devices.Name.Private
                 return false;
             }
 
-            if (await devicesClientWrapper.UpdateDeviceAsync(serialNumber: serialNumber, site.Id, ct: ct, newName: newName))
+            if (await devicesClientWrapper.UpdateDeviceAsync(serialNumber: serialNumber, site.Id, ct: ct, name: newName))
             {
                 return true;
             }
