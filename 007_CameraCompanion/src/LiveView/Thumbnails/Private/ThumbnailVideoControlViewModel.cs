@@ -169,7 +169,7 @@ namespace CameraCompanion.LiveView.Thumbnails.Private
             return new LiveViewConfig(
                 new LiveMediaConfiguration(
                  DefaultStreamProfileService.GetDefaultProfileName(streamProfileQuality, Camera.SerialNumber, (uint)imageIndex),
-                    disableAudio: this.AudioDisabled), imageIndex);
+                    audioDisabled: this.AudioDisabled), imageIndex);
         }
 
         private void OnVideoInThumbnailsChanged(object sender, VideoInThumbnailsEventArgs e)

@@ -58,10 +58,10 @@ namespace CameraCompanion.Recordings.Cache.Private
                 // A camera or disk absent from the cached status is reported the same as an
                 // unknown camera: no recording, cameras missing.
                 return deviceInfo.TryGetDiskRecordingInfo(cameraId, diskId)
-                    ?? new CameraRecordingStatus(cameraId, diskId, null, areCamerasMissing: true);
+                    ?? new CameraRecordingStatus(cameraId, diskId, null, hasStorageError: true);
             }
 
-            return new CameraRecordingStatus(cameraId, diskId, null, areCamerasMissing: true);
+            return new CameraRecordingStatus(cameraId, diskId, null, hasStorageError: true);
         }
 
         public async Task<DateTime?> GetOldestRecordingAsync(CameraId cameraId)
@@ -157,7 +157,7 @@ namespace CameraCompanion.Recordings.Cache.Private
             catch (VapixException e)
             {
                 Log.Info($"Unable to get oldest recordings on {camera} for {disk.Id}. {e.Message}.");
-                return new CameraRecordingStatus(camera.Id, disk.Id, null, areCamerasMissing: true);
+                return new CameraRecordingStatus(camera.Id, disk.Id, null, hasStorageError: true);
             }
         }
 

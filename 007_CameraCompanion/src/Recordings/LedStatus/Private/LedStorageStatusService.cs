@@ -170,11 +170,11 @@ namespace CameraCompanion.Recordings.LedStatus.Private
             // event is the fallback.
             if (ruleConditionService.SupportsStorageDisruptionEvent(eventDescriptions))
             {
-                eventDescription = RuleConditionApi.StorageDisruptionEvent(diskId, value: true);
+                eventDescription = RuleConditionApi.StorageDisruptionEvent(diskId, isDisruption: true);
             }
             else if (ruleConditionService.SupportsStorageAvailableEvent(eventDescriptions))
             {
-                eventDescription = RuleConditionApi.StorageAvailableEvent(diskId);
+                eventDescription = RuleConditionApi.StorageAvailableEvent(diskId, isAvailable: false);
             }
             else
             {
