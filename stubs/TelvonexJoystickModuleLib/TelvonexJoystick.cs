@@ -12,6 +12,18 @@ namespace TelvonexJoystickModuleLib
             this.Status = status;
         }
 
+        /// <summary>Raised with the joystick id, error code and error text.</summary>
+        public event Action<int, int, string> Error;
+
+        /// <summary>Raised with the joystick id, old status and new status.</summary>
+        public event Action<int, int, int> StatusChange;
+
+        /// <summary>Raised with the joystick id and the x, y and z positions.</summary>
+        public event Action<int, int, int, int> Move;
+
+        /// <summary>Raised with the joystick id and the index of the pressed button.</summary>
+        public event Action<int, int> ButtonDown;
+
         public string Name { get; }
 
         public int Status { get; }

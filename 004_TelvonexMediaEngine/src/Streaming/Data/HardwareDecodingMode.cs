@@ -23,6 +23,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// <summary>
         /// The on device H264 decoder is used as with On. The difference is that a supplied custom pixelrate limit will be used.
         /// </summary>
-        Custom = 3
+        Custom = 3,
+
+        /// <summary>
+        /// The on device H264 decoder is used for streams in the H264 baseline profile; the program's rendering settings start with it.
+        /// </summary>
+        ForceH264Baseline = 4
     }
 }

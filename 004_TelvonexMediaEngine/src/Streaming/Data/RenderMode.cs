@@ -18,6 +18,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// <summary>
         /// Playback will be rendered using the Enhanced Video Renderer filter.
         /// </summary>
-        EnhancedVideoRenderer = 2
+        EnhancedVideoRenderer = 2,
+
+        /// <summary>
+        /// Playback will be rendered frame by frame at each frame's time; the program's rendering settings start with it.
+        /// </summary>
+        FrameAccurate = 3
     }
 }

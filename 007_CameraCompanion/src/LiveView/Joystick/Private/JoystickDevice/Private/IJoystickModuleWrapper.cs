@@ -16,5 +16,9 @@ namespace CameraCompanion.LiveView.Joystick.Private.JoystickDevice.Private
         bool IsTelvonexJoystick { get; }
 
         bool IsActivated { get; }
+
+        void ActivateJoystick();
+
+        void DeactivateJoystick();
     }
 }

@@ -49,6 +49,49 @@ namespace CameraCompanion.LiveView.Joystick.Private.JoystickDevice.Private
         private int DeadZone => this.IsTelvonexJoystick ? TelvonexDeadZone : GenericDeadZone;
         private int Overlap => this.IsTelvonexJoystick ? TelvonexOverlap : GenericOverlap;
 
+        /// <summary>
+        /// Picks a device from a new handler, listens to it and configures its three axes; with no
+        /// device attached nothing is activated.
+        /// </summary>
+        public void ActivateJoystick()
+        {
+            this.joystickHandler = new TelvonexJoystickModuleLib.TelvonexJoystickHandler();
+            var nbrJoysticks = this.joystickHandler.NumberOfJoysticks;
+            if (nbrJoysticks == 0)
+            {
+                return;
+            }
+
+            this.currentJoystickDevice = this.GetJoystick(nbrJoysticks);
+            this.hasTelvonexName = HasTelvonexName(this.currentJoystickDevice);
+            this.currentJoystickDevice.Error += JoystickDeviceError;
+            this.currentJoystickDevice.StatusChange += JoystickDeviceStatusChange;
+            this.currentJoystickDevice.Move += this.JoystickDeviceMove;
+            this.currentJoystickDevice.ButtonDown += this.JoystickDeviceButtonDown;
+
+            this.SetConfiguration(JoystickTelvonexX, this.DeadZone, this.Overlap, DefaultInvertedTelvonex);
+            this.SetConfiguration(JoystickTelvonexY, this.DeadZone, this.Overlap, DefaultInvertedYTelvonex);
+            this.SetConfiguration(JoystickTelvonexZ, this.DeadZone, this.Overlap, DefaultInvertedTelvonex);
+        }
+
+        /// <summary>
+        /// Stops listening to the current device and lets go of it and its handler.
+        /// </summary>
+        public void DeactivateJoystick()
+        {
+            if (this.currentJoystickDevice != null)
+            {
+                this.currentJoystickDevice.Error -= JoystickDeviceError;
+                this.currentJoystickDevice.StatusChange -= JoystickDeviceStatusChange;
+                this.currentJoystickDevice.Move -= this.JoystickDeviceMove;
+                this.currentJoystickDevice.ButtonDown -= this.JoystickDeviceButtonDown;
+            }
+
+            this.currentJoystickDevice = null;
+            this.joystickHandler = null;
+            this.hasTelvonexName = false;
+        }
+
         private static bool HasTelvonexName(TelvonexJoystickModuleLib.TelvonexJoystick joystick)
         {
             // Case-sensitive match, so "telvonex" in lower case does not count.
