@@ -1,6 +1,5 @@
 using Telvonex.MediaEngine.Streaming;
 using CameraCompanion.Cameras;
-using CameraCompanion.Cameras.SequenceSelections;
 using CameraCompanion.Media.StreamingSessions;
 using System.ComponentModel;
 using System.Threading;
