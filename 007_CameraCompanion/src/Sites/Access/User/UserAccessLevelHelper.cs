@@ -16,7 +16,7 @@ namespace CameraCompanion.Sites.Access.User
         /// An empty sequence yields Unknown. The sequence may be enumerated up to three times, so a
         /// lazy source is re-evaluated each time.
         /// </summary>
-        public static UserAccessLevel GetHighestAccessLevel(IEnumerable<UserAccessLevel> accessLevels)
+        public static UserAccessLevel GetHighestAccessLevel(this IEnumerable<UserAccessLevel> accessLevels)
         {
             // Highest access level
             if (accessLevels.Contains(UserAccessLevel.Administrator))
