@@ -9,6 +9,8 @@ namespace CameraCompanion.Devices.Firmware.Event.Private
 
     internal interface IFirmwareUpgradeEventNotification
     {
+        string DeviceId { get; }
+
         FirmwareInstallState State { get; }
 
         DateTime StateChangeTime { get; }
