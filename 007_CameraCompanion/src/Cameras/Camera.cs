@@ -1,5 +1,4 @@
 using System;
-using CameraCompanion.Devices;
 using Common;
 
 namespace CameraCompanion.Cameras
@@ -7,7 +6,7 @@ namespace CameraCompanion.Cameras
     /// <summary>
     /// One video source of a device; cameras are equal when their ids are.
     /// </summary>
-    public class Camera : IEquatable<Camera>
+    public partial class Camera : IEquatable<Camera>
     {
         public Camera(SerialNumber serialNumber, uint videoSourceIndex)
             : this(CameraId.NewId((string)serialNumber, videoSourceIndex), serialNumber, videoSourceIndex)
@@ -26,11 +25,6 @@ namespace CameraCompanion.Cameras
         public SerialNumber SerialNumber { get; }
 
         public uint VideoSourceIndex { get; }
-
-        /// <summary>
-        /// The device this camera is a video source of.
-        /// </summary>
-        public Device Device => new Device(SerialNumber);
 
         public bool Equals(Camera other) => other != null && Id == other.Id;
 
