@@ -26,7 +26,7 @@ namespace CameraCompanion.Configuration.Caching
             // Invalidated first so readers do not see the old value while the new one is fetched.
             this.InvalidateCachedValue(camera.SerialNumber);
             T result = await this.taskCache.RunAsync(
-                camera.SerialNumber, () => valueProvider(camera, ct), isAwaitingProviderTask: false);
+                camera.SerialNumber, () => valueProvider(camera, ct), forceNewTask: false);
             this.UpdateCachedValue(camera.SerialNumber, result);
         }
     }

@@ -127,8 +127,8 @@ namespace CameraCompanion.SetupWizard.Onboarding.Private
             ConnectionStatus status =
                 await deviceAwaiter.WaitForDeviceResourceConnectedAsync(serialNumber, waitForAddDeviceTime, ct);
 
-            // Any status other than Success, including a timeout, becomes a failed response.
-            if (status != ConnectionStatus.Success)
+            // Any status other than Ok, including a timeout, becomes a failed response.
+            if (status != ConnectionStatus.Ok)
             {
                 return ServiceResponse<ConnectionStatus>.FailedResponse; //Failed in time
             }

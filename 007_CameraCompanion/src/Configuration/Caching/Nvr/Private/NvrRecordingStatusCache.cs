@@ -131,11 +131,11 @@ namespace CameraCompanion.Configuration.Caching.Nvr.Private
             try
             {
                 var oldestRecordingTime = await recordingService.GetOldestRecordingAsync(device, ct, diskId, source);
-                return new CameraRecordingStatus(camera.Id, diskId, oldestRecordingTime);
+                return new CameraRecordingStatus(camera.Id, diskId, oldestRecordingTime, false);
             }
             catch (VapixException)
             {
-                return new CameraRecordingStatus(camera.Id, diskId, inError: true);
+                return new CameraRecordingStatus(camera.Id, diskId, null, hasStorageError: true);
             }
         }
     }
