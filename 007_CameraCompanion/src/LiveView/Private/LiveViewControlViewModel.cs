@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using TelvonexVideoElementLib;
+using CameraCompanion.ApplicationStartup.AutoStart;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.Status;
 using CameraCompanion.Configuration.ConfigurationTasks;
