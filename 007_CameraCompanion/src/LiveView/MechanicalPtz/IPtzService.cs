@@ -1,12 +1,12 @@
 using System;
-using System.Collections.Specialized;
 using System.Threading;
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
+using CameraCompanion.Cameras.ImageSettings;
 
 namespace CameraCompanion.LiveView.MechanicalPtz
 {
-    internal interface IPtzService : IDisposable
+    internal interface IPtzService : IImageSettingsPersister, IDisposable
     {
         IObservable<(int, string)> CameraMovedObservable { get; }
 
@@ -21,8 +21,6 @@ namespace CameraCompanion.LiveView.MechanicalPtz
         Task AddPresetAsync(PtzDevice device, string presetName, CancellationToken ct);
 
         Task RemovePresetAsync(PtzDevice device, int presetId, CancellationToken ct);
-
-        Task SetParametersAsync(Camera camera, NameValueCollection parameters, CancellationToken ct);
 
         Task SetHomeAsync(PtzDevice device, int presetId, CancellationToken ct);
     }

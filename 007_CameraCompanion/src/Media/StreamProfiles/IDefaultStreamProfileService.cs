@@ -3,7 +3,7 @@ using Common;
 
 namespace CameraCompanion.Media.StreamProfiles
 {
-    internal interface IDefaultStreamProfileService
+    public interface IDefaultStreamProfileService
     {
         string DefaultHighProfileNamePrefix { get; }
 
