@@ -93,6 +93,7 @@ namespace Common.Help
         Users,
         Wizard,
         WizardPage_SecureDevices,
+        TimelineGoToTime,
 
         /// <summary>
         /// The names the pages' view models use for pages listed above under another name: the same value, so the same help section.

@@ -51,6 +51,10 @@ namespace Common.Telemetry {
         Trace,
         UI,
         Valuable,
-        Wizard
+        Wizard,
+        Camera,
+        Connect,
+        Dialog,
+        OperationalHealth
     }
 }

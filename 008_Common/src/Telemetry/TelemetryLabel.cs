@@ -167,5 +167,7 @@ public enum TelemetryLabel
     VapixRequest,
     VideoLoaded,
     VmdOperation,
-    WorkspaceSwitching
+    WorkspaceSwitching,
+    CompanionProcessTime,
+    Removed
 }

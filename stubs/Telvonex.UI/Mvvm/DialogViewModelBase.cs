@@ -1,6 +1,7 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): a dialog view model. OK
 // runs OnOkAsync (by default OnOk) and, when that accepts, closes the dialog with result true; OK can
-// execute while OnOkCanExecute (by default Validate) answers true.
+// execute while OnOkCanExecute (by default Validate) answers true. DialogResultCommand closes it with
+// the result it is given.
 namespace Telvonex.UI.Mvvm
 {
     using System.Threading.Tasks;
@@ -12,9 +13,15 @@ namespace Telvonex.UI.Mvvm
         protected DialogViewModelBase()
         {
             this.OkCommand = new RelayCommandAsync(_ => this.OkAsync(), this.OnOkCanExecute);
+            this.DialogResultCommand = new RelayCommand(result => this.CloseWithResult(result as bool?));
         }
 
         public ICommand OkCommand { get; }
+
+        /// <summary>
+        /// Closes the dialog with the command's parameter (a bool) as its result.
+        /// </summary>
+        public ICommand DialogResultCommand { get; }
 
         /// <summary>
         /// True once OK was accepted; null while the dialog is open or when it was closed otherwise.
@@ -28,6 +35,12 @@ namespace Telvonex.UI.Mvvm
         public override void Close()
         {
             WindowCloser.Close(this, this.DialogResult);
+        }
+
+        private void CloseWithResult(bool? result)
+        {
+            this.DialogResult = result;
+            this.Close();
         }
 
         protected virtual bool OnOk()

@@ -12,7 +12,7 @@ namespace Telvonex.UI.UIDispatcher
     using Telvonex.Core.DependencyInjection;
 
     [SingleInstance]
-    internal class DispatcherService : IDispatcherService
+    public class DispatcherService : IDispatcherService
     {
         private SynchronizationContext uiContext;
         private int uiThreadId;

@@ -2,6 +2,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using CameraCompanion.Common.Service;
 using CameraCompanion.Common.UI.Behaviors;
+using ChromiumBehaviors = CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors;
 using CameraCompanion.ConnectSignIn.OpenIdConnect;
 using System;
 using System.Reactive.Subjects;

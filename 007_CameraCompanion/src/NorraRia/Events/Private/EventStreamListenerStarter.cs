@@ -62,7 +62,7 @@ namespace CameraCompanion.NorraRia.Events.Private
             // A failed stop is recorded as nonfatal instead of throwing during dispose.
             if (stopTask?.Exception != null)
             {
-                Track.NonfatalException(stopTask.Exception);
+                Track.NonfatalException(stopTask.Exception, new TrackData());
             }
 
             eventStreamListener.Dispose();

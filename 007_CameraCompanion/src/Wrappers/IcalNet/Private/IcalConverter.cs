@@ -10,7 +10,7 @@ namespace CameraCompanion.Wrappers.IcalNet.Private
         /// <summary>
         ///     Parses a <see cref="Time"/> into a <see cref="DateTime"/>.
         /// </summary>
-        public static DateTime ParseTime(Time time)
+        public static DateTime ParseTime(this Time time)
         {
             // The date comes from the local clock at call time, so the same Time can give
             // different DateTime values on different days.
@@ -32,7 +32,7 @@ namespace CameraCompanion.Wrappers.IcalNet.Private
         /// <summary>
         ///     Parses a <see cref="CalDateTime"/> into a <see cref="Time"/>.
         /// </summary>
-        public static Time ParseTime(CalDateTime time)
+        public static Time ParseTime(this CalDateTime time)
         {
             // Only the hour and minute are kept; the date, seconds and time zone are dropped.
             Parameter.RequiresNotNull(time, nameof(time));

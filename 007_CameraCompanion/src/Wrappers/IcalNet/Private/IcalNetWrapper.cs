@@ -76,9 +76,9 @@ namespace CameraCompanion.Wrappers.IcalNet.Private {
                 .Select(a => new { a, end = a.e.End.Hour == 0 && a.e.End.Minute == 0 ?
                 new Time(24, 0) : a.e.End.ParseTime()})
                 .Select(a => new {
-                    das = a, days = a.das.e.RecurrenceRules.First().ByDay.Select(rr => rr.DayOfWeek)
+                    das = a, days = a.a.e.RecurrenceRules.First().ByDay.Select(rr => rr.DayOfWeek)
                 })
-                .Select(a => new Timeslot(a.days, a.das.das.start, a.das.end)).ToImmutableArray()
+                .Select(a => new Timeslot(a.days, a.das.a.start, a.das.end)).ToImmutableArray()
             , notificationEventType, timezone);
         }
 

@@ -166,7 +166,7 @@ namespace CameraCompanion.Common.UI.Commands.Private
             {
                 // With no selected device the command is always disabled. A selected camera
                 // switches the check from device to camera.
-                if (deviceSelectionService.TryGet(out SerialNumber? selectedSerialNumber))
+                if (deviceSelectionService.TryGet(out SerialNumber selectedSerialNumber))
                 {
                     var executable =
                         cameraSelectionService.SelectedCameraId != CameraId.None
@@ -258,13 +258,13 @@ namespace CameraCompanion.Common.UI.Commands.Private
         private bool IsSelectedSerialNumber(DeviceStatusChangedNotification notification)
         {
             // Gives false when nothing is selected, so no re-evaluation is triggered then.
-            return deviceSelectionService.TryGet(out SerialNumber? selectedSerialNumber) &&
+            return deviceSelectionService.TryGet(out SerialNumber selectedSerialNumber) &&
                 selectedSerialNumber == notification.SerialNumber;
         }
 
         private bool IsSelectedSerialNumber(DeviceConfigurationStatusNotification notification)
         {
-            return deviceSelectionService.TryGet(out SerialNumber? selectedSerialNumber) &&
+            return deviceSelectionService.TryGet(out SerialNumber selectedSerialNumber) &&
                 selectedSerialNumber == notification.SerialNumber;
         }
 

@@ -4,7 +4,7 @@ namespace CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors.Private
     /// Per-request handler that forwards redirect and load-complete events to the callbacks supplied by
     /// CustomRequestHandler. Both callbacks run on CEF threads, not the UI thread.
     /// </summary>
-    internal interface ICustomResourceRequestHandler
+    internal interface ICustomResourceRequestHandler : CefSharp.IResourceRequestHandler
     {
     }
 }
