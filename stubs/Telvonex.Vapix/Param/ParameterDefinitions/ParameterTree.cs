@@ -11,8 +11,14 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
     {
         public Node RootNode { get; } = new Node("root");
 
-        public IEnumerable<Parameter> Parameters(string path)
+        /// <summary>The parameters at or under a path; every parameter when no path is given.</summary>
+        public IEnumerable<Parameter> Parameters(string path = null)
         {
+            if (path == null)
+            {
+                return this.RootNode.AllParameters();
+            }
+
             var full = ParameterPath.Full(path);
             return this.RootNode.AllParameters().Where(p => string.Equals(p.FullName, full, StringComparison.OrdinalIgnoreCase) ||
                 p.FullName.StartsWith(full + ".", StringComparison.OrdinalIgnoreCase));
