@@ -6,7 +6,7 @@ namespace CameraCompanion.Cameras
     /// <summary>
     /// One video source of a device; cameras are equal when their ids are.
     /// </summary>
-    public class Camera : IEquatable<Camera>
+    public partial class Camera : IEquatable<Camera>
     {
         public Camera(SerialNumber serialNumber, uint videoSourceIndex)
             : this(CameraId.NewId((string)serialNumber, videoSourceIndex), serialNumber, videoSourceIndex)

@@ -14,7 +14,6 @@ using CameraCompanion.SetupWizard.InstallCameras.Private.TimeMeasurements;
 using CameraCompanion.Telemetry;
 using Common;
 using Common.Extensions;
-using Common.IO;
 using Common.Mediating;
 using Common.Telemetry;
 
@@ -134,8 +133,8 @@ namespace CameraCompanion.Installation.Private
         {
             var device = devices.Single(d => d.SerialNumber == notification.SerialNumber);
 
-            // Any non-Info status, including warnings, is reported as an install error.
-            if (notification.StatusType != StatusType.Info)
+            // Any non-Trace status is reported as an install error.
+            if (notification.StatusType != StatusType.Trace)
             {
                 TrackInstallError(device, installationId, notification);
             }

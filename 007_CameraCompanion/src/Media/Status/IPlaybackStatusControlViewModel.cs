@@ -1,13 +1,14 @@
 using CameraCompanion.Media.StreamingSessions;
 using CameraCompanion.Media.Video;
 using CameraCompanion.Recordings.Playback;
-using CameraCompanion.Utilities;
 
 namespace CameraCompanion.Media.Status
 {
     internal interface IPlaybackStatusControlViewModel
     {
         bool IsShowingVideo { get; }
+
+        CameraStatusBase Status { get; }
 
         bool HasStreamingSessionError { get; }
 

@@ -1,15 +1,16 @@
+using System;
+using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.FullScreen.Private
 {
     /// <summary>
     /// Implemented by SelectableCameraViewModel.
     /// </summary>
-    internal interface ISelectableCameraViewModel
+    internal interface ISelectableCameraViewModel : ISelectable, IDisposable
     {
         string CameraName { get; }
-
-        bool IsSelected { get; set; }
 
         Camera Camera { get; }
     }

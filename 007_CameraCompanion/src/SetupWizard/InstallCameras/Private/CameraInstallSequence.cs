@@ -5,14 +5,11 @@ using Telvonex.Core.Logging;
 using CameraCompanion.NorraRia.Devices;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.TiltOrientations;
-using CameraCompanion.Cameras.VideoCount;
 using CameraCompanion.Cameras.VideoSourceCount;
 using CameraCompanion.Cameras.VideoSourceProvider;
 using CameraCompanion.Configuration;
 using CameraCompanion.Devices;
-using CameraCompanion.Devices.NetworkStorage.Api;
 using CameraCompanion.Devices.ProductInfo;
-using CameraCompanion.Devices.SDCard.Messages;
 using CameraCompanion.Devices.Storage;
 using CameraCompanion.Devices.Storage.NetworkStorage;
 using CameraCompanion.Devices.Storage.NetworkStorage.Nvr;
@@ -313,7 +310,7 @@ internal class CameraInstallSequence : ICameraInstallSequence
         uint source,
         DeviceInstallationStatus status,
         StatusType statusType = StatusType.Trace
-    ) => mediator.NotifyNewData(new DeviceInstallStatusNotification(device.SerialNumber, status, statusType, Source: source));
+    ) => mediator.NotifyNewData(new DeviceInstallStatusNotification(device.SerialNumber, status, statusType, source: source));
 
     /// <summary>
     /// Returns true when the feature is switched off, so a disabled inventory never counts as a

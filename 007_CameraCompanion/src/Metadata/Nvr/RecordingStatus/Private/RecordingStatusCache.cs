@@ -12,7 +12,6 @@ using Telvonex.Vapix.ActionRules.Actions.V2;
 using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.Cameras;
 using CameraCompanion.Configuration.Validators;
-using CameraCompanion.Extensions;
 using CameraCompanion.Metadata.Nvr.RecordingStatus;
 using CameraCompanion.Recordings.ActionRules;
 using CameraCompanion.Recordings.ActionRules.RecordingGroups;
@@ -118,7 +117,7 @@ namespace CameraCompanion.Metadata.Nvr.RecordingStatus.Private
             if (!string.IsNullOrWhiteSpace(serialNumber))
             {
                 
-                if (notification.Status == StorageRecordingStatus.Error || notification.Status == StorageRecordingStatus.Unknown) 
+                if (notification.Status == StorageRecordingStatus.Error || notification.Status == StorageRecordingStatus.Unparsable) 
                     Log.Warn($"Status on {serialNumber} for {notification.NiceName}: {notification.Status}.");
                 
                 // The previous state is read before the cache is updated. Reading it afterwards
