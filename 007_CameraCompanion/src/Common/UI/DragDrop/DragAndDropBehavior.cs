@@ -151,7 +151,7 @@ namespace CameraCompanion.Common.UI.DragDrop
                 {
                     // Blocks until the drop or cancel, so the end notification and preview removal
                     // below run after the drag has finished.
-                    DragDrop.DoDragDrop(element, DataContext, DragDropEffects.Move);
+                    System.Windows.DragDrop.DoDragDrop(element, DataContext, DragDropEffects.Move);
                 }
                 catch (Exception ex) when (ex.IsNotFatal())
                 {
