@@ -21,6 +21,11 @@ namespace ValleRa
 
         double EffectLevel { get; set; }
 
+        /// <summary>
+        /// The transform that the mesh-warped view applies.
+        /// </summary>
+        IDewarpingTransform MeshWarpedTransform { get; }
+
         void SetPTZPosition(double pan, double tilt, double fieldOfView, bool animate);
     }
 }

@@ -41,9 +41,9 @@ namespace CameraCompanion.Metadata.StorageDisruptionEvent.Private
                 }
 
                 // Only the exact value "1" means the storage is offline; every other parsed value
-                // maps to Healthy.
+                // maps to Ok.
                 storageDisruptionReciever.NotifyStorageDisruptionStateChanged(metadataEvent.SerialNumber,
-                    disruptionState.Equals(Active, StringComparison.Ordinal) ? StorageState.Offline : StorageState.Healthy,
+                    disruptionState.Equals(Active, StringComparison.Ordinal) ? StorageState.Disruption : StorageState.Ok,
                     diskId);
             }
         }

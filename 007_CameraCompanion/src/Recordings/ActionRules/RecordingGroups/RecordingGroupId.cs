@@ -86,7 +86,7 @@ namespace CameraCompanion.Recordings.ActionRules.RecordingGroups
             Parameter.RequiresNotNull(camera);
             Parameter.RequiresNotNullOrWhiteSpace((string)camera.SerialNumber);
             Parameter.Requires(quality != StreamProfileQuality.Undefined);
-            Parameter.Requires(recordingMode != RecordingMode.Undefined);
+            Parameter.Requires(recordingMode != RecordingMode.Unknown);
 
             return new RecordingGroupId(camera.SerialNumber, camera.VideoSourceIndex, quality, recordingMode);
         }
@@ -99,7 +99,7 @@ namespace CameraCompanion.Recordings.ActionRules.RecordingGroups
         {
             Parameter.RequiresNotNullOrWhiteSpace((string)serialNumber);
             Parameter.Requires(quality != StreamProfileQuality.Undefined);
-            Parameter.Requires(recordingMode != RecordingMode.Undefined);
+            Parameter.Requires(recordingMode != RecordingMode.Unknown);
 
             return new RecordingGroupId(serialNumber, videoSourceIndex, quality, recordingMode);
         }

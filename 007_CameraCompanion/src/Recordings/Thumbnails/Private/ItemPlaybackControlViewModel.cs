@@ -38,7 +38,7 @@ namespace CameraCompanion.Recordings.Thumbnails.Private
 			IClockService clockService,
 			IScrubbingControlViewModel scrubbingControlViewModel,
 			INameService nameService)
-			: base(playbackService, dispatcherService, statusControlViewModel, playbackVideoViewModelProvider, thumbnailDisplayService, scrubbingControlViewModel, playbackTimestampsSupport: true)
+			: base(playbackService, dispatcherService, statusControlViewModel, playbackVideoViewModelProvider, thumbnailDisplayService, scrubbingControlViewModel, isThumbnail: true)
 		{
 			Parameter.RequiresNotNull(camera, nameof(camera));
 			Parameter.RequiresNotNull(clockService, nameof(clockService));

@@ -53,10 +53,10 @@ namespace CameraCompanion.Recordings.Thumbnails.Private
 		}
 
 		/// <summary>
-		/// Passes showAdditionalInformation false so subscribers drop their extra thumbnail
+		/// Passes isShowingVideo false so subscribers drop their extra thumbnail
 		/// information.
 		/// </summary>
-		private void OnVideoInThumbnailsDisabled() => RaiseEvent(VideoInThumbnailsChanged, new VideoInThumbnailsEventArgs(showAdditionalInformation: false));
+		private void OnVideoInThumbnailsDisabled() => RaiseEvent(VideoInThumbnailsChanged, new VideoInThumbnailsEventArgs(isShowingVideo: false));
 
 		private void RaiseEvent<T>(EventHandler<T> handler, T e)
 			where T: EventArgs
