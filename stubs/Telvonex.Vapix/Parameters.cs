@@ -195,6 +195,14 @@ namespace Telvonex.Vapix.Parameters
 
     public static class Network
     {
+        public static class Bonjour
+        {
+            public const string FriendlyName = "Network.Bonjour.FriendlyName";
+        }
+        public static class UPnP
+        {
+            public const string FriendlyName = "Network.UPnP.FriendlyName";
+        }
         public const string BootProto = "Network.BootProto";
         public const string DefaultRouter = "Network.DefaultRouter";
         public const string IPAddress = "Network.IPAddress";
@@ -308,6 +316,7 @@ namespace Telvonex.Vapix.Parameters
             {
                 internal VGroup(string path) : base(path) { }
                 public string IrCutFilter => this.Path + ".IrCutFilter";
+                public string Locked => this.Path + ".Locked";
             }
         }
     }
@@ -369,7 +378,10 @@ namespace Telvonex.Vapix.Parameters
 
     public static class Time
     {
-        public const string DST = "Time.DST";
+        public static class DST
+        {
+            public const string Enabled = "Time.DST.Enabled";
+        }
         public static class NTP
         {
             public const string Server = "Time.NTP.Server";
