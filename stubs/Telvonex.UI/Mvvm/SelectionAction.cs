@@ -4,6 +4,11 @@ namespace Telvonex.UI.Mvvm
     public enum SelectionAction
     {
         Select,
-        Unselect
+        Unselect,
+
+        /// <summary>
+        /// The name some callers read for Select.
+        /// </summary>
+        Selected = Select
     }
 }

@@ -66,6 +66,11 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             }
         }
 
+        public void Replace(T oldItem, T newItem)
+        {
+            this[this.IndexOf(oldItem)] = newItem;
+        }
+
         public void Add(T item)
         {
             int index;

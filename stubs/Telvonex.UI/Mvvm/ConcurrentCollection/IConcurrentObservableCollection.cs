@@ -13,5 +13,10 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         new T this[int index] { get; set; }
 
         void AddRange(IEnumerable<T> items);
+
+        /// <summary>
+        /// Puts newItem where oldItem is, keeping its position.
+        /// </summary>
+        void Replace(T oldItem, T newItem);
     }
 }
