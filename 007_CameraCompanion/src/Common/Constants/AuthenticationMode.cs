@@ -13,6 +13,16 @@ namespace CameraCompanion.Common.Constants
         /// <summary>
         /// Digest authentication.
         /// </summary>
-        Digest
+        Digest,
+
+        /// <summary>
+        /// A cloud bridge device reached with the external certificate.
+        /// </summary>
+        ExternalCertificate,
+
+        /// <summary>
+        /// A cloud bridge device reached with plain credentials.
+        /// </summary>
+        Credentials
     }
 }
