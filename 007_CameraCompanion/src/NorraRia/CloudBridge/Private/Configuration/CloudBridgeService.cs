@@ -5,7 +5,7 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using NorraRia.CloudBridge;
+    using global::NorraRia.CloudBridge;
     using global::NorraRia.CloudBridge.Configuration;
     using global::NorraRia.Internal;
     using NorraRia.Standalone;
