@@ -51,6 +51,6 @@ namespace CameraCompanion.Common.Service.Dialog.ErrorMessage
         /// will be replaced with white space in Telemetry.</param>
         /// <param name="showOutsideSiteSession"> true if message shown to user 
         /// has no relation to camera system session.</param>
-        void ShowWarningMessage(string caption, string message, bool showOutsideSiteSession);
+        void ShowWarningMessage(string caption, string message, bool showOutsideSiteSession = false);
     }
 }
