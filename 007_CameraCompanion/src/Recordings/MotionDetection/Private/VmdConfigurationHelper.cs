@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
 
-namespace CameraCompanion.Recordings.MotionDetection.Private.Validation
+namespace CameraCompanion.Recordings.MotionDetection.Private
 {
 	/// <summary>
 	/// Class with information for VMD configuration
