@@ -1,0 +1,13 @@
+namespace CameraCompanion.Recordings.Investigation
+{
+    /// <summary>
+    /// Interaction logic for FrameByFrameDialog.xaml
+    /// </summary>
+    partial class FrameByFrameDialog
+    {
+        public FrameByFrameDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
