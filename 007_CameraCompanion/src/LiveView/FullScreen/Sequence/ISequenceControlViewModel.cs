@@ -17,7 +17,7 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence
     /// <summary>
     /// Implemented by SequenceControlViewModel.
     /// </summary>
-    internal interface ISequenceControlViewModel
+    internal interface ISequenceControlViewModel : IViewModelBase
     {
         IEnumerable<ISequenceItemControlViewModel> SequenceItems { get; }
 
