@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationWindow.SystemReport.Private
 {
     /// <summary>
     /// Per-user folder for system reports.

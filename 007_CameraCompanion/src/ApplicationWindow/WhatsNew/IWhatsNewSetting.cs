@@ -1,7 +1,6 @@
-using CameraCompanion.ApplicationWindow.WhatsNew;
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationWindow.WhatsNew
 {
     /// <summary>
     /// Per-user record of feature IDs already shown.

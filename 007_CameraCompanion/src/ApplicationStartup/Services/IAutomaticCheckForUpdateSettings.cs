@@ -1,7 +1,7 @@
 using CameraCompanion.ApplicationStartup.Services.Private;
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationStartup.Services
 {
     /// <summary>
     /// Read-only settings for the automatic update check.

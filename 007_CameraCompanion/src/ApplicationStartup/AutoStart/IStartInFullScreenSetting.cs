@@ -1,6 +1,6 @@
 using Common.Settings;
 
-namespace CameraCompanion.Settings
+namespace CameraCompanion.ApplicationStartup.AutoStart
 {
     /// <summary>
     /// Per user and site choice to start in full screen.
