@@ -20,6 +20,6 @@ namespace CameraCompanion.Session
         /// mode. For <see cref="Sites.Access.User.UserAccessLevel.Administrator"/> this method will always
         /// return a tuple of <c>true</c> and an empty list of <see cref="StartSessionDevice"/> s.
         /// </remarks>
-        Task<(bool tryCreated, IImmutableList<StartSessionDevice> startSessionDevices)> CreateSessionDeviceListAsync(CancellationToken ct);
+        Task<(bool success, IImmutableList<StartSessionDevice> sessionDevices)> CreateSessionDeviceListAsync(CancellationToken ct);
     }
 }

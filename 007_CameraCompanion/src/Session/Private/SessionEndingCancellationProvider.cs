@@ -25,6 +25,16 @@ namespace CameraCompanion.Session.Private
             this.sessionNotifier = sessionNotifier;
         }
 
+        /// <summary>
+        /// Keeps the latest session notification so that a source created after an Ending
+        /// notification is still cancelled.
+        /// </summary>
+        public void Start()
+        {
+            replayOnceObservable = new ReplayOnceObservable<SessionNotification>();
+            sessionSubscription = sessionNotifier.SessionChanged.Subscribe(replayOnceObservable);
+        }
+
         public void Dispose()
         {
             replayOnceObservable?.Dispose();
