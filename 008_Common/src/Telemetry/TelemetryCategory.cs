@@ -55,6 +55,7 @@ namespace Common.Telemetry {
         Camera,
         Connect,
         Dialog,
-        OperationalHealth
+        OperationalHealth,
+        CameraCompanion
     }
 }

@@ -82,6 +82,14 @@ namespace Telvonex.Core.Logging
             }
         }
 
+        public static T Context<T>(Func<T> action)
+        {
+            using (CreateDisposableContext())
+            {
+                return action();
+            }
+        }
+
         public static async Task Context(Func<Task> action)
         {
             using (CreateDisposableContext())

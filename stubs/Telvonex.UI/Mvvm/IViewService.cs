@@ -18,6 +18,8 @@ namespace Telvonex.UI.Mvvm
         MessageBoxResult ShowMessageBox(string text, string caption, MessageBoxButton button, MessageBoxImage image,
             MessageBoxResult defaultResult = MessageBoxResult.None);
 
+        MessageBoxResult ShowMessageBox(string text, string caption, MessageBoxImage icon = MessageBoxImage.None);
+
         MessageBoxResult ShowMessageBox(IViewModelBase owner, string text, string caption, MessageBoxButton button, MessageBoxImage image,
             MessageBoxResult defaultResult = MessageBoxResult.None);
 

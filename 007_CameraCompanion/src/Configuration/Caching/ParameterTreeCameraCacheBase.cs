@@ -31,7 +31,7 @@ namespace CameraCompanion.Configuration.Caching
         /// </summary>
         public void UpdateCachedValue(CameraId cameraId, ParameterTree parameterTree, uint videoSourceIndex)
 		{
-            Parameter.RequiresNotNull(parameterTree);
+            Telvonex.Core.Contracts.Parameter.RequiresNotNull(parameterTree);
 
 			var value = this.parser.ParseValue(parameterTree, videoSourceIndex);
 			this.UpdateCachedValue(cameraId, value);

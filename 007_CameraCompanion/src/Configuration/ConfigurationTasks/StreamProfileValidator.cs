@@ -1,6 +1,7 @@
 namespace CameraCompanion.Configuration.ConfigurationTasks
 {
     using System.Collections.Generic;
+    using System.Linq;
     using Telvonex.Vapix.ActionRules;
     using global::Common;
     using CameraCompanion.Media.StreamProfiles;

@@ -10,6 +10,6 @@ namespace CameraCompanion.NorraRia.CloudBridge
     /// </summary>
     internal interface IRefreshCloudBridgeConfigurationService
     {
-        Task<(bool, IReadOnlyList<NorraRiaDeviceInfo>)> RefreshDevicesAsync(CancellationToken ct);
+        Task<(bool nothingSynced, IReadOnlyList<NorraRiaDeviceInfo> devices)> RefreshDevicesAsync(CancellationToken ct);
     }
 }

@@ -72,7 +72,7 @@ internal class SessionDeviceProvider : ISessionDeviceProvider
         
         var videoSourcesResponse = await videoSourcesResponseTask;
         // One failed read discards the other two results; a partial list is never returned.
-        if (!devicesResponse.success || !agentsResponse.success || !videoSourcesResponse.success)
+        if (devicesResponse.nothingSynced || !agentsResponse.success || !videoSourcesResponse.success)
         {
             return (success: false, sessionDevices: default);
         }
@@ -170,7 +170,7 @@ internal class SessionDeviceProvider : ISessionDeviceProvider
             videoSources,
             videoSourceCount,
             connectDeviceInfo.MaintenanceOperationStatus,
-            isVideosourcesSeparatedFromDevices: videoSourceInventoryEnabledSetting.Value);
+            videoSourceInventoryEnabledSetting: videoSourceInventoryEnabledSetting.Value);
     }
 
     /// <summary>

@@ -127,8 +127,8 @@ namespace CameraCompanion.Session.Private
         {
             // The device list is fetched outside the lock, so a slow provider does not block other
             // session calls.
-            var (cancelled, devices) = await this.sessionDeviceProvider.CreateSessionDeviceListAsync(ct);
-            if (cancelled)
+            var (created, devices) = await this.sessionDeviceProvider.CreateSessionDeviceListAsync(ct);
+            if (!created)
             {
                 return;
             }

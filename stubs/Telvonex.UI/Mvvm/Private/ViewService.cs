@@ -49,6 +49,11 @@ namespace Telvonex.UI.Mvvm.Private
             return this.ShowMessageBox(null, text, caption, button, image, defaultResult);
         }
 
+        public MessageBoxResult ShowMessageBox(string text, string caption, MessageBoxImage icon = MessageBoxImage.None)
+        {
+            return this.ShowMessageBox(null, text, caption, MessageBoxButton.OK, icon);
+        }
+
         public MessageBoxResult ShowMessageBox(IViewModelBase owner, string text, string caption, MessageBoxButton button, MessageBoxImage image,
             MessageBoxResult defaultResult = MessageBoxResult.None)
         {

@@ -12,7 +12,7 @@ namespace Telvonex.Vapix.Nvr.Poe
 {
     public class PortStatus
     {
-        public PortStatus(uint portNumber, bool enabled, string description, string classPowerLimit, string extra)
+        public PortStatus(uint portNumber, bool enabled, string description, double classPowerLimit, string extra)
         {
             this.PortNumber = portNumber;
             this.Enabled = enabled;
@@ -27,7 +27,7 @@ namespace Telvonex.Vapix.Nvr.Poe
 
         public string Description { get; }
 
-        public string ClassPowerLimit { get; }
+        public double ClassPowerLimit { get; }
 
         public string Extra { get; }
     }

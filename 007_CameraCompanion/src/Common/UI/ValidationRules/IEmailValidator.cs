@@ -1,10 +1,11 @@
+using Telvonex.UI.Mvvm.Validation;
+
 namespace CameraCompanion.Common.UI.ValidationRules
 {
     /// <summary>
-    /// Implemented by EmailAddressValidator.
+    /// Implemented by EmailAddressValidator; view models register it as a validation rule.
     /// </summary>
-    internal interface IEmailValidator
+    internal interface IEmailValidator : IValidationRule
     {
-        bool Validate(object value);
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
@@ -55,7 +56,7 @@ namespace CameraCompanion.Configuration.AddDevices.Private
             // so null and false both skip it.
             if (wizardService.OpenWizard(WizardType.AddDevices) is true)
             {
-                siteSessionService.RefreshAsync().FailOnFaulted();
+                siteSessionService.RefreshAsync(CancellationToken.None).FailOnFaulted();
             }
 
             // Runs whether or not the wizard completed, dropping cached resolutions for devices no

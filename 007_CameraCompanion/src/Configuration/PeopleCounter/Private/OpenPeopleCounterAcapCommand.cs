@@ -102,8 +102,7 @@ namespace CameraCompanion.Configuration.PeopleCounter.Private
                 showBrowserDialogService.Show(new BrowserDialogParameters(
                     Resources.PeopleCounterBrowser_Title,
                     url,
-                    cloudBridgeCredentialsService.Credential,
-                    registerSoftwareKeyboardScope: false));
+                    cloudBridgeCredentialsService.Credential));
 
                 // Ends the peer-to-peer proxy once Show returns; if Show returns before the dialog
                 // closes, the page could lose its link.

@@ -83,7 +83,7 @@ namespace CameraCompanion.Configuration.Validators.Private
 
         private Task HandleValidationRequestedAsync(ValidationRequiredNotification notification)
         {
-            return ValidateConfigurationAsync(notification.SerialNumber, notification.CameraId, notification.ValidateDevice);
+            return ValidateConfigurationAsync(notification.SerialNumber, notification.CameraId.GetValueOrDefault(), notification.ValidateDevice);
         }
 
         private async Task ValidateSingleCameraAsync(Camera camera)

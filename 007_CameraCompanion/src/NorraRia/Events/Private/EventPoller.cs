@@ -87,7 +87,7 @@ namespace CameraCompanion.NorraRia.Events.Private
                                 ProcessEventPoll(response);
                             }
                         }
-                        else if (response.Status == ResponseStatus.Network)
+                        else if (response.Status == ResponseStatus.NetworkError)
                         {
                             HandleNetworkError(ref attempts, ref reportedError);
                         }

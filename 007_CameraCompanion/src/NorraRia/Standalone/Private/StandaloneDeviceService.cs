@@ -40,7 +40,7 @@ namespace CameraCompanion.NorraRia.Standalone.Private
             // providers are the parsed serial, so two entries with the same serial compare equal.
             var standaloneDevices = localServicesConfigurationSetting.Value.StandaloneAgentDevices.List
             .Select(ParseStandaloneDevice)
-            .Select(devices => new NorraRiaDeviceInfo(devices.Item1, (SerialNumber)devices.Item1, devices.Item1, "StandaloneDevice", "StandaloneAddress", "StandaloneModel", "9.20", "noFolderId", devices.Item1, devices.Item1, devices.Item2 is ProductType.Camera or ProductType.DoorStation ? 1 : 0, "noCertificateThumbprint", TiltOrientation.NotApplicable, global::NorraRia.Common.NetworkStatus.None, devices.Item2, MaintenanceOperationStatus.None))
+            .Select(devices => new NorraRiaDeviceInfo(devices.Item1, (SerialNumber)devices.Item1, devices.Item1, "StandaloneDevice", "StandaloneAddress", "StandaloneModel", "9.20", "noFolderId", devices.Item1, devices.Item1, devices.Item2 is ProductType.Camera or ProductType.DoorStation ? 1 : 0, "noCertificateThumbprint", TiltOrientation.NotApplicable, global::NorraRia.Common.NetworkStatus.Unknown, devices.Item2, MaintenanceOperationStatus.None))
             .ToReadOnlyList();
 
             return standaloneDevices;

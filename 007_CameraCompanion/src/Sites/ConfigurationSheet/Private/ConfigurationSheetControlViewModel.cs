@@ -85,7 +85,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private
 
                     // Returns false when the user declines to continue with faulty cameras; the
                     // file is then neither written nor opened.
-                    if (await progressService.ShowProgressDialogAsync(GenerateConfigurationSheetAsync(filePath, cts.Token), Resources.ConfigSheet_Title, Resources.ConfigSheet_ProgressText, Resources.ConfigSheet_UnableToSave, result => result, cancel: cts.Cancel))
+                    if (await progressService.ShowProgressDialogAsync(GenerateConfigurationSheetAsync(filePath, cts.Token), Resources.ConfigSheet_Title, Resources.ConfigSheet_ProgressText, Resources.ConfigSheet_UnableToSave, result => result, cancelAction: cts.Cancel))
                     {
                         Log.Info("Finished saving configuration sheet: {0}", filePath);
                         await shell.StartAsync(filePath);

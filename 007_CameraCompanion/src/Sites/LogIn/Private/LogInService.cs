@@ -64,8 +64,8 @@ namespace CameraCompanion.Sites.LogIn.Private
                                      }
 
                                      var accessLevel = Sites.Access.User.UserAccessLevelHelper.GetHighestAccessLevel(rolesInFolder);
-                                     var (sessionDeviceFailed, sessionDeviceList) = await sessionDeviceProvider.CreateSessionDeviceListAsync(ct);
-                                     if (sessionDeviceFailed)
+                                     var (sessionDeviceCreated, sessionDeviceList) = await sessionDeviceProvider.CreateSessionDeviceListAsync(ct);
+                                     if (!sessionDeviceCreated)
                                      {
                                          return LogInResult.Failed;
                                      }

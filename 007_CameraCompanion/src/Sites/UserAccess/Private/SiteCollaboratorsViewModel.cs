@@ -56,7 +56,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
 			ReloadCollaboratorsCommand = new AsyncCommand(ReloadCollaboratorsExecuteAsync, ReloadCollaboratorsCanExecute);
 		}
 
-		public ObservableCollection<ICollaboratorViewModel> Collaborators { get; }
+		public ConcurrentObservableCollection<ICollaboratorViewModel> Collaborators { get; }
 
 		public bool IsLoading { get => Get<bool>(); set => Set(value); }
 

@@ -81,7 +81,7 @@ namespace CameraCompanion.Configuration.NetworkSettings.Private.Service
             {
                 return networkSettingsDialogViewModel.UseDhcp ?
                     this.assignIpClientWrapper.EnableDhcpAsync(device, CancellationToken.None) :
-                    this.assignIpClientWrapper.SetStaticIpAsync(device, networkSettingsDialogViewModel.StaticIpAddress, networkSettingsDialogViewModel.SubnetMask, networkSettingsDialogViewModel.DefaultRouter, cancellationToken: ct);
+                    this.assignIpClientWrapper.SetStaticIpAsync(device, networkSettingsDialogViewModel.StaticIpAddress, networkSettingsDialogViewModel.SubnetMask, networkSettingsDialogViewModel.DefaultRouter, ct);
             });
             // Runs after the address change in the same configuration call, so the device is not
             // treated as configured before the settings take effect.

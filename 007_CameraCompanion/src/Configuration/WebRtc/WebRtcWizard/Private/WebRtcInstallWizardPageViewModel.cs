@@ -120,8 +120,8 @@ namespace CameraCompanion.Configuration.WebRtc.WebRtcWizard.Private
                 installationTasks.Remove(finishedTask);
 
                 // Runs on the UI thread because Status is bound to the view. Any status other than
-                // Ok counts as a failure.
-                dispatcherService.DispatchOnUIThread(() => item.Status = status == JobCompletionStatus.Ok ? WebRtcStatus.Installed : WebRtcStatus.Failed);
+                // Completed counts as a failure.
+                dispatcherService.DispatchOnUIThread(() => item.Status = status == JobCompletionStatus.Completed ? WebRtcStatus.Installed : WebRtcStatus.Failed);
             }
 
             // Awaited so HasFinished is set before the task completes. Requerying commands

@@ -35,7 +35,7 @@ namespace CameraCompanion.NorraRia.CloudBridge.Private.Configuration
         /// then null. The flag is false after a sync, and the list then holds the devices fetched
         /// for the site.
         /// </summary>
-        public async Task<(bool, IReadOnlyList<NorraRiaDeviceInfo>)> RefreshDevicesAsync(CancellationToken ct)
+        public async Task<(bool nothingSynced, IReadOnlyList<NorraRiaDeviceInfo> devices)> RefreshDevicesAsync(CancellationToken ct)
         {
             if (!siteService.TryGetCurrentSite(out Site? currentSite))
             {

@@ -29,7 +29,7 @@ namespace CameraCompanion.NorraRia.Folders.Private.FirmwarePolicy
             // policy is still set.
             var firmwareTrack = TryGetFirmwareTrackFromSetting(out var settingTrack) ? settingTrack : default(FirmwareTrack);
             // The folder is set to update whenever new firmware is released, on the chosen track.
-            return firmwareClientWrapper.SetFolderPolicyAsync(folderId, firmwareTrack, ScheduleType.OnNewFirmwareRelease, ct);
+            return firmwareClientWrapper.SetFolderPolicyAsync(folderId, firmwareTrack, ScheduleType.Asap, ct);
         }
 
         private bool TryGetFirmwareTrackFromSetting(out FirmwareTrack firmwareTrack)

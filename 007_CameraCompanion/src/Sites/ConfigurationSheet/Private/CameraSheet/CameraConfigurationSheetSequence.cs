@@ -126,7 +126,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.CameraSheet
 
         public async Task<CameraConfigurationData> GetConfigurationDataAsync(Camera camera, CancellationToken ct)
         {
-            ConnectionStatus connectionStatus = (await connectivityService.TestConnectionAsync(camera.Device, ct)).ConnectionStatus;
+            ConnectionStatus connectionStatus = (await connectivityService.CheckConnectivityAsync(ProductType.Camera, camera.Device, ct)).ToConnectionStatus();
             // These three statuses skip the full gather because no parameter call could succeed.
             // Every other status attempts it.
             switch (connectionStatus)

@@ -77,8 +77,8 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.NvrSheet
         {
             // Checked first so that a disconnected recorder skips every network call and gets only
             // the values available from caches.
-            var connectivityResult = await connectivityService.IsConnectedAsync(device);
-            if (connectivityResult.IsDisconnected)
+            var connectivityResult = await connectivityService.CheckConnectivityAsync(ProductType.PritaRo, device, ct);
+            if (connectivityResult == ConnectivityResult.NoContact)
             {
                 Log.Info($"Failed to retrieve data for the configuration sheet, {device} is disconnected");
                 return await CreateEmptyNvrConfigurationDataAsync(device);

@@ -62,7 +62,7 @@ namespace CameraCompanion.Sites.ConfigurationSheet.Private.OtherDevicesSheet
 
         public async Task<OtherDeviceConfigurationData> GetConfigurationDataAsync(Device device, CancellationToken ct)
         {
-            ConnectionStatus connectionStatus = (await this.connectivityService.TestConnectionAsync(device, ct)).ConnectionStatus;
+            ConnectionStatus connectionStatus = (await this.connectivityService.CheckConnectivityAsync(ProductType.Device, device, ct)).ToConnectionStatus();
             string name = this.nameService.GetNameOrSerialNumber(device.SerialNumber);
             string address = this.ipAddressCache.Get(device.SerialNumber).Address;
             if (connectionStatus != ConnectionStatus.Ok)

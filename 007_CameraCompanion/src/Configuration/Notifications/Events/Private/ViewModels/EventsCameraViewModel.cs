@@ -108,7 +108,7 @@ internal sealed class EventsCameraViewModel :
 
         // A failed lookup leaves IsInitialized false and skips the schedule push and the base
         // load.
-        if (eventTopicsStatus == EventTopicsStatus.Failure)
+        if (eventTopicsStatus == EventTopicsStatus.Unknown)
         {
             IsLoading = false;
             IsEventsEnabled = false;
@@ -131,7 +131,7 @@ internal sealed class EventsCameraViewModel :
             return;
         }
 
-        IsEventsEnabled = eventTopicsStatus == EventTopicsStatus.Enabled;
+        IsEventsEnabled = eventTopicsStatus == EventTopicsStatus.HasTopics;
 
         IsInitialized = true;
 
@@ -192,13 +192,13 @@ internal sealed class EventsCameraViewModel :
                     camera.VideoSourceIndex, GetCancellationToken());
                 // If the real state cannot be read either, the optimistic change is reverted;
                 // otherwise the device's reported state wins.
-                if (status == EventTopicsStatus.Failure)
+                if (status == EventTopicsStatus.Unknown)
                 {
                     IsEventsEnabled = !IsEventsEnabled;
                 }
                 else
                 {
-                    IsEventsEnabled = status == EventTopicsStatus.Enabled;
+                    IsEventsEnabled = status == EventTopicsStatus.HasTopics;
                 }
 
                 HasError = true;

@@ -452,11 +452,11 @@ namespace CameraCompanion.Configuration.Notifications.Schedules.Private.ViewMode
                     var timeslots = TimeSlots.Select(ts => ts.GetTimeSlot());
                     var schedule = new Schedule(timeslots.ToImmutableArray(), NotificationEventType,
                                                 TimeZoneLocation);
-                    forParsing = await scheduleService.SetSiteScheduleForEventAsync(schedule);
+                    forParsing = await scheduleService.SetSiteScheduleForEventAsync(schedule, CancellationToken.None);
                 }
                 else
                 {
-                    forParsing = await scheduleService.DeleteSiteScheduleForEventAsync(NotificationEventType);
+                    forParsing = await scheduleService.DeleteSiteScheduleForEventAsync(NotificationEventType, CancellationToken.None);
                 }
             }
 

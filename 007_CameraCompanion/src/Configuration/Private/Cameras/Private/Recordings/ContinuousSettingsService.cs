@@ -12,6 +12,7 @@ using CameraCompanion.Recordings.Profiles;
 using CameraCompanion.Recordings.Schedules;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
@@ -66,7 +67,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
             RecordingGroupId? recordingGroupId = null;
             // A recording group is only used when the stream comes from another device and that
             // device offers the "recording-group" API. Otherwise the group stays null.
-            if (profileDialogViewModel.SerialNumber != camera.SerialNumber && await apiService.IsApiAvailableAsync(streamDevice, "recording-group")) {
+            if (profileDialogViewModel.SerialNumber != camera.SerialNumber && await apiService.IsApiAvailableAsync(streamDevice, "recording-group", CancellationToken.None)) {
                 recordingGroupId = RecordingGroupId.Create(camera, selectedQuality, RecordingMode.Continuous);
             }
             var storage = await selectedStorageService.GetSelectedStorageAsync(camera.Id);

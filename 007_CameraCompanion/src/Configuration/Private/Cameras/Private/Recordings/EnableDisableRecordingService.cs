@@ -8,6 +8,7 @@ using CameraCompanion.Recordings.Info;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
@@ -94,7 +95,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
                 // Runs on every path, including exceptions, so the storage configuration is
                 // refreshed even after a failure. It is not awaited, and a fault is handed to
                 // FailOnFaulted.
-                companionStorageConfigurationService.RefreshConfigurationAsync(camera.SerialNumber).FailOnFaulted();
+                companionStorageConfigurationService.RefreshConfigurationAsync(camera.SerialNumber, CancellationToken.None).FailOnFaulted();
             }
         }
 
