@@ -10,11 +10,32 @@ namespace CameraCompanion.NorraRia.Private
     { 
         [XmlElement]
         public string VmsApiStage { get; set; }
+
+        [XmlElement]
+        public string BaseAddressFormat { get; set; }
+
+        [XmlElement]
+        public string VapixServiceAddress { get; set; }
+
+        [XmlElement]
+        public string WebRtcServiceAddress { get; set; }
+
+        [XmlElement]
+        public string CompanionStorageServiceAddress { get; set; }
+
+        [XmlElement]
+        public string InDeviceDiagnosticsServiceAddress { get; set; }
+
+        [XmlElement]
+        public string VmsApiAddress { get; set; }
+
+        [XmlElement]
+        public string TokenizerServiceAddress { get; set; }
     }
 
     /// <summary>
     /// Read-only application setting; it defaults to an empty NorraRiaAddresses whose
-    /// VmsApiStage is null.
+    /// VmsApiStage and service addresses are null.
     /// </summary>
     internal class NorraRiaAddressesSetting : ApplicationReadOnlySetting<NorraRiaAddresses>, INorraRiaAddressesSetting
     {

@@ -16,6 +16,7 @@ using CameraCompanion.Common.Service;
 using CameraCompanion.NorraRia.Devices;
 using CameraCompanion.NorraRia.Standalone;
 using CameraCompanion.Devices.ProductInfo;
+using CameraCompanion.Wrappers.Connect.Private;
 using Common;
 using Common.Telemetry;
 

@@ -1,0 +1,117 @@
+namespace Tests.Sites
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using System.Threading.Tasks;
+    using Autofac;
+    using Telvonex.Core.DependencyInjection;
+    using CameraCompanion.ConnectSignIn.OpenIdConnect;
+    using CameraCompanion.NorraRia.Private;
+    using CloudService;
+    using global::Common.DependencyInjection;
+    using global::Common.Security;
+    using global::Common.Settings;
+
+    /// <summary>
+    /// The program's services as CameraCompanionModule registers them, with the settings kept in
+    /// memory, the cloud addresses setting pointed at the cloud service stand-in, and a token the
+    /// stand-in gave in the program's token store (as after sign-in).
+    /// </summary>
+    internal sealed class ProgramSession : IAsyncDisposable
+    {
+        private IContainer container;
+
+        public CloudServiceStandIn Service { get; private set; }
+
+        public static async Task<ProgramSession> StartAsync()
+        {
+            var session = new ProgramSession { Service = await CloudServiceStandIn.StartAsync() };
+            var builder = new ContainerBuilder();
+            var types = new[] { "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Web", "NorraRia", "Telvonex.UI", "Telvonex.Telemetry", "RalreNor", "Common" }.Select(Assembly.Load).SelectMany(Loadable).ToArray();
+            builder.RegisterTypes(types.Where(t => !Single(t) && !t.IsAssignableTo<ISetting>() && !Attributed<ExcludeRegistrationAttribute>(t) && !Attributed<OfflineAttribute>(t)).ToArray())
+                .AsSelf().AsImplementedInterfaces().ExternallyOwned();
+            builder.RegisterTypes(types.Where(t => (Single(t) || t.IsAssignableTo<ISetting>()) && !Attributed<OfflineAttribute>(t)).ToArray())
+                .AsSelf().AsImplementedInterfaces().SingleInstance()
+                .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+            builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
+            builder.RegisterType<NoProtection>().As<IStringProtector>();
+            session.container = builder.Build();
+
+            var address = session.Service.Address.ToString();
+            var addresses = session.Resolve<INorraRiaAddressesSetting>();
+            session.Resolve<ISettingsService>().WriteSetting(addresses, new NorraRiaAddresses
+            {
+                BaseAddressFormat = session.Service.BaseAddressFormat,
+                VmsApiAddress = address + "vms/graphql",
+                TokenizerServiceAddress = address,
+            });
+            session.Resolve<IAccessTokenStore>().Store(session.Service.IssueToken(), "refresh", TimeSpan.FromHours(1));
+            return session;
+        }
+
+        public T Resolve<T>() => container.Resolve<T>();
+
+        public async ValueTask DisposeAsync()
+        {
+            await container.DisposeAsync();
+            await Service.DisposeAsync();
+        }
+
+        /// <summary>The types of the assembly that load without WPF.</summary>
+        private static IEnumerable<Type> Loadable(Assembly assembly)
+        {
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types;
+            }
+
+            return types.Where(t => t != null && t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && !t.Name.Contains('<') && Loads(t));
+        }
+
+        private static bool Loads(Type type)
+        {
+            try
+            {
+                return type.GetCustomAttributes(false) != null && type.GetInterfaces() != null && type.GetConstructors().Count(c => c.GetParameters() != null) > 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static bool Single(Type type) =>
+            Attributed<SingleInstanceAttribute>(type) || type.GetInterfaces().Any(Attributed<SingleInstanceAttribute>);
+
+        private static bool Attributed<T>(Type type) => type.GetCustomAttributes(false).OfType<T>().Any();
+
+        /// <summary>DPAPI, which protects the stored tokens on Windows, is not on this machine.</summary>
+        private sealed class NoProtection : IStringProtector
+        {
+            public string ProtectWithCurrentUser(string unprotectedText) => unprotectedText;
+
+            public string ProtectWithLocalComputer(string unprotectedText) => unprotectedText;
+
+            public string UnprotectWithLocalComputer(string protectedText) => protectedText;
+
+            public string UnprotectWithCurrentUser(string protectedText) => protectedText;
+        }
+
+        private sealed class MemorySettings : ISettingsService
+        {
+            private readonly Dictionary<Type, object> values = new Dictionary<Type, object>();
+
+            public T ReadSetting<T>(IReadSetting<T> setting, T defaultValue) =>
+                values.TryGetValue(setting.GetType(), out var value) ? (T)value : defaultValue;
+
+            public void WriteSetting<T>(IReadSetting<T> setting, T value) => values[setting.GetType()] = value;
+        }
+    }
+}
