@@ -261,14 +261,16 @@ namespace Telvonex.Webrtc.Private
             // Send hello and wait for response.
             logger.LogInformation("Sending hello...");
             var helloMessage = new HelloMessage(Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
+            // Completion of the connect counts only after the server echoes this correlation id;
+            // an error response throws instead. The wait subscribes before the hello leaves, so
+            // a response that comes back at once is not missed.
+            Task<HelloMessage> helloResponse = WaitForMessageAsync<HelloMessage>(m => m.CorrelationId == helloMessage.CorrelationId, ct);
             // The send loop must be running before this, because messages only leave the buffer
             // through it.
             await sendMessageBuffer.SendAsync(helloMessage, ct);
 
             logger.LogInformation("Waiting for hello response...");
-            // Completion of the connect counts only after the server echoes this correlation id;
-            // an error response throws instead.
-            await WaitForMessageAsync<HelloMessage>(m => m.CorrelationId == helloMessage.CorrelationId, ct);
+            await helloResponse;
             logger.LogInformation("Received hello response.");
 
             // Start periodic hello loop.
