@@ -4,12 +4,18 @@ namespace Tests.Sites
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
+    using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
     using Telvonex.Core.DependencyInjection;
+    using Xunit;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
+    using CameraCompanion.NorraRia.Folders;
     using CameraCompanion.NorraRia.Private;
+    using CameraCompanion.Sites;
+    using CameraCompanion.Wrappers.Connect.Folders;
     using CloudService;
+    using global::NorraRia.CloudBridge;
     using global::Common.DependencyInjection;
     using global::Common.Security;
     using global::Common.Settings;
@@ -47,11 +53,24 @@ namespace Tests.Sites
                 VmsApiAddress = address + "vms/graphql",
                 TokenizerServiceAddress = address,
             });
+            // The cloud relay process is not run here: its address leads to nothing (the stand-in's 404).
+            session.Resolve<ICloudBridgeAddressStore>().Set(new Uri(session.Service.Address, "cloudbridge/"));
             session.Resolve<IAccessTokenStore>().Store(session.Service.IssueToken(), "refresh", TimeSpan.FromHours(1));
             return session;
         }
 
         public T Resolve<T>() => container.Resolve<T>();
+
+        /// <summary>A site in the cloud (a folder of a new organization), made current.</summary>
+        public async Task<Site> CreateCurrentSiteAsync(string name)
+        {
+            Assert.True((await Resolve<ICreateConnectOrganizationService>().CreateOrganizationAsync("Org", CancellationToken.None)).TryGetResult(out var organizationId));
+            var folder = await Resolve<IFoldersClientWrapper>().CreateFolderAsync(name, organizationId, CancellationToken.None);
+
+            var site = Resolve<ISiteService>().AddNewSite(folder.Name, folder.Id, organizationId);
+            Assert.True(Resolve<ISiteService>().SetCurrentSite(site));
+            return site;
+        }
 
         public async ValueTask DisposeAsync()
         {

@@ -1,12 +1,14 @@
 namespace Tests.Sites
 {
+    using System;
     using System.Threading;
     using System.Threading.Tasks;
-    using CameraCompanion.NorraRia.Folders;
+    using CameraCompanion.Session;
     using CameraCompanion.Sites;
-    using CameraCompanion.Wrappers.Connect.Folders;
+    using CameraCompanion.Sites.LogIn;
     using Xunit;
 
+    [Collection("Track")]
     public class SitesTests
     {
         [Fact]
@@ -14,14 +16,22 @@ namespace Tests.Sites
         {
             await using var session = await ProgramSession.StartAsync();
             var sites = session.Resolve<ISiteService>();
-            Assert.True((await session.Resolve<ICreateConnectOrganizationService>().CreateOrganizationAsync("Org", CancellationToken.None)).TryGetResult(out var organizationId));
-            var folder = await session.Resolve<IFoldersClientWrapper>().CreateFolderAsync("Shop", organizationId, CancellationToken.None);
+            await session.CreateCurrentSiteAsync("Shop");
 
-            Assert.True(sites.SetCurrentSite(sites.AddNewSite(folder.Name, folder.Id, organizationId)));
             await sites.RenameSiteAsync("Shop 2");
 
             Assert.True(await sites.RefreshSitesAsync());
             Assert.Equal("Shop 2", Assert.Single(sites.Sites).Name);
+        }
+
+        [Fact]
+        public async Task LogInToASiteStartsItsSession()
+        {
+            await using var session = await ProgramSession.StartAsync();
+            var site = await session.CreateCurrentSiteAsync("Shop");
+
+            Assert.Equal(LogInResult.Ok, await session.Resolve<ILogInService>().LogInAsync(site, CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.True(session.Resolve<ISiteSessionService>().InSession);
         }
     }
 }

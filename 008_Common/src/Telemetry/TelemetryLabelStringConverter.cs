@@ -371,6 +371,10 @@ internal static class TelemetryLabelStringConverter
         {
             TelemetryLabel.AdvancedSettingsUsingWebRtc,
             "AdvancedSettingsUsingWebRtc"
+        },
+        {
+            TelemetryLabel.CloudBridge,
+            "CloudBridge"
         }
     };
 
