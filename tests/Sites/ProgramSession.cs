@@ -12,6 +12,7 @@ namespace Tests.Sites
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
     using CameraCompanion.NorraRia.Folders;
     using CameraCompanion.NorraRia.Private;
+    using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Sites;
     using CameraCompanion.Wrappers.Connect.Folders;
     using CloudService;
@@ -31,30 +32,54 @@ namespace Tests.Sites
 
         public CloudServiceStandIn Service { get; private set; }
 
-        public static async Task<ProgramSession> StartAsync()
+        /// <summary>
+        /// Online: the cloud stand-in is started and the program signed in to it. Offline: no cloud,
+        /// and the program's [Offline] implementations replace the online ones, as in its offline start.
+        /// </summary>
+        public static async Task<ProgramSession> StartAsync(string dataFolder, bool offline = false)
         {
-            var session = new ProgramSession { Service = await CloudServiceStandIn.StartAsync() };
+            var session = new ProgramSession { Service = offline ? null : await CloudServiceStandIn.StartAsync() };
             var builder = new ContainerBuilder();
             var types = new[] { "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Web", "NorraRia", "Telvonex.UI", "Telvonex.Telemetry", "RalreNor", "Common" }.Select(Assembly.Load).SelectMany(Loadable).ToArray();
-            builder.RegisterTypes(types.Where(t => !Single(t) && !t.IsAssignableTo<ISetting>() && !Attributed<ExcludeRegistrationAttribute>(t) && !Attributed<OfflineAttribute>(t)).ToArray())
-                .AsSelf().AsImplementedInterfaces().ExternallyOwned();
-            builder.RegisterTypes(types.Where(t => (Single(t) || t.IsAssignableTo<ISetting>()) && !Attributed<OfflineAttribute>(t)).ToArray())
-                .AsSelf().AsImplementedInterfaces().SingleInstance()
-                .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+            var plain = types.Where(t => !t.IsGenericTypeDefinition).ToArray();
+            foreach (var set in new[] { plain.Where(t => !Attributed<OfflineAttribute>(t)), plain.Where(t => offline && Attributed<OfflineAttribute>(t)) })
+            {
+                builder.RegisterTypes(set.Where(t => !Single(t) && !t.IsAssignableTo<ISetting>() && !Attributed<ExcludeRegistrationAttribute>(t)).ToArray())
+                    .AsSelf().AsImplementedInterfaces().ExternallyOwned();
+                builder.RegisterTypes(set.Where(t => Single(t) || t.IsAssignableTo<ISetting>()).ToArray())
+                    .AsSelf().AsImplementedInterfaces().SingleInstance()
+                    .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+            }
+
+            foreach (var generic in types.Where(t => t.IsGenericTypeDefinition))
+            {
+                foreach (var contract in generic.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() != typeof(IEnumerable<>)))
+                {
+                    builder.RegisterGeneric(generic).As(contract.GetGenericTypeDefinition()).ExternallyOwned();
+                }
+            }
+
             builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
             builder.RegisterType<NoProtection>().As<IStringProtector>();
+            builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
             session.container = builder.Build();
-
-            var address = session.Service.Address.ToString();
-            var addresses = session.Resolve<INorraRiaAddressesSetting>();
-            session.Resolve<ISettingsService>().WriteSetting(addresses, new NorraRiaAddresses
+            // Of the plugins the program's start runs, the one that loads the stored offline sites.
+            session.Resolve<OfflineSiteInitializer>().Start();
+            // Offline, the addresses lead to nothing (port 9 of this machine).
+            var address = session.Service?.Address ?? new Uri("http://127.0.0.1:9/");
+            session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses
             {
-                BaseAddressFormat = session.Service.BaseAddressFormat,
+                BaseAddressFormat = address + "{0}",
                 VmsApiAddress = address + "vms/graphql",
-                TokenizerServiceAddress = address,
+                TokenizerServiceAddress = address.ToString(),
             });
+            if (offline)
+            {
+                return session;
+            }
+
             // The cloud relay process is not run here: its address leads to nothing (the stand-in's 404).
-            session.Resolve<ICloudBridgeAddressStore>().Set(new Uri(session.Service.Address, "cloudbridge/"));
+            session.Resolve<ICloudBridgeAddressStore>().Set(new Uri(address, "cloudbridge/"));
             session.Resolve<IAccessTokenStore>().Store(session.Service.IssueToken(), "refresh", TimeSpan.FromHours(1));
             return session;
         }
@@ -75,10 +100,13 @@ namespace Tests.Sites
         public async ValueTask DisposeAsync()
         {
             await container.DisposeAsync();
-            await Service.DisposeAsync();
+            if (Service != null)
+            {
+                await Service.DisposeAsync();
+            }
         }
 
-        /// <summary>The types of the assembly that load without WPF.</summary>
+        /// <summary>The classes of the assembly that load without WPF.</summary>
         private static IEnumerable<Type> Loadable(Assembly assembly)
         {
             Type[] types;
@@ -91,7 +119,7 @@ namespace Tests.Sites
                 types = e.Types;
             }
 
-            return types.Where(t => t != null && t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && !t.Name.Contains('<') && Loads(t));
+            return types.Where(t => t != null && t.IsClass && !t.IsAbstract && !t.Name.Contains('<') && Loads(t));
         }
 
         private static bool Loads(Type type)
@@ -110,6 +138,13 @@ namespace Tests.Sites
             Attributed<SingleInstanceAttribute>(type) || type.GetInterfaces().Any(Attributed<SingleInstanceAttribute>);
 
         private static bool Attributed<T>(Type type) => type.GetCustomAttributes(false).OfType<T>().Any();
+
+        private sealed class DataFolder : ProductSetting<string>, IApplicationDataPath
+        {
+            public DataFolder(string path) : base(path)
+            {
+            }
+        }
 
         /// <summary>DPAPI, which protects the stored tokens on Windows, is not on this machine.</summary>
         private sealed class NoProtection : IStringProtector
