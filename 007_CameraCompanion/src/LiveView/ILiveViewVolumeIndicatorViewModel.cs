@@ -5,5 +5,6 @@ namespace CameraCompanion.LiveView
     /// </summary>
     internal interface ILiveViewVolumeIndicatorViewModel
     {
+        int Volume { get; set; }
     }
 }

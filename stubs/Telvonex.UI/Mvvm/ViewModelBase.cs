@@ -1,7 +1,7 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the view model base that
 // keeps property values by name, raises PropertyChanged when a set changes one, and validates the
 // properties that rules are registered for (IDataErrorInfo gives bindings the first failing rule's message).
-// The load hooks run when a view showing the view model loads and unloads (ViewLifetime).
+// The load hooks run, and View is set, when a view showing the view model loads and unloads (ViewLifetime).
 namespace Telvonex.UI.Mvvm
 {
     using System;
@@ -25,6 +25,11 @@ namespace Telvonex.UI.Mvvm
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The view that shows this view model, set when it loads; null before.
+        /// </summary>
+        public IView View { get; internal set; }
 
         string IDataErrorInfo.Error => null;
 

@@ -3,12 +3,19 @@ using System.Threading;
 using System.Threading.Tasks;
 using CameraCompanion.Cameras;
 using CameraCompanion.Cameras.ImageSettings;
+using Telvonex.Vapix.Ptz;
 
 namespace CameraCompanion.LiveView.MechanicalPtz
 {
     internal interface IPtzService : IImageSettingsPersister, IDisposable
     {
         IObservable<(int, string)> CameraMovedObservable { get; }
+
+        Task CenterAsync(PtzDevice device, PtzCenterCoordinates centerCoordinates);
+
+        Task MoveAsync(PtzDevice device, PtzDirection direction);
+
+        Task ZoomAsync(PtzDevice device, int steps);
 
         Task ContinuousPanTiltMoveAsync(PtzDevice device, int panSpeed, int tiltSpeed, CancellationToken ct);
 

@@ -48,6 +48,12 @@ namespace CameraCompanion.LiveView.Private
 
         int Volume { get; set; }
 
+        ActualState ActualState { get; set; }
+
+        bool HasAudio { get; set; }
+
+        TelvonexVideoElementLib.H264QualityMode QualityMode { get; set; }
+
         bool ReuseControl { get; set; }
 
         void TakeSnapshot(string path);

@@ -1,5 +1,6 @@
 namespace CameraCompanion.Media.Streaming
 {
+	using System;
 	using System.Collections.Generic;
 
 	using CameraCompanion.Media.StreamProfiles.Resolutions;
@@ -31,7 +32,7 @@ namespace CameraCompanion.Media.Streaming
 
 			// Zero or negative rates are left out; for example, 15 becomes "fps"="15".
 			if (frameRate.HasValue && frameRate > 0)
-				dictionary.Add("fps", frameRate.ToInvariantString());
+				dictionary.Add("fps", frameRate.Value.ToInvariantString());
 
 			// The resolution is sent in its ToString form only when it has pixels.
 			if (videoResolution.PixelCount > 0)

@@ -260,7 +260,7 @@ namespace CameraCompanion.Media.Video
             }
         }
 
-        public bool IsDewarpEffectSupported => TiltOrientation != TiltOrientation.Normal;
+        public bool IsDewarpEffectSupported => TiltOrientation != TiltOrientation.NotApplicable;
 
         protected IDefaultStreamProfileService DefaultStreamProfileService { get; }
 
@@ -765,7 +765,7 @@ namespace CameraCompanion.Media.Video
                 return false;
             }
 
-            var cloudBridgeStatus = (await cloudBridgeService.GetDeviceConfigurationsAsync())
+            var cloudBridgeStatus = (await cloudBridgeService.GetDeviceConfigurationsAsync(CancellationToken.None))
                 .FirstOrDefault(c => c.SerialNumber == Camera.SerialNumber);
 
             // A device with no cloud bridge configuration is never switched.
@@ -774,7 +774,7 @@ namespace CameraCompanion.Media.Video
                 return false;
             }
 
-            if (cloudBridgeStatus.CommunicationMode != NorraRia.CloudBridge.Configuration.CommunicationModeStatus.Turn)
+            if (cloudBridgeStatus.CommunicationMode != global::NorraRia.CloudBridge.Configuration.CommunicationModeStatus.Turn)
             {          
                 Log.Debug(string.Format(
                     System.Globalization.CultureInfo.InvariantCulture,

@@ -1,6 +1,6 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): runs a view model's load
 // hooks (OnLoaded, OnLoadedAsync; OnUnloaded, OnUnloadedAsync) when a view that shows it loads and
-// unloads. The view is the element whose DataContext is the view model and whose nearest parent that
+// unloads (on load it also sets the view model's View). The view is the element whose DataContext is the view model and whose nearest parent that
 // is not a content presenter shows another one, so the elements inside a view do not repeat the hooks
 // (a content presenter takes its content as DataContext, so its template root is the view).
 // It hooks WPF only once WPF runs in the process; without WPF (the tests) it does nothing.
@@ -52,6 +52,7 @@ namespace Telvonex.UI.Mvvm.Private
         {
             if (e.OriginalSource == sender && FindViewModel((FrameworkElement)sender) is ViewModelBase viewModel)
             {
+                viewModel.View = new ElementView((FrameworkElement)sender);
                 viewModel.OnLoaded();
                 viewModel.OnLoadedAsync().FailOnFaulted();
             }
@@ -85,6 +86,16 @@ namespace Telvonex.UI.Mvvm.Private
         private static FrameworkElement Parent(FrameworkElement element)
         {
             return (VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element)) as FrameworkElement;
+        }
+
+        private sealed class ElementView : IView
+        {
+            public ElementView(IInputElement element)
+            {
+                this.Element = element;
+            }
+
+            public IInputElement Element { get; }
         }
     }
 }

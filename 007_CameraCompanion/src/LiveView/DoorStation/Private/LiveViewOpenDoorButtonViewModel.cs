@@ -118,7 +118,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
                 var status = deviceStatus ?? deviceStatusService.GetStatus(camera.SerialNumber);
                 var productType = productTypeService.Get(camera.SerialNumber);
 
-                ButtonVisibility = productType == ProductType.DoorStation && status == DeviceStatus.LoggedIn
+                ButtonVisibility = productType == ProductType.DoorStation && status == DeviceStatus.Ok
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }

@@ -129,7 +129,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
             }
 
             var deviceInfo = await this.deviceInfoCache.GetDeviceInfoAsync(camera.SerialNumber);
-            return deviceInfo.ProductType == ProductType.DoorStation && newStatus == DeviceStatus.Online
+            return deviceInfo.ProductType == ProductType.DoorStation && newStatus == DeviceStatus.Ok
                 ? Visibility.Visible
                 : Visibility.Hidden;
         }

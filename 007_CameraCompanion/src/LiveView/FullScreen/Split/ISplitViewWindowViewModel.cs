@@ -1,9 +1,10 @@
 using System;
 using System.Windows.Input;
+using Telvonex.UI.Mvvm;
 
 namespace CameraCompanion.LiveView.FullScreen.Split
 {
-    internal interface ISplitViewWindowViewModel
+    internal interface ISplitViewWindowViewModel : IWindowViewModelBase
     {
         event EventHandler<FullScreenEventArgs> FullscreenEvent;
 

@@ -7,6 +7,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CameraCompanion.Configuration.Caching;
 using Telvonex.Vapix;
+using Parameters = Telvonex.Vapix.Parameters;
 
 namespace CameraCompanion.LiveView.Private.LiveCameraView
 {

@@ -4,6 +4,7 @@ using Telvonex.Core;
 using Telvonex.Core.Contracts;
 using CameraCompanion.Configuration.Caching;
 using Telvonex.Vapix;
+using Parameters = Telvonex.Vapix.Parameters;
 
 namespace CameraCompanion.LiveView.Private.TwoWayAudio
 {

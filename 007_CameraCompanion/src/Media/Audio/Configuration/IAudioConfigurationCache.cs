@@ -5,8 +5,8 @@ namespace CameraCompanion.Media.Audio.Configuration
 {
     internal interface IAudioConfigurationCache
     {
-        Task<CameraAudioStatus> GetAudioStatusAsync(CameraId cameraId) => GetCachedValueAsync(cameraId);
+        Task<CameraAudioStatus> GetAudioStatusAsync(CameraId cameraId);
 
-        void UpdateAudioStatus(CameraId cameraId, CameraAudioStatus audioStatus) => UpdateCachedValue(cameraId, audioStatus);
+        void UpdateAudioStatus(CameraId cameraId, CameraAudioStatus audioStatus);
     }
 }

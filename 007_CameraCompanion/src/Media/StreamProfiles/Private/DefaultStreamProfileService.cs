@@ -163,7 +163,7 @@ namespace CameraCompanion.Media.StreamProfiles.Private
             return new StreamProfile(name: profileName,
                                      description: defaultStreamProfile.Description,
                                      frameRate: defaultStreamProfile.FrameRate,
-                                     resolution: VideoResolutionConverter.ParseResolution(resolution: defaultStreamProfile.VideoResolution,
+                                     videoResolution: VideoResolutionConverter.ParseResolution(resolution: defaultStreamProfile.VideoResolution,
                                                                                           nativeAspectRatio: new AspectRatio(),
                                                                                           resolutionDefinitions: null,
                                                                                           videoType: VideoResolutionConverter.VideoType.Unknown),

@@ -2,6 +2,7 @@ namespace CameraCompanion.Media.StreamingSessions.Private {
     using System;
     using System.Globalization;
     using System.Linq;
+    using System.Net.Http;
     using System.Threading.Tasks;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;

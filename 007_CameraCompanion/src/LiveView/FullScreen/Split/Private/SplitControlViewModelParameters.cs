@@ -8,7 +8,7 @@ namespace CameraCompanion.LiveView.FullScreen.Split.Private
     /// </summary>
     internal class SplitControlViewModelParameters
     {
-        public SplitControlViewModelParameters(FullScreenWindowCommands commands, uint currentRows, uint currentColumns, ISplitItemControlViewModel selectedItem)
+        public SplitControlViewModelParameters(FullScreenWindowCommands commands, uint currentRows, uint currentColumns, ISplitItemControlViewModel selectedItem = null)
         {
             Parameter.RequiresNotNull(commands);
             Parameter.Requires(currentRows != 0, "rows cannot be less than 1");

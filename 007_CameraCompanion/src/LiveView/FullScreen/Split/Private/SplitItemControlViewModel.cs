@@ -400,7 +400,7 @@ namespace CameraCompanion.LiveView.FullScreen.Split.Private
             // its own identity.
             VideoControlViewModel = videoControlProvider(new VideoControlViewModelParameters(camera, quality,
                 viewModeAreaIdentityBuilder.ToSplitAndSequenceIdentifier(parameters.ActualRows, parameters.ActualColumns, parameters.Index),
-                PtzPresetsControlViewModel.HasPtzSupport, false, mute, withIrisFocusControls: true, withNativeRectilinearViews: false));
+                false, PtzPresetsControlViewModel.HasPtzSupport, isInSplit: true, isInFullScreen: true));
 
             VideoControlViewModel.IsStretchingVideo = videoStretchSetting.Value;
             // Muted tiles get volume 0 rather than the stored live view volume.

@@ -10,7 +10,7 @@ using CameraCompanion.Properties;
 
 namespace CameraCompanion.Media.Audio.Configuration.Private 
 {
-    internal class AudioConfigurationViewModel : ViewModelBase, IAudioConfigurationViewModel
+    internal class AudioConfigurationViewModel : ViewModelBase, IAudioConfigurationViewModel, IDisposable
     {
         private readonly IAudioConfigurationService audioConfigurationService;
         private readonly Camera camera;

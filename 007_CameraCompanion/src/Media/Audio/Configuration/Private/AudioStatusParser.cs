@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using Telvonex.Vapix;
+using Parameters = Telvonex.Vapix.Parameters;
 using CameraCompanion.Configuration.Caching;
 using CameraCompanion.Devices.ProductInfo;
 

@@ -45,7 +45,7 @@ namespace CameraCompanion.Media.StreamProfiles.Resolutions.Private
 
         private static Resolution TakeClosest(IEnumerable<Resolution> resolutions, int desiredPixelCount)
         {
-            return resolutions.Min((r1, r2) => CompareResolution(r1, r2, desiredPixelCount));
+            return resolutions.Aggregate((r1, r2) => CompareResolution(r1, r2, desiredPixelCount));
         }
 
         private static Resolution CompareResolution(Resolution resolution1, Resolution resolution2, int desiredPixelCount)
