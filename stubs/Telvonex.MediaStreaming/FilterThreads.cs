@@ -5,13 +5,17 @@ using System.Threading.Tasks;
 
 namespace Telvonex.MediaStreaming
 {
-    /// <summary>A filter that takes items and hands them on to its output.</summary>
-    public interface IWriteFilter<in T>
+    /// <summary>What every filter of a chain can be asked: to start and to stop.</summary>
+    public interface IBaseFilter
     {
         void Start();
 
         void Stop();
+    }
 
+    /// <summary>A filter that takes items and hands them on to its output.</summary>
+    public interface IWriteFilter<in T> : IBaseFilter
+    {
         void Write(T item);
 
         FilterInfo GetFilterInfo();

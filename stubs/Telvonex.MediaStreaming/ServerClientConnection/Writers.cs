@@ -80,6 +80,12 @@ namespace Telvonex.MediaStreaming.ServerClientConnection
         {
         }
 
+        /// <summary>The buffer given as a time is written in milliseconds.</summary>
+        public StreamInfoWriter(TimeSpan? duration, TimeSpan? position, double speed, TimeSpan bufferTime)
+            : this(duration, position, speed, (int)bufferTime.TotalMilliseconds)
+        {
+        }
+
         public StreamInfoWriter(TimeSpan? duration, TimeSpan? position, double speed, int bufferSize)
         {
             this.duration = duration;

@@ -70,6 +70,11 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
             this.minimumLength = minimumLength;
         }
 
+        public BufferingDataSpanReader(uint minimumLength)
+            : this((int)minimumLength)
+        {
+        }
+
         public IByteReadFilter Input { get; set; }
 
         public void Start()

@@ -93,7 +93,7 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
             public void Start()
             {
-                throw new MediaException($"Could not connect to {this.uri}: no device is reachable from this build.");
+                throw new ContactException($"Could not connect to {this.uri}: no device is reachable from this build.");
             }
 
             public byte[] Read()

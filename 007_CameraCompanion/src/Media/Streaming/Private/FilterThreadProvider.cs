@@ -70,7 +70,7 @@ namespace CameraCompanion.Media.Streaming.Private
 
             var filterThread = new MediaFrameFilterThread(ThreadPriority.AboveNormal)
             {
-                ThreadName = nameof(FilterThread),
+                ThreadName = nameof(FilterThread<MediaFrame>),
                 Source = matroskaStreamSource,
                 Input = matroskaStreamReader,
                 Output = ensureIncreasingTimeFilter

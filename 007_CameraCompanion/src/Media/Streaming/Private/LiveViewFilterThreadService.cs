@@ -77,7 +77,7 @@ namespace CameraCompanion.Media.Streaming.Private
             Parameter.RequiresNotNull(liveConnectionPoint);
             Parameter.RequiresNotNull(dataChannel);
 
-            IRequestPolicy requestPolicy = requestPolicyService.CreateRefreshPolicy();
+            var requestPolicy = requestPolicyService.CreateRefreshPolicy();
             // The whole session is rebuilt on each attempt of the refresh policy, so every retry
             // gets a new thread, writer chain and URL.
             await requestPolicy.ExecuteAsync(() => this.InternalRunAsync(liveConnectionPoint, dataChannel, ct));

@@ -53,8 +53,7 @@ namespace CameraCompanion.Media.Streaming.Private
             var request = new ExportRecordingRequest(playbackConnectionPoint.PlaybackConfiguration.RecordingIdentifier,
                                                      playbackConnectionPoint.PlaybackConfiguration.DiskId,
                                                      startTime,
-                                                     endTime: null,
-                                                     actionToken: null);
+                                                     stopTime: null);
 
             // The recording is fetched from the requested start time with no end time, and the
             // stream is disposed once the filter chain finishes or throws.
