@@ -11,7 +11,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
     using System.Linq;
     using Telvonex.UI.UIDispatcher;
 
-    public class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>
+    public partial class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>
     {
         private readonly List<T> items = new List<T>();
         private readonly object sync = new object();
