@@ -65,14 +65,14 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
     {
         private readonly int minimumLength;
 
-        public BufferingDataSpanReader(int minimumLength)
-        {
-            this.minimumLength = minimumLength;
-        }
-
         public BufferingDataSpanReader(uint minimumLength)
             : this((int)minimumLength)
         {
+        }
+
+        public BufferingDataSpanReader(int minimumLength)
+        {
+            this.minimumLength = minimumLength;
         }
 
         public IByteReadFilter Input { get; set; }
