@@ -12,7 +12,7 @@ namespace CameraCompanion.EventList
     /// </summary>
     public class ClickOutsideBehavior : BehaviorBase<FrameworkElement>
     {
-        public static readonly DependencyProperty IsShownProperty = DependencyProperty.Register(nameof(IsShown), typeof(bool), typeof(ClickOutsideBehavior), new PropertyMetadata(false));
+        public static readonly DependencyProperty IsShownProperty = DependencyProperty.Register("IsShown", typeof(bool), typeof(ClickOutsideBehavior), new PropertyMetadata(false));
         public static readonly DependencyProperty GroupProperty = DependencyProperty.Register(nameof(Group), typeof(string), typeof(ClickOutsideBehavior), new PropertyMetadata(default(string)));
         public static readonly DependencyProperty IsSourceProperty =
             DependencyProperty.RegisterAttached("IsSource", typeof(bool), typeof(ClickOutsideBehavior), new FrameworkPropertyMetadata(false));

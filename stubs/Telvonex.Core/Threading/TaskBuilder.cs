@@ -10,6 +10,8 @@ namespace Telvonex.Core.Threading
     {
         public static Task Delay(TimeSpan delay, CancellationToken ct = default) => Task.Delay(delay, ct);
 
+        public static Task Delay(int millisecondsDelay, CancellationToken ct = default) => Task.Delay(millisecondsDelay, ct);
+
         public static Task FromIsCompleted() => Task.CompletedTask;
 
         public static Task<T> FromResult<T>(T result) => Task.FromResult(result);

@@ -46,6 +46,11 @@ namespace Telvonex.Vapix.ExportRecording
     public class ExportCgiResult<T>
     {
         public ExportCgiResult(T data, string error = null)
+            : this(data, error == null ? null : new ExportCgiError(null, error))
+        {
+        }
+
+        public ExportCgiResult(T data, ExportCgiError error)
         {
             this.Data = data;
             this.Error = error;
@@ -53,7 +58,7 @@ namespace Telvonex.Vapix.ExportRecording
 
         public T Data { get; }
 
-        public string Error { get; }
+        public ExportCgiError Error { get; }
 
         public bool HasError => this.Error != null;
     }

@@ -41,6 +41,11 @@ namespace Telvonex.Vapix.Vmd
 
     public class Vmd4Profile
     {
+        public Vmd4Profile(string name, int camera, int uid, IList<Vmd4Trigger> triggers, IList<Vmd4Filter> filters, uint eventDuration)
+            : this(name, camera, uid, triggers, filters, (int)eventDuration)
+        {
+        }
+
         public Vmd4Profile(string name, int camera, int uid, IList<Vmd4Trigger> triggers, IList<Vmd4Filter> filters, int? eventDuration = null)
         {
             this.Name = name;

@@ -9,7 +9,7 @@ namespace CameraCompanion.Cameras.CameraSortOrder
     /// </summary>
     internal interface ISortedCameraCollectionViewProvider
     {
-        ICollectionView CreateCollectionView<T>(ObservableCollection<T> cameraCollection)
+        ICollectionView CreateCollectionView<T>(System.Collections.Generic.IList<T> cameraCollection)
             where T : ISortableCamera;
     }
 }

@@ -78,7 +78,7 @@ namespace CameraCompanion.EventList.Private
             CancellationToken ct)
         {
             var onlyDevicesInSession = false;
-            IImmutableList<NorraRia.Event.EventDto> eventDtos;
+            IImmutableList<global::NorraRia.Event.EventDto> eventDtos;
             if (siteService.TryGetCurrentSite(out var currentSite))
             {
                 eventDtos = await eventClientWrapper.GetLatestEventsForSiteAsync(

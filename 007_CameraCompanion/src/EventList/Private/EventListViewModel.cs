@@ -131,7 +131,7 @@ internal class EventListViewModel : ViewModelBase, IEventListViewModel
         countSubject;
 
     /// <inheritdoc />
-    public ObservableCollection<EventDayViewModel> EventsByDay { get; }
+    public ConcurrentObservableCollection<EventDayViewModel> EventsByDay { get; }
 
     /// <inheritdoc />
     public bool IsLoaded

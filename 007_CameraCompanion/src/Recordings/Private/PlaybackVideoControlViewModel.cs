@@ -368,7 +368,7 @@ namespace CameraCompanion.Recordings.Private
                 // Dewarping is offered only when the tilt orientation is known. Lens data is
                 // fetched only in that case, so NativeImageHeight and LensProfile keep their
                 // defaults otherwise.
-                IsDewarpEffectSupported = TiltOrientation != TiltOrientation.Unknown;
+                IsDewarpEffectSupported = TiltOrientation != TiltOrientation.NotApplicable;
                 if (IsDewarpEffectSupported)
                 {
                     NativeImageHeight = await nativeImageHeightCache.GetNativeImageHeightAsync(Camera.SerialNumber);

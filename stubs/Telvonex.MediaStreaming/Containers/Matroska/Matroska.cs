@@ -13,6 +13,11 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
         private readonly Action disposeAction;
         private bool ended;
 
+        public SourceReadFilter(SourceReader sourceReader, Action disposeAction)
+            : this(sourceReader.Read, null, disposeAction)
+        {
+        }
+
         public SourceReadFilter(Func<byte[], int, int, int> read, Action stopAction = null, Action disposeAction = null)
         {
             this.read = read ?? throw new ArgumentNullException(nameof(read));
@@ -65,6 +70,11 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
     {
         private readonly int minimumLength;
 
+        public BufferingDataSpanReader(uint minimumLength)
+            : this((int)minimumLength)
+        {
+        }
+
         public BufferingDataSpanReader(int minimumLength)
         {
             this.minimumLength = minimumLength;
@@ -106,6 +116,11 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
     /// </summary>
     public class MatroskaStreamReader : IReadFilter<MediaFrame>
     {
+        public MatroskaStreamReader()
+            : this(DirectShowMediaSubtype.Unknown, DirectShowMediaSubtype.Unknown, true)
+        {
+        }
+
         public MatroskaStreamReader(DirectShowMediaSubtype videoSubtype, DirectShowMediaSubtype audioSubtype, bool includeMediaTypes)
         {
             this.VideoSubtype = videoSubtype;

@@ -43,7 +43,7 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
 
     public class CreateRecordingGroupRequest
     {
-        public CreateRecordingGroupRequest(string description, string niceName, int preduration, int postduration, int retentionTime, string streamOptions, string id)
+        public CreateRecordingGroupRequest(string description, string niceName, int? preduration, int? postduration, int retentionTime, string streamOptions, string id)
         {
             this.Description = description;
             this.NiceName = niceName;
@@ -60,9 +60,9 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
 
         public string NiceName { get; }
 
-        public int Preduration { get; }
+        public int? Preduration { get; }
 
-        public int Postduration { get; }
+        public int? Postduration { get; }
 
         public int RetentionTime { get; }
 
@@ -71,7 +71,7 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
 
     public class UpdateRecordingGroupRequest
     {
-        public UpdateRecordingGroupRequest(string id, string description, string niceName, int preduration, int postduration, int retentionTime, string streamOptions)
+        public UpdateRecordingGroupRequest(string id, string description, string niceName, int? preduration, int? postduration, int retentionTime, string streamOptions)
         {
             this.Id = id;
             this.Description = description;
@@ -88,9 +88,9 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
 
         public string NiceName { get; }
 
-        public int Preduration { get; }
+        public int? Preduration { get; }
 
-        public int Postduration { get; }
+        public int? Postduration { get; }
 
         public int RetentionTime { get; }
 
@@ -130,7 +130,7 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
                     throw new VapixException($"Recording group {id} exists on {device}.");
                 }
 
-                groups.Add(new RecordingGroup(id, request.Description, request.NiceName, request.Preduration, request.Postduration, request.RetentionTime, request.StreamOptions, diskId));
+                groups.Add(new RecordingGroup(id, request.Description, request.NiceName, request.Preduration ?? 0, request.Postduration ?? 0, request.RetentionTime, request.StreamOptions, diskId));
                 return Task.FromResult(id);
             }
         }
@@ -157,7 +157,7 @@ namespace Telvonex.Vapix.Recordings.RecordingGroups
                     throw new VapixException($"No recording group {request.Id} on {device}.");
                 }
 
-                groups[index] = new RecordingGroup(request.Id, request.Description, request.NiceName, request.Preduration, request.Postduration, request.RetentionTime, request.StreamOptions, groups[index].DiskId);
+                groups[index] = new RecordingGroup(request.Id, request.Description, request.NiceName, request.Preduration ?? 0, request.Postduration ?? 0, request.RetentionTime, request.StreamOptions, groups[index].DiskId);
             }
 
             return Task.CompletedTask;

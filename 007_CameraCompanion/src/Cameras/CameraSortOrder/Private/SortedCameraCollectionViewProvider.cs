@@ -34,7 +34,7 @@ namespace CameraCompanion.Cameras.CameraSortOrder.Private
                 .Subscribe(this.OnCameraSortOrderChanged);
         }
 
-        public ICollectionView CreateCollectionView<T>(ObservableCollection<T> cameraCollection)
+        public ICollectionView CreateCollectionView<T>(System.Collections.Generic.IList<T> cameraCollection)
             where T : ISortableCamera
         {
             // GetDefaultView returns the shared default view for the collection, so the custom

@@ -112,7 +112,7 @@ namespace CameraCompanion.EventList.Navigation.Private
                 return;
             }
 
-            liveCamerasService.SetSelectedCameraViewModel(cameraViewModel, scrollToSelectedCamera: true);
+            liveCamerasService.SetSelectedCameraViewModel(cameraViewModel, persistValue: true);
         }
 
         /// <inheritdoc cref="IWorkspaceNavigatorService.NavigateToRecordingWorkspaceAsync(SerialNumber, uint, DateTime, CancellationToken, Site)" />
@@ -214,7 +214,7 @@ namespace CameraCompanion.EventList.Navigation.Private
             // caller logs out.
             siteService.SetCurrentSite(site);
 
-            if(await logInService.LogInAsync(site, ct) != LogInError.None)
+            if(await logInService.LogInAsync(site, ct) != LogInResult.Ok)
             {
                 Log.Warn("Failed to log into site, navigation to workspace won't work.");
                 return false;

@@ -395,7 +395,7 @@ namespace CameraCompanion.Recordings.Export.Private
             // the click define the export.
             Dictionary<Camera, IList<RecordingClip>> clipsToExport = GetClipsToExport();
 
-            if (showDigitalSignatureOptions.Value && recordingExportService.SelectedExportFormat == ExportFormat.Mkv)
+            if (showDigitalSignatureOptions.Value && recordingExportService.SelectedExportFormat == ExportFormat.Asf)
             {
                 IDigitalSignatureDialogViewModel signatureDialogViewModel = digitalSignatureDialogProvider();
                 bool? dialogResult = viewService.ShowDialog<DigitalSignatureDialog>(this, signatureDialogViewModel);
@@ -694,7 +694,7 @@ namespace CameraCompanion.Recordings.Export.Private
             }
 
             if (!deviceService.TryGetDevice(recordedVideoProvidersToCameraSelection.First(), out CompanionDevice recorder) ||
-                recorder.ProductType != ProductInfo.ProductType.PritaRo)
+                recorder.ProductType != Devices.ProductInfo.ProductType.PritaRo)
             {
                 Log.Debug($"Could not get recorder from device service.");
                 return false;

@@ -175,7 +175,7 @@ namespace CameraCompanion.Recordings.Profiles.Settings
         {
             // Only frame rate and resolution are replaced; every other setting of the original
             // profile carries over.
-            return streamProfile.With(frameRate: frameRate, videoResolution: resolution);
+            return streamProfile.With(frameRate: frameRate, resolution: resolution);
         }
 
         private void OnSelectedHighResolutionChanged(object sender, SelectionStateChangedEventArgs e)

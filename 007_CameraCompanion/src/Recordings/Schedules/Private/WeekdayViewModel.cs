@@ -10,7 +10,7 @@ namespace CameraCompanion.Recordings.Schedules.Private
     /// </summary>
     internal class WeekdayViewModel : ViewModelBase
     {
-        public WeekdayViewModel(DayOfWeek day, string name, bool isSelected)
+        public WeekdayViewModel(DayOfWeek day, string name, bool isSelected = false)
         {
             name.RequiresNotNull();
             this.Day = day;

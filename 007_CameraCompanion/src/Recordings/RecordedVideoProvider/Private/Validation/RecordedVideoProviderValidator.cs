@@ -37,7 +37,7 @@ namespace CameraCompanion.Recordings.RecordedVideoProvider.Private.Validation
 
             // Every result uses the same priority; only a recorder that is not connected gets an
             // error attached.
-            return this.connectionStatusService.GetStatus(recorderSerialNumber) == DeviceConnectionStatus.Connected
+            return this.connectionStatusService.GetStatus(recorderSerialNumber) == ConnectionStatus.Ok
                 ? new ValidationResult(Priority.RecordedVideoProviderInaccessible)
                 : new ValidationResult(Priority.RecordedVideoProviderInaccessible, new RecordedVideoProviderError(camera));
         }

@@ -26,7 +26,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
         public void WriteAttributes(ITelvonexAttributeStore attributeStore, Camera camera, string name, FileAttributes fileAttributes)
         {
             // An unknown tilt orientation is left out, not written as a value.
-            if (fileAttributes.TiltOrientation != Cameras.TiltOrientations.TiltOrientation.Unknown)
+            if (fileAttributes.TiltOrientation != Cameras.TiltOrientations.TiltOrientation.NotApplicable)
             {
                 attributeStore.Set(TelvonexTiltOrientation, (uint)AmcTiltOrientationConverter.Convert(fileAttributes.TiltOrientation));
             }

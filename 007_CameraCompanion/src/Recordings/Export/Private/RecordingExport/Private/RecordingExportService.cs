@@ -225,7 +225,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
             {
                 // The serial number is used as the file name prefix when the camera has no stored
                 // name.
-                var name = this.nameService.TryGetName(camera.Id, out var deviceName) ? deviceName : camera.SerialNumber;
+                var name = this.nameService.TryGetName(camera.Id, out var deviceName) ? deviceName : camera.SerialNumber.ToString();
 
                 var exportResults = await this.ExportClipsAsync(
                     camera,
@@ -489,7 +489,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
                 Log.Warn($"Request of properties resulted in error: {statusResult.Error.Message}");
                 // ProfileNotActive is the only error mapped to UnusableExternalDisk, and that
                 // result stops all further clips and cameras.
-                if (statusResult.Error.Code == ExportErrorCode.ProfileNotActive)
+                if (statusResult.Error.Code == ExternalExportErrorCodes.UnusableExternalDisk)
                 {
                     return IndividualExportResult.UnusableExternalDisk;
                 }
@@ -582,7 +582,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
         }
 
         private static string GetFileExtension(ExportFormat exportFormat) =>
-            exportFormat == ExportFormat.AdvancedStreamFormat ? ".asf" : ".mp4";
+            exportFormat == ExportFormat.Asf ? ".asf" : ".mp4";
 
         private string GetTargetFilepath(string targetDirectoryPath, string name, DateTime startTime, ExportFormat exportFormat)
         {

@@ -15,6 +15,7 @@ using CameraCompanion.Media.Streaming;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Wrappers.Vapix.ExportRecording;
 using System.Threading.Tasks;
+using Telvonex.Vapix;
 using Telvonex.Vapix.ExportRecording;
 
 namespace CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Private

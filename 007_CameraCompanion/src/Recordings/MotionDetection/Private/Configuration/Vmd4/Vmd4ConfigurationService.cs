@@ -65,7 +65,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Configuration.Vmd4
             // Profiles are matched through their camera index, which is derived from the video
             // source index rather than taken from the list position.
             var config = vmdConfigurationFromDevice.Profiles
-                .FirstOrDefault(p => p.Camera == VmdConfigurationHelper.GetVmdProfileIndex(camera.VideoSourceIndex))
+                .FirstOrDefault(p => p.Camera == VmdConfigurationHelper.GetVmdProfileIndex((int)camera.VideoSourceIndex))
                 .ToVmd4Configuration();
 
             if (config == null)
@@ -153,7 +153,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Configuration.Vmd4
                 var currentCameraConfiguration = await this.vmd4ClientWrapper.GetConfigurationAsync(camera.Device, ct);
                 var vapixVmd4Configuration = configurationToAdd.ToVapixVmd4Configuration(
                     currentCameraConfiguration,
-                    VmdConfigurationHelper.GetVmdProfileIndex(camera.VideoSourceIndex));
+                    VmdConfigurationHelper.GetVmdProfileIndex((int)camera.VideoSourceIndex));
 
                 Log.Info($"Updating VMD 4 application configuration on {camera}.");
                 await this.vmd4ClientWrapper.SetConfigurationAsync(camera.Device, vapixVmd4Configuration, ct);

@@ -510,7 +510,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
         {
             // Repeats end when the token is canceled, the stream controller becomes null, or the
             // delay throws on cancel.
-            TaskEx.Run(async () =>
+            System.Threading.Tasks.Task.Run(async () =>
             {
                 try
                 {
@@ -523,7 +523,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
                         }
 
                         operation();
-                        await TaskEx.Delay(triggerTime, ct);
+                        await System.Threading.Tasks.Task.Delay(triggerTime, ct);
                     }
                 }
                 catch (OperationCanceledException)

@@ -5,6 +5,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Video.VideoConfiguration
     using System.Collections.Specialized;
     using CameraCompanion.Configuration.Caching;
     using Telvonex.Vapix;
+    using Parameters = Telvonex.Vapix.Parameters;
 
     /// <summary>
     /// Parser for the dewarp connection parameter. Use dewarp parameter when this value is yes.
