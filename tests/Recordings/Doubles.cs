@@ -17,6 +17,29 @@ namespace Tests.Recordings
             return proxy;
         }
 
-        protected override object Invoke(MethodInfo targetMethod, object[] args) => this.answer(targetMethod.Name, args);
+        protected override object Invoke(MethodInfo targetMethod, object[] args)
+        {
+            var result = this.answer(targetMethod.Name, args);
+            var type = targetMethod.ReturnType;
+            if (result != null || type == typeof(void))
+            {
+                return result;
+            }
+
+            // Unanswered: a value type's default, an observable that never raises, else null.
+            return type.IsValueType ? Activator.CreateInstance(type)
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IObservable<>)
+                    ? Activator.CreateInstance(typeof(Never<>).MakeGenericType(type.GetGenericArguments()))
+                    : null;
+        }
+    }
+
+    internal sealed class Never<T> : IObservable<T>, IDisposable
+    {
+        public IDisposable Subscribe(IObserver<T> observer) => this;
+
+        public void Dispose()
+        {
+        }
     }
 }
