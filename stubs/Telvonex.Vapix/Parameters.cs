@@ -231,23 +231,7 @@ namespace Telvonex.Vapix.Parameters
         public sealed class ethGroup : ParameterGroup
         {
             internal ethGroup(string path) : base(path) { }
-            public IPAddressGroup IPAddress => new IPAddressGroup(this.Path + ".IPAddress");
-            public sealed class IPAddressGroup : ParameterGroup
-            {
-                internal IPAddressGroup(string path) : base(path) { }
-                public SplitGroup Split(int index) => new SplitGroup(this.Path + ".Split" + index);
-                public SplitGroup Split_All => new SplitGroup(this.Path + ".Split*");
-                public sealed class SplitGroup : ParameterGroup
-                {
-                    internal SplitGroup(string path) : base(path) { }
-                    public FirstGroup First(int index) => new FirstGroup(this.Path + ".First" + index);
-                    public FirstGroup First_All => new FirstGroup(this.Path + ".First*");
-                    public sealed class FirstGroup : ParameterGroup
-                    {
-                        internal FirstGroup(string path) : base(path) { }
-                    }
-                }
-            }
+            public string IPAddress => this.Path + ".IPAddress";
             public IPv6Group IPv6 => new IPv6Group(this.Path + ".IPv6");
             public sealed class IPv6Group : ParameterGroup
             {

@@ -1,9 +1,11 @@
+using CameraCompanion.ApplicationWindow.Workspace;
+
 namespace CameraCompanion.Configuration
 {
     /// <summary>
     /// Implemented by ConfigurationControlViewModel.
     /// </summary>
-    internal interface IConfigurationControlViewModel
+    internal interface IConfigurationControlViewModel : IWorkspace
     {
     }
 }

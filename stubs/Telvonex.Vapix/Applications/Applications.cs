@@ -67,7 +67,7 @@ namespace Telvonex.Vapix.Applications
 
         Task<ApplicationControlResult> StopApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct);
 
-        Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, string licenseKey, string applicationName, CancellationToken ct);
+        Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, Stream licenseKey, string applicationName, CancellationToken ct);
 
         Task<ApplicationUploadResult> UploadApplicationAsync(VapixDevice device, Func<Stream> applicationStreamProvider, CancellationToken ct);
     }
@@ -102,10 +102,15 @@ namespace Telvonex.Vapix.Applications
             return Task.FromResult(this.Switch(device, applicationName, ApplicationStatus.Stopped, ApplicationControlResult.ApplicationNotRunning));
         }
 
-        public Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, string licenseKey, string applicationName, CancellationToken ct)
+        /// <summary>Keeps the key's text; the stream stays open, as the caller owns it.</summary>
+        public Task<LicenseKeyUploadResult> UploadAndInstallLicenseKeyAsync(VapixDevice device, Stream licenseKey, string applicationName, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            state.Save("LicenseKey:" + applicationName, licenseKey);
+            using (var reader = new StreamReader(licenseKey, leaveOpen: true))
+            {
+                state.Save("LicenseKey:" + applicationName, reader.ReadToEnd());
+            }
+
             return Task.FromResult(new LicenseKeyUploadResult());
         }
 

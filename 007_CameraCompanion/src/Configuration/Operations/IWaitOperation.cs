@@ -10,7 +10,7 @@ namespace CameraCompanion.Configuration.Operations
     /// different configuration operations, but no configuration order is needed. This operation
     /// propagate the synchronous operation but waits for the operation provider to complete.
     /// </summary>
-    public interface IWaitOperation : ICameraOperation
+    public interface IWaitOperation : ICameraOperation, IDeviceOperation
     {
         Task RunAsync(Device subject, CancellationToken ct);
 

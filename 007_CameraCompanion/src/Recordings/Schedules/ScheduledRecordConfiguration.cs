@@ -43,5 +43,12 @@ namespace CameraCompanion.Recordings.Schedules
         public IImmutableList<EventDescription> ConditionDescriptions { get; }
 
         public RecordingGroupId? RecordingGroupId { get; }
+
+        /// <summary>
+        /// The same recording on another storage.
+        /// </summary>
+        public ScheduledRecordConfiguration With(string storageId)
+            => new ScheduledRecordConfiguration(RecordingType, storageId, IsEnabled, StreamProfileName,
+                ActiveScheduleIds, ConditionDescriptions, RecordingGroupId);
     }
 }

@@ -64,7 +64,7 @@ namespace CameraCompanion.Telemetry.Private
             this.cameraSessionChangedSubscription = sessionDeviceNotifier.SessionDeviceChanged
                 .OfType<SessionDeviceAddedNotification>()
                 .WhereCameras()
-                .Subscribe(n => OnCameraCollectionAddedAsync(n.Devices).FailOnFaulted());
+                .Subscribe(n => OnCameraCollectionAddedAsync(n.Cameras).FailOnFaulted());
         }
         public void Dispose()
         {

@@ -1,9 +1,11 @@
+using Telvonex.UI.Mvvm;
+
 namespace CameraCompanion.ApplicationUpdate.Private.OutdatedVersion
 {
     /// <summary>
     /// Implemented by OutdatedVersionViewModel.
     /// </summary>
-    internal interface IOutdatedVersionViewModel
+    internal interface IOutdatedVersionViewModel : IDialogViewModelBase
     {
         bool PendingUpdate { get; set; }
     }

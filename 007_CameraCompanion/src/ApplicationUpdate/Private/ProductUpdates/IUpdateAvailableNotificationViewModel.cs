@@ -1,9 +1,11 @@
+using CameraCompanion.ApplicationWindow.NotificationBar;
+
 namespace CameraCompanion.ApplicationUpdate.Private.ProductUpdates
 {
     /// <summary>
     /// Implemented by UpdateAvailableNotificationViewModel.
     /// </summary>
-    internal interface IUpdateAvailableNotificationViewModel
+    internal interface IUpdateAvailableNotificationViewModel : INotificationBarContentViewModel
     {
     }
 }

@@ -1,9 +1,11 @@
+using CameraCompanion.ApplicationWindow.NotificationBar;
+
 namespace CameraCompanion.ApplicationUpdate.Private.ProductUpdating
 {
     /// <summary>
     /// Implemented by UpdatingNotificationViewModel.
     /// </summary>
-    internal interface IUpdatingNotificationViewModel
+    internal interface IUpdatingNotificationViewModel : INotificationBarContentViewModel
     {
     }
 }

@@ -12,6 +12,7 @@ using CameraCompanion.Wrappers.Vapix.Application;
 using CameraCompanion.Wrappers.Vapix.Maintenance;
 using Common.Extensions;
 using Common.FileSystem;
+using ProductInfo = CameraCompanion.Devices.ProductInfo;
 
 namespace CameraCompanion.ApplicationWindow.SystemReport.Private
 {

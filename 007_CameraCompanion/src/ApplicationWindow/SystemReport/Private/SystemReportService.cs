@@ -121,8 +121,7 @@ namespace CameraCompanion.ApplicationWindow.SystemReport.Private
 				Resources.SystemReport.FormatUI(),
 				CameraCompanion.Properties.Resources.SystemReport_ResultText_Failed,
 				r => r,
-				cancellationCallback: cancellationTokenSource.Cancel,
-				showCancelButton: true);
+				cancelAction: cancellationTokenSource.Cancel);
 
 			if (systemReportCreated)
 			{

@@ -134,7 +134,7 @@ namespace CameraCompanion.Devices.Storage.Private
 
                 foreach (var s in recordConfigurationsWithAnotherDiskId)
                 {
-                    await scheduledRecordingService.SetRecordConfigurationAsync(camera.Device, camera, s, true).ConfigureAwait(false);
+                    await scheduledRecordingService.SetRecordConfigurationAsync(camera.Device, camera, s, true, ct).ConfigureAwait(false);
                 }
             }
         }

@@ -119,7 +119,7 @@ namespace CameraCompanion.Devices.Storage.Private
 
         public Task<Disk> PrepareNewNetworkShareAsync(Device device, ProductType productType, NetworkShareInfo networkShareInfo, CancellationToken ct, int maxCleanUpAge)
         {
-            return Log.Context<Task<Disk>>(
+            return Log.Context<Disk>(
                 async () =>
                 {
                     Log.Info("Preparing new network share for {0}", device);

@@ -52,7 +52,7 @@ internal class PopupPlacementBehavior : BehaviorBase<Popup>
 
         // Returns a single candidate, so WPF has no alternative position to choose when the popup
         // would leave the screen.
-        return new[] { new CustomPopupPlacement(point, PopupPrimaryTelvonex.Horizontal) };
+        return new[] { new CustomPopupPlacement(point, PopupPrimaryAxis.Horizontal) };
     }
 
     /// <summary>

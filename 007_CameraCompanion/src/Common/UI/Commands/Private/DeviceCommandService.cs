@@ -241,12 +241,12 @@ namespace CameraCompanion.Common.UI.Commands.Private
         }
 
         /// <summary>
-        /// Only Connected counts. Every other connection state disables the command.
+        /// Only Ok counts. Every other device status disables the command.
         /// </summary>
         private bool IsDeviceStatusValid(SerialNumber serialNumber)
         {
             if (deviceStatusService.GetStatus(serialNumber) ==
-                DeviceConnectionStatus.Connected)
+                DeviceStatus.Ok)
             {
                 return true;
             }

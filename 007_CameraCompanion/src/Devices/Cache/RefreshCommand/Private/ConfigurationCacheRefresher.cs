@@ -1,5 +1,6 @@
 namespace CameraCompanion.Devices.Cache.RefreshCommand.Private;
 
+using System;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;

@@ -123,12 +123,12 @@ namespace CameraCompanion.Wrappers.Connect.CloudBridge.Private
 
         private DeviceConfigurationDto CreateDeviceConfigurationDto(string agentId, SerialNumber serialNumber, string deviceId, string folderId)
         {
-            // Parsing ignores case; a missing or unrecognized setting value falls back to Direct.
+            // Parsing ignores case; a missing or unrecognized setting value falls back to Auto.
             var success =
                 Enum.TryParse(cloudBridgeCommunicationModeSetting.Value, true, out CommunicationMode communicationMode);
             if (!success)
             {
-                communicationMode = CommunicationMode.Direct;
+                communicationMode = CommunicationMode.Auto;
             }
 
             return new DeviceConfigurationDto(agentId, (string)serialNumber, deviceId, folderId, communicationMode);

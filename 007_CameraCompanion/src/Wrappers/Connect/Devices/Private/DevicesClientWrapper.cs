@@ -18,6 +18,7 @@ using CameraCompanion.NorraRia.Standalone;
 using CameraCompanion.Devices.ProductInfo;
 using Common;
 using Common.Telemetry;
+using CameraCompanion.Wrappers.Connect.Private;
 
 namespace CameraCompanion.Wrappers.Connect.Devices.Private
 {

@@ -56,7 +56,7 @@ internal sealed class FirmwareClientWrapper : IFirmwareClientWrapper
         // version.
         var versionWithoutTags = FirmwareVersionParser.RemoveTags(version);
         Response<FirmwareDeploymentsDto> response = await firmwareClient.GetFirmwareDeploymentsAsync(versionWithoutTags,
-            hardwareId.ToString()!, FirmwareTrack.Active, ct);
+            hardwareId.ToString()!, FirmwareTrack.Latest, ct);
         // A version-not-found status counts as "no deployments" rather than failure, so callers
         // get an empty list instead of null. Other errors fall through to conversion.
         if (response.IsError(VersionNotFound) || response.Status is VersionNotFound)

@@ -127,9 +127,9 @@ namespace CameraCompanion.Wrappers.Connect.Folders.Private
         {
             Parameter.RequiresNotNullOrWhiteSpace(folderId);
             Parameter.RequiresNotNullOrWhiteSpace(userId);
-            // Undefined has no role ID to send, so the request is never made and the call reports
+            // Unknown has no role ID to send, so the request is never made and the call reports
             // failure.
-            if (role == UserAccessLevel.Undefined)
+            if (role == UserAccessLevel.Unknown)
             {
                 return false;
             }
@@ -150,8 +150,8 @@ namespace CameraCompanion.Wrappers.Connect.Folders.Private
         {
             Parameter.RequiresNotNullOrWhiteSpace(folderId);
             Parameter.RequiresNotNullOrWhiteSpace(userId);
-            // As when adding, Undefined is rejected before any request is made.
-            if (role == UserAccessLevel.Undefined)
+            // As when adding, Unknown is rejected before any request is made.
+            if (role == UserAccessLevel.Unknown)
             {
                 return false;
             }

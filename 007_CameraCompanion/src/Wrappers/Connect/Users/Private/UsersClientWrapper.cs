@@ -84,7 +84,7 @@ namespace CameraCompanion.Wrappers.Connect.Users.Private
 
             // An invite with no access level would grant nothing, so it returns null without
             // calling the service.
-            if (accessLevel == UserAccessLevel.None)
+            if (accessLevel == UserAccessLevel.Unknown)
             {
                 return null;
             }
@@ -140,7 +140,7 @@ namespace CameraCompanion.Wrappers.Connect.Users.Private
                 collaborator.LastName,
                 collaborator.Email,
                 collaborator.IsPending,
-                roles.Where(a => a != UserAccessLevel.None).ToImmutableArray());
+                roles.Where(a => a != UserAccessLevel.Unknown).ToImmutableArray());
         }
     }
 }
