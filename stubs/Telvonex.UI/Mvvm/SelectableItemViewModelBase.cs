@@ -19,5 +19,11 @@ namespace Telvonex.UI.Mvvm
                 }
             }
         }
+
+        public bool IsReadOnly
+        {
+            get => this.Get<bool>();
+            set => this.Set(value);
+        }
     }
 }

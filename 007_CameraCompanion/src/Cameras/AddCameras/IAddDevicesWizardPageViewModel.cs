@@ -1,9 +1,11 @@
+using CameraCompanion.Wizard;
+
 namespace CameraCompanion.Cameras.AddCameras
 {
     /// <summary>
     /// Implemented by AddDevicesWizardPageViewModel.
     /// </summary>
-    internal interface IAddDevicesWizardPageViewModel
+    internal interface IAddDevicesWizardPageViewModel : IWizardPage
     {
     }
 }

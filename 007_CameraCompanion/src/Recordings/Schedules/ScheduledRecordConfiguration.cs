@@ -43,5 +43,14 @@ namespace CameraCompanion.Recordings.Schedules
         public IImmutableList<EventDescription> ConditionDescriptions { get; }
 
         public RecordingGroupId? RecordingGroupId { get; }
+
+        /// <summary>
+        /// The same configuration recording to another storage.
+        /// </summary>
+        public ScheduledRecordConfiguration With(string storageId)
+        {
+            return new ScheduledRecordConfiguration(this.RecordingType, storageId, this.IsEnabled, this.StreamProfileName,
+                this.ActiveScheduleIds, this.ConditionDescriptions, this.RecordingGroupId);
+        }
     }
 }

@@ -156,6 +156,12 @@ namespace Telvonex.Vapix.Param.ParameterDefinitions
 
     public class EnumParameter : Parameter
     {
+        /// <summary>A parameter with no name, no value and no allowed values.</summary>
+        public EnumParameter()
+            : this(string.Empty, null, null)
+        {
+        }
+
         public EnumParameter(string fullName, string value, IReadOnlyDictionary<string, string> valueList)
             : base(fullName)
         {

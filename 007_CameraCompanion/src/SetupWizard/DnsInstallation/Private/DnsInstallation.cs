@@ -23,6 +23,8 @@ namespace CameraCompanion.SetupWizard.DnsInstallation.Private
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Wrappers.Vapix.Param;
 
+    using static Telvonex.Vapix.Parameters.Network;
+
     /// <summary>
     /// Checks that a device has at least one valid DNS server and, if it has none, writes the
     /// computer's DNS servers from the device's subnet onto it.

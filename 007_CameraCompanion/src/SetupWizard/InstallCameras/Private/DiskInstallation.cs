@@ -161,7 +161,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
         {
             try
             {
-                await this.prepareStorageService.PrepareSDCardAsync(device, productType, diskId, ct);
+                await this.prepareStorageService.PrepareSDCardAsync(device, productType, diskId, ct, StorageConstants.DefaultMaxNumberOfDaysAllowedValue);
                 Log.Info("Disk installation finished for device: {0}", device);
             }
             catch (PrepareStorageException ex)
@@ -184,7 +184,7 @@ namespace CameraCompanion.SetupWizard.InstallCameras.Private
 
             try
             {
-                await this.prepareStorageService.PrepareNewNetworkShareAsync(device, productType, storageInformation.ShareToInstall, ct);
+                await this.prepareStorageService.PrepareNewNetworkShareAsync(device, productType, storageInformation.ShareToInstall, ct, StorageConstants.DefaultMaxNumberOfDaysAllowedValue);
                 Log.Info("Disk install finished for device: {0}", device);
             }
             catch (VapixException ex)

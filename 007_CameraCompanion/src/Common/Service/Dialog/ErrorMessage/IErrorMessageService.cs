@@ -20,7 +20,7 @@ namespace CameraCompanion.Common.Service.Dialog.ErrorMessage
         /// New line ('\n') will be replaced with white space in Telemetry.</param>
         /// <param name="showOutsideSiteSession"> true if message shown to user 
         /// has no relation to camera system session.</param>
-        void ShowErrorMessage(string caption, string message, bool showOutsideSiteSession);
+        void ShowErrorMessage(string caption, string message, bool showOutsideSiteSession = false);
 
         /// <summary>
         /// Shows an error message to user (regardless user has changed device

@@ -4,6 +4,7 @@ using System.Linq;
 using Telvonex.Vapix.Param.ParameterDefinitions;
 using CameraCompanion.Cameras.ImageSettings.Private.GroupInfo;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
+using Common.Extensions;
 using Telvonex.Core.Logging;
 using static System.FormattableString;
 using static Telvonex.Core.Text.Txt;

@@ -6,6 +6,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Vapix;
 using CameraCompanion.Devices;
 using CameraCompanion.Wrappers.Vapix.Param;
+using Parameters = Telvonex.Vapix.Parameters;
 
 namespace CameraCompanion.SetupWizard.InstallCameras.Private.CaptureFrequency.Private
 {
