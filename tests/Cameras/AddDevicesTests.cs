@@ -1,0 +1,106 @@
+namespace Tests.Cameras
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Net;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Autofac;
+    using CameraCompanion.Cameras.AddCameras.Items;
+    using CameraCompanion.Cameras.AddCameras.Private;
+    using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.Retries;
+    using CameraCompanion.Credentials;
+    using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Devices.Name;
+    using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.Devices.Webpage;
+    using CameraCompanion.SetupWizard.Service;
+    using global::Common;
+    using Telvonex.Firmware.FirmwareInfo;
+    using Telvonex.UI.Mvvm;
+    using Telvonex.Vapix;
+    using Telvonex.Vapix.TelvonexCameraAssistant;
+    using Telvonex.Vapix.Users;
+    using Xunit;
+
+    public class AddDevicesTests
+    {
+        [Fact]
+        public async Task UnlockingADeviceStoresThePasswordThatOpensIt()
+        {
+            var (container, item, serial) = Discovered("wiz-unlock.test", "ACCC00000001");
+
+            await item.ContactDeviceAsync(CancellationToken.None);
+            Assert.Equal((DeviceItemStatus.NoPassword, false), (item.Status, item.IsAddable));
+
+            await item.ContactDeviceAsync(CancellationToken.None, "guess");
+            Assert.Equal(DeviceItemStatus.WrongPassword, item.Status);
+
+            await item.ContactDeviceAsync(CancellationToken.None, "s3cret");
+            Assert.Equal((DeviceItemStatus.Ok, true), (item.Status, item.IsAddable));
+            Assert.Equal("s3cret", container.Resolve<INetworkCredentialsService>().GetCredentialsOrDefault(serial).Password);
+            Assert.True(container.Resolve<IUsedPasswordsLookupService>().ContainsPassword("s3cret"));
+        }
+
+        [Fact]
+        public async Task ANewNameReachesTheDevice()
+        {
+            var (_, item, _) = Discovered("wiz-name.test", "ACCC00000002");
+            await item.ContactDeviceAsync(CancellationToken.None, "s3cret");
+
+            item.PendingName = "Lobby";
+            await ((IAsyncCommand)item.ConfirmEditCommand).ExecuteAsync();
+
+            Assert.Equal("Lobby", item.Name);
+            var parameters = DeviceHost.Of("wiz-name.test").Parameters;
+            Assert.Equal("Lobby", parameters["Network.Bonjour.FriendlyName"]);
+            Assert.Equal("Lobby", parameters["Network.UPnP.FriendlyName"]);
+        }
+
+        /// <summary>
+        /// A speaker found at the address whose root password is s3cret, as the add-devices page
+        /// lists it; the device information comes from the device itself.
+        /// </summary>
+        private static (IContainer, ItemViewModel, SerialNumber) Discovered(string address, string serial)
+        {
+            DeviceHost.Of(address).Get<List<User>>().Add(new User(DefaultCredentials.TelvonexUserName, UserGroup.Root, true, "s3cret"));
+            var container = ProgramContainer.Build(b => b.RegisterType<DeviceInfoFromDevice>().As<IAddDeviceInfoRetriever>());
+            var serialNumber = (SerialNumber)serial;
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serialNumber, 80, ProtocolScheme.Http, address));
+
+            // The snapshot service and the dialog host need WPF; a speaker uses neither.
+            var item = new ItemViewModel(
+                new ItemParameters(new ConnectionInfo(80, ProtocolScheme.Http, address), serialNumber, ProductType.Speaker),
+                container.Resolve<INetworkCredentialsService>(), container.Resolve<IAddDeviceInfoRetriever>(),
+                container.Resolve<ISupportedDeviceService>(), container.Resolve<IUsedPasswordsLookupService>(), null, null,
+                container.Resolve<IRetryService>(), container.Resolve<ICameraLimitTracker>(),
+                container.Resolve<Func<DeviceWebpageServiceParameters, IDeviceWebpageService>>(), container.Resolve<IDeviceFriendlyNameService>());
+            return (container, item, serialNumber);
+        }
+
+        /// <summary>
+        /// Stands in for the camera/recorder information retrievers that are not in the build: it
+        /// asks the device with the given credentials, which refuses wrong ones.
+        /// </summary>
+        private sealed class DeviceInfoFromDevice : IAddDeviceInfoRetriever
+        {
+            private readonly IConnectionInfoProvider connections;
+            private readonly IUsersClient users;
+
+            public DeviceInfoFromDevice(IConnectionInfoProvider connections, IUsersClient users)
+            {
+                this.connections = connections;
+                this.users = users;
+            }
+
+            public async Task<AddDeviceInfo> GetAsync(SerialNumber serialNumber, NetworkCredential credential, ProductType productType, CancellationToken ct)
+            {
+                var connection = this.connections.Create(serialNumber);
+                await this.users.ListAllUsersAsync(new VapixDevice(connection.Address, (int)connection.Port, credential), ct);
+                return new AddDeviceInfo(connection, credential, serialNumber, "1.95", new HardwareId("0"), "Speaker", productType,
+                    null, false, AcaInfo.NotSupported, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,93 @@
+namespace Tests.Cameras
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using Autofac;
+    using global::Common.Settings;
+    using Telvonex.Core.DependencyInjection;
+
+    /// <summary>
+    /// The program's services as CameraCompanionModule registers them (each type as itself and its
+    /// interfaces, a singleton where it or an interface has [SingleInstance], settings as singletons
+    /// on a settings service), from the assemblies that load without WPF here; settings are kept in
+    /// memory and the test registers what it replaces last.
+    /// </summary>
+    internal static class ProgramContainer
+    {
+        public static IContainer Build(Action<ContainerBuilder> replace = null)
+        {
+            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware" }.Select(Assembly.Load)
+                .SelectMany(LoadableTypes).Where(t => t.IsClass && !t.IsAbstract && Loads(t)).ToArray();
+            var types = all.Where(t => !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t)
+                    && t.GetConstructors().Length > 0 && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+                .ToArray();
+            var builder = new ContainerBuilder();
+            builder.RegisterTypes(types.Where(t => !IsSingleInstance(t) && !typeof(ISetting).IsAssignableFrom(t)).ToArray())
+                .AsSelf().AsImplementedInterfaces().ExternallyOwned();
+            builder.RegisterTypes(types.Where(t => IsSingleInstance(t) || typeof(ISetting).IsAssignableFrom(t)).ToArray())
+                .AsSelf().AsImplementedInterfaces().SingleInstance()
+                .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+            foreach (var generic in all.Where(t => t.IsGenericTypeDefinition))
+            {
+                foreach (var contract in generic.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() != typeof(IEnumerable<>)))
+                {
+                    builder.RegisterGeneric(generic).As(contract.GetGenericTypeDefinition()).ExternallyOwned();
+                }
+            }
+
+            builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
+            replace?.Invoke(builder);
+            return builder.Build();
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+
+        /// <summary>A type that needs WPF (absent here) in its bases, interfaces or attributes is left out.</summary>
+        private static bool Loads(Type type)
+        {
+            try
+            {
+                type.GetCustomAttributes(false);
+                type.GetInterfaces().ToList().ForEach(i => i.GetCustomAttributes(false));
+                for (var t = type; t != null; t = t.BaseType)
+                {
+                    t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).ToList().ForEach(c => c.GetParameters());
+                }
+
+                return true;
+            }
+            catch (Exception e) when (e is System.IO.FileNotFoundException || e is TypeLoadException)
+            {
+                return false;
+            }
+        }
+
+        private static bool IsSingleInstance(Type type)
+        {
+            return type.GetCustomAttributes<SingleInstanceAttribute>(false).Any()
+                || type.GetInterfaces().Any(i => i.GetCustomAttributes<SingleInstanceAttribute>(false).Any());
+        }
+
+        private sealed class MemorySettings : ISettingsService
+        {
+            private readonly Dictionary<Type, object> values = new Dictionary<Type, object>();
+
+            public T ReadSetting<T>(IReadSetting<T> setting, T defaultValue)
+                => this.values.TryGetValue(setting.GetType(), out var value) ? (T)value : defaultValue;
+
+            public void WriteSetting<T>(IReadSetting<T> setting, T value) => this.values[setting.GetType()] = value;
+        }
+    }
+}
