@@ -1,0 +1,63 @@
+namespace Tests.Cameras
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Autofac;
+    using CameraCompanion.Cameras.TiltOrientations;
+    using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.Delay;
+    using CameraCompanion.Devices;
+    using CameraCompanion.Devices.DeviceConnection;
+    using global::Common;
+    using Telvonex.Vapix;
+    using Xunit;
+
+    public class ConfigureCamerasTests
+    {
+        [Fact]
+        public async Task TheChosenMountOrientationIsWrittenToTheCamera()
+        {
+            var saved = new SavedOrientations();
+            var container = ProgramContainer.Build(b =>
+            {
+                b.RegisterType<NoWait>().As<IDelayService>();
+                b.RegisterInstance(saved).As<ITiltOrientationService>();
+            });
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000020", 80, ProtocolScheme.Http, "wiz-tilt.test"));
+
+            await container.Resolve<ITiltOrientationInstallation>().SetTiltOrientationAsync(new Device("ACCC00000020"), TiltOrientation.Ceiling, CancellationToken.None);
+
+            var parameters = DeviceHost.Of("wiz-tilt.test").Parameters;
+            Assert.Equal(("yes", "-90"), (parameters["System.CameraOrientationSet"], parameters["ImageSource.I0.CameraTiltOrientation"]));
+            Assert.Equal(TiltOrientation.Ceiling, saved.Saved["ACCC00000020"]);
+        }
+
+        /// <summary>The site's record of each device's orientation (the cloud's device service, which this test leaves out).</summary>
+        private sealed class SavedOrientations : ITiltOrientationService
+        {
+            public Dictionary<string, TiltOrientation> Saved { get; } = new Dictionary<string, TiltOrientation>();
+
+            public Task<TiltOrientation> GetAsync(SerialNumber serialNumber, CancellationToken ct) => Task.FromResult(this.Saved[serialNumber]);
+
+            public Task<bool> AddOrUpdateAsync(SerialNumber serialNumber, TiltOrientation tiltOrientation, CancellationToken ct)
+            {
+                this.Saved[serialNumber] = tiltOrientation;
+                return Task.FromResult(true);
+            }
+        }
+
+        /// <summary>The time the camera is given to apply a change passes at once.</summary>
+        private sealed class NoWait : IDelayService
+        {
+            public Task WaitAsync(TimeSpan time) => Task.CompletedTask;
+
+            public Task WaitAsync(TimeSpan time, CancellationToken ct) => Task.CompletedTask;
+
+            public void Wait(TimeSpan time, CancellationToken ct)
+            {
+            }
+        }
+    }
+}
