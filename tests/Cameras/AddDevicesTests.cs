@@ -8,14 +8,18 @@ namespace Tests.Cameras
     using Autofac;
     using CameraCompanion.Cameras.AddCameras.Items;
     using CameraCompanion.Cameras.AddCameras.Private;
+    using CameraCompanion.Cameras.AddCameras.Private.AddManually;
     using CameraCompanion.Common.Constants;
     using CameraCompanion.Common.Retries;
     using CameraCompanion.Credentials;
+    using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Name;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Webpage;
     using CameraCompanion.SetupWizard.Service;
+    using CameraCompanion.Wrappers.Vapix.BasicDeviceInformation;
+    using CameraCompanion.Wrappers.Vapix.Param;
     using global::Common;
     using Telvonex.Firmware.FirmwareInfo;
     using Telvonex.UI.Mvvm;
@@ -58,6 +62,24 @@ namespace Tests.Cameras
             Assert.Equal("Lobby", parameters["Network.UPnP.FriendlyName"]);
         }
 
+        [Fact]
+        public async Task ADeviceAddedByItsAddressIsKeptWithThePasswordThatOpensIt()
+        {
+            DeviceHost.Of("wiz-manual.test").Get<List<User>>().Add(new User(DefaultCredentials.TelvonexUserName, UserGroup.Root, true, "s3cret"));
+            DeviceHost.Of("wiz-manual.test").Parameters["Properties.System.SerialNumber"] = "ACCC00000030";
+            var container = ProgramContainer.Build();
+            var dialog = new ManualAdd(container) { AddressText = "wiz-manual.test:8080", Password = "guess" };
+
+            Assert.False(await dialog.OkAsync());
+            Assert.True(dialog.DeviceNeedsPassword);
+
+            dialog.Password = "s3cret";
+            Assert.True(await dialog.OkAsync());
+            Assert.Equal("ACCC00000030", dialog.Device.Identifier);
+            Assert.Equal(8080u, container.Resolve<IIpAddressCache>().Get("ACCC00000030").Port);
+            Assert.Equal("s3cret", container.Resolve<INetworkCredentialsService>().GetCredentialsOrDefault("ACCC00000030").Password);
+        }
+
         /// <summary>
         /// A speaker found at the address whose root password is s3cret, as the add-devices page
         /// lists it; the device information comes from the device itself.
@@ -77,6 +99,19 @@ namespace Tests.Cameras
                 container.Resolve<IRetryService>(), container.Resolve<ICameraLimitTracker>(),
                 container.Resolve<Func<DeviceWebpageServiceParameters, IDeviceWebpageService>>(), container.Resolve<IDeviceFriendlyNameService>());
             return (container, item, serialNumber);
+        }
+
+        /// <summary>The add-manually dialog's OK, without the window that closes on success.</summary>
+        private sealed class ManualAdd : AddDeviceManuallyViewModel
+        {
+            public ManualAdd(IContainer c)
+                : base(c.Resolve<IIpAddressCache>(), c.Resolve<IParamClientWrapper>(), c.Resolve<INetworkCredentialsService>(),
+                    c.Resolve<IBasicDeviceInformationClientWrapper>(), c.Resolve<IUsersClient>(),
+                    c.Resolve<IToNonCloudBridgeVapixDeviceConverter>(), c.Resolve<IDeviceService>())
+            {
+            }
+
+            public Task<bool> OkAsync() => this.OnOkAsync();
         }
 
         /// <summary>
