@@ -80,11 +80,6 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
             this.minimumLength = minimumLength;
         }
 
-        public BufferingDataSpanReader(uint minimumLength)
-            : this((int)minimumLength)
-        {
-        }
-
         public IByteReadFilter Input { get; set; }
 
         public void Start()
