@@ -54,7 +54,7 @@ namespace Tests.Cameras
             }
         }
 
-        /// <summary>A type that needs WPF (absent here) in its bases, interfaces or attributes is left out.</summary>
+        /// <summary>A type that needs WPF (absent here) in its bases, interfaces, attributes or constructor is left out.</summary>
         private static bool Loads(Type type)
         {
             try
@@ -64,6 +64,14 @@ namespace Tests.Cameras
                 for (var t = type; t != null; t = t.BaseType)
                 {
                     t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).ToList().ForEach(c => c.GetParameters());
+                }
+
+                if (!type.IsGenericTypeDefinition && type.GetConstructors().Length > 0)
+                {
+                    // Building its constructor's invoker loads what the constructor touches.
+                    var probe = new ContainerBuilder();
+                    probe.RegisterType(type);
+                    probe.Build();
                 }
 
                 return true;
