@@ -5,6 +5,9 @@ namespace Tests.Cameras
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
+    using CameraCompanion.Cameras;
+    using CameraCompanion.Cameras.ImageSettings.Private;
+    using CameraCompanion.Cameras.ImageSettings.Private.Groups.Appearance;
     using CameraCompanion.Cameras.TiltOrientations;
     using CameraCompanion.Common.Constants;
     using CameraCompanion.Common.Delay;
@@ -32,6 +35,25 @@ namespace Tests.Cameras
             var parameters = DeviceHost.Of("wiz-tilt.test").Parameters;
             Assert.Equal(("yes", "-90"), (parameters["System.CameraOrientationSet"], parameters["ImageSource.I0.CameraTiltOrientation"]));
             Assert.Equal(TiltOrientation.Ceiling, saved.Saved["ACCC00000020"]);
+        }
+
+        [Fact]
+        public async Task TheImageSettingsShowTheCamerasValuesFromTheParametersItsFirmwareHas()
+        {
+            DeviceHost.Of("wiz-image.test").Parameters["ImageSource.I0.Sensor.Brightness"] = "40";
+            DeviceHost.Of("wiz-image-legacy.test").Parameters["ImageSource.I0.Video.Brightness"] = "70";
+            var container = ProgramContainer.Build();
+            var addresses = container.Resolve<IIpAddressCache>();
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000021", 80, ProtocolScheme.Http, "wiz-image.test"));
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000022", 80, ProtocolScheme.Http, "wiz-image-legacy.test"));
+            var retriever = container.Resolve<IImageSettingsParameterTreeRetriever>();
+            var parser = container.Resolve<IImageSettingsGroupParser<AppearanceSettings>>();
+
+            var current = parser.Parse(await retriever.RetrieveAsync(new Camera("ACCC00000021", 0)), 0u, null).Brightness;
+            var legacy = parser.Parse(await retriever.RetrieveAsync(new Camera("ACCC00000022", 0)), 0u, null).Brightness;
+
+            Assert.Equal((true, 40), (current.IsSupported, current.Value));
+            Assert.Equal((true, 70), (legacy.IsSupported, legacy.Value));
         }
 
         /// <summary>The site's record of each device's orientation (the cloud's device service, which this test leaves out).</summary>
