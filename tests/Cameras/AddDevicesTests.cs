@@ -2,6 +2,7 @@ namespace Tests.Cameras
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.Immutable;
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
@@ -9,11 +10,13 @@ namespace Tests.Cameras
     using CameraCompanion.Cameras.AddCameras.Items;
     using CameraCompanion.Cameras.AddCameras.Private;
     using CameraCompanion.Cameras.AddCameras.Private.AddManually;
+    using CameraCompanion.Cameras.AddCameras.Private.WizardDeviceBuilders;
     using CameraCompanion.Common.Constants;
     using CameraCompanion.Common.Retries;
     using CameraCompanion.Credentials;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Devices.Firmware;
     using CameraCompanion.Devices.Name;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Webpage;
@@ -48,7 +51,7 @@ namespace Tests.Cameras
         }
 
         [Fact]
-        public async Task ANewNameReachesTheDevice()
+        public async Task ANewNameReachesTheDeviceAndTheWizardAddsItUnderThatName()
         {
             var (_, item, _) = Discovered("wiz-name.test", "ACCC00000002");
             await item.ContactDeviceAsync(CancellationToken.None, "s3cret");
@@ -60,6 +63,9 @@ namespace Tests.Cameras
             var parameters = DeviceHost.Of("wiz-name.test").Parameters;
             Assert.Equal("Lobby", parameters["Network.Bonjour.FriendlyName"]);
             Assert.Equal("Lobby", parameters["Network.UPnP.FriendlyName"]);
+
+            var added = item.CreateWizardDevice();
+            Assert.Equal(("Lobby", "ACCC00000002", "s3cret"), (added.Name, (string)added.SerialNumber, added.Credentials.Password));
         }
 
         [Fact]
@@ -134,7 +140,8 @@ namespace Tests.Cameras
                 var connection = this.connections.Create(serialNumber);
                 await this.users.ListAllUsersAsync(new VapixDevice(connection.Address, (int)connection.Port, credential), ct);
                 return new AddDeviceInfo(connection, credential, serialNumber, "1.95", new HardwareId("0"), "Speaker", productType,
-                    null, false, AcaInfo.NotSupported, null);
+                    new WizardOtherDeviceBuilder(new Device(serialNumber), "Speaker", "1.95", productType, new HardwareId("0"), ImmutableArray<FirmwareDeployment>.Empty),
+                    false, AcaInfo.NotSupported, null);
             }
         }
     }
