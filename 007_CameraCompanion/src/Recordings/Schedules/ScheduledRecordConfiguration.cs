@@ -45,12 +45,10 @@ namespace CameraCompanion.Recordings.Schedules
         public RecordingGroupId? RecordingGroupId { get; }
 
         /// <summary>
-        /// The same configuration recording to another storage.
+        /// The same recording on another storage.
         /// </summary>
         public ScheduledRecordConfiguration With(string storageId)
-        {
-            return new ScheduledRecordConfiguration(this.RecordingType, storageId, this.IsEnabled, this.StreamProfileName,
-                this.ActiveScheduleIds, this.ConditionDescriptions, this.RecordingGroupId);
-        }
+            => new ScheduledRecordConfiguration(RecordingType, storageId, IsEnabled, StreamProfileName,
+                ActiveScheduleIds, ConditionDescriptions, RecordingGroupId);
     }
 }

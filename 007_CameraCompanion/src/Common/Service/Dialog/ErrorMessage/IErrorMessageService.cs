@@ -38,7 +38,7 @@ namespace CameraCompanion.Common.Service.Dialog.ErrorMessage
         /// session.
         /// </param>
         void ShowErrorMessage(
-            IViewModelBase hostViewModel, string caption, string message, bool showOutsideSiteSession);
+            IViewModelBase hostViewModel, string caption, string message, bool showOutsideSiteSession = false);
 
         /// <summary>
         /// Shows a warning message to user (regardless user has changed device
