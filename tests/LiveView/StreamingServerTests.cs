@@ -2,13 +2,18 @@ namespace Tests.LiveView
 {
     using System;
     using System.Collections.Concurrent;
+    using System.Linq;
     using System.Net.Sockets;
     using System.Text;
     using System.Threading.Tasks;
     using Autofac;
     using CameraCompanion.ApplicationStartup.Services;
+    using CameraCompanion.Cameras.VideoSourceProvider;
+    using CameraCompanion.Common.Constants;
+    using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Media.Streaming;
     using CameraCompanion.Media.StreamingSessions;
+    using CameraCompanion.Wrappers.RequestPolicy;
     using global::Common;
     using Telvonex.MediaStreaming.Protocols.Http;
     using Tests.Cameras;
@@ -42,6 +47,34 @@ namespace Tests.LiveView
             Assert.StartsWith("HTTP/1.1 200", await RequestAsync(server, point.Identifier));
             Assert.True(connected.TryTake(out var announced, TimeSpan.FromSeconds(10)));
             Assert.Same(point, announced);
+        }
+
+        [Fact]
+        public async Task ALiveSessionOfADeviceThatCannotBeReachedEndsWithNoContact()
+        {
+            var container = ProgramContainer.Build(b =>
+            {
+                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
+                b.RegisterInstance(Double<IPlaybackFilterThreadService>.Answering((name, args) => Task.CompletedTask));
+
+                // The camera is its own video source (the program's finder of video source providers is not in the build).
+                b.RegisterInstance(Double<IVideoSourceProviderService>.Answering((name, args) => name == "GetAsync" ? Task.FromResult((SerialNumber)args[0]) : null));
+
+                // No cloud session here, so no access token to refresh: the refresh policy runs the session once.
+                var once = Type.GetType("Polly.Policy, Polly").GetMethods().First(m => m.Name == "NoOpAsync" && !m.IsGenericMethod).Invoke(null, null);
+                b.RegisterInstance(Double<IRequestPolicyService>.Answering((name, args) => name == "CreateRefreshPolicy" ? once : null));
+            });
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC8E000021", 80, ProtocolScheme.Http, "live-unreachable.test"));
+            var server = container.Resolve<IStreamingSessionService>();
+            ((IAutoStartedPlugin)server).Start();
+            var errors = new BlockingCollection<StreamingSessionError>();
+            server.SessionErrorOccurred += (sender, e) => errors.Add(e.Error);
+            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000021"), default), Guid.NewGuid(), null, _ => { }, new LiveMediaConfiguration("live"));
+            server.RegisterConnectionPoint(point);
+
+            Assert.StartsWith("HTTP/1.1 200", await RequestAsync(server, point.Identifier));
+            Assert.True(errors.TryTake(out var error, TimeSpan.FromSeconds(20)));
+            Assert.Equal(StreamingSessionError.NoContact, error);
         }
 
         private static async Task<string> RequestAsync(IStreamingSessionService server, Guid identifier)
