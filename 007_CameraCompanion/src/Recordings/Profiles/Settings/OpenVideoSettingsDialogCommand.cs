@@ -20,7 +20,7 @@ namespace CameraCompanion.Recordings.Profiles.Settings
     /// Command that opens the video settings dialog for one camera and, if the operator confirms,
     /// applies the new high and low stream profiles.
     /// </summary>
-    internal class OpenVideoSettingsDialogCommand : global::Common.Commands.AsyncCommandBase, IOpenVideoSettingsDialogCommand
+    internal class OpenVideoSettingsDialogCommand : global::Common.Commands.AsyncCommandBase, IOpenVideoSettingsDialogCommand, IDisposable
     {
         private readonly CameraId cameraId;
         private readonly IViewService viewService;
@@ -96,7 +96,7 @@ namespace CameraCompanion.Recordings.Profiles.Settings
             {
                 // Parameters are collected behind a progress dialog; a null result means
                 // collection did not succeed and the dialog is not shown.
-                parameters = await progressService.ShowProgressDialogAsync(videoSettingsDialogService.GetVideoSettingsDialogParametersAsync(camera), Resources.VideoSettingsDialog_ProgressTitle,
+                parameters = await progressService.ShowProgressDialogAsync(videoSettingsDialogService.GetVideoSettingsDialogParametersAsync(camera, System.Threading.CancellationToken.None), Resources.VideoSettingsDialog_ProgressTitle,
                     Resources.VideoSettingsDialog_Progress, Resources.VideoSettingsDialog_CouldNotGetCameraConfiguration);
 
                 if (parameters == null)
