@@ -11,7 +11,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
     using System.Linq;
     using Telvonex.UI.UIDispatcher;
 
-    public class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>
+    public class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>, IList
     {
         private readonly List<T> items = new List<T>();
         private readonly object sync = new object();
@@ -190,6 +190,47 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         IEnumerator IEnumerable.GetEnumerator()
         {
             return this.GetEnumerator();
+        }
+
+        // The non-generic list, which a WPF ListCollectionView (a sorted camera view) takes.
+        bool IList.IsFixedSize => false;
+
+        bool ICollection.IsSynchronized => true;
+
+        object ICollection.SyncRoot => this.sync;
+
+        object IList.this[int index]
+        {
+            get => this[index];
+            set => this[index] = (T)value;
+        }
+
+        int IList.Add(object value)
+        {
+            this.Add((T)value);
+            return this.Count - 1;
+        }
+
+        bool IList.Contains(object value) => value is T item && this.Contains(item);
+
+        int IList.IndexOf(object value) => value is T item ? this.IndexOf(item) : -1;
+
+        void IList.Insert(int index, object value) => this.Insert(index, (T)value);
+
+        void IList.Remove(object value)
+        {
+            if (value is T item)
+            {
+                this.Remove(item);
+            }
+        }
+
+        void ICollection.CopyTo(Array array, int index)
+        {
+            lock (this.sync)
+            {
+                ((ICollection)this.items).CopyTo(array, index);
+            }
         }
 
         private void Notify(NotifyCollectionChangedEventArgs e, bool countChanged)
