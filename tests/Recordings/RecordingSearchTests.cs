@@ -7,11 +7,11 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Media.StreamProfiles;
 using CameraCompanion.Recordings;
 using CameraCompanion.Recordings.ActionRules.RecordingGroups;
-using CameraCompanion.Recordings.Private;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Recordings.Timeline;
 using Telvonex.Vapix;
 using Telvonex.Vapix.Recordings;
+using Autofac;
 using Xunit;
 
 namespace Tests.Recordings
@@ -62,15 +62,18 @@ namespace Tests.Recordings
             Assert.Equal(SearchResultType.Canceled, (await started.SearchResultTasks[this.camera.Id]).ResultType);
         }
 
-        private RecordingSearchService SearchService(VapixDevice recorder)
+        private IRecordingSearchService SearchService(VapixDevice recorder)
         {
-            var cameras = Double<ICameraService>.Answering((name, args) => ImmutableList.Create(this.camera, this.secondView));
-            var recorders = Double<IRecordedVideoProviderService>.Answering((name, args) => Task.FromResult(new CameraCompanion.Devices.Device((global::Common.SerialNumber)"ACCC8E5E0001")));
-            var toVapix = Double<IToVapixDeviceConverter>.Answering((name, args) => recorder);
-            // The device stand-in's recording client, as the program's assembly scan registers it.
-            var client = (IRecordingClient)Activator.CreateInstance(
-                typeof(IRecordingClient).Assembly.GetType("Telvonex.Vapix.Recordings.RecordingClient"), true);
-            return new RecordingSearchService(cameras, recorders, client, toVapix);
+            // The program's registrations (the device stand-in's recording client among them); the
+            // session's cameras, the recorder and its address are the test's.
+            var container = Tests.Cameras.ProgramContainer.Build(builder =>
+            {
+                builder.RegisterInstance(Double<ICameraService>.Answering((name, args) => ImmutableList.Create(this.camera, this.secondView)));
+                builder.RegisterInstance(Double<IRecordedVideoProviderService>.Answering((name, args) =>
+                    Task.FromResult(new CameraCompanion.Devices.Device((global::Common.SerialNumber)"ACCC8E5E0001"))));
+                builder.RegisterInstance(Double<IToVapixDeviceConverter>.Answering((name, args) => recorder));
+            });
+            return container.Resolve<IRecordingSearchService>();
         }
 
         private static VapixRecording Recorded(string id, Camera camera, RecordingMode mode, DateTime start, DateTime? stop) =>
