@@ -10,9 +10,10 @@ using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.Vmd
 {
-    public class Vmd4Configuration
+    /// <summary>The cameras and profiles that VMD4 and VMD Lite configurations share.</summary>
+    public abstract class Vmd4CompatibleConfiguration
     {
-        public Vmd4Configuration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
+        protected Vmd4CompatibleConfiguration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
         {
             this.Cameras = cameras ?? new List<Vmd4CameraConfiguration>();
             this.Profiles = profiles ?? new List<Vmd4Profile>();
@@ -21,6 +22,14 @@ namespace Telvonex.Vapix.Vmd
         public IList<Vmd4CameraConfiguration> Cameras { get; }
 
         public IList<Vmd4Profile> Profiles { get; }
+    }
+
+    public class Vmd4Configuration : Vmd4CompatibleConfiguration
+    {
+        public Vmd4Configuration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
+            : base(cameras, profiles)
+        {
+        }
     }
 
     public class Vmd4CameraConfiguration
@@ -98,7 +107,7 @@ namespace Telvonex.Vapix.Vmd
         public object Data { get; }
     }
 
-    public class VmdLiteConfiguration
+    public class VmdLiteConfiguration : Vmd4CompatibleConfiguration
     {
         public VmdLiteConfiguration()
             : this(null, null)
@@ -106,14 +115,9 @@ namespace Telvonex.Vapix.Vmd
         }
 
         public VmdLiteConfiguration(IList<Vmd4CameraConfiguration> cameras, IList<Vmd4Profile> profiles)
+            : base(cameras, profiles)
         {
-            this.Cameras = cameras ?? new List<Vmd4CameraConfiguration>();
-            this.Profiles = profiles ?? new List<Vmd4Profile>();
         }
-
-        public IList<Vmd4CameraConfiguration> Cameras { get; }
-
-        public IList<Vmd4Profile> Profiles { get; }
     }
 
     public interface IVmd4Client
