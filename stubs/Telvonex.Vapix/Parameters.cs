@@ -327,37 +327,7 @@ namespace Telvonex.Vapix.Parameters
         public const string CameraOrientationSet = "System.CameraOrientationSet";
         public const string CaptureFrequencySet = "System.CaptureFrequencySet";
         public const string CaptureModeSet = "System.CaptureModeSet";
-        public static class Collections
-        {
-            public static class Generic
-            {
-                public const string List = "System.Collections.Generic.List";
-            }
-        }
-        public static class Globalization
-        {
-            public static class CultureInfo
-            {
-                public static class CurrentCulture
-                {
-                    public static class DateTimeFormat
-                    {
-                        public const string ShortDatePattern = "System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern";
-                        public const string ShortTimePattern = "System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern";
-                    }
-                }
-            }
-        }
         public const string RootPwdSet = "System.RootPwdSet";
-        public static class Text
-        {
-            public static StringBuilderGroup StringBuilder(int index) => new StringBuilderGroup("System.Text.StringBuilder" + index);
-            public static StringBuilderGroup StringBuilder_All => new StringBuilderGroup("System.Text.StringBuilder*");
-            public sealed class StringBuilderGroup : ParameterGroup
-            {
-                internal StringBuilderGroup(string path) : base(path) { }
-            }
-        }
     }
 
     public static class Time

@@ -7,13 +7,13 @@ namespace Telvonex.UI.Mvvm
     public interface IViewService
     {
         bool? ShowDialog<TWindow>(IWindowViewModelBase viewModel)
-            where TWindow : Window, new();
+            where TWindow : new();
 
         bool? ShowDialog<TWindow>(IViewModelBase owner, IWindowViewModelBase viewModel)
-            where TWindow : Window, new();
+            where TWindow : new();
 
         void Show<TWindow>(IWindowViewModelBase viewModel)
-            where TWindow : Window, new();
+            where TWindow : new();
 
         MessageBoxResult ShowMessageBox(string text, string caption, MessageBoxButton button, MessageBoxImage image,
             MessageBoxResult defaultResult = MessageBoxResult.None);

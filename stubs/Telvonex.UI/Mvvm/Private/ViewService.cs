@@ -12,13 +12,13 @@ namespace Telvonex.UI.Mvvm.Private
     internal class ViewService : IViewService
     {
         public bool? ShowDialog<TWindow>(IWindowViewModelBase viewModel)
-            where TWindow : Window, new()
+            where TWindow : new()
         {
             return this.ShowDialog<TWindow>(null, viewModel);
         }
 
         public bool? ShowDialog<TWindow>(IViewModelBase owner, IWindowViewModelBase viewModel)
-            where TWindow : Window, new()
+            where TWindow : new()
         {
             return OnUIThread(() =>
             {
@@ -34,7 +34,7 @@ namespace Telvonex.UI.Mvvm.Private
         }
 
         public void Show<TWindow>(IWindowViewModelBase viewModel)
-            where TWindow : Window, new()
+            where TWindow : new()
         {
             OnUIThread(() =>
             {
@@ -82,10 +82,11 @@ namespace Telvonex.UI.Mvvm.Private
             });
         }
 
-        private static TWindow CreateWindow<TWindow>(IWindowViewModelBase viewModel, bool modal)
-            where TWindow : Window, new()
+        private static Window CreateWindow<TWindow>(IWindowViewModelBase viewModel, bool modal)
+            where TWindow : new()
         {
-            var window = new TWindow { DataContext = viewModel };
+            var window = (Window)(object)new TWindow();
+            window.DataContext = viewModel;
             WindowCloser.Register(viewModel, window, modal);
             window.Closed += (sender, e) => WindowCloser.Unregister(viewModel);
             return window;

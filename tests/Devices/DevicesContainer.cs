@@ -1,0 +1,79 @@
+namespace Tests.Devices
+{
+    using System;
+    using System.Linq;
+    using System.Net;
+    using System.Threading;
+    using Autofac;
+    using CameraCompanion.Cameras;
+    using CameraCompanion.Devices;
+    using global::Common;
+    using Telvonex.Vapix;
+
+    /// <summary>
+    /// Builds the program's services of the given namespaces by Autofac scanning, as the program
+    /// joins them, over all of the Vapix stand-in; each device stands at its own address in the
+    /// device host.
+    /// </summary>
+    internal static class DevicesContainer
+    {
+        private static int count;
+
+        public static T Resolve<T>(params string[] namespaces)
+        {
+            return Build(_ => { }, namespaces).Resolve<T>();
+        }
+
+        public static IContainer Build(Action<ContainerBuilder> registerDoubles, params string[] namespaces)
+        {
+            var builder = new ContainerBuilder();
+            builder.RegisterAssemblyTypes(typeof(VapixDevice).Assembly).Where(t => t.GetConstructors().Length > 0).AsSelf().AsImplementedInterfaces();
+            builder.RegisterTypes(ProgramTypes().Where(t => (t.Attributes & System.Reflection.TypeAttributes.VisibilityMask) <= System.Reflection.TypeAttributes.Public && namespaces.Contains(t.Namespace) && !t.IsAbstract).ToArray())
+                .AsSelf()
+                .AsImplementedInterfaces()
+                .SingleInstance();
+            builder.RegisterType<AtOwnAddress>().As<IToVapixDeviceConverter>();
+            registerDoubles(builder);
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// The program's types that load here: those beneath WPF types do not.
+        /// </summary>
+        private static Type[] ProgramTypes()
+        {
+            try
+            {
+                return typeof(Device).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// A device not seen before, and its state in the device host.
+        /// </summary>
+        public static Device NewDevice(out DeviceRecord host)
+        {
+            var device = new Device(new SerialNumber("ACCC8E" + Interlocked.Increment(ref count).ToString("D6")));
+            host = DeviceHost.Of(AtOwnAddress.AddressOf(device));
+            return device;
+        }
+
+        /// <summary>
+        /// Test double of the program's device converter: each serial number at its own address.
+        /// </summary>
+        private sealed class AtOwnAddress : IToVapixDeviceConverter
+        {
+            public static string AddressOf(Device device) => "device-" + device.SerialNumber + ".test";
+
+            public VapixDevice ToVapixDevice(Device device) => new VapixDevice(AddressOf(device), 80, new NetworkCredential("root", "pass"));
+
+            public VapixVideoSource ToVapixVideoSource(Camera camera) => this.ToVapixVideoSource(camera.SerialNumber, camera.VideoSourceIndex);
+
+            public VapixVideoSource ToVapixVideoSource(SerialNumber serialNumber, uint videoSourceIndex) => new VapixVideoSource(this.ToVapixDevice(new Device(serialNumber)), (int)videoSourceIndex);
+        }
+    }
+}
