@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows.Data;
 using Telvonex.Core.DependencyInjection;
@@ -34,7 +35,7 @@ namespace CameraCompanion.Cameras.CameraSortOrder.Private
                 .Subscribe(this.OnCameraSortOrderChanged);
         }
 
-        public ICollectionView CreateCollectionView<T>(ObservableCollection<T> cameraCollection)
+        public ICollectionView CreateCollectionView<T>(System.Collections.Generic.IList<T> cameraCollection)
             where T : ISortableCamera
         {
             // GetDefaultView returns the shared default view for the collection, so the custom
