@@ -4,7 +4,6 @@ namespace Tests.Devices
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
-    using CameraCompanion.Devices;
     using CameraCompanion.Devices.Api;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.TimeSettings;
@@ -45,18 +44,6 @@ namespace Tests.Devices
             var response = await this.container.Resolve<IDateTimeService>().GetDateTimeAsync(device, ProductType.Device, CancellationToken.None);
 
             Assert.False(response.TryGetResult(out _));
-        }
-
-        /// <summary>
-        /// Test double of the program's API discovery: the device offers no optional API.
-        /// </summary>
-        private sealed class NoApis : IApiService
-        {
-            public Task<bool> IsApiAvailableAsync(Device device, string apiId, CancellationToken ct, Version minVersion = null) => Task.FromResult(false);
-
-            public void Start()
-            {
-            }
         }
     }
 }

@@ -4,9 +4,15 @@ namespace Tests.Devices
     using System.Linq;
     using System.Net;
     using System.Threading;
+    using System.Threading.Tasks;
     using Autofac;
     using CameraCompanion.Cameras;
     using CameraCompanion.Devices;
+    using CameraCompanion.Devices.Api;
+    using CameraCompanion.Devices.Attributes;
+    using CameraCompanion.Devices.Chipset;
+    using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Devices.ProductInfo;
     using global::Common;
     using Telvonex.Vapix;
 
@@ -74,6 +80,46 @@ namespace Tests.Devices
             public VapixVideoSource ToVapixVideoSource(Camera camera) => this.ToVapixVideoSource(camera.SerialNumber, camera.VideoSourceIndex);
 
             public VapixVideoSource ToVapixVideoSource(SerialNumber serialNumber, uint videoSourceIndex) => new VapixVideoSource(this.ToVapixDevice(new Device(serialNumber)), (int)videoSourceIndex);
+        }
+    }
+
+    /// <summary>
+    /// Test double of the program's store of device attributes: what storage the device has.
+    /// </summary>
+    internal sealed class Attributes : IDeviceAttributesStore
+    {
+        private readonly bool localStorage;
+        private readonly bool networkStorage;
+
+        public Attributes(bool localStorage, bool networkStorage)
+        {
+            this.localStorage = localStorage;
+            this.networkStorage = networkStorage;
+        }
+
+        public Task<DeviceAttributes> GetAttributesAsync(SerialNumber serialNumber, ProductType productType) =>
+            Task.FromResult(new DeviceAttributes(serialNumber, null, default(Architecture), this.localStorage, this.networkStorage, true, true));
+
+        public Task<DeviceAttributes> GetAttributesAsync(Device device, ProductType productType) => this.GetAttributesAsync(device.SerialNumber, productType);
+    }
+
+    /// <summary>
+    /// Test double of the program's connectivity check: every device answers.
+    /// </summary>
+    internal sealed class Reachable : IConnectivityService
+    {
+        public Task<ConnectivityResult> CheckConnectivityAsync(ProductType productType, Device device, CancellationToken ct) => Task.FromResult(ConnectivityResult.Ok);
+    }
+
+    /// <summary>
+    /// Test double of the program's API discovery: the device offers no optional API.
+    /// </summary>
+    internal sealed class NoApis : IApiService
+    {
+        public Task<bool> IsApiAvailableAsync(Device device, string apiId, CancellationToken ct, Version minVersion = null) => Task.FromResult(false);
+
+        public void Start()
+        {
         }
     }
 }

@@ -3,14 +3,10 @@ namespace Tests.Devices
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
-    using CameraCompanion.Devices;
     using CameraCompanion.Devices.Attributes;
-    using CameraCompanion.Devices.Chipset;
     using CameraCompanion.Devices.DeviceConnection;
-    using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Storage.NetworkStorage;
     using CameraCompanion.Wrappers.Vapix.Shares;
-    using global::Common;
     using Xunit;
 
     /// <summary>
@@ -47,28 +43,11 @@ namespace Tests.Devices
             return DevicesContainer.Build(
                 b =>
                 {
-                    b.RegisterInstance(new Attributes(networkStorage)).As<IDeviceAttributesStore>();
+                    b.RegisterInstance(new Attributes(true, networkStorage)).As<IDeviceAttributesStore>();
                     b.RegisterType<Reachable>().As<IConnectivityService>();
                 },
                 "CameraCompanion.Devices.Storage.NetworkStorage.Private",
                 "CameraCompanion.Wrappers.Vapix.Shares.Private");
-        }
-
-        private sealed class Attributes : IDeviceAttributesStore
-        {
-            private readonly bool networkStorage;
-
-            public Attributes(bool networkStorage) => this.networkStorage = networkStorage;
-
-            public Task<DeviceAttributes> GetAttributesAsync(SerialNumber serialNumber, ProductType productType) =>
-                Task.FromResult(new DeviceAttributes(serialNumber, null, default(Architecture), true, this.networkStorage, true, true));
-
-            public Task<DeviceAttributes> GetAttributesAsync(Device device, ProductType productType) => this.GetAttributesAsync(device.SerialNumber, productType);
-        }
-
-        private sealed class Reachable : IConnectivityService
-        {
-            public Task<ConnectivityResult> CheckConnectivityAsync(ProductType productType, Device device, CancellationToken ct) => Task.FromResult(ConnectivityResult.Ok);
         }
     }
 }
