@@ -666,5 +666,17 @@ namespace CameraCompanion.Properties {
                 return ResourceManager.GetString("WorkspaceToolbar_InvestigationMode", resourceCulture);
             }
         }
+
+        public static string SettingCameraToDiskLocation {
+            get {
+                return ResourceManager.GetString("SettingCameraToDiskLocation", resourceCulture);
+            }
+        }
+
+        public static string StorageDialogViewModel_SwitchingStorage {
+            get {
+                return ResourceManager.GetString("StorageDialogViewModel_SwitchingStorage", resourceCulture);
+            }
+        }
     }
 }

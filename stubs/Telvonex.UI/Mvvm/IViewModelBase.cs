@@ -2,8 +2,12 @@
 namespace Telvonex.UI.Mvvm
 {
     using System.ComponentModel;
+    using System.Threading.Tasks;
 
     public interface IViewModelBase : INotifyPropertyChanged
     {
+        Task OnLoadedAsync();
+
+        Task OnUnloadedAsync();
     }
 }
