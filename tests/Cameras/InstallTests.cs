@@ -18,6 +18,8 @@ namespace Tests.Cameras
     using CameraCompanion.Devices.NetworkSettings.NetworkAddress;
     using CameraCompanion.Devices.Nvr.System;
     using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.Devices.Storage;
+    using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage;
     using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installation;
     using CameraCompanion.SetupWizard;
     using CameraCompanion.SetupWizard.Finish;
@@ -38,6 +40,8 @@ namespace Tests.Cameras
     using Telvonex.Vapix;
     using Telvonex.Vapix.ActionRules;
     using Telvonex.Vapix.Disks;
+    using Telvonex.Vapix.Nvr.Info;
+    using Telvonex.Vapix.Nvr.Storage;
     using Telvonex.Vapix.Shares;
     using Xunit;
 
@@ -68,6 +72,42 @@ namespace Tests.Cameras
             Assert.Equal(new[] { ("ACCC00000040", site) }, sequences.Installed);
             var refused = Assert.Single(statuses, s => s.StatusType == StatusType.FatalError);
             Assert.Equal(("ACCC00000041", DeviceInstallationStatus.FailedToUpgradeToRequiredFirmware), ((string)refused.SerialNumber, refused.NewStatus));
+        }
+
+        [Fact]
+        public async Task APtzCameraIsSetToAnswerInUtf8()
+        {
+            DeviceHost.Of("wiz-ptz.test").Parameters["PTZ.ResponseEncoding"] = "iso-8859-1";
+            var c = ProgramContainer.Build();
+            c.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000042", 80, ProtocolScheme.Http, "wiz-ptz.test"));
+            var camera = Camera("ACCC00000042", "wiz-ptz.test");
+            camera.Parameters["PTZ.ResponseEncoding"] = "iso-8859-1";
+
+            await c.Resolve<IPtzParametersInstallationService>().SetParametersAsync(camera, CancellationToken.None);
+
+            Assert.Equal("utf-8", DeviceHost.Of("wiz-ptz.test").Parameters["PTZ.ResponseEncoding"]);
+        }
+
+        [Fact]
+        public async Task ACameraRecordingOnARecorderGetsAShareThere()
+        {
+            DeviceHost.Of("wiz-nvr.test").Parameters["Properties.Firmware.Version"] = "11.0.0";
+            DeviceHost.Of("wiz-nvr.test").Save("NvrCapabilities", new NvrCapabilities(8, 1000000));
+            var c = ProgramContainer.Build();
+            var addresses = c.Resolve<IIpAddressCache>();
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000060", 80, ProtocolScheme.Http, "wiz-nvr.test"));
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000043", 80, ProtocolScheme.Http, "wiz-nvr-camera.test"));
+            var camera = Camera("ACCC00000043", "wiz-nvr-camera.test");
+            camera.StorageInformationProvider = new SimpleStorageProvider(new NvrDeviceStorageInfo("ACCC00000060", "Recorder", null, 1000, 8));
+
+            var installed = await c.Resolve<INvrStorageInstallationService>().PrepareNvrStorageAndGetUpdatedCamerasAsync(ImmutableArray.Create(camera), CancellationToken.None);
+
+            Assert.Same(camera, Assert.Single(installed));
+            var share = Assert.IsType<NvrShareStorageInfo>(camera.StorageInformationProvider.Get(0)).ShareToInstall;
+            Assert.Equal(("wiz-nvr.test", "/ACCC00000043"), (share.Address, share.ShareName));
+            var onRecorder = Assert.Single(DeviceHost.Of("wiz-nvr.test").Items<NvrListedNetworkShare>("NvrShares"));
+            Assert.Equal("ACCC00000043", onRecorder.ShareId);
+            Assert.True(onRecorder.QuotaSizeMB > 0);
         }
 
         [Fact]

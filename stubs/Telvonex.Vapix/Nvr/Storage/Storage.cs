@@ -115,7 +115,7 @@ namespace Telvonex.Vapix.Nvr.Storage
                     throw new VapixException($"Share {serial} exists on {device}.");
                 }
 
-                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, string.Empty, (uint)quota, 0));
+                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, serial, (uint)quota, 0));
                 return Task.FromResult(new NvrNetworkShare("/" + serial, serial, password));
             }
         }
