@@ -231,23 +231,7 @@ namespace Telvonex.Vapix.Parameters
         public sealed class ethGroup : ParameterGroup
         {
             internal ethGroup(string path) : base(path) { }
-            public IPAddressGroup IPAddress => new IPAddressGroup(this.Path + ".IPAddress");
-            public sealed class IPAddressGroup : ParameterGroup
-            {
-                internal IPAddressGroup(string path) : base(path) { }
-                public SplitGroup Split(int index) => new SplitGroup(this.Path + ".Split" + index);
-                public SplitGroup Split_All => new SplitGroup(this.Path + ".Split*");
-                public sealed class SplitGroup : ParameterGroup
-                {
-                    internal SplitGroup(string path) : base(path) { }
-                    public FirstGroup First(int index) => new FirstGroup(this.Path + ".First" + index);
-                    public FirstGroup First_All => new FirstGroup(this.Path + ".First*");
-                    public sealed class FirstGroup : ParameterGroup
-                    {
-                        internal FirstGroup(string path) : base(path) { }
-                    }
-                }
-            }
+            public string IPAddress => this.Path + ".IPAddress";
             public IPv6Group IPv6 => new IPv6Group(this.Path + ".IPv6");
             public sealed class IPv6Group : ParameterGroup
             {
@@ -343,37 +327,7 @@ namespace Telvonex.Vapix.Parameters
         public const string CameraOrientationSet = "System.CameraOrientationSet";
         public const string CaptureFrequencySet = "System.CaptureFrequencySet";
         public const string CaptureModeSet = "System.CaptureModeSet";
-        public static class Collections
-        {
-            public static class Generic
-            {
-                public const string List = "System.Collections.Generic.List";
-            }
-        }
-        public static class Globalization
-        {
-            public static class CultureInfo
-            {
-                public static class CurrentCulture
-                {
-                    public static class DateTimeFormat
-                    {
-                        public const string ShortDatePattern = "System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern";
-                        public const string ShortTimePattern = "System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern";
-                    }
-                }
-            }
-        }
         public const string RootPwdSet = "System.RootPwdSet";
-        public static class Text
-        {
-            public static StringBuilderGroup StringBuilder(int index) => new StringBuilderGroup("System.Text.StringBuilder" + index);
-            public static StringBuilderGroup StringBuilder_All => new StringBuilderGroup("System.Text.StringBuilder*");
-            public sealed class StringBuilderGroup : ParameterGroup
-            {
-                internal StringBuilderGroup(string path) : base(path) { }
-            }
-        }
     }
 
     public static class Time

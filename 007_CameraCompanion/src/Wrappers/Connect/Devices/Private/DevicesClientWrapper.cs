@@ -19,6 +19,7 @@ using CameraCompanion.Devices.ProductInfo;
 using CameraCompanion.Wrappers.Connect.Private;
 using Common;
 using Common.Telemetry;
+using CameraCompanion.Wrappers.Connect.Private;
 
 namespace CameraCompanion.Wrappers.Connect.Devices.Private
 {
