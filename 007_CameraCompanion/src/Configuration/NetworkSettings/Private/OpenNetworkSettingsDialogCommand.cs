@@ -85,9 +85,9 @@ namespace CameraCompanion.Configuration.NetworkSettings.Private
                 deviceSelected &= await this.chipsetService.IsChipsetArmV5TejlAsync(serialNumber);
             }
 
-            // All three conditions must hold: a selected qualifying device, firmware status, and a
+            // All three conditions must hold: a selected qualifying device, an Ok device status, and a
             // known configuration status; a missing status disables the command.
-            if (deviceSelected && this.deviceStatusService.GetStatus(serialNumber) == DeviceStatus.Firmware &&
+            if (deviceSelected && this.deviceStatusService.GetStatus(serialNumber) == DeviceStatus.Ok &&
                 this.configurationStatusService.TryGetCurrentStatus(serialNumber, out var configurationStatusNotification))
             {
                 this.canExecute = configurationStatusNotification.IsConfigurable;
