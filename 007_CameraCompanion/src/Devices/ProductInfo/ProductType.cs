@@ -15,6 +15,14 @@ namespace CameraCompanion.Devices.ProductInfo
         PeopleCounter,
         Device,
         Multisensor,
-        IoGateway
+        IoGateway,
+
+        // Named only by ErrorCountService, which counts their errors; the parser gives none of them.
+        Aiwa,
+        Linea,
+        Cito,
+        Sentry,
+        Fosforo,
+        S3008
     }
 }

@@ -18,6 +18,8 @@ using CameraCompanion.Wrappers.Vapix.Param;
 
 namespace CameraCompanion.Media.StreamProfiles.Private
 {
+    using Properties = Telvonex.Vapix.Parameters.Properties;
+
     internal class StreamProfileBuilderService : IStreamProfileBuilderService
     {
         private const string H264Encoding = "h264";
@@ -108,14 +110,14 @@ namespace CameraCompanion.Media.StreamProfiles.Private
                     // frame rate. Zipstream settings are cleared for mini cameras and kept as they
                     // are otherwise.
                     streamProfile = streamProfile.With(
-                        keyFrameInterval:VideoKeyFrameIntervalCalculator.GetVideoKeyFrameInterval(streamProfile.FrameRate),
+                        gopLength:VideoKeyFrameIntervalCalculator.GetVideoKeyFrameInterval(streamProfile.FrameRate),
                         zipStreamSettings: isMiniCamera ? null : streamProfile.ZipStreamSettings);
                 }
 
                 // DoorStation requires audio
                 if (productType == ProductType.DoorStation)
                 {
-                    streamProfile = streamProfile.With(audioSettings: AudioSetting.Enabled);
+                    streamProfile = streamProfile.With(audioSetting: AudioSetting.Enabled);
                 }
 
                 return streamProfile;
@@ -160,7 +162,7 @@ namespace CameraCompanion.Media.StreamProfiles.Private
                 // is forced.
                 if (!IsH264EncodingSupported(parameters))
                 {
-                    defaultProfile = defaultProfile.With(encoding: H265Encoding);
+                    defaultProfile = defaultProfile.With(videoEncoding: H265Encoding);
                 }
 
                 // The profile is passed through the same product-specific step that callers can

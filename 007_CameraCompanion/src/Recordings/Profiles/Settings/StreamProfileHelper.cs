@@ -58,7 +58,7 @@ namespace CameraCompanion.Recordings.Profiles.Settings
             // paths search the same list.
             var streamProfiles = await streamProfileCache.GetStreamProfilesAsync(camera.Id).ConfigureAwait(false);
 
-            var attr = await deviceAttributesStore.GetAttributesAsync(camera.Device, ProductInfo.ProductType.Camera).ConfigureAwait(false);
+            var attr = await deviceAttributesStore.GetAttributesAsync(camera.Device, Devices.ProductInfo.ProductType.Camera).ConfigureAwait(false);
             // Other cameras use their own profiles. The first SingleOrDefault finds the entry
             // whose device serial matches the camera, and the second finds the profile whose name
             // matches exactly and case-sensitively. Either step gives null when nothing matches

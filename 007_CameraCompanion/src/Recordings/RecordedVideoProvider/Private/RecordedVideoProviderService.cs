@@ -168,10 +168,9 @@ namespace CameraCompanion.Recordings.RecordedVideoProvider.Private
             cache.AddOrUpdate(serialNumber, addValue: rvpSerialNumber, updateValueFactory: (k, v) => rvpSerialNumber);
             var setRecordedVideoProvider = await devicesClientWrapper.UpdateDeviceAsync(
                 serialNumber: serialNumber,
-                siteId: site.Id,
+                folderId: site.Id,
                 ct: ct,
-                recordedVideoProviderId: rvpId,
-                newSerialNumber: null);
+                recordedVideoProvider: rvpId);
 
             if (!setRecordedVideoProvider)
             {
