@@ -23,6 +23,33 @@ namespace Tests.Common
         public void ExecutedCommandIsTrackedAsUsageUnderItsName()
         {
             var telemetry = new RecordingTelemetry();
+            StartTrack(telemetry);
+
+            new SaveCommand().Execute();
+
+            var (category, label, properties) = Assert.Single(telemetry.Events);
+            Assert.Equal("Usage", category);
+            Assert.Equal("Command event", label);
+            Assert.Equal("Save", properties["Name"]);
+        }
+
+        [Fact]
+        public void EveryLabelIsSentUnderItsText()
+        {
+            var telemetry = new RecordingTelemetry();
+            StartTrack(telemetry);
+
+            foreach (var label in Enum.GetValues<TelemetryLabel>())
+            {
+                Track.Event(TelemetryCategory.Usage, label);
+            }
+
+            Assert.Equal(Enum.GetValues<TelemetryLabel>().Length, telemetry.Events.Count);
+            Assert.DoesNotContain(telemetry.Events, e => string.IsNullOrEmpty(e.Item2));
+        }
+
+        private static void StartTrack(RecordingTelemetry telemetry)
+        {
             CommonContainer.Build(
                 builder =>
                 {
@@ -35,13 +62,6 @@ namespace Tests.Common
                 "Common.Telemetry",
                 "Common.Telemetry.Private",
                 "Common.Localization.Private").Resolve<Track>();
-
-            new SaveCommand().Execute();
-
-            var (category, label, properties) = Assert.Single(telemetry.Events);
-            Assert.Equal("Usage", category);
-            Assert.Equal("Command event", label);
-            Assert.Equal("Save", properties["Name"]);
         }
 
         private sealed class SaveCommand : CommandBase

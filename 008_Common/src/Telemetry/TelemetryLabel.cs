@@ -103,12 +103,12 @@ public enum TelemetryLabel
     ThemeChange,
     StreamTime,
     UIThreadDelay,
-    LicenseAgreementFileNotFound,
     /// <summary>
     /// Keep this as the last entry unless the numeric values of all earlier labels are meant to
     /// change.
     /// </summary>
     AdvancedSettingsUsingWebRtc,
+    LicenseAgreementFileNotFound,
     Authentication,
     ButtonAnswerCallClicked,
     Camera,
