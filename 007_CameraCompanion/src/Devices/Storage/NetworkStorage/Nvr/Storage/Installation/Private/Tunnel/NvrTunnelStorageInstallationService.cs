@@ -22,7 +22,7 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installatio
 	/// Installs tunnel storage for cameras on an NVR. Each camera is first registered on the NVR as
 	/// an external device, then given its own storage volume unless the NVR manages disks itself.
 	/// </summary>
-	internal class NvrTunnelStorageInstallationService : NvrStorageInstallerPluginBase<StreamStorageInfo>, INvrTunnelStorageInstallationService
+	internal class NvrTunnelStorageInstallationService : NvrStorageInstallerPluginBase<StreamStorageInfo>, INvrTunnelStorageInstallationService, INvrStreamStorageInstallationService
 	{
 		readonly INvrTunnelStorageService nvrTunnelStorageService;
 		readonly INvrStorageVolumeClientWrapper nvrStorageVolumeClientWrapper;
