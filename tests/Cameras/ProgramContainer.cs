@@ -5,6 +5,7 @@ namespace Tests.Cameras
     using System.Linq;
     using System.Reflection;
     using Autofac;
+    using global::Common.DependencyInjection;
     using global::Common.Settings;
     using Telvonex.Core.DependencyInjection;
 
@@ -16,19 +17,25 @@ namespace Tests.Cameras
     /// </summary>
     internal static class ProgramContainer
     {
-        public static IContainer Build(Action<ContainerBuilder> replace = null)
+        public static IContainer Build(Action<ContainerBuilder> replace = null, bool offline = false)
         {
-            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware" }.Select(Assembly.Load)
+            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware", "Telvonex.Web", "Telvonex.UI", "Telvonex.Telemetry" }.Select(Assembly.Load)
                 .SelectMany(LoadableTypes).Where(t => t.IsClass && !t.IsAbstract && Loads(t)).ToArray();
             var types = all.Where(t => !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t)
                     && t.GetConstructors().Length > 0 && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
                 .ToArray();
             var builder = new ContainerBuilder();
-            builder.RegisterTypes(types.Where(t => !IsSingleInstance(t) && !typeof(ISetting).IsAssignableFrom(t)).ToArray())
-                .AsSelf().AsImplementedInterfaces().ExternallyOwned();
-            builder.RegisterTypes(types.Where(t => IsSingleInstance(t) || typeof(ISetting).IsAssignableFrom(t)).ToArray())
-                .AsSelf().AsImplementedInterfaces().SingleInstance()
-                .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+
+            // The [Offline] implementations come after the online ones, and only in the offline start.
+            foreach (var set in new[] { types.Where(t => !Attributed<OfflineAttribute>(t)), types.Where(t => offline && Attributed<OfflineAttribute>(t)) })
+            {
+                builder.RegisterTypes(set.Where(t => !IsSingleInstance(t) && !typeof(ISetting).IsAssignableFrom(t) && !Attributed<ExcludeRegistrationAttribute>(t)).ToArray())
+                    .AsSelf().AsImplementedInterfaces().ExternallyOwned();
+                builder.RegisterTypes(set.Where(t => IsSingleInstance(t) || typeof(ISetting).IsAssignableFrom(t)).ToArray())
+                    .AsSelf().AsImplementedInterfaces().SingleInstance()
+                    .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
+            }
+
             foreach (var generic in all.Where(t => t.IsGenericTypeDefinition))
             {
                 foreach (var contract in generic.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() != typeof(IEnumerable<>)))
@@ -81,6 +88,8 @@ namespace Tests.Cameras
                 return false;
             }
         }
+
+        private static bool Attributed<T>(Type type) => type.GetCustomAttributes(false).OfType<T>().Any();
 
         private static bool IsSingleInstance(Type type)
         {

@@ -1,13 +1,9 @@
 namespace Tests.Sites
 {
     using System;
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Reflection;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
-    using Telvonex.Core.DependencyInjection;
     using Xunit;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
     using CameraCompanion.NorraRia.Folders;
@@ -17,13 +13,12 @@ namespace Tests.Sites
     using CameraCompanion.Wrappers.Connect.Folders;
     using CloudService;
     using global::NorraRia.CloudBridge;
-    using global::Common.DependencyInjection;
     using global::Common.Security;
     using global::Common.Settings;
 
     /// <summary>
-    /// The program's services as CameraCompanionModule registers them, with the settings kept in
-    /// memory, the cloud addresses setting pointed at the cloud service stand-in, and a token the
+    /// The program's services as CameraCompanionModule registers them (Tests.Cameras.ProgramContainer),
+    /// with the cloud addresses setting pointed at the cloud service stand-in, and a token the
     /// stand-in gave in the program's token store (as after sign-in).
     /// </summary>
     internal sealed class ProgramSession : IAsyncDisposable
@@ -39,30 +34,13 @@ namespace Tests.Sites
         public static async Task<ProgramSession> StartAsync(string dataFolder, bool offline = false)
         {
             var session = new ProgramSession { Service = offline ? null : await CloudServiceStandIn.StartAsync() };
-            var builder = new ContainerBuilder();
-            var types = new[] { "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Web", "NorraRia", "Telvonex.UI", "Telvonex.Telemetry", "RalreNor", "Common" }.Select(Assembly.Load).SelectMany(Loadable).ToArray();
-            var plain = types.Where(t => !t.IsGenericTypeDefinition).ToArray();
-            foreach (var set in new[] { plain.Where(t => !Attributed<OfflineAttribute>(t)), plain.Where(t => offline && Attributed<OfflineAttribute>(t)) })
-            {
-                builder.RegisterTypes(set.Where(t => !Single(t) && !t.IsAssignableTo<ISetting>() && !Attributed<ExcludeRegistrationAttribute>(t)).ToArray())
-                    .AsSelf().AsImplementedInterfaces().ExternallyOwned();
-                builder.RegisterTypes(set.Where(t => Single(t) || t.IsAssignableTo<ISetting>()).ToArray())
-                    .AsSelf().AsImplementedInterfaces().SingleInstance()
-                    .OnActivating(e => (e.Instance as ISetting)?.SetSettingsService(e.Context.Resolve<ISettingsService>()));
-            }
-
-            foreach (var generic in types.Where(t => t.IsGenericTypeDefinition))
-            {
-                foreach (var contract in generic.GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() != typeof(IEnumerable<>)))
+            session.container = Tests.Cameras.ProgramContainer.Build(
+                builder =>
                 {
-                    builder.RegisterGeneric(generic).As(contract.GetGenericTypeDefinition()).ExternallyOwned();
-                }
-            }
-
-            builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
-            builder.RegisterType<NoProtection>().As<IStringProtector>();
-            builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
-            session.container = builder.Build();
+                    builder.RegisterType<NoProtection>().As<IStringProtector>();
+                    builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
+                },
+                offline);
             // Of the plugins the program's start runs, the one that loads the stored offline sites.
             session.Resolve<OfflineSiteInitializer>().Start();
             // Offline, the addresses lead to nothing (port 9 of this machine).
@@ -106,39 +84,6 @@ namespace Tests.Sites
             }
         }
 
-        /// <summary>The classes of the assembly that load without WPF.</summary>
-        private static IEnumerable<Type> Loadable(Assembly assembly)
-        {
-            Type[] types;
-            try
-            {
-                types = assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                types = e.Types;
-            }
-
-            return types.Where(t => t != null && t.IsClass && !t.IsAbstract && !t.Name.Contains('<') && Loads(t));
-        }
-
-        private static bool Loads(Type type)
-        {
-            try
-            {
-                return type.GetCustomAttributes(false) != null && type.GetInterfaces() != null && type.GetConstructors().Count(c => c.GetParameters() != null) > 0;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
-        private static bool Single(Type type) =>
-            Attributed<SingleInstanceAttribute>(type) || type.GetInterfaces().Any(Attributed<SingleInstanceAttribute>);
-
-        private static bool Attributed<T>(Type type) => type.GetCustomAttributes(false).OfType<T>().Any();
-
         private sealed class DataFolder : ProductSetting<string>, IApplicationDataPath
         {
             public DataFolder(string path) : base(path)
@@ -156,16 +101,6 @@ namespace Tests.Sites
             public string UnprotectWithLocalComputer(string protectedText) => protectedText;
 
             public string UnprotectWithCurrentUser(string protectedText) => protectedText;
-        }
-
-        private sealed class MemorySettings : ISettingsService
-        {
-            private readonly Dictionary<Type, object> values = new Dictionary<Type, object>();
-
-            public T ReadSetting<T>(IReadSetting<T> setting, T defaultValue) =>
-                values.TryGetValue(setting.GetType(), out var value) ? (T)value : defaultValue;
-
-            public void WriteSetting<T>(IReadSetting<T> setting, T value) => values[setting.GetType()] = value;
         }
     }
 }
