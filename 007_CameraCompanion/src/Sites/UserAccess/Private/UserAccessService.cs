@@ -6,6 +6,7 @@ using CameraCompanion.ApplicationStartup.Services;
 using CameraCompanion.NorraRia.Events;
 using CameraCompanion.NorraRia.Events.Notifications;
 using CameraCompanion.NorraRia.Users;
+using CameraCompanion.Session;
 using CameraCompanion.Session.Notifications;
 using CameraCompanion.Sites.Access.User;
 using CameraCompanion.Wrappers.Connect.Folders;
@@ -33,6 +34,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
         private readonly ICollaboratorEventNotifier collaboratorEventNotifier;
         private readonly IUserRoleUpdatedEventNotifier userRoleUpdatedEventNotifier;
         private readonly IOrganizationEventNotifier organizationEventNotifier;
+        private readonly ISessionNotifier sessionNotifier;
         /// <summary>
         /// Completed once the session's collaborators are fetched, so readers wait for the first
         /// load instead of seeing an empty list. It is replaced on every session end, so always
@@ -45,6 +47,26 @@ namespace CameraCompanion.Sites.UserAccess.Private
         private IDisposable userRoleUpdatedSubscription;
         private IDisposable organizationUserSubscription;
         private CancellationTokenSource cts;
+
+        public UserAccessService(IUsersClientWrapper usersClientWrapper,
+                                 IFoldersClientWrapper foldersClientWrapper,
+                                 ISiteService siteService,
+                                 ICollaboratorEventNotifier collaboratorEventNotifier,
+                                 IUserRoleUpdatedEventNotifier userRoleUpdatedEventNotifier,
+                                 IOrganizationEventNotifier organizationEventNotifier,
+                                 ISessionNotifier sessionNotifier)
+        {
+            this.usersClientWrapper = usersClientWrapper;
+            this.foldersClientWrapper = foldersClientWrapper;
+            this.siteService = siteService;
+            this.collaboratorEventNotifier = collaboratorEventNotifier;
+            this.userRoleUpdatedEventNotifier = userRoleUpdatedEventNotifier;
+            this.organizationEventNotifier = organizationEventNotifier;
+            this.sessionNotifier = sessionNotifier;
+            siteCollaboratorsSource = new TaskCompletionSource<ConcurrentDictionary<String, Collaborator>>();
+            collaboratorChangedSubject = new Subject<CollaboratorChangedNotification>();
+            cts = new CancellationTokenSource();
+        }
 
         /// <inheritdoc />
         public IObservable<CollaboratorChangedNotification> CollaboratorChanged => collaboratorChangedSubject;
@@ -186,7 +208,10 @@ namespace CameraCompanion.Sites.UserAccess.Private
 
         /// <inheritdoc />
         public void Start()
-        { }
+        {
+            // The collaborator, role and organization subscriptions follow each session's fetch.
+            sessionSubscription = sessionNotifier.SessionChanged.Subscribe(HandleSessionEvent);
+        }
 
         private async Task<NorraRiaUser> TryAddCollaboratorToConnectAsync(String email,
                                                                              UserAccessLevel accessLevel,
