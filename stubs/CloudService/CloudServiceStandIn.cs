@@ -49,8 +49,16 @@ namespace CloudService
         /// <summary>The id (hid) of the signed-in user; the event stream's topic.</summary>
         public const string UserId = "user-1";
 
-        /// <summary>Roles any folder offers.</summary>
-        public static readonly IReadOnlyDictionary<string, string> PredefinedRoles = new Dictionary<string, string> { ["admin"] = "Admin", ["viewer"] = "Viewer" };
+        /// <summary>The id of the role that a folder's creator holds in it.</summary>
+        public const string AdministratorRoleId = "db231d97-107c-4292-a036-78a491c2fe06";
+
+        /// <summary>Roles any folder offers, by id.</summary>
+        public static readonly IReadOnlyDictionary<string, string> PredefinedRoles = new Dictionary<string, string>
+        {
+            [AdministratorRoleId] = "Administrator",
+            ["e7acfed7-4196-43a7-89b6-3512ebbeff19"] = "Operator",
+            ["f7fe7e93-f741-4c06-bbc8-f4989d4d94d0"] = "Viewer"
+        };
 
         /// <summary>http://127.0.0.1:port</summary>
         public Uri Address { get; private set; }

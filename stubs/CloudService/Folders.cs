@@ -37,7 +37,7 @@ namespace CloudService
                     }
 
                     folders[folder["id"].GetValue<string>()] = folder;
-                    folderRoles[folder["id"].GetValue<string>()] = new() { (UserId, "admin") };
+                    folderRoles[folder["id"].GetValue<string>()] = new() { (UserId, AdministratorRoleId) };
                 }
 
                 await PublishAsync("folder", "created", organizationId, FolderData(folder));
@@ -109,7 +109,11 @@ namespace CloudService
                         return Results.NotFound();
                     }
 
-                    roles.Add((userId, roleId));
+                    if (!roles.Contains((userId, roleId)))
+                    {
+                        roles.Add((userId, roleId));
+                    }
+
                     return Results.StatusCode(StatusCodes.Status201Created);
                 }
             });

@@ -81,12 +81,14 @@ namespace Tests.NorraRia
             var site = await CreateSiteAsync("Office");
             var users = session.Resolve<IUsersClient>();
 
-            var invited = await users.InviteUserAsync(site.Id, "guest@example.com", new[] { "viewer" }, ct);
+            var viewer = CloudServiceStandIn.PredefinedRoles.Single(r => r.Value == "Viewer").Key;
+
+            var invited = await users.InviteUserAsync(site.Id, "guest@example.com", new[] { viewer }, ct);
             var collaborators = await users.GetUsersWithAccessToFolderAsync(site.Id, ct);
 
             Assert.True(invited.Data.IsPending);
             var guest = Assert.Single(collaborators.Data, c => c.Email == "guest@example.com");
-            Assert.Equal("viewer", Assert.Single(guest.Roles).Id);
+            Assert.Equal(viewer, Assert.Single(guest.Roles).Id);
         }
 
         [Fact]
