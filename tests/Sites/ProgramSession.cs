@@ -30,8 +30,9 @@ namespace Tests.Sites
         /// <summary>
         /// Online: the cloud stand-in is started and the program signed in to it. Offline: no cloud,
         /// and the program's [Offline] implementations replace the online ones, as in its offline start.
+        /// The test's replacements are registered last.
         /// </summary>
-        public static async Task<ProgramSession> StartAsync(string dataFolder, bool offline = false)
+        public static async Task<ProgramSession> StartAsync(string dataFolder, bool offline = false, Action<ContainerBuilder> replace = null)
         {
             var session = new ProgramSession { Service = offline ? null : await CloudServiceStandIn.StartAsync() };
             session.container = Tests.Cameras.ProgramContainer.Build(
@@ -39,6 +40,7 @@ namespace Tests.Sites
                 {
                     builder.RegisterType<NoProtection>().As<IStringProtector>();
                     builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
+                    replace?.Invoke(builder);
                 },
                 offline);
             // Of the plugins the program's start runs, the one that loads the stored offline sites.
