@@ -1,9 +1,12 @@
 // Stand-in for Squirrel's update manager. An app counts as installed when Update.exe sits in the
-// folder above the app's folder, as an installed copy has it. No update source is contacted: an
-// update is found only when one has been set in PendingRelease.
+// folder above the app's folder, as an installed copy has it. An update is the newest release that
+// the RELEASES file at the update source (a folder, or an http(s) address) lists above the running
+// program's version; nothing is downloaded or installed.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
 
@@ -20,11 +23,6 @@ namespace Squirrel
             ApplicationName = applicationName ?? Path.GetFileName(RootAppDirectory);
         }
 
-        /// <summary>
-        /// The release the next UpdateApp installs; null means the source has no newer release.
-        /// </summary>
-        public static ReleaseEntry PendingRelease { get; set; }
-
         public string UrlOrPath { get; }
 
         public string ApplicationName { get; }
@@ -36,13 +34,36 @@ namespace Squirrel
         public bool IsInstalledApp => File.Exists(Path.Combine(RootAppDirectory, "Update.exe"));
 
         /// <summary>
-        /// Takes the pending release, if any, and returns it; null when there was nothing to update.
+        /// Reads the source's RELEASES list (lines "SHA1 NAME-VERSION-full.nupkg SIZE") and returns
+        /// the newest release above the running version; null when there is none or no source.
         /// </summary>
-        public Task<ReleaseEntry> UpdateApp()
+        public async Task<ReleaseEntry> UpdateApp()
         {
-            ReleaseEntry release = PendingRelease;
-            PendingRelease = null;
-            return Task.FromResult(release);
+            if (UrlOrPath == null)
+            {
+                return null;
+            }
+
+            string releases;
+            if (UrlOrPath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || UrlOrPath.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            {
+                using var client = new HttpClient();
+                releases = await client.GetStringAsync(UrlOrPath.TrimEnd('/') + "/RELEASES");
+            }
+            else
+            {
+                releases = await File.ReadAllTextAsync(Path.Combine(UrlOrPath, "RELEASES"));
+            }
+
+            Version current = Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(0, 0);
+            Version newest = releases.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .Where(fields => fields.Length >= 2)
+                .Select(fields => fields[1].Split('-'))
+                .Select(parts => parts.Length >= 3 && Version.TryParse(parts[^2], out Version version) ? version : null)
+                .Where(version => version != null && version > current)
+                .Max();
+            return newest == null ? null : new ReleaseEntry(newest);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace Tests.Devices
 {
     using System;
+    using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
     using CameraCompanion.ApplicationStartup.Services;
@@ -13,7 +14,6 @@ namespace Tests.Devices
     using CameraCompanion.Wrappers.Squirrel.Private;
     using global::Common.Settings;
     using global::Common.Telemetry;
-    using Squirrel;
     using Xunit;
 
     /// <summary>
@@ -21,7 +21,6 @@ namespace Tests.Devices
     /// view models and settings. A found update cannot be followed here: the check's loop names
     /// the outdated-version window, whose WPF base does not load on this machine.
     /// </summary>
-    [Collection("Squirrel")]
     public class ApplicationUpdateTests
     {
         private readonly NotificationBarViewModel bar = new NotificationBarViewModel();
@@ -29,23 +28,39 @@ namespace Tests.Devices
         private readonly UpdateAvailableNotificationViewModel updateAvailable = new UpdateAvailableNotificationViewModel(null, null);
 
         [Fact]
-        public async Task AZeroIntervalTurnsTheCheckOff()
+        public async Task TheUpdateSourceListingANewerReleaseHasAnUpdate()
         {
-            UpdateManager.PendingRelease = new ReleaseEntry(new Version(99, 0));
+            using var newer = new UpdateManagerWrapper(Source("RalreNor-99999.0.0-full.nupkg"));
+            using var older = new UpdateManagerWrapper(Source("RalreNor-0.1.0-full.nupkg"));
 
-            await this.Checker(0, "none.json").StartAsync(CancellationToken.None);
-
-            Assert.NotNull(UpdateManager.PendingRelease);
-            Assert.Null(this.bar.Content);
-            UpdateManager.PendingRelease = null;
+            Assert.True(await newer.CheckForAndUpdateApplicationAsync());
+            Assert.False(await older.CheckForAndUpdateApplicationAsync());
         }
 
-        private PeriodicUpdateChecker Checker(double minutes, string requirementsFile)
+        [Fact]
+        public async Task AZeroIntervalTurnsTheCheckOff()
+        {
+            await this.Checker(0, "none.json", Source("RalreNor-99999.0.0-full.nupkg")).StartAsync(CancellationToken.None);
+
+            Assert.Null(this.bar.Content);
+        }
+
+        /// <summary>
+        /// A folder whose RELEASES file lists the one package, as an update source holds it.
+        /// </summary>
+        private static string Source(string package)
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(folder, "RELEASES"), $"0123456789ABCDEF0123456789ABCDEF01234567 {package} 1024\n");
+            return folder;
+        }
+
+        private PeriodicUpdateChecker Checker(double minutes, string requirementsFile, string source)
         {
             return new PeriodicUpdateChecker(
                 new ProductVersionProvider(),
                 new DelayService(),
-                new UpdateManagerWrapper("test-source"),
+                new UpdateManagerWrapper(source),
                 new CheckSettings { Value = new AutomaticCheckForUpdateSettings { MinutesBetweenChecks = minutes } },
                 this.updateAvailable,
                 new VersionSettings { Value = new MinimumApplicationVersionSettings { ReadMinimumRequirementsFromDisk = true, PathToApplicationRequirementsFile = requirementsFile } },

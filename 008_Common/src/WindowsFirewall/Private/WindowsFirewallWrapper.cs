@@ -76,5 +76,22 @@ namespace Common.WindowsFirewall.Private
                 return false;
             }
         }
+
+        /// <summary>
+        /// Adds an enabled inbound rule that allows the executable, under the given name, through
+        /// the firewall policy of every profile; needs elevation, and throws when it fails.
+        /// </summary>
+        /// <param name="ruleName">The name the rule is listed under.</param>
+        /// <param name="filePath">The path to the executable the rule allows.</param>
+        public void AddRule(string ruleName, string filePath)
+        {
+            dynamic rule = Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule", true));
+            rule.Name = ruleName;
+            rule.ApplicationName = filePath;
+            rule.Action = 1; // NET_FW_ACTION_ALLOW
+            rule.Enabled = true;
+            dynamic policy = Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2", true));
+            policy.Rules.Add(rule);
+        }
     }
 }

@@ -1,0 +1,50 @@
+namespace Tests.Start
+{
+    using System;
+    using System.Diagnostics;
+    using System.IO;
+    using Autofac;
+    using CameraCompanion.ApplicationUtilities;
+    using CameraCompanion.ApplicationUtilities.Private;
+    using global::Common.Settings;
+    using global::NorraRia.ProcessHelper;
+    using Tests.Cameras;
+    using Xunit;
+
+    /// <summary>
+    /// The first run's firewall helper as it ships beside RalreNor. InitialSetupService asks for
+    /// RalreNorInitialSetup.exe, which this machine cannot start: the program's process wrapper
+    /// runs the built helper under dotnet instead, given the service's first argument alone.
+    /// </summary>
+    public class InitialSetupTests
+    {
+        private static readonly string ProgramFolder = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../007_CameraCompanion/bin/Debug/net10.0-windows10.0.19041.0"));
+
+        [Fact]
+        public void TheHelperRefusesAWrongArgumentCount()
+        {
+            using var container = ProgramContainer.Build(builder => builder.RegisterInstance<IEntryAssemblyPath>(new ProgramFolderPath()));
+            var processes = container.Resolve<Func<ProcessStartInfo, IProcessWrapper>>();
+            string asked = null;
+            var service = new InitialSetupService(
+                container.Resolve<global::NorraRia.CloudBridge.ICloudBridgeExecutableProvider>(),
+                info =>
+                {
+                    asked = info.FileName;
+                    string ruleName = info.Arguments.Split("\"\"\" \"\"\"")[0] + "\"\"\"";
+                    return processes(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ProgramFolder, Path.ChangeExtension(info.FileName, ".dll"))}\" {ruleName}"));
+                },
+                container.Resolve<global::Common.FileSystem.IFileSystemOperations>(),
+                container.Resolve<IEntryAssemblyPath>());
+
+            Assert.Equal(InitialSetupResult.InvalidArguments, service.Run());
+            Assert.Equal("RalreNorInitialSetup.exe", asked);
+            Assert.Contains("got 1 arguments", File.ReadAllText(Path.Combine(ProgramFolder, "InitialSetup.log")));
+        }
+
+        private sealed class ProgramFolderPath : IEntryAssemblyPath
+        {
+            public string Value => ProgramFolder;
+        }
+    }
+}
