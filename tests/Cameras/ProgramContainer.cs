@@ -19,7 +19,7 @@ namespace Tests.Cameras
     {
         public static IContainer Build(Action<ContainerBuilder> replace = null, bool offline = false)
         {
-            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware", "Telvonex.Web", "Telvonex.UI", "Telvonex.Telemetry" }.Select(Assembly.Load)
+            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware", "Telvonex.Web", "Telvonex.UI", "Telvonex.Telemetry", "Telvonex.MediaStreaming" }.Select(Assembly.Load)
                 .SelectMany(LoadableTypes).Where(t => t.IsClass && !t.IsAbstract && Loads(t)).ToArray();
             var types = all.Where(t => !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t)
                     && t.GetConstructors().Length > 0 && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
@@ -73,7 +73,7 @@ namespace Tests.Cameras
                     t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).ToList().ForEach(c => c.GetParameters());
                 }
 
-                if (!type.IsGenericTypeDefinition && type.GetConstructors().Length > 0)
+                if (!type.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructors().Length > 0)
                 {
                     // Building its constructor's invoker loads what the constructor touches.
                     var probe = new ContainerBuilder();

@@ -1,8 +1,13 @@
+using CameraCompanion.Media.Recorded;
+using CameraCompanion.Media.Snapshot;
 using CameraCompanion.Media.Video.Private;
 using System;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using TelvonexVideoElementLib;
 using ValleRa;
@@ -13,7 +18,7 @@ using Common.Settings;
 
 namespace CameraCompanion.Media.Video
 {
-    public partial class VideoControl
+    public partial class VideoControl : ICameraControl, IControlThumbnailSaver
     {
         #region Dependency properties
 
@@ -246,6 +251,22 @@ namespace CameraCompanion.Media.Video
         }
 
         public Func<IDewarpingTransform> GetDewarpingTransformFunc => this.GetDewarpingTransform;
+
+        /// <summary>
+        /// The control saves its own picture, so it has no picture-in-picture window to save.
+        /// </summary>
+        IPipCameraWindow ICameraControl.PipCameraWindow => null;
+
+        /// <summary>
+        /// Saves the picture the control shows, at its size on screen.
+        /// </summary>
+        Task<bool> IControlThumbnailSaver.SaveThumbnail(string filePath)
+        {
+            var picture = new RenderTargetBitmap((int)this.ActualWidth, (int)this.ActualHeight, 96, 96, PixelFormats.Pbgra32);
+            picture.Render(this);
+            picture.Freeze();
+            return ServiceResolver.Resolve<ISnapshotFileWriter>().SaveSnapshotAsync(picture, filePath);
+        }
 
         private IDewarpingTransform GetDewarpingTransform()
         {
