@@ -79,6 +79,7 @@ namespace CloudService
             service.MapCloudStorageAndEvents();
             service.MapVideoSources();
             service.MapTokenizerAndVmd();
+            service.MapFirmware();
 
             await service.app.StartAsync();
             var address = service.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

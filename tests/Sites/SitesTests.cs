@@ -2,6 +2,7 @@ namespace Tests.Sites
 {
     using System;
     using System.IO;
+    using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
     using CameraCompanion.OfflineMode;
@@ -10,6 +11,10 @@ namespace Tests.Sites
     using CameraCompanion.Session;
     using CameraCompanion.Sites;
     using CameraCompanion.Sites.LogIn;
+    using CameraCompanion.Wrappers.Connect.Firmware;
+    using global::NorraRia.Communication.CommunicationAgents;
+    using global::NorraRia.Devices;
+    using global::NorraRia.Firmware;
     using Xunit;
 
     [Collection("Track")]
@@ -60,6 +65,25 @@ namespace Tests.Sites
             Assert.True(offline.Resolve<ISiteSessionService>().InSession);
             Assert.True(offline.Resolve<ISiteService>().TryGetCurrentSite(out var current));
             Assert.Equal("Cabin", current.Name);
+        }
+
+        [Fact]
+        public async Task UpgradeTriggeredOnADeviceChangesItsFirmwareStatusOnTheSite()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder);
+            var site = await session.CreateCurrentSiteAsync("Yard");
+            var agent = await session.Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, CancellationToken.None);
+            var device = await session.Resolve<IDevicesClient>().AddDeviceAsync("ACCC8E000001", "Gate", "192.0.2.10", new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None);
+            session.Service.ReportDeviceFirmware(device.Data.Id, "7A1", "10.12.0");
+            session.Service.ReleaseFirmware("7A1", "Latest", "11.1.0");
+            var firmware = session.Resolve<IFirmwareClientWrapper>();
+
+            var before = Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None));
+            Assert.True(await firmware.TriggerAvailableUpgradeAsync(device.Data.Id, CancellationToken.None));
+            var after = Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None));
+
+            Assert.Equal((device.Data.Id, FirmwareStatus.CanDeployFirmware), (before.DeviceId, before.Status));
+            Assert.Equal((device.Data.Id, FirmwareStatus.OngoingDeployment), (after.DeviceId, after.Status));
         }
     }
 }
