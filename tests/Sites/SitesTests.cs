@@ -2,6 +2,7 @@ namespace Tests.Sites
 {
     using System;
     using System.IO;
+    using System.Linq;
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
@@ -15,6 +16,7 @@ namespace Tests.Sites
     using global::NorraRia.Communication.CommunicationAgents;
     using global::NorraRia.Devices;
     using global::NorraRia.Firmware;
+    using Telvonex.Firmware.FirmwareInfo;
     using Xunit;
 
     [Collection("Track")]
@@ -84,6 +86,20 @@ namespace Tests.Sites
 
             Assert.Equal((device.Data.Id, FirmwareStatus.CanDeployFirmware), (before.DeviceId, before.Status));
             Assert.Equal((device.Data.Id, FirmwareStatus.OngoingDeployment), (after.DeviceId, after.Status));
+        }
+
+        [Fact]
+        public async Task DeploymentsForATaggedVersionAreTheNewerReleasesOfItsHardwareOnTheLatestTrack()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder);
+            foreach (var (hardwareId, track, version) in new[] { ("7A1", "Latest", "11.2.0"), ("7A1", "Latest", "10.11.0"), ("7A1", "LongTermSupport", "10.12.5"), ("8B2", "Latest", "12.0.0"), ("7A1", "Latest", "11.1.0") })
+            {
+                session.Service.ReleaseFirmware(hardwareId, track, version);
+            }
+
+            var deployments = await session.Resolve<IFirmwareClientWrapper>().GetFirmwareDeploymentsAsync("10.12.0_beta2", new HardwareId("7A1"), CancellationToken.None);
+
+            Assert.Equal(new[] { "11.1.0", "11.2.0" }, deployments.Select(d => d.Version));
         }
     }
 }
