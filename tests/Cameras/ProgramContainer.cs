@@ -19,9 +19,9 @@ namespace Tests.Cameras
     {
         public static IContainer Build(Action<ContainerBuilder> replace = null, bool offline = false)
         {
-            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.Firmware", "Telvonex.Web", "Telvonex.UI", "Telvonex.Telemetry" }.Select(Assembly.Load)
-                .SelectMany(LoadableTypes).Where(t => t.IsClass && !t.IsAbstract && Loads(t)).ToArray();
-            var types = all.Where(t => !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t)
+            var all = new[] { "RalreNor", "Common", "NorraRia", "Telvonex.Core", "Telvonex.Vapix", "Telvonex.MediaStreaming", "Telvonex.Firmware", "Telvonex.Web", "Telvonex.UI", "Telvonex.Telemetry" }.Select(Assembly.Load)
+                .SelectMany(LoadableTypes).Where(t => t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && Loads(t)).ToArray();
+            var types = all.Where(t => !t.IsGenericTypeDefinition
                     && t.GetConstructors().Length > 0 && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
                 .ToArray();
             var builder = new ContainerBuilder();

@@ -48,7 +48,7 @@ namespace Tests.Common
             Assert.DoesNotContain(telemetry.Events, e => string.IsNullOrEmpty(e.Item2));
         }
 
-        private static void StartTrack(RecordingTelemetry telemetry)
+        internal static void StartTrack(RecordingTelemetry telemetry)
         {
             CommonContainer.Build(
                 builder =>
@@ -75,7 +75,7 @@ namespace Tests.Common
             }
         }
 
-        private sealed class RecordingTelemetry : ITelemetryInstance
+        internal sealed class RecordingTelemetry : ITelemetryInstance
         {
             public List<(string, string, IDictionary<string, string>)> Events { get; } = new List<(string, string, IDictionary<string, string>)>();
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Autofac;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Name;
@@ -13,6 +15,9 @@ using CameraCompanion.Recordings.Playback.Scheduling;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Wrappers.Vapix.ExportRecording.Private;
 using Common.FileSystem;
+using global::NorraRia.CloudBridge;
+using Tests.Cameras;
+using Tests.Common;
 using Telvonex.Vapix;
 using Telvonex.Vapix.ExportRecording;
 using Telvonex.Vapix.Recordings;
@@ -22,7 +27,8 @@ namespace Tests.Recordings
 {
     /// <summary>
     /// Export to the recorder's own disk: each clip becomes an export job on the device (the
-    /// device stand-in), and the export's result gathers the clips' results.
+    /// device stand-in), and the export's result gathers the clips' results. Export to a folder:
+    /// the file player goes into the folder, and each clip is exported through the file writer.
     /// </summary>
     [Collection("Track")]
     public class ExportServiceTests
@@ -32,9 +38,7 @@ namespace Tests.Recordings
         [Fact]
         public async Task ExternalExportStartsAJobPerRecordingTheRecorderHolds()
         {
-            var recorder = new VapixDevice("recorder-of-export-test", 80, null);
-            DeviceHost.Of(recorder).Items<ExportRecordingProperties>("Recordings")
-                .Add(new ExportRecordingProperties("held", Start, Start.AddHours(1), 1000, Telvonex.Vapix.ExportRecording.ExportFormat.Matroska));
+            var recorder = RecorderHolding("recorder-of-export-test");
             var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0005", 0);
             var clips = new Dictionary<Camera, IList<RecordingClip>>
             {
@@ -47,18 +51,76 @@ namespace Tests.Recordings
             Assert.Single(DeviceHost.Of(recorder).Items<string>("ExportJobs"));
         }
 
-        private static RecordingClip Clip(Camera camera, string recordingId) =>
+        /// <summary>
+        /// Each clip's export starts (the program's telemetry tells of each) and runs up to the
+        /// file writer, a COM class, which .NET creates on Windows only: here each export fails there.
+        /// </summary>
+        [Fact]
+        public async Task ExportToAFolderCopiesThePlayerAndRunsEachClipUpToTheFileWriter()
+        {
+            var recorder = RecorderHolding("recorder-of-folder-export-test");
+            var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0006", 0);
+            var folder = Directory.CreateTempSubdirectory("export").FullName;
+            var telemetry = new TrackTests.RecordingTelemetry();
+            TrackTests.StartTrack(telemetry);
+            using var program = ProgramContainer.Build(builder =>
+            {
+                builder.RegisterInstance(Recorder(recorder)).As<IToVapixDeviceConverter>();
+                builder.RegisterInstance(OneGroup()).As<IExportGroupService>();
+                builder.RegisterInstance(RecordedOn()).As<IRecordedVideoProviderService>();
+                builder.RegisterInstance(Mp4()).As<IExportFormatService>();
+            });
+            program.Resolve<ICloudBridgeAddressStore>().Set(new Uri("http://127.0.0.1:9/"));
+
+            var result = await program.Resolve<IRecordingExportService>().ExportRecordingsAsync(
+                new Dictionary<Camera, IList<RecordingClip>> { [camera] = new[] { Clip(camera, "held"), Clip(camera, "held", 30) } }, folder, null)
+                .WaitAsync(TimeSpan.FromMinutes(1));
+
+            Assert.Equal(ExportResult.AllExportsFailed, result);
+            Assert.True(System.IO.File.Exists(Path.Combine(folder, "TelvonexFilePlayerLight.exe")));
+            var exports = telemetry.Events.Where(e => e.Item2 == "RecordingExport").Select(e => e.Item3).ToList();
+            var started = exports.Where(e => e.TryGetValue("ExportAction", out var action) && action == "Started").Select(e => e["UniqueExportId"]).ToList();
+            var failed = exports.Where(e => e.ContainsKey("ExceptionType")).ToList();
+            Assert.Equal(2, started.Distinct().Count());
+            Assert.Equal(started, failed.Select(e => e["UniqueExportId"]));
+            Assert.All(failed, e => Assert.Contains(e.Values, v => v.Contains("MediaFileWriter.Start") && v.Contains(nameof(PlatformNotSupportedException))));
+            Directory.Delete(folder, true);
+        }
+
+        private static RecordingClip Clip(Camera camera, string recordingId, int startMinute = 10) =>
             new RecordingClip(
                 new Recording(recordingId, camera.Device, "SD_DISK", 1920, 1080, 30, Start, Start.AddHours(1), RecordingCategory.Motion, RecordingStatus.Stopped, false),
-                Start.AddMinutes(10),
-                Start.AddMinutes(20));
+                Start.AddMinutes(startMinute),
+                Start.AddMinutes(startMinute + 10));
+
+        /// <summary>A recorder (the device stand-in) that holds an hour's recording "held".</summary>
+        private static VapixDevice RecorderHolding(string address)
+        {
+            var recorder = new VapixDevice(address, 80, null);
+            DeviceHost.Of(recorder).Items<ExportRecordingProperties>("Recordings")
+                .Add(new ExportRecordingProperties("held", Start, Start.AddHours(1), 1000, Telvonex.Vapix.ExportRecording.ExportFormat.Matroska));
+            return recorder;
+        }
+
+        /// <summary>The recorder stand-in's address for every device asked for.</summary>
+        private static IToVapixDeviceConverter Recorder(VapixDevice recorder) => Double<IToVapixDeviceConverter>.Answering((name, args) => recorder);
+
+        /// <summary>All the cameras in one export group.</summary>
+        private static IExportGroupService OneGroup() => Double<IExportGroupService>.Answering((name, args) =>
+            Task.FromResult(new[] { (IReadOnlyList<Camera>)((IEnumerable<Camera>)args[0]).ToList() }.AsEnumerable()));
+
+        private static IRecordedVideoProviderService RecordedOn() =>
+            Double<IRecordedVideoProviderService>.Answering((name, args) => Task.FromResult(new Device((global::Common.SerialNumber)"ACCC8E5E0009")));
+
+        private static IExportFormatService Mp4() =>
+            Double<IExportFormatService>.Answering((name, args) => Task.FromResult(CameraCompanion.Recordings.Export.Private.RecordingExport.ExportFormat.Mp4));
 
         private static RecordingExportService Service(VapixDevice recorder)
         {
             // The device stand-in's export client, as the program's assembly scan registers it.
             var client = (IExportRecordingClient)Activator.CreateInstance(
                 typeof(IExportRecordingClient).Assembly.GetType("Telvonex.Vapix.ExportRecording.ExportRecordingClient"), true);
-            var wrapper = new ExportRecordingClientWrapper(client, Double<IToVapixDeviceConverter>.Answering((name, args) => recorder));
+            var wrapper = new ExportRecordingClientWrapper(client, Recorder(recorder));
             return new RecordingExportService(
                 path => null,
                 Double<IFilePlayerExporter>.Answering((name, args) => Task.FromResult(true)),
@@ -66,14 +128,13 @@ namespace Tests.Recordings
                 Double<IFileSystemOperations>.Answering((name, args) => name == "EnumerateFiles" ? Enumerable.Empty<string>() : $"{args[0]}.mp4"),
                 null,
                 null,
-                Double<IExportGroupService>.Answering((name, args) =>
-                    Task.FromResult(new[] { (IReadOnlyList<Camera>)((IEnumerable<Camera>)args[0]).ToList() }.AsEnumerable())),
+                OneGroup(),
                 null,
                 Double<INameService>.Answering((name, args) => false),
                 wrapper,
-                Double<IExportFormatService>.Answering((name, args) => Task.FromResult(CameraCompanion.Recordings.Export.Private.RecordingExport.ExportFormat.Mp4)),
+                Mp4(),
                 null,
-                Double<IRecordedVideoProviderService>.Answering((name, args) => Task.FromResult(new Device((global::Common.SerialNumber)"ACCC8E5E0009"))),
+                RecordedOn(),
                 Double<ICloudBridgeService>.Answering((name, args) => Task.FromResult<IReadOnlyList<CloudBridgeDevice>>(new CloudBridgeDevice[0])));
         }
     }

@@ -1,39 +1,20 @@
-// Stand-in for the maker's file writer COM library (AXISFILEWRITERLib): writes exported samples and attributes to a file, in the stand-in's own plain layout (not ASF or MP4).
+// Stand-in for the maker's file writer COM server (the component behind AXISFILEWRITERLib): a .NET COM server (comhost, registration-free through TelvonexFileWriter.X.manifest) of the TelvonexFileWriter class; writes exported samples and attributes to a file, in the stand-in's own plain layout (not ASF or MP4).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
+using AXISFILEWRITERLib;
 
-namespace AXISFILEWRITERLib
+namespace TelvonexFileWriterServer
 {
-    public interface ITelvonexAttributeStore
-    {
-        void Set(string name, object value);
-    }
-
-    public interface ITelvonexFileWriter
-    {
-        int FileFormat { get; set; }
-
-        bool AddSignature { get; set; }
-
-        string SignaturePassword { get; set; }
-
-        ITelvonexAttributeStore AttributeStore { get; }
-
-        void BeginRecord(string filePath, byte[] mediaType);
-
-        void WriteStreamSample(int streamType, ulong sampleTime, int flags, byte[] data);
-
-        void EndRecording();
-
-        bool CheckRecordingCapability();
-    }
-
     /// <summary>
     /// Writes a header line with the format, then each sample as stream type, time, flags, length
     /// and bytes; at the end the attributes, one per line.
     /// </summary>
+    [ComVisible(true)]
+    [Guid("FFBCF410-CF16-4391-AB6C-B5613061EDA8")]
+    [ClassInterface(ClassInterfaceType.None)]
     public class TelvonexFileWriter : ITelvonexFileWriter, ITelvonexAttributeStore
     {
         private readonly Dictionary<string, object> attributes = new Dictionary<string, object>();
