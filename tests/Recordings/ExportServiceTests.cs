@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using CameraCompanion.Cameras;
@@ -16,6 +17,7 @@ using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Wrappers.Vapix.ExportRecording.Private;
 using Common.FileSystem;
 using global::NorraRia.CloudBridge;
+using global::NorraRia.ProcessHelper;
 using Tests.Cameras;
 using Tests.Common;
 using Telvonex.Vapix;
@@ -52,8 +54,9 @@ namespace Tests.Recordings
         }
 
         /// <summary>
-        /// Each clip's export starts (the program's telemetry tells of each) and runs up to the
-        /// file writer, a COM class, which .NET creates on Windows only: here each export fails there.
+        /// Each clip's export starts with the camera's communication mode from the cloud relay (the
+        /// program's telemetry tells of each) and runs up to the file writer, a COM class, which
+        /// .NET creates on Windows only: here each export fails there.
         /// </summary>
         [Fact]
         public async Task ExportToAFolderCopiesThePlayerAndRunsEachClipUpToTheFileWriter()
@@ -70,21 +73,47 @@ namespace Tests.Recordings
                 builder.RegisterInstance(RecordedOn()).As<IRecordedVideoProviderService>();
                 builder.RegisterInstance(Mp4()).As<IExportFormatService>();
             });
-            program.Resolve<ICloudBridgeAddressStore>().Set(new Uri("http://127.0.0.1:9/"));
+            var (relay, listening) = StartRelay(program);
+            try
+            {
+                await listening;
+                await program.Resolve<ICloudBridgeService>().AddDeviceAsync("agent-1", camera.SerialNumber, "device-1", "folder-1", CancellationToken.None);
 
-            var result = await program.Resolve<IRecordingExportService>().ExportRecordingsAsync(
-                new Dictionary<Camera, IList<RecordingClip>> { [camera] = new[] { Clip(camera, "held"), Clip(camera, "held", 30) } }, folder, null)
-                .WaitAsync(TimeSpan.FromMinutes(1));
+                var result = await program.Resolve<IRecordingExportService>().ExportRecordingsAsync(
+                    new Dictionary<Camera, IList<RecordingClip>> { [camera] = new[] { Clip(camera, "held"), Clip(camera, "held", 30) } }, folder, null)
+                    .WaitAsync(TimeSpan.FromMinutes(1));
 
-            Assert.Equal(ExportResult.AllExportsFailed, result);
+                Assert.Equal(ExportResult.AllExportsFailed, result);
+            }
+            finally
+            {
+                relay.Kill();
+                relay.WaitForExit();
+                relay.Dispose();
+            }
+
             Assert.True(System.IO.File.Exists(Path.Combine(folder, "TelvonexFilePlayerLight.exe")));
             var exports = telemetry.Events.Where(e => e.Item2 == "RecordingExport").Select(e => e.Item3).ToList();
-            var started = exports.Where(e => e.TryGetValue("ExportAction", out var action) && action == "Started").Select(e => e["UniqueExportId"]).ToList();
+            var started = exports.Where(e => e.TryGetValue("ExportAction", out var action) && action == "Started").ToList();
             var failed = exports.Where(e => e.ContainsKey("ExceptionType")).ToList();
-            Assert.Equal(2, started.Distinct().Count());
-            Assert.Equal(started, failed.Select(e => e["UniqueExportId"]));
+            Assert.Equal(2, started.Select(e => e["UniqueExportId"]).Distinct().Count());
+            Assert.All(started, e => Assert.Equal("P2P", e["CommunicationModeStatus"]));
+            Assert.Equal(started.Select(e => e["UniqueExportId"]), failed.Select(e => e["UniqueExportId"]));
             Assert.All(failed, e => Assert.Contains(e.Values, v => v.Contains("MediaFileWriter.Start") && v.Contains(nameof(PlatformNotSupportedException))));
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>The cloud relay process (stubs/p2pproxy), started as CloudBridgeRunner starts it, and when it listens.</summary>
+        private static (IProcessWrapper Process, Task Listening) StartRelay(IContainer program)
+        {
+            var process = program.Resolve<ICloudBridgeProcessProvider>().Create();
+            var listening = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            process.OutputDataReceived += (sender, e) => { if (e.Data?.StartsWith("Listening") == true) listening.TrySetResult(); };
+            process.Exited += (sender, e) => listening.TrySetException(new InvalidOperationException("The relay exited."));
+            process.EnableRaisingEvents = true;
+            Assert.True(program.Resolve<IProcessService>().TryStartProcess(process));
+            process.BeginOutputReadLine();
+            return (process, listening.Task.WaitAsync(TimeSpan.FromSeconds(30)));
         }
 
         private static RecordingClip Clip(Camera camera, string recordingId, int startMinute = 10) =>
