@@ -22,6 +22,7 @@ namespace Telvonex.MediaEngine.Streaming
         /// <param name="cameraName">The name of the camera, to be used for diagnostics purposes.</param>
         /// <param name="initialUtcPosition">An optional initial UTC position of instantiated streams.</param>
         /// <param name="initialPlaybackRate">An initial playback rate for the stream.</param>
+        /// <param name="serialNumber">The serial number of the camera, to be used for diagnostics purposes.</param>
         public StreamConfiguration(
             bool renderAudio,
             TimeSpan initialPosition,
@@ -31,7 +32,8 @@ namespace Telvonex.MediaEngine.Streaming
             RendererConfiguration rendererConfiguration,
             string cameraName = "",
             DateTime? initialUtcPosition = null,
-            double initialPlaybackRate = 1.0)
+            double initialPlaybackRate = 1.0,
+            string serialNumber = null)
         {
             // All four sub-configurations must be non-null. The camera name and initial UTC
             // position are not checked, so a null name is accepted despite the empty-string
@@ -54,6 +56,7 @@ namespace Telvonex.MediaEngine.Streaming
             // The rate is not range-checked, so zero, negative or NaN rates are stored as given.
             // The default is 1.0, normal speed.
             this.InitialPlaybackRate = initialPlaybackRate;
+            this.SerialNumber = serialNumber;
         }
         #endregion Constructors and Destructor
 
@@ -68,6 +71,11 @@ namespace Telvonex.MediaEngine.Streaming
         /// Gets the name of the camera, to be used for diagnostics purposes.
         /// </summary>
         public string CameraName { get; }
+
+        /// <summary>
+        /// Gets the serial number of the camera, to be used for diagnostics purposes.
+        /// </summary>
+        public string SerialNumber { get; }
 
         /// <summary>
         /// Gets the initial position of instantiated streams, default is TimeSpan.Zero.

@@ -8,6 +8,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
     public enum H264QualityMode
     {
         /// <summary>
+        /// Default quality: the same value as <see cref="Dynamic"/>.
+        /// </summary>
+        Default = Dynamic,
+
+        /// <summary>
         /// Dynamic quality. 
         /// </summary>
         Dynamic = 16,
