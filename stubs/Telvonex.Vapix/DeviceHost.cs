@@ -31,6 +31,12 @@ namespace Telvonex.Vapix
             return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
         }
 
+        /// <summary>Whether a device is at an address: whether any client or test has reached it there.</summary>
+        public static bool Holds(string address)
+        {
+            return Devices.ContainsKey(address ?? string.Empty);
+        }
+
         /// <summary>Checks the caller's credentials against the users the device holds, as the device would.</summary>
         internal static DeviceRecord Authorized(VapixDevice device)
         {

@@ -2,6 +2,8 @@ namespace Tests.LiveView
 {
     using System;
     using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.IO;
     using System.Linq;
     using System.Net.Sockets;
     using System.Text;
@@ -10,12 +12,17 @@ namespace Tests.LiveView
     using CameraCompanion.ApplicationStartup.Services;
     using CameraCompanion.Cameras.VideoSourceProvider;
     using CameraCompanion.Common.Constants;
+    using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Media.Streaming;
     using CameraCompanion.Media.StreamingSessions;
     using CameraCompanion.Wrappers.RequestPolicy;
     using global::Common;
+    using Telvonex.MediaStreaming;
     using Telvonex.MediaStreaming.Protocols.Http;
+    using Telvonex.Vapix;
+    using Telvonex.Vapix.ExportRecording;
+    using Telvonex.Vapix.Recordings;
     using Tests.Cameras;
     using Tests.Recordings;
     using Xunit;
@@ -75,6 +82,83 @@ namespace Tests.LiveView
             Assert.StartsWith("HTTP/1.1 200", await RequestAsync(server, point.Identifier));
             Assert.True(errors.TryTake(out var error, TimeSpan.FromSeconds(20)));
             Assert.Equal(StreamingSessionError.NoContact, error);
+        }
+
+        [Fact]
+        public async Task ALiveSessionOfAHeldCameraCarriesItsMediaTypesThenItsFramesAtItsFrameRate()
+        {
+            var container = ProgramContainer.Build(b =>
+            {
+                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
+                b.RegisterInstance(Double<IPlaybackFilterThreadService>.Answering((name, args) => Task.CompletedTask));
+                b.RegisterInstance(Double<IVideoSourceProviderService>.Answering((name, args) => name == "GetAsync" ? Task.FromResult((SerialNumber)args[0]) : null));
+                var once = Type.GetType("Polly.Policy, Polly").GetMethods().First(m => m.Name == "NoOpAsync" && !m.IsGenericMethod).Invoke(null, null);
+                b.RegisterInstance(Double<IRequestPolicyService>.Answering((name, args) => name == "CreateRefreshPolicy" ? once : null));
+            });
+            DeviceHost.Of("live-held.test");
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC8E000022", 80, ProtocolScheme.Http, "live-held.test"));
+            var server = container.Resolve<IStreamingSessionService>();
+            ((IAutoStartedPlugin)server).Start();
+            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), null, _ => { }, new CustomLiveMediaConfiguration("live", frameRate: 20));
+            server.RegisterConnectionPoint(point);
+
+            var frames = await FramesAsync(server, point.Identifier, 5);
+
+            Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes, MajorFormat.MediaSample, MajorFormat.MediaSample, MajorFormat.MediaSample }, frames.Select(f => f.Format));
+            Assert.Equal(TimeSpan.FromMilliseconds(50), frames[4].Time - frames[3].Time);
+            Assert.StartsWith("live-held.test camera 1", Encoding.UTF8.GetString(frames[2].Data));
+        }
+
+        [Fact]
+        public async Task ARecordingIsPlayedOverItsSpanWithItsFramesInTimeOrder()
+        {
+            var start = new DateTime(2026, 12, 13, 8, 0, 0, DateTimeKind.Utc);
+            DeviceHost.Of("recorder-of-playback.test").Items<ExportRecordingProperties>("Recordings").Add(new ExportRecordingProperties("rec", start, start.AddSeconds(2), 0, ExportFormat.Matroska));
+            DeviceHost.Of("recorder-of-playback.test").Items<VapixRecording>("RecordingList").Add(new VapixRecording("rec", "SD_DISK", "1", null, start, start.AddSeconds(2), 640, 480, 10, RecordingStatus.Stopped, false));
+            var container = ProgramContainer.Build(b =>
+            {
+                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
+                b.RegisterInstance(Double<ILiveViewFilterThreadService>.Answering((name, args) => Task.CompletedTask));
+            });
+            var recorder = new SerialNumber("ACCC8E000032");
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(recorder, 80, ProtocolScheme.Http, "recorder-of-playback.test"));
+            var server = container.Resolve<IStreamingSessionService>();
+            ((IAutoStartedPlugin)server).Start();
+            var configuration = new PlaybackConfiguration("rec", new Device(recorder), "SD_DISK", start, TimeSpan.FromSeconds(2), TimeSpan.Zero);
+            var point = new PlaybackConnectionPoint(new MediaServerInformation(recorder, default), Guid.NewGuid(), _ => { }, configuration, 0, 10);
+            server.RegisterConnectionPoint(point);
+
+            var frames = await FramesAsync(server, point.Identifier, 23);
+
+            Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes }, frames.Take(2).Select(f => f.Format));
+            var video = frames.Skip(2).Take(20).ToList();
+            Assert.All(video, f => Assert.Equal(MajorFormat.Video, f.Format));
+            Assert.Equal(Enumerable.Range(0, 20).Select(i => start.AddMilliseconds(100 * i)), video.Select(f => f.Time));
+            Assert.Equal(MajorFormat.Unknown, frames[22].Format);
+        }
+
+        /// <summary>The first frames the server sends for a session, as the stream writer writes them after the response.</summary>
+        private static async Task<List<(MajorFormat Format, DateTime Time, byte[] Data)>> FramesAsync(IStreamingSessionService server, Guid identifier, int count)
+        {
+            using var client = new TcpClient();
+            await client.ConnectAsync(server.GetConnectionEndPoint());
+            var stream = client.GetStream();
+            stream.ReadTimeout = 20000;
+            await stream.WriteAsync(Encoding.ASCII.GetBytes($"GET /{identifier} HTTP/1.1\r\nHost: localhost\r\n\r\n"));
+            var header = new List<byte>();
+            while (header.Count < 4 || Encoding.ASCII.GetString(header.ToArray(), header.Count - 4, 4) != "\r\n\r\n")
+            {
+                header.Add((byte)stream.ReadByte());
+            }
+
+            var reader = new BinaryReader(stream);
+            return Enumerable.Range(0, count).Select(_ =>
+            {
+                var format = (MajorFormat)reader.ReadInt32();
+                reader.ReadBoolean();
+                var time = new DateTime(reader.ReadInt64(), DateTimeKind.Utc);
+                return (format, time, reader.ReadBytes(reader.ReadInt32()));
+            }).ToList();
         }
 
         private static async Task<string> RequestAsync(IStreamingSessionService server, Guid identifier)

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using NEbml.Core;
 using Telvonex.Vapix;
 
 namespace Telvonex.Vapix.ExportRecording
@@ -118,15 +119,73 @@ namespace Telvonex.Vapix.ExportRecording
 
     internal class ExportRecordingClient : IExportRecordingClient
     {
-        /// <summary>The recordings the device holds, kept under Items&lt;ExportRecordingProperties&gt;("Recordings"); their contents are not kept.</summary>
+        /// <summary>
+        /// The recordings the device holds, kept under Items&lt;ExportRecordingProperties&gt;("Recordings"); their contents are
+        /// not kept but computed: the part of the recording between the export's start and stop, as Matroska with one H.264
+        /// track of the size the device lists the recording with (Items&lt;VapixRecording&gt;("RecordingList")), a frame each
+        /// 1/frame rate (the listed rate, else one a second) and a sync point each second. A frame's bytes name the recording
+        /// and the frame, not real video.
+        /// </summary>
         public Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
-            if (this.Find(device, options.RecordingId) == null)
+            var recording = this.Find(device, options.RecordingId);
+            if (recording == null)
             {
                 throw new VapixException($"No recording {options.RecordingId} on {device}.", global::System.Net.HttpStatusCode.NotFound);
             }
 
-            return Task.FromResult<Stream>(new MemoryStream());
+            var listed = DeviceHost.Of(device).Items<Recordings.VapixRecording>("RecordingList");
+            Recordings.VapixRecording shape;
+            lock (listed)
+            {
+                shape = listed.FirstOrDefault(r => r.RecordingId == recording.RecordingId);
+            }
+
+            var rate = shape?.FrameRate > 0 ? shape.FrameRate : 1;
+            var from = options.StartTime > recording.StartTime ? options.StartTime.Value : recording.StartTime;
+            var to = options.StopTime < recording.StopTime ? options.StopTime.Value : recording.StopTime;
+            var stream = new MemoryStream();
+            var writer = new EbmlWriter(stream);
+            using (var header = writer.StartMasterElement(VInt.FromEncoded(0x1A45DFA3)))
+            {
+                header.WriteAscii(VInt.FromEncoded(0x4282), "matroska");
+            }
+
+            using (var segment = writer.StartMasterElement(VInt.FromEncoded(0x18538067)))
+            {
+                using (var info = segment.StartMasterElement(VInt.FromEncoded(0x1549A966)))
+                {
+                    info.Write(VInt.FromEncoded(0x2AD7B1), 1000000UL);
+                    info.Write(VInt.FromEncoded(0x4461), from);
+                }
+
+                using (var tracks = segment.StartMasterElement(VInt.FromEncoded(0x1654AE6B)))
+                using (var track = tracks.StartMasterElement(VInt.FromEncoded(0xAE)))
+                {
+                    track.Write(VInt.FromEncoded(0xD7), 1UL);
+                    track.Write(VInt.FromEncoded(0x83), 1UL);
+                    track.WriteAscii(VInt.FromEncoded(0x86), "V_MPEG4/ISO/AVC");
+                    using (var video = track.StartMasterElement(VInt.FromEncoded(0xE0)))
+                    {
+                        video.Write(VInt.FromEncoded(0xB0), (ulong)(shape?.Width ?? 0));
+                        video.Write(VInt.FromEncoded(0xBA), (ulong)(shape?.Height ?? 0));
+                    }
+                }
+
+                for (var frame = 0; from.AddTicks((long)(frame * TimeSpan.TicksPerSecond / rate)) < to; frame++)
+                {
+                    using (var cluster = segment.StartMasterElement(VInt.FromEncoded(0x1F43B675)))
+                    {
+                        var text = global::System.Text.Encoding.UTF8.GetBytes($"{recording.RecordingId} frame {frame}");
+                        var block = new byte[] { 0x81, 0, 0, frame % Math.Max(1, (int)rate) == 0 ? (byte)0x80 : (byte)0 }.Concat(text).ToArray();
+                        cluster.Write(VInt.FromEncoded(0xE7), (ulong)(frame * 1000 / rate));
+                        cluster.Write(VInt.FromEncoded(0xA3), block);
+                    }
+                }
+            }
+
+            stream.Position = 0;
+            return Task.FromResult<Stream>(stream);
         }
 
         public Task<ExportCgiResult<ExportRecordingProperties>> GetExportRecordingPropertiesAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)

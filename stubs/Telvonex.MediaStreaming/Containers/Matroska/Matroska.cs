@@ -1,6 +1,9 @@
 // Stand-in for the maker's media streaming library (Telvonex.MediaStreaming.Containers.Matroska): reading a recording's byte stream into frames.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NEbml.Core;
 using Telvonex.MediaStreaming;
 
 namespace Telvonex.MediaStreaming.Containers.Matroska
@@ -111,11 +114,26 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
     }
 
     /// <summary>
-    /// Reads frames from a Matroska stream. The stand-in knows no Matroska layout: it reads the
-    /// stream to its end and yields no frames.
+    /// Reads frames from a Matroska stream (over NEbml's EBML reader): the media types of its
+    /// tracks when asked for, then each block of its clusters as a frame of its track's kind,
+    /// timed from the segment's date.
     /// </summary>
     public class MatroskaStreamReader : IReadFilter<MediaFrame>
     {
+        private static readonly Dictionary<string, VideoEncoding> Codecs = new Dictionary<string, VideoEncoding>
+        {
+            ["V_MPEG4/ISO/AVC"] = VideoEncoding.H264,
+            ["V_MPEGH/ISO/HEVC"] = VideoEncoding.H265,
+            ["V_MJPEG"] = VideoEncoding.Jpeg,
+        };
+
+        private readonly Dictionary<ulong, MajorFormat> tracks = new Dictionary<ulong, MajorFormat>();
+        private EbmlReader reader;
+        private DateTime segmentStart = DateTime.SpecifyKind(new DateTime(2001, 1, 1), DateTimeKind.Utc);
+        private ulong timeScale = 1000000;
+        private ulong clusterTime;
+        private bool inCluster;
+
         public MatroskaStreamReader()
             : this(DirectShowMediaSubtype.Unknown, DirectShowMediaSubtype.Unknown, true)
         {
@@ -139,20 +157,174 @@ namespace Telvonex.MediaStreaming.Containers.Matroska
         public void Start()
         {
             this.Input.Start();
+            this.reader = new EbmlReader(new SpanStream(this.Input));
         }
 
         public MediaFrame Read()
         {
-            while (this.Input.Read() != null)
+            while (true)
             {
-            }
+                if (!this.reader.ReadNext())
+                {
+                    if (!this.inCluster)
+                    {
+                        return null;
+                    }
 
-            return null;
+                    this.reader.LeaveContainer();
+                    this.inCluster = false;
+                    continue;
+                }
+
+                switch (this.reader.ElementId.EncodedValue)
+                {
+                    case 0x18538067:
+                    case 0x1F43B675:
+                        this.inCluster = this.reader.ElementId.EncodedValue == 0x1F43B675;
+                        this.reader.EnterContainer();
+                        break;
+                    case 0x1549A966:
+                        this.Children(id => this.segmentStart = id == 0x4461 ? this.reader.ReadDate() : this.segmentStart, id => this.timeScale = id == 0x2AD7B1 ? this.reader.ReadUInt() : this.timeScale);
+                        break;
+                    case 0x1654AE6B:
+                        var types = this.ReadTracks();
+                        if (this.IncludeMediaTypes && types.Count > 0)
+                        {
+                            var service = new TelvonexMediaTypeService();
+                            return new MediaFrame(MajorFormat.MediaTypes, true, false, this.segmentStart, types.SelectMany(t => service.CreateMediaTypeFrame(t).GetData()).ToArray());
+                        }
+
+                        break;
+                    case 0xE7:
+                        this.clusterTime = this.reader.ReadUInt();
+                        break;
+                    case 0xA3:
+                        var block = new byte[this.reader.ElementSize];
+                        this.reader.ReadBinary(block, 0, block.Length);
+                        if (this.tracks.TryGetValue(block[0] & 0x7FUL, out var majorFormat))
+                        {
+                            var time = (long)this.clusterTime + (short)((block[1] << 8) | block[2]);
+                            return new MediaFrame(majorFormat, (block[3] & 0x80) != 0, false, this.segmentStart.AddTicks(time * (long)this.timeScale / 100), block.Skip(4).ToArray());
+                        }
+
+                        break;
+                }
+            }
         }
 
         public FilterInfo GetFilterInfo()
         {
             return new FilterInfo(nameof(MatroskaStreamReader), this.GetHashCode());
+        }
+
+        /// <summary>The types of the video and audio tracks; their numbers are kept to type their blocks.</summary>
+        private List<TelvonexMediaType> ReadTracks()
+        {
+            var types = new List<TelvonexMediaType>();
+            this.Children(entry =>
+            {
+                ulong number = 0, kind = 0, width = 0, height = 0;
+                var codec = string.Empty;
+                this.Children(
+                    id => number = id == 0xD7 ? this.reader.ReadUInt() : number,
+                    id => kind = id == 0x83 ? this.reader.ReadUInt() : kind,
+                    id => codec = id == 0x86 ? this.reader.ReadAscii() : codec,
+                    id =>
+                    {
+                        if (id == 0xE0)
+                        {
+                            this.Children(v => width = v == 0xB0 ? this.reader.ReadUInt() : width, v => height = v == 0xBA ? this.reader.ReadUInt() : height);
+                        }
+                    });
+                if (kind == 1 || kind == 2)
+                {
+                    var majorFormat = kind == 1 ? MajorFormat.Video : MajorFormat.Audio;
+                    this.tracks[number] = majorFormat;
+                    types.Add(new TelvonexMediaType(majorFormat, kind == 1 && Codecs.TryGetValue(codec, out var encoding) ? encoding : (VideoEncoding?)null, new Resolution((int)width, (int)height), null));
+                }
+            });
+            return types;
+        }
+
+        /// <summary>Reads the current element's children, each handed to every reader by its id.</summary>
+        private void Children(params Action<ulong>[] readers)
+        {
+            this.reader.EnterContainer();
+            while (this.reader.ReadNext())
+            {
+                var id = this.reader.ElementId.EncodedValue;
+                Array.ForEach(readers, read => read(id));
+            }
+
+            this.reader.LeaveContainer();
+        }
+
+        /// <summary>The spans of the input as one stream, read forwards.</summary>
+        private class SpanStream : Stream
+        {
+            private readonly IReadFilter<byte[]> input;
+            private byte[] span = Array.Empty<byte>();
+            private int offset;
+            private long position;
+
+            public SpanStream(IReadFilter<byte[]> input)
+            {
+                this.input = input;
+            }
+
+            public override bool CanRead => true;
+
+            public override bool CanSeek => false;
+
+            public override bool CanWrite => false;
+
+            public override long Length => throw new NotSupportedException();
+
+            public override long Position
+            {
+                get => this.position;
+                set => throw new NotSupportedException();
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                while (this.offset == this.span.Length)
+                {
+                    this.span = this.input.Read();
+                    this.offset = 0;
+                    if (this.span == null)
+                    {
+                        this.span = Array.Empty<byte>();
+                        return 0;
+                    }
+                }
+
+                var read = Math.Min(count, this.span.Length - this.offset);
+                Array.Copy(this.span, this.offset, buffer, offset, read);
+                this.offset += read;
+                this.position += read;
+                return read;
+            }
+
+            public override void Flush()
+            {
+            }
+
+            /// <summary>Forwards only, by reading past the bytes (how the EBML reader skips an element).</summary>
+            public override long Seek(long offset, SeekOrigin origin)
+            {
+                var target = (origin == SeekOrigin.Current ? this.position : origin == SeekOrigin.Begin ? 0 : throw new NotSupportedException()) + offset;
+                var skipped = new byte[4096];
+                while (this.position < target && this.Read(skipped, 0, (int)Math.Min(skipped.Length, target - this.position)) > 0)
+                {
+                }
+
+                return this.position;
+            }
+
+            public override void SetLength(long value) => throw new NotSupportedException();
+
+            public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
         }
     }
 

@@ -1,8 +1,14 @@
-// Stand-in for the maker's media streaming library (Telvonex.MediaStreaming.RtspClient.HttpConnection): RTSP over HTTP to a device. No device is reached: a chain built on it fails when it starts.
+// Stand-in for the maker's media streaming library (Telvonex.MediaStreaming.RtspClient.HttpConnection): RTSP over HTTP to a device; the devices are stand-ins (Telvonex.Vapix DeviceHost), so the session's stream is computed from what it asks for.
 using System;
+using System.Collections.Specialized;
+using System.Globalization;
 using System.Net;
 using System.Net.Security;
+using System.Text;
+using System.Threading;
+using System.Web;
 using Telvonex.MediaStreaming;
+using Telvonex.Vapix;
 
 namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 {
@@ -73,34 +79,64 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
     public static class HttpRtspClientInitializer
     {
-        /// <summary>Sets the thread's source to the RTSP connection; the stand-in's connection reaches no device.</summary>
+        /// <summary>Sets the thread's source to an RTSP session with the device at the connection's host, and its output to the depacketizer that makes frames of the session's packets.</summary>
         public static void InitializeHttpRtspClient(ByteFilterThread filterThread, IWriteFilter<MediaFrame> output, HttpRtspClientConfiguration configuration)
         {
-            var source = new UnreachableSource(configuration.HttpConfiguration.Uri);
+            var source = new DeviceSession(configuration);
             filterThread.Source = source;
             filterThread.Input = source;
-            filterThread.Output = new DiscardingWriter(output);
+            filterThread.Output = new Depacketizer(output);
         }
 
-        private class UnreachableSource : IByteReadFilter
+        /// <summary>
+        /// The session with a stand-in device (Telvonex.Vapix DeviceHost): a device the host does
+        /// not hold cannot be reached. A held device sends the stream the session address asks
+        /// for: the media types (H.264 at the asked resolution), then frames at the asked frame
+        /// rate (else the configuration's default) from the asked start time (else now), paced as
+        /// they fall due. A frame's bytes name the device, the camera and the frame, not real video.
+        /// Each packet is the frame's major format, sync flag and start time ticks, then its bytes.
+        /// </summary>
+        private class DeviceSession : IByteReadFilter
         {
             private readonly Uri uri;
+            private readonly NameValueCollection query;
+            private readonly double frameRate;
+            private readonly ManualResetEventSlim aborted = new ManualResetEventSlim();
+            private readonly DateTime start;
+            private long index = -1;
 
-            public UnreachableSource(Uri uri)
+            public DeviceSession(HttpRtspClientConfiguration configuration)
             {
-                this.uri = uri;
+                this.uri = configuration.HttpConfiguration.Uri;
+                this.query = HttpUtility.ParseQueryString(configuration.SessionParameters.SessionUri.Query);
+                this.frameRate = double.TryParse(this.query["fps"], NumberStyles.Float, CultureInfo.InvariantCulture, out var fps) && fps > 0 ? fps : configuration.DefaultFrameRate;
+                this.start = configuration.StreamStartTime ?? DateTime.UtcNow;
             }
 
             public void Start()
             {
-                throw new ContactException($"Could not connect to {this.uri}: no device is reachable from this build.");
+                if (!DeviceHost.Holds(this.uri.Host))
+                {
+                    throw new ContactException($"Could not connect to {this.uri}: no device there.");
+                }
             }
 
             public byte[] Read()
             {
-                return null;
+                if (this.index++ < 0)
+                {
+                    var size = (this.query["resolution"] ?? string.Empty).Split('x');
+                    var resolution = size.Length == 2 && int.TryParse(size[0], out var width) && int.TryParse(size[1], out var height) ? new Resolution(width, height) : null;
+                    var types = new TelvonexMediaTypeService().CreateMediaTypeFrame(new TelvonexMediaType(MajorFormat.Video, VideoEncoding.H264, resolution, null));
+                    return Packet(types.MajorFormat, true, this.start, types.GetData());
+                }
+
+                var time = this.start.AddTicks((long)((this.index - 1) * TimeSpan.TicksPerSecond / this.frameRate));
+                return this.aborted.Wait(time > DateTime.UtcNow ? time - DateTime.UtcNow : TimeSpan.Zero) ? null
+                    : Packet(MajorFormat.MediaSample, (this.index - 1) % Math.Max(1, (long)this.frameRate) == 0, time, Encoding.UTF8.GetBytes($"{this.uri.Host} camera {this.query["camera"]} frame {this.index}"));
             }
 
+            /// <summary>The session hands out whole packets only.</summary>
             public int Read(byte[] buffer, int offset, int count)
             {
                 return 0;
@@ -108,23 +144,35 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
             public void EndStreaming()
             {
+                this.aborted.Set();
             }
 
             public void AbortStreaming()
             {
+                this.aborted.Set();
             }
 
             public FilterInfo GetFilterInfo()
             {
-                return new FilterInfo(nameof(UnreachableSource), this.GetHashCode());
+                return new FilterInfo(nameof(DeviceSession), this.GetHashCode());
+            }
+
+            private static byte[] Packet(MajorFormat majorFormat, bool isSyncPoint, DateTime startTime, byte[] data)
+            {
+                var packet = new byte[13 + data.Length];
+                BitConverter.GetBytes((int)majorFormat).CopyTo(packet, 0);
+                packet[4] = isSyncPoint ? (byte)1 : (byte)0;
+                BitConverter.GetBytes(startTime.Ticks).CopyTo(packet, 5);
+                data.CopyTo(packet, 13);
+                return packet;
             }
         }
 
-        private class DiscardingWriter : IWriteFilter<byte[]>
+        private class Depacketizer : IWriteFilter<byte[]>
         {
             private readonly IWriteFilter<MediaFrame> output;
 
-            public DiscardingWriter(IWriteFilter<MediaFrame> output)
+            public Depacketizer(IWriteFilter<MediaFrame> output)
             {
                 this.output = output;
             }
@@ -141,11 +189,12 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
             public void Write(byte[] item)
             {
+                this.output.Write(new MediaFrame((MajorFormat)BitConverter.ToInt32(item, 0), item[4] == 1, false, new DateTime(BitConverter.ToInt64(item, 5), DateTimeKind.Utc), item.AsSpan(13).ToArray()));
             }
 
             public FilterInfo GetFilterInfo()
             {
-                return new FilterInfo(nameof(DiscardingWriter), this.GetHashCode());
+                return new FilterInfo(nameof(Depacketizer), this.GetHashCode());
             }
         }
     }
