@@ -30,7 +30,8 @@ namespace Tests.LiveView
     /// <summary>
     /// The local streaming server that the video element connects to, as the program builds it:
     /// a request for a registered live connection point is answered 200 and announced, any other
-    /// identifier gets 404.
+    /// identifier gets 404; a session sends its camera's or recording's frames (from the device
+    /// stand-ins) after the response.
     /// </summary>
     public class StreamingServerTests
     {
@@ -59,21 +60,7 @@ namespace Tests.LiveView
         [Fact]
         public async Task ALiveSessionOfADeviceThatCannotBeReachedEndsWithNoContact()
         {
-            var container = ProgramContainer.Build(b =>
-            {
-                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
-                b.RegisterInstance(Double<IPlaybackFilterThreadService>.Answering((name, args) => Task.CompletedTask));
-
-                // The camera is its own video source (the program's finder of video source providers is not in the build).
-                b.RegisterInstance(Double<IVideoSourceProviderService>.Answering((name, args) => name == "GetAsync" ? Task.FromResult((SerialNumber)args[0]) : null));
-
-                // No cloud session here, so no access token to refresh: the refresh policy runs the session once.
-                var once = Type.GetType("Polly.Policy, Polly").GetMethods().First(m => m.Name == "NoOpAsync" && !m.IsGenericMethod).Invoke(null, null);
-                b.RegisterInstance(Double<IRequestPolicyService>.Answering((name, args) => name == "CreateRefreshPolicy" ? once : null));
-            });
-            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC8E000021", 80, ProtocolScheme.Http, "live-unreachable.test"));
-            var server = container.Resolve<IStreamingSessionService>();
-            ((IAutoStartedPlugin)server).Start();
+            var server = LiveServer("ACCC8E000021", "live-unreachable.test");
             var errors = new BlockingCollection<StreamingSessionError>();
             server.SessionErrorOccurred += (sender, e) => errors.Add(e.Error);
             var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000021"), default), Guid.NewGuid(), null, _ => { }, new LiveMediaConfiguration("live"));
@@ -87,18 +74,8 @@ namespace Tests.LiveView
         [Fact]
         public async Task ALiveSessionOfAHeldCameraCarriesItsMediaTypesThenItsFramesAtItsFrameRate()
         {
-            var container = ProgramContainer.Build(b =>
-            {
-                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
-                b.RegisterInstance(Double<IPlaybackFilterThreadService>.Answering((name, args) => Task.CompletedTask));
-                b.RegisterInstance(Double<IVideoSourceProviderService>.Answering((name, args) => name == "GetAsync" ? Task.FromResult((SerialNumber)args[0]) : null));
-                var once = Type.GetType("Polly.Policy, Polly").GetMethods().First(m => m.Name == "NoOpAsync" && !m.IsGenericMethod).Invoke(null, null);
-                b.RegisterInstance(Double<IRequestPolicyService>.Answering((name, args) => name == "CreateRefreshPolicy" ? once : null));
-            });
             DeviceHost.Of("live-held.test");
-            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC8E000022", 80, ProtocolScheme.Http, "live-held.test"));
-            var server = container.Resolve<IStreamingSessionService>();
-            ((IAutoStartedPlugin)server).Start();
+            var server = LiveServer("ACCC8E000022", "live-held.test");
             var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), null, _ => { }, new CustomLiveMediaConfiguration("live", frameRate: 20));
             server.RegisterConnectionPoint(point);
 
@@ -135,6 +112,27 @@ namespace Tests.LiveView
             Assert.All(video, f => Assert.Equal(MajorFormat.Video, f.Format));
             Assert.Equal(Enumerable.Range(0, 20).Select(i => start.AddMilliseconds(100 * i)), video.Select(f => f.Time));
             Assert.Equal(MajorFormat.Unknown, frames[22].Format);
+        }
+
+        /// <summary>The program's streaming server, started, with a camera at an address.</summary>
+        private static IStreamingSessionService LiveServer(string serialNumber, string address)
+        {
+            var container = ProgramContainer.Build(b =>
+            {
+                b.RegisterAssemblyTypes(typeof(IHttpRequestReader).Assembly).AsImplementedInterfaces();
+                b.RegisterInstance(Double<IPlaybackFilterThreadService>.Answering((name, args) => Task.CompletedTask));
+
+                // The camera is its own video source (the program's finder of video source providers is not in the build).
+                b.RegisterInstance(Double<IVideoSourceProviderService>.Answering((name, args) => name == "GetAsync" ? Task.FromResult((SerialNumber)args[0]) : null));
+
+                // No cloud session here, so no access token to refresh: the refresh policy runs the session once.
+                var once = Type.GetType("Polly.Policy, Polly").GetMethods().First(m => m.Name == "NoOpAsync" && !m.IsGenericMethod).Invoke(null, null);
+                b.RegisterInstance(Double<IRequestPolicyService>.Answering((name, args) => name == "CreateRefreshPolicy" ? once : null));
+            });
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serialNumber, 80, ProtocolScheme.Http, address));
+            var server = container.Resolve<IStreamingSessionService>();
+            ((IAutoStartedPlugin)server).Start();
+            return server;
         }
 
         /// <summary>The first frames the server sends for a session, as the stream writer writes them after the response.</summary>
