@@ -91,9 +91,10 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
         /// <summary>
         /// The session with a stand-in device (Telvonex.Vapix DeviceHost): a device the host does
         /// not hold cannot be reached. A held device sends the stream the session address asks
-        /// for: the media types (H.264 at the asked resolution), then frames at the asked frame
-        /// rate (else the configuration's default) from the asked start time (else now), paced as
-        /// they fall due. A frame's bytes name the device, the camera and the frame, not real video.
+        /// for: the media types (H.264 at the asked resolution), then, unless video is off, frames
+        /// at the asked frame rate (else the configuration's default) from the asked start time
+        /// (else now), paced as they fall due. A frame's bytes name the device, the camera and the
+        /// frame, not real video.
         /// Each packet is the frame's major format, sync flag and start time ticks, then its bytes.
         /// </summary>
         private class DeviceSession : IByteReadFilter
@@ -129,6 +130,12 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
                     var resolution = size.Length == 2 && int.TryParse(size[0], out var width) && int.TryParse(size[1], out var height) ? new Resolution(width, height) : null;
                     var types = new TelvonexMediaTypeService().CreateMediaTypeFrame(new TelvonexMediaType(MajorFormat.Video, VideoEncoding.H264, resolution, null));
                     return Packet(types.MajorFormat, true, this.start, types.GetData());
+                }
+
+                if (this.query["video"] == "0")
+                {
+                    this.aborted.Wait();
+                    return null;
                 }
 
                 var time = this.start.AddTicks((long)((this.index - 1) * TimeSpan.TicksPerSecond / this.frameRate));
