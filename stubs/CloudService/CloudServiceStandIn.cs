@@ -1,7 +1,8 @@
 // Stand-in for the cloud service (the host, not rebuilt): an HTTP server on 127.0.0.1 that serves the
 // paths the NorraRia clients call, each under /<service name>/ (the {0} of BaseAddressFormat), from
 // state kept in memory, and an MQTT broker over WebSocket at /mqtt for the event stream. Requests
-// need a bearer token that IssueToken gave and RevokeTokens has not withdrawn.
+// need a bearer token that IssueToken gave and RevokeTokens has not withdrawn, but for the sign-in's
+// and the revocation's.
 namespace CloudService
 {
     using System;
@@ -79,6 +80,7 @@ namespace CloudService
             service.MapCloudStorageAndEvents();
             service.MapVideoSources();
             service.MapTokenizerAndVmd();
+            service.MapSignIn();
 
             await service.app.StartAsync();
             var address = service.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
@@ -120,7 +122,9 @@ namespace CloudService
                 known = header != null && header.StartsWith("Bearer ", StringComparison.Ordinal) && tokens.Contains(header.Substring(7));
             }
 
-            if (!known && !context.Request.Path.StartsWithSegments("/mqtt"))
+            // The sign-in and the revocation of a token take no bearer token: what they act on is in the request.
+            var open = context.Request.Path.StartsWithSegments("/mqtt") || context.Request.Path.StartsWithSegments(SignInPath) || context.Request.Path.StartsWithSegments("/revoke");
+            if (!known && !open)
             {
                 context.Response.StatusCode = StatusCodes.Status401Unauthorized;
                 return;

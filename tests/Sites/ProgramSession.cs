@@ -50,6 +50,9 @@ namespace Tests.Sites
                 BaseAddressFormat = address + "{0}",
                 VmsApiAddress = address + "vms/graphql",
                 TokenizerServiceAddress = address.ToString(),
+                AuthorizationEndpoint = session.Service?.AuthorizationEndpoint,
+                TokenEndpoint = session.Service?.TokenEndpoint,
+                RevocationEndpoint = session.Service?.RevocationEndpoint,
             });
             if (offline)
             {

@@ -1,27 +1,28 @@
 namespace Tests.Sites
 {
     using System;
-    using System.Collections.Specialized;
     using System.IO;
     using System.Net;
     using System.Net.Http;
-    using System.Security.Cryptography;
-    using System.Text;
+    using System.Net.Http.Headers;
     using System.Threading;
     using System.Threading.Tasks;
-    using System.Web;
-    using CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors;
+    using CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors.Private;
     using CameraCompanion.ConnectSignIn;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
-    using CameraCompanion.ConnectSignIn.OpenIdConnect.Private;
     using CameraCompanion.ConnectSignIn.Private;
+    using CameraCompanion.NorraRia.Users;
     using CameraCompanion.Themes;
+    using CefSharp;
+    using global::Common.Mediating;
     using global::NorraRia.Common.Net;
     using Xunit;
 
     /// <summary>
-    /// The sign-in's token endpoint is a fixed address in OpenIdConnectService with no setting, so it
-    /// cannot be pointed at this machine: the requests stop at the HTTP client the service is handed.
+    /// Sign-in as the sign-in view runs it, against the cloud stand-in's sign-in endpoints (set in the
+    /// cloud addresses setting): the browser loads the view model's login address with the program's
+    /// request handler (the browser stand-in's page loading: its WPF control does not run here), and
+    /// each redirect and load reaches the view model's commands as the view's behaviour hands them on.
     /// </summary>
     [Collection("Track")]
     public sealed class SignInTests : IDisposable
@@ -31,73 +32,48 @@ namespace Tests.Sites
         public void Dispose() => Directory.Delete(dataFolder, true);
 
         [Fact]
-        public async Task RedirectWithACodeSendsTheCodeAndTheVerifierOfTheChallengeToTheTokenEndpoint()
+        public async Task SignsInFromTheBrowserRefreshesAndSignsOutWithTheTokensRevoked()
         {
             await using var session = await ProgramSession.StartAsync(dataFolder);
-            var endpoint = new TokenEndpoint(() => throw new HttpRequestException("The vendor's endpoint is not reachable here."));
-            using var signIn = new SignInOrchestrationService(new ChromiumEventProcessor(), OpenIdConnect(session, endpoint), session.Resolve<IAccessTokenStore>());
-            var completed = new TaskCompletionSource<SignInFlowPageState>();
-            using var subscription = signIn.SignInFlowPageStateChanged.Subscribe(new Observer(completed));
-
-            var authorization = HttpUtility.ParseQueryString(signIn.InitSignInFlow().Query);
-            var headers = new NameValueCollection { ["location"] = $"{OpenIdConnectService.CallbackRedirectUri}&code=c0de&state={authorization["state"]}" };
-            signIn.HandleRedirect(new RedirectData("https://auth.example/authn/authentication/html", headers, 302));
-
-            Assert.Equal(SignInFlowPageState.Completed, await completed.Task.WaitAsync(TimeSpan.FromSeconds(20)));
-            var form = HttpUtility.ParseQueryString(endpoint.Body);
-            Assert.Equal(("authorization_code", "c0de"), (form["grant_type"], form["code"]));
-            Assert.Equal((authorization["client_id"], authorization["redirect_uri"]), (form["client_id"], form["redirect_uri"]));
-            var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(form["code_verifier"]))).Replace('+', '-').Replace('/', '_').TrimEnd('=');
-            Assert.Equal((authorization["code_challenge_method"], authorization["code_challenge"]), ("S256", challenge));
-        }
-
-        [Fact]
-        public async Task RefreshRejectedAsAnInvalidGrantIsTheInvalidGrantError()
-        {
-            await using var session = await ProgramSession.StartAsync(dataFolder);
-            var endpoint = new TokenEndpoint(() => new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("{\"error\":\"invalid_grant\"}") });
-
-            var response = await OpenIdConnect(session, endpoint).RefreshAccessTokenAsync("refresh", CancellationToken.None);
-
-            Assert.Equal(RefreshError.InvalidGrant, Assert.IsType<RefreshResponseError>(response).RefreshError);
-        }
-
-        private static OpenIdConnectService OpenIdConnect(ProgramSession session, TokenEndpoint endpoint)
-        {
+            var tokens = session.Resolve<IAccessTokenStore>();
+            tokens.ClearAuthentication();
             // The Windows theme is read from the registry, which is not on this machine.
             session.Resolve<ISelectedThemeSetting>().Theme = CompanionTheme.Light;
-            return new OpenIdConnectService(endpoint, session.Resolve<ISelectedThemeSetting>(), session.Resolve<IClientIdService>());
+            var signedIn = new TaskCompletionSource<NorraRiaUser>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var signedOut = new TaskCompletionSource<NorraRiaUser>(TaskCreationOptions.RunContinuationsAsynchronously);
+            using var accounts = session.Resolve<IMediator>().DataObservable<AccountChangedNotification>()
+                .Subscribe(n => (n.Action == AccountChangedAction.SignedIn ? signedIn : n.Action == AccountChangedAction.SignedOut ? signedOut : new()).TrySetResult(n.NorraRiaUser));
+            var view = (SignInControlViewModel)session.Resolve<Func<SignInExecuteActions, ISignInControlViewModel>>()(new SignInExecuteActions(() => { }, () => { }));
+            view.Enter();
+            await view.EnterAsync(CancellationToken.None);
+            var browser = session.Resolve<ICustomRequestHandler>();
+            using var redirects = browser.Redirect.Subscribe(view.RedirectCommand.Execute);
+            using var loads = browser.LoadCompleted.Subscribe(view.LoadCompletedCommand.Execute);
+
+            await PageLoader.LoadAsync(null, browser, view.LoginAddress.AbsoluteUri);
+
+            Assert.Equal("user@example.com", (await signedIn.Task.WaitAsync(TimeSpan.FromSeconds(30))).Email);
+            view.Leave();
+            Assert.True(tokens.TryGetAccessToken(out var first) && await AcceptedAsync(session, first));
+            Assert.True(await session.Resolve<IOpenIdConnectRefreshService>().RefreshAsync());
+            Assert.True(tokens.TryGetAccessToken(out var accessToken) && accessToken != first);
+            Assert.True(tokens.TryGetRefreshToken(out var refreshToken));
+
+            await session.Resolve<ISignOutService>().TrySignOutAsync();
+
+            await signedOut.Task.WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.False(tokens.TryGetAccessToken(out _));
+            Assert.False(await AcceptedAsync(session, accessToken));
+            var refresh = await session.Resolve<IOpenIdConnectService>().RefreshAccessTokenAsync(refreshToken, CancellationToken.None);
+            Assert.Equal(RefreshError.InvalidGrant, Assert.IsType<RefreshResponseError>(refresh).RefreshError);
         }
 
-        /// <summary>Keeps the form the service posts and answers as told.</summary>
-        private sealed class TokenEndpoint : IHttpClientWrapper
+        /// <summary>Whether the cloud takes the access token (a path it does not serve is then not found).</summary>
+        private static async Task<bool> AcceptedAsync(ProgramSession session, string accessToken)
         {
-            private readonly Func<HttpResponseMessage> answer;
-
-            public TokenEndpoint(Func<HttpResponseMessage> answer) => this.answer = answer;
-
-            public string Body { get; private set; }
-
-            public async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                Body = await request.Content.ReadAsStringAsync(cancellationToken);
-                return answer();
-            }
-        }
-
-        private sealed class Observer : IObserver<SignInFlowPageState>
-        {
-            private readonly TaskCompletionSource<SignInFlowPageState> first;
-
-            public Observer(TaskCompletionSource<SignInFlowPageState> first) => this.first = first;
-
-            public void OnNext(SignInFlowPageState value) => first.TrySetResult(value);
-
-            public void OnError(Exception error) => first.TrySetException(error);
-
-            public void OnCompleted()
-            {
-            }
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            return (await http.GetAsync(new Uri(session.Service.Address, "none"))).StatusCode != HttpStatusCode.Unauthorized;
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for CefSharp's WPF browser control: it shows no page. It keeps the address and handlers
-// it is given, never finishes loading and raises no load events.
+// Stand-in for CefSharp's WPF browser control: it shows no page. It keeps the handlers it is given
+// and loads each address it is given through PageLoader, which tells the request handler of the
+// requests, redirects and loads; it raises no frame events.
 using System;
 using System.Windows.Controls;
 
@@ -7,7 +8,17 @@ namespace CefSharp.Wpf
 {
     public class ChromiumWebBrowser : Control, IWebBrowser
     {
-        public string Address { get; set; }
+        private string address;
+
+        public string Address
+        {
+            get => this.address;
+            set
+            {
+                this.address = value;
+                _ = PageLoader.LoadAsync(this, RequestHandler, value);
+            }
+        }
 
         public IRequestHandler RequestHandler { get; set; }
 

@@ -31,6 +31,20 @@ namespace CameraCompanion.NorraRia.Private
 
         [XmlElement]
         public string TokenizerServiceAddress { get; set; }
+
+        /// <summary>The sign-in's endpoints; OpenIdConnectService's own addresses where these are not given.</summary>
+        [XmlElement]
+        public string TokenEndpoint { get; set; }
+
+        [XmlElement]
+        public string AuthorizationEndpoint { get; set; }
+
+        [XmlElement]
+        public string RevocationEndpoint { get; set; }
+
+        /// <summary>The WebRTC signaling service; WebRtcService's host format where this is not given.</summary>
+        [XmlElement]
+        public string SignalingServiceAddress { get; set; }
     }
 
     /// <summary>

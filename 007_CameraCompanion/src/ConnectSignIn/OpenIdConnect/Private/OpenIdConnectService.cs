@@ -10,6 +10,7 @@ using NorraRia.Common.Net;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using CameraCompanion.Common.Service;
+using CameraCompanion.NorraRia.Private;
 using CameraCompanion.ConnectSignIn.Private;
 using CameraCompanion.Telemetry;
 using Common.Telemetry;
@@ -53,15 +54,27 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
         private readonly IHttpClientWrapper httpClientWrapper;
         private readonly Themes.ISelectedThemeSetting selectedThemeSetting;
         private readonly IClientIdService clientIdService;
+        private readonly INorraRiaAddressesSetting norraRiaAddressesSetting;
 
         public OpenIdConnectService(IHttpClientWrapper httpClientWrapper,
             Themes.ISelectedThemeSetting selectedThemeSetting,
-            IClientIdService clientIdService)
+            IClientIdService clientIdService,
+            INorraRiaAddressesSetting norraRiaAddressesSetting)
         {
             this.httpClientWrapper = httpClientWrapper;
             this.selectedThemeSetting = selectedThemeSetting;
             this.clientIdService = clientIdService;
+            this.norraRiaAddressesSetting = norraRiaAddressesSetting;
         }
+
+        /// <summary>
+        /// The endpoints the cloud addresses setting gives, else the constants above.
+        /// </summary>
+        private string TokenAddress => Given(this.norraRiaAddressesSetting.Value.TokenEndpoint, TokenEndpoint);
+
+        private string AuthorizationAddress => Given(this.norraRiaAddressesSetting.Value.AuthorizationEndpoint, AuthorizationEndpoint);
+
+        private string RevocationAddress => Given(this.norraRiaAddressesSetting.Value.RevocationEndpoint, RevocationEndpoint);
 
         /// <summary>
         /// The returned request carries the challenge info and state, which the caller needs to
@@ -86,7 +99,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
                 { "theme", selectedThemeSetting.GetValidTheme().ToString().ToLowerInvariant() }
             };
 
-            UriBuilder authorizationUriBuilder = new UriBuilder(AuthorizationEndpoint)
+            UriBuilder authorizationUriBuilder = new UriBuilder(AuthorizationAddress)
             {
                 Query = ToQueryString(queryParameters)
             };
@@ -114,7 +127,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
                 { "code_verifier", codeVerifier }
             };
 
-            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(TokenEndpoint,
+            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(TokenAddress,
                 parameters,
                 string.Empty,
                 ct,
@@ -154,7 +167,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
                 { "refresh_token", refreshToken }
             };
 
-            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(TokenEndpoint,
+            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(TokenAddress,
                 parameters,
                 hashedRefreshToken,
                 ct,
@@ -185,7 +198,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
                 { "token_type_hint", "refresh_token" }
             };
 
-            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(RevocationEndpoint,
+            ServiceResponse<(string Body, HttpStatusCode StatusCode)> response = await CallAsync(RevocationAddress,
                 parameters,
                 hashedRefreshToken,
                 ct,
@@ -212,7 +225,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
 
             ServiceResponse<RefreshResponseResult> parsedContent = ParseJsonResponse<RefreshResponseResult>(
                 response.body,
-                TokenEndpoint,
+                TokenAddress,
                 oldHashedRefreshToken
             );
 
@@ -241,7 +254,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
 
             return ParseJsonResponse<TokenResponse>(
                 response.body,
-                TokenEndpoint,
+                TokenAddress,
                 string.Empty
             );
         }
@@ -252,7 +265,7 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
         {
             ServiceResponse<ErrorResponse> parsedContent = ParseJsonResponse<ErrorResponse>(
                 response.body,
-                TokenEndpoint,
+                TokenAddress,
                 hashedRefreshToken
             );
 
@@ -417,6 +430,11 @@ namespace CameraCompanion.ConnectSignIn.OpenIdConnect.Private
             }
 
             return httpValueCollection.ToString();
+        }
+
+        private static string Given(string address, string defaultAddress)
+        {
+            return string.IsNullOrWhiteSpace(address) ? defaultAddress : address;
         }
 
         private static string CreateUniqueState()
