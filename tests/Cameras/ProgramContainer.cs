@@ -44,6 +44,10 @@ namespace Tests.Cameras
                 }
             }
 
+            // As CameraCompanionModule: the WebRTC part's own module, and the logging it takes.
+            builder.RegisterModule<Telvonex.Webrtc.WebrtcAutofacModule>();
+            builder.RegisterInstance(new Microsoft.Extensions.Logging.LoggerFactory()).As<Microsoft.Extensions.Logging.ILoggerFactory>().SingleInstance();
+            builder.RegisterGeneric(typeof(Microsoft.Extensions.Logging.Logger<>)).As(typeof(Microsoft.Extensions.Logging.ILogger<>)).SingleInstance();
             builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
             replace?.Invoke(builder);
             return builder.Build();

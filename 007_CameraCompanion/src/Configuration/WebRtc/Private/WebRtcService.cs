@@ -69,6 +69,7 @@ namespace CameraCompanion.Configuration.WebRtc.Private
         private readonly IProxyProvider proxyProvider;
         private readonly IWebRtcClient webRtcClient;
         private readonly IEnvironmentProvider environmentProvider;
+        private readonly CameraCompanion.NorraRia.Private.INorraRiaAddressesSetting norraRiaAddressesSetting;
 
         public WebRtcService(
             Func<ITcpWebrtcWebProxy> tcpWebRtcWebProxyProvider,
@@ -84,7 +85,8 @@ namespace CameraCompanion.Configuration.WebRtc.Private
             IJobAwaiter jobAwaiter,
             IProxyProvider proxyProvider,
             IWebRtcClient webRtcClient,
-            IEnvironmentProvider environmentProvider)
+            IEnvironmentProvider environmentProvider,
+            CameraCompanion.NorraRia.Private.INorraRiaAddressesSetting norraRiaAddressesSetting)
         {
             this.tcpWebRtcWebProxyProvider = tcpWebRtcWebProxyProvider;
             this.accessTokenStore = accessTokenStore;
@@ -100,6 +102,7 @@ namespace CameraCompanion.Configuration.WebRtc.Private
             this.proxyProvider = proxyProvider;
             this.webRtcClient = webRtcClient;
             this.environmentProvider = environmentProvider;
+            this.norraRiaAddressesSetting = norraRiaAddressesSetting;
         }
 
         /// <summary>
@@ -192,7 +195,10 @@ namespace CameraCompanion.Configuration.WebRtc.Private
             // The probe socket is closed before the proxy binds, so another process could take the
             // port in between.
             var port = GetAvailablePort();
-            var signalServiceUrl = string.Format(CultureInfo.InvariantCulture, SignalServiceUrlFormat, this.norraRiaEnvironmentSetting.Value);
+            // The cloud addresses setting's signaling address where it gives one.
+            var signalServiceUrl = string.IsNullOrWhiteSpace(this.norraRiaAddressesSetting.Value.SignalingServiceAddress)
+                ? string.Format(CultureInfo.InvariantCulture, SignalServiceUrlFormat, this.norraRiaEnvironmentSetting.Value)
+                : this.norraRiaAddressesSetting.Value.SignalingServiceAddress;
 
             Log.Info($"Starting WebRTC proxy for {serialNumber} on {port} with signaling url {signalServiceUrl}.");
 
