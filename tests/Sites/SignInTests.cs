@@ -1,12 +1,15 @@
 namespace Tests.Sites
 {
     using System;
+    using System.Collections.Specialized;
     using System.IO;
     using System.Net;
     using System.Net.Http;
     using System.Net.Http.Headers;
+    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Threading.Tasks;
+    using CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors;
     using CameraCompanion.Common.UI.Behaviors.ChromiumBehaviors.Private;
     using CameraCompanion.ConnectSignIn;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
@@ -66,6 +69,26 @@ namespace Tests.Sites
             Assert.False(await AcceptedAsync(session, accessToken));
             var refresh = await session.Resolve<IOpenIdConnectService>().RefreshAccessTokenAsync(refreshToken, CancellationToken.None);
             Assert.Equal(RefreshError.InvalidGrant, Assert.IsType<RefreshResponseError>(refresh).RefreshError);
+        }
+
+        [Fact]
+        public async Task ACallbackWithAnotherStateThanTheSignInsGetsNoToken()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder);
+            session.Resolve<IAccessTokenStore>().ClearAuthentication();
+            session.Resolve<ISelectedThemeSetting>().Theme = CompanionTheme.Light;
+            var signIn = session.Resolve<ISignInOrchestrationService>();
+            var completed = new TaskCompletionSource<SignInFlowPageState>(TaskCreationOptions.RunContinuationsAsynchronously);
+            using var states = signIn.SignInFlowPageStateChanged.Subscribe(s => completed.TrySetResult(s));
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            using var authorized = await http.GetAsync(signIn.InitSignInFlow());
+
+            // A valid code, returned with a state that is not the sign-in's.
+            var location = Regex.Replace(authorized.Headers.Location.OriginalString, "state=[^&]*", "state=other");
+            signIn.HandleRedirect(new RedirectData("https://auth.example/authn/authentication/html", new NameValueCollection { ["location"] = location }, 302));
+
+            Assert.Equal(SignInFlowPageState.Completed, await completed.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.False(session.Resolve<IAccessTokenStore>().TryGetAccessToken(out _));
         }
 
         /// <summary>Whether the cloud takes the access token (a path it does not serve is then not found).</summary>
