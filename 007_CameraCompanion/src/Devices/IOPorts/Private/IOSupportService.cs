@@ -10,7 +10,7 @@ using CameraCompanion.LiveView.DoorStation;
 
 namespace CameraCompanion.Devices.IOPorts.Private
 {
-    internal class IOSupportService : IIOSupportService
+    internal class IOSupportService : IOPorts.IIOSupportService
     {
         private readonly IDoorStationService doorStationService;
         private readonly IIOPortCache ioPortCache;

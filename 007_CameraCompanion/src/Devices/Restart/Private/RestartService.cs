@@ -27,7 +27,7 @@ namespace CameraCompanion.Devices.Restart.Private
     /// Restarts a device. Restarting an NVR also waits for the devices connected to it to come
     /// back.
     /// </summary>
-    internal class RestartService : IRestartService
+    internal class RestartService : Restart.IRestartService
     {
         private readonly IDeviceFactory deviceFactory;
         private readonly IProductTypeService productTypeService;
