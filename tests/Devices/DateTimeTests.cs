@@ -29,8 +29,8 @@ namespace Tests.Devices
             this.container.Resolve<ICurrentUserAccessLevelService>().CurrentUserAccessLevel = UserAccessLevel.Administrator;
             var time = new DateTime(2030, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 
-            Assert.True(await service.SetDateTimeAsync(device, ProductType.Device, time, CancellationToken.None));
-            Assert.True((await service.GetDateTimeAsync(device, ProductType.Device, CancellationToken.None)).TryGetResult(out var read));
+            Assert.True(await service.SetDateTimeAsync(device, ProductType.Camera, time, CancellationToken.None));
+            Assert.True((await service.GetDateTimeAsync(device, ProductType.Camera, CancellationToken.None)).TryGetResult(out var read));
 
             Assert.InRange(read - time, TimeSpan.Zero, TimeSpan.FromMinutes(1));
         }

@@ -71,6 +71,7 @@ namespace CameraCompanion.Devices.TimeSettings.Private
                 // and a failed response.
                 switch (productType)
                 {
+                    case ProductType.Camera:
                     case ProductType.Device:
                     case ProductType.Multisensor:
                     case ProductType.IoGateway:
