@@ -31,14 +31,34 @@ namespace Telvonex.Vapix
             return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
         }
 
-        /// <summary>Checks the caller's credentials against the users the device holds, as the device would.</summary>
-        internal static DeviceRecord Authorized(VapixDevice device)
+        /// <summary>The device, unless a restart keeps it away.</summary>
+        internal static DeviceRecord Reachable(VapixDevice device)
         {
             var state = Of(device);
+            if (state.IsRestarting)
+            {
+                throw new NoContactException($"{device} does not answer: it is restarting.");
+            }
+
+            return state;
+        }
+
+        /// <summary>
+        /// Checks the caller's credentials against the users the device holds, as the device would; a
+        /// factory-new device (no users yet) answers only that its first user must be set up.
+        /// </summary>
+        internal static DeviceRecord Authorized(VapixDevice device)
+        {
+            var state = Reachable(device);
             lock (state)
             {
                 var users = state.Get<List<Users.User>>();
-                if (users.Count > 0 && device.Credentials != null &&
+                if (users.Count == 0)
+                {
+                    throw new UserSetupRequiredException($"{device} has no users yet: its first user must be set up.");
+                }
+
+                if (device.Credentials != null &&
                     !users.Any(u => u.Name == device.Credentials.UserName && u.Password == device.Credentials.Password))
                 {
                     throw new InvalidCredentialsException($"Invalid credentials for {device}.");
@@ -53,6 +73,7 @@ namespace Telvonex.Vapix
     {
         private readonly Dictionary<Type, object> parts = new Dictionary<Type, object>();
         private readonly Dictionary<string, object> saved = new Dictionary<string, object>();
+        private DateTime awayUntil;
 
         internal DeviceRecord(string address)
         {
@@ -85,8 +106,35 @@ namespace Telvonex.Vapix
         /// </summary>
         public IDictionary<string, Param.ParameterDefinitions.Parameter> Definitions { get; } = new Dictionary<string, Param.ParameterDefinitions.Parameter>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>The calls the device took that change nothing a client reads back (restart, autofocus ...), in order.</summary>
+        /// <summary>The calls the device took that change nothing a client reads back (autofocus ...), in order.</summary>
         public IList<string> Calls { get; } = new List<string>();
+
+        /// <summary>How long a restart keeps the device away.</summary>
+        public static TimeSpan RestartTime { get; } = TimeSpan.FromMilliseconds(500);
+
+        /// <summary>The restarts the device has begun.</summary>
+        public int Restarts { get; private set; }
+
+        public bool IsRestarting
+        {
+            get
+            {
+                lock (this)
+                {
+                    return DateTime.UtcNow < this.awayUntil;
+                }
+            }
+        }
+
+        /// <summary>Takes the device away for the restart's time; it then answers again, with its state kept.</summary>
+        internal void Restart()
+        {
+            lock (this)
+            {
+                this.Restarts++;
+                this.awayUntil = DateTime.UtcNow + RestartTime;
+            }
+        }
 
         /// <summary>Keeps the last value the device was given under a name (a configuration set).</summary>
         public void Save(string key, object value)

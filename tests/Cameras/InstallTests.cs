@@ -43,6 +43,7 @@ namespace Tests.Cameras
     using Telvonex.Vapix.Nvr.Info;
     using Telvonex.Vapix.Nvr.Storage;
     using Telvonex.Vapix.Shares;
+    using Tests.Devices;
     using Xunit;
 
     public class InstallTests
@@ -50,8 +51,8 @@ namespace Tests.Cameras
         [Fact]
         public async Task OnlyCamerasWhoseFirmwareIsSupportedAreInstalledOnTheSite()
         {
-            DeviceHost.Of("wiz-install.test").Parameters["Properties.Firmware.Version"] = "11.0.0";
-            DeviceHost.Of("wiz-install-old.test").Parameters["Properties.Firmware.Version"] = "5.00";
+            DevicesContainer.SetUp("wiz-install.test").Parameters["Properties.Firmware.Version"] = "11.0.0";
+            DevicesContainer.SetUp("wiz-install-old.test").Parameters["Properties.Firmware.Version"] = "5.00";
             var c = ProgramContainer.Build();
             var addresses = c.Resolve<IIpAddressCache>();
             addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000040", 80, ProtocolScheme.Http, "wiz-install.test"));
@@ -77,7 +78,7 @@ namespace Tests.Cameras
         [Fact]
         public async Task APtzCameraIsSetToAnswerInUtf8()
         {
-            DeviceHost.Of("wiz-ptz.test").Parameters["PTZ.ResponseEncoding"] = "iso-8859-1";
+            DevicesContainer.SetUp("wiz-ptz.test").Parameters["PTZ.ResponseEncoding"] = "iso-8859-1";
             var c = ProgramContainer.Build();
             c.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000042", 80, ProtocolScheme.Http, "wiz-ptz.test"));
             var camera = Camera("ACCC00000042", "wiz-ptz.test");
@@ -91,7 +92,7 @@ namespace Tests.Cameras
         [Fact]
         public async Task ACameraRecordingOnARecorderGetsAShareThere()
         {
-            DeviceHost.Of("wiz-nvr.test").Parameters["Properties.Firmware.Version"] = "11.0.0";
+            DevicesContainer.SetUp("wiz-nvr.test").Parameters["Properties.Firmware.Version"] = "11.0.0";
             DeviceHost.Of("wiz-nvr.test").Save("NvrCapabilities", new NvrCapabilities(8, 1000000));
             var c = ProgramContainer.Build();
             var addresses = c.Resolve<IIpAddressCache>();

@@ -21,7 +21,6 @@ namespace Tests.Devices
         {
             var device = DevicesContainer.NewDevice(out var host);
             var accounts = host.Get<List<User>>();
-            accounts.Add(new User("root", UserGroup.Root, true, "pass"));
             var users = DevicesContainer.Resolve<IDeviceUserService>("CameraCompanion.Devices.Users.Private", "CameraCompanion.Wrappers.Vapix.Users.Private");
 
             await users.AddOrUpdateUserAsync(device, new NetworkCredential("storage", "first"), UserGroup.Admin, CancellationToken.None);

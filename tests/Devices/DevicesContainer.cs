@@ -1,6 +1,7 @@
 namespace Tests.Devices
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Net;
     using System.Threading;
@@ -15,6 +16,7 @@ namespace Tests.Devices
     using CameraCompanion.Devices.ProductInfo;
     using global::Common;
     using Telvonex.Vapix;
+    using Telvonex.Vapix.Users;
 
     /// <summary>
     /// Builds the program's services of the given namespaces by Autofac scanning, as the program
@@ -64,8 +66,27 @@ namespace Tests.Devices
         public static Device NewDevice(out DeviceRecord host)
         {
             var device = new Device(new SerialNumber("ACCC8E" + Interlocked.Increment(ref count).ToString("D6")));
-            host = DeviceHost.Of(AtOwnAddress.AddressOf(device));
+            host = SetUp(AtOwnAddress.AddressOf(device));
             return device;
+        }
+
+        /// <summary>
+        /// The device at an address with its first user set up (root, by default with the program's
+        /// default password): a factory-new device answers nothing else.
+        /// </summary>
+        public static DeviceRecord SetUp(string address, string password = "pass")
+        {
+            var host = DeviceHost.Of(address);
+            var users = host.Get<List<User>>();
+            lock (users)
+            {
+                if (users.Count == 0)
+                {
+                    users.Add(new User("root", UserGroup.Root, true, password));
+                }
+            }
+
+            return host;
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Tests.Devices
         public async Task ADeviceThatRefusesTheCredentialsGetsAnErrorFile()
         {
             var device = DevicesContainer.NewDevice(out var host);
-            host.Get<List<User>>().Add(new User("admin", UserGroup.Admin, true, "other"));
+            host.Get<List<User>>()[0] = new User("admin", UserGroup.Admin, true, "other");
 
             await Report().CreateReportAsync(Recorder(device), this.folder, CancellationToken.None);
 

@@ -21,6 +21,7 @@ namespace Tests.LiveView
         [Fact]
         public void CommandsMoveTheCameraOnlyWhileItsSupportIsSet()
         {
+            Tests.Devices.DevicesContainer.SetUp(Device.Address);
             var builder = new ContainerBuilder();
             builder.RegisterAssemblyTypes(typeof(IPtzClient).Assembly).Where(t => t.Namespace == "Telvonex.Vapix.Ptz").AsImplementedInterfaces();
             var ptzClient = builder.Build().Resolve<IPtzClient>();

@@ -26,7 +26,7 @@ namespace Tests.Recordings
         public async Task TheDefaultMotionAndContinuousRulesLandOnTheDevice()
         {
             var vapixCamera = new VapixDevice("camera-of-default-record-test", 80, null);
-            var host = DeviceHost.Of(vapixCamera);
+            var host = Tests.Devices.DevicesContainer.SetUp(vapixCamera.Address);
             host.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
             host.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
             var container = Tests.Cameras.ProgramContainer.Build(builder =>

@@ -33,7 +33,7 @@ namespace Tests.Recordings
         public async Task ExternalExportStartsAJobPerRecordingTheRecorderHolds()
         {
             var recorder = new VapixDevice("recorder-of-export-test", 80, null);
-            DeviceHost.Of(recorder).Items<ExportRecordingProperties>("Recordings")
+            Tests.Devices.DevicesContainer.SetUp(recorder.Address).Items<ExportRecordingProperties>("Recordings")
                 .Add(new ExportRecordingProperties("held", Start, Start.AddHours(1), 1000, Telvonex.Vapix.ExportRecording.ExportFormat.Matroska));
             var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0005", 0);
             var clips = new Dictionary<Camera, IList<RecordingClip>>

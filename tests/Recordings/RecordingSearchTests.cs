@@ -31,7 +31,7 @@ namespace Tests.Recordings
         public async Task SearchFindsTheCamerasRecordingsOfTheDayOnItsRecorder()
         {
             var recorder = new VapixDevice("recorder-of-search-test", 80, null);
-            var list = DeviceHost.Of(recorder).Items<VapixRecording>("RecordingList");
+            var list = Tests.Devices.DevicesContainer.SetUp(recorder.Address).Items<VapixRecording>("RecordingList");
             list.Add(Recorded("motion", this.camera, RecordingMode.Motion, Day.AddHours(1), Day.AddHours(2)));
             list.Add(Recorded("other view", this.secondView, RecordingMode.Motion, Day.AddHours(3), Day.AddHours(4)));
             list.Add(Recorded("yesterday", this.camera, RecordingMode.Motion, Day.AddHours(-5), Day.AddHours(-4)));

@@ -40,8 +40,7 @@ namespace Telvonex.Vapix.Maintenance
     {
         public Task RestartAsync(VapixDevice device, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(device);
-            state.Record($"RestartAsync()");
+            DeviceHost.Authorized(device).Restart();
             return Task.CompletedTask;
         }
 
@@ -78,7 +77,7 @@ namespace Telvonex.Vapix.Maintenance
 
     internal class HttpConnectivityClient : IHttpConnectivityClient
     {
-        /// <summary>Any known device is reached; it is authorized when it holds the caller's credentials, or no users yet.</summary>
+        /// <summary>Any known device is reached unless it is restarting; it is authorized when it holds the caller's credentials.</summary>
         public Task<HttpConnectivity> GetConnectivityAsync(VapixDevice device, Param.UserGroup userGroup, TimeSpan timeout, CancellationToken ct)
         {
             var state = DeviceHost.Of(device);
@@ -88,7 +87,7 @@ namespace Telvonex.Vapix.Maintenance
                 DeviceHost.Authorized(device);
                 authorized = true;
             }
-            catch (InvalidCredentialsException)
+            catch (Exception e) when (e is InvalidCredentialsException || e is UserSetupRequiredException || e is NoContactException)
             {
                 authorized = false;
             }
@@ -96,7 +95,7 @@ namespace Telvonex.Vapix.Maintenance
             lock (state)
             {
                 state.Parameters.TryGetValue("Properties.System.SerialNumber", out var serialNumber);
-                return Task.FromResult(new HttpConnectivity(true, authorized, false, serialNumber));
+                return Task.FromResult(new HttpConnectivity(!state.IsRestarting, authorized, false, serialNumber));
             }
         }
     }

@@ -65,11 +65,17 @@ namespace Telvonex.Vapix.Users
             }
         }
 
+        /// <summary>A device with no users yet takes its first user from anyone.</summary>
         public Task AddUserAsync(VapixDevice device, User user, CancellationToken ct, bool strictPasswordCheck = false)
         {
-            var users = DeviceHost.Authorized(device).Get<List<User>>();
+            var users = DeviceHost.Reachable(device).Get<List<User>>();
             lock (users)
             {
+                if (users.Count > 0)
+                {
+                    DeviceHost.Authorized(device);
+                }
+
                 if (users.Any(u => u.Name == user.Name))
                 {
                     throw new VapixException($"User {user.Name} already exists on {device}.");
