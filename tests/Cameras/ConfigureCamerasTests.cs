@@ -2,6 +2,7 @@ namespace Tests.Cameras
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.Immutable;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
@@ -13,8 +14,11 @@ namespace Tests.Cameras
     using CameraCompanion.Common.Delay;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Media.StreamProfiles;
+    using CameraCompanion.Media.StreamProfiles.Resolutions;
     using global::Common;
     using Telvonex.Vapix;
+    using Tests.Devices;
     using Xunit;
 
     public class ConfigureCamerasTests
@@ -22,6 +26,7 @@ namespace Tests.Cameras
         [Fact]
         public async Task TheChosenMountOrientationIsWrittenToTheCamera()
         {
+            DevicesContainer.SetUp("wiz-tilt.test");
             var saved = new SavedOrientations();
             var container = ProgramContainer.Build(b =>
             {
@@ -40,8 +45,8 @@ namespace Tests.Cameras
         [Fact]
         public async Task TheImageSettingsShowTheCamerasValuesFromTheParametersItsFirmwareHas()
         {
-            DeviceHost.Of("wiz-image.test").Parameters["ImageSource.I0.Sensor.Brightness"] = "40";
-            DeviceHost.Of("wiz-image-legacy.test").Parameters["ImageSource.I0.Video.Brightness"] = "70";
+            DevicesContainer.SetUp("wiz-image.test").Parameters["ImageSource.I0.Sensor.Brightness"] = "40";
+            DevicesContainer.SetUp("wiz-image-legacy.test").Parameters["ImageSource.I0.Video.Brightness"] = "70";
             var container = ProgramContainer.Build();
             var addresses = container.Resolve<IIpAddressCache>();
             addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000021", 80, ProtocolScheme.Http, "wiz-image.test"));
@@ -54,6 +59,24 @@ namespace Tests.Cameras
 
             Assert.Equal((true, 40), (current.IsSupported, current.Value));
             Assert.Equal((true, 70), (legacy.IsSupported, legacy.Value));
+        }
+
+        [Fact]
+        public async Task TwoAddedStreamProfilesAreListedBack()
+        {
+            DevicesContainer.SetUp("wiz-profiles.test");
+            var container = ProgramContainer.Build();
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000023", 80, ProtocolScheme.Http, "wiz-profiles.test"));
+            var profiles = container.Resolve<IStreamProfileService>();
+            var device = new Device("ACCC00000023");
+
+            await profiles.CreateStreamProfilesAsync(device, ImmutableArray.Create(
+                new StreamProfile("High", "Recording", 15, new Resolution(1920, 1080), "h264", null, AudioSetting.Missing),
+                new StreamProfile("Low", "Live view", 5, new Resolution(640, 360), "h264", null, AudioSetting.Missing)), CancellationToken.None);
+
+            Assert.Equal(new[] { "High", "Low" }, await profiles.GetStreamProfileNamesAsync(device, CancellationToken.None));
+            var low = await profiles.TryGetStreamProfileAsync(device, "Low", CancellationToken.None);
+            Assert.Equal(("Live view", 5, 640), (low.Description, low.FrameRate, low.VideoResolution.Width));
         }
 
         /// <summary>The site's record of each device's orientation (the cloud's device service, which this test leaves out).</summary>

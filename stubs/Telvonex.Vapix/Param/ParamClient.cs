@@ -91,8 +91,10 @@ namespace Telvonex.Vapix.Param
             var state = DeviceHost.Authorized(device);
             lock (state)
             {
+                // Each name is the group, the template letter in the new group's place, then the parameter.
                 var group = Full(parentGroup);
-                var letter = group.Substring(group.LastIndexOf('.') + 1).Substring(0, 1);
+                var names = parameters.AllKeys.ToDictionary(k => k, k => Full(k).Substring(group.Length + 1));
+                var letter = names.Values.First().Split('.')[0];
                 var index = 0;
                 while (state.Parameters.Keys.Any(k => k.StartsWith($"{group}.{letter}{index}.", StringComparison.OrdinalIgnoreCase)))
                 {
@@ -100,9 +102,9 @@ namespace Telvonex.Vapix.Param
                 }
 
                 var added = $"{letter}{index}";
-                foreach (string key in parameters)
+                foreach (var name in names)
                 {
-                    state.Parameters[$"{group}.{added}.{key}"] = parameters[key];
+                    state.Parameters[$"{group}.{added}{name.Value.Substring(letter.Length)}"] = parameters[name.Key];
                 }
 
                 return Task.FromResult($"# {added} OK");
