@@ -94,7 +94,7 @@ namespace Tests.Cameras
         }
 
         /// <summary>The time the camera is given to apply a change passes at once.</summary>
-        private sealed class NoWait : IDelayService
+        internal sealed class NoWait : IDelayService
         {
             public Task WaitAsync(TimeSpan time) => Task.CompletedTask;
 

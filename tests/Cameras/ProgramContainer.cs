@@ -5,6 +5,7 @@ namespace Tests.Cameras
     using System.Linq;
     using System.Reflection;
     using Autofac;
+    using CameraCompanion.NorraRia.Private;
     using global::Common.DependencyInjection;
     using global::Common.Settings;
     using Telvonex.Core.DependencyInjection;
@@ -47,6 +48,18 @@ namespace Tests.Cameras
             builder.RegisterType<MemorySettings>().As<ISettingsService>().SingleInstance();
             replace?.Invoke(builder);
             return builder.Build();
+        }
+
+        /// <summary>No cloud: the cloud's addresses lead to nothing (port 9 of this machine).</summary>
+        public static IContainer WithoutCloud(this IContainer container)
+        {
+            container.Resolve<ISettingsService>().WriteSetting(container.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses
+            {
+                BaseAddressFormat = "http://127.0.0.1:9/{0}",
+                VmsApiAddress = "http://127.0.0.1:9/vms/graphql",
+                TokenizerServiceAddress = "http://127.0.0.1:9/",
+            });
+            return container;
         }
 
         private static IEnumerable<Type> LoadableTypes(Assembly assembly)

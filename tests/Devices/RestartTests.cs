@@ -18,10 +18,8 @@ namespace Tests.Devices
     using CameraCompanion.Session.Private;
     using CameraCompanion.Sites.Access.User;
     using CameraCompanion.Devices.Restart;
-    using CameraCompanion.NorraRia.Private;
     using CameraCompanion.Wrappers.Vapix.Param;
     using global::Common;
-    using global::Common.Settings;
     using global::NorraRia.Common;
     using Telvonex.Vapix;
     using Tests.Cameras;
@@ -40,14 +38,7 @@ namespace Tests.Devices
             {
                 b.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
                 b.RegisterInstance(Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-            });
-            // No cloud here: its addresses lead to nothing (port 9 of this machine).
-            c.Resolve<ISettingsService>().WriteSetting(c.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses
-            {
-                BaseAddressFormat = "http://127.0.0.1:9/{0}",
-                VmsApiAddress = "http://127.0.0.1:9/vms/graphql",
-                TokenizerServiceAddress = "http://127.0.0.1:9/",
-            });
+            }).WithoutCloud();
             // The site's session holds the device, as opening the site gives it.
             ((IAutoStartedPlugin)c.Resolve<ISessionDeviceMediator>()).Start();
             c.Resolve<ISiteSessionService>().StartSession(UserAccessLevel.Administrator, new[]
