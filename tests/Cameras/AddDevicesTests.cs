@@ -86,6 +86,19 @@ namespace Tests.Cameras
             Assert.Equal("s3cret", container.Resolve<INetworkCredentialsService>().GetCredentialsOrDefault("ACCC00000030").Password);
         }
 
+        [Fact]
+        public async Task AFactoryNewDeviceAddedByItsAddressGetsItsFirstUserAndIsKeptWithIt()
+        {
+            DeviceHost.Of("wiz-new.test").Parameters["Properties.System.SerialNumber"] = "ACCC00000031";
+            var container = ProgramContainer.Build();
+
+            Assert.True(await new ManualAdd(container) { AddressText = "wiz-new.test" }.OkAsync());
+
+            var root = Assert.Single(DeviceHost.Of("wiz-new.test").Get<List<User>>());
+            Assert.Equal((DefaultCredentials.TelvonexUserName, DefaultCredentials.DefaultTelvonexPassword), (root.Name, root.Password));
+            Assert.Equal(DefaultCredentials.DefaultTelvonexPassword, container.Resolve<INetworkCredentialsService>().GetCredentialsOrDefault("ACCC00000031").Password);
+        }
+
         /// <summary>
         /// A speaker found at the address whose root password is s3cret, as the add-devices page
         /// lists it; the device information comes from the device itself.
