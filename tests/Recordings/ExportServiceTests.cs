@@ -126,7 +126,7 @@ namespace Tests.Recordings
         private static VapixDevice RecorderHolding(string address)
         {
             var recorder = new VapixDevice(address, 80, null);
-            DeviceHost.Of(recorder).Items<ExportRecordingProperties>("Recordings")
+            Tests.Devices.DevicesContainer.SetUp(recorder.Address).Items<ExportRecordingProperties>("Recordings")
                 .Add(new ExportRecordingProperties("held", Start, Start.AddHours(1), 1000, Telvonex.Vapix.ExportRecording.ExportFormat.Matroska));
             return recorder;
         }
