@@ -90,7 +90,7 @@ namespace Tests.LiveView
         public async Task ARecordingIsPlayedOverItsSpanWithItsFramesInTimeOrder()
         {
             var start = new DateTime(2026, 12, 13, 8, 0, 0, DateTimeKind.Utc);
-            DeviceHost.Of("recorder-of-playback.test").Items<ExportRecordingProperties>("Recordings").Add(new ExportRecordingProperties("rec", start, start.AddSeconds(2), 0, ExportFormat.Matroska));
+            Tests.Devices.DevicesContainer.SetUp("recorder-of-playback.test").Items<ExportRecordingProperties>("Recordings").Add(new ExportRecordingProperties("rec", start, start.AddSeconds(2), 0, ExportFormat.Matroska));
             DeviceHost.Of("recorder-of-playback.test").Items<VapixRecording>("RecordingList").Add(new VapixRecording("rec", "SD_DISK", "1", null, start, start.AddSeconds(2), 640, 480, 10, RecordingStatus.Stopped, false));
             var container = ProgramContainer.Build(b =>
             {

@@ -58,7 +58,7 @@ namespace Tests.Recordings
         [InlineData("no", false)]
         public async Task TheSettingsOpenForACameraThatSupportsVmdLite(string vmdLite, bool opens)
         {
-            DeviceHost.Of(this.vapixCamera).Parameters["Properties.Motion.VMDLite"] = vmdLite;
+            Tests.Devices.DevicesContainer.SetUp(this.vapixCamera.Address).Parameters["Properties.Motion.VMDLite"] = vmdLite;
 
             Assert.Equal(opens, await this.container.Resolve<OpenVmdSettingsCommand>().HasVmdCapabilitiesAsync(this.camera.SerialNumber));
         }
@@ -68,7 +68,7 @@ namespace Tests.Recordings
         [InlineData(ApplicationStatus.Stopped, false)]
         public async Task TheSettingsOpenForACameraRunningVmd4(ApplicationStatus status, bool opens)
         {
-            var host = DeviceHost.Of(this.vapixCamera);
+            var host = Tests.Devices.DevicesContainer.SetUp(this.vapixCamera.Address);
             host.Parameters["Properties.Motion.VMDLite"] = "no";
             host.Items<CameraApplicationV2>("Applications").Add(new CameraApplicationV2(OpenVmdSettingsCommand.Vmd4Name, "Motion detection", "4.0", status));
             var applications = (ICachePlugin)this.container.Resolve<IInstalledApplicationsCache>();
@@ -81,7 +81,7 @@ namespace Tests.Recordings
         [Fact]
         public async Task AnUnknownDeviceHasNoVmdLiteSupport()
         {
-            DeviceHost.Of(this.vapixCamera).Parameters["Properties.Motion.VMDLite"] = "yes";
+            Tests.Devices.DevicesContainer.SetUp(this.vapixCamera.Address).Parameters["Properties.Motion.VMDLite"] = "yes";
 
             Assert.False(await this.container.Resolve<OpenVmdSettingsCommand>().HasVmdCapabilitiesAsync((global::Common.SerialNumber)"ACCC8E5E0099"));
         }
