@@ -37,6 +37,7 @@ namespace CloudService
         private readonly Dictionary<string, JsonArray> schedules = new Dictionary<string, JsonArray>();
         private readonly Dictionary<string, JsonObject> videoSources = new Dictionary<string, JsonObject>();
         private readonly List<JsonObject> events = new List<JsonObject>();
+        private readonly TaskCompletionSource subscribed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly WebApplication app;
         private MqttServer mqttServer;
         private int nextId;
@@ -61,6 +62,9 @@ namespace CloudService
             ["f7fe7e93-f741-4c06-bbc8-f4989d4d94d0"] = "Viewer"
         };
 
+        /// <summary>Completes once a client has subscribed to a topic of the broker (the event stream is open).</summary>
+        public Task Subscribed => subscribed.Task;
+
         /// <summary>http://127.0.0.1:port</summary>
         public Uri Address { get; private set; }
 
@@ -79,7 +83,11 @@ namespace CloudService
 
             var service = new CloudServiceStandIn(builder.Build());
             service.app.UseRouting();
-            service.app.UseMqttServer(server => service.mqttServer = server);
+            service.app.UseMqttServer(server =>
+            {
+                service.mqttServer = server;
+                server.ClientSubscribedTopicAsync += _ => Task.FromResult(service.subscribed.TrySetResult());
+            });
             service.app.Use(service.AuthorizeAsync);
             service.app.MapMqtt("/mqtt");
             service.MapFolders();
@@ -151,18 +159,19 @@ namespace CloudService
         }
 
         /// <summary>
-        /// Records the event for the event feed and publishes it on the user's topic of the broker.
+        /// Records the event for the event feed and publishes it on the user's topic of the broker;
+        /// its event type is the resource type unless given, its correlation id new unless given.
         /// </summary>
-        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null)
+        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null, string eventType = null, string correlationId = null)
         {
             var now = DateTime.UtcNow.ToString("O");
             var evt = new JsonObject
             {
                 ["action"] = action,
-                ["eventType"] = resourceType,
+                ["eventType"] = eventType ?? resourceType,
                 ["timestamp"] = now,
                 ["version"] = "1",
-                ["correlationId"] = Guid.NewGuid().ToString(),
+                ["correlationId"] = correlationId ?? Guid.NewGuid().ToString(),
                 ["organizationId"] = organizationId,
                 ["receivedTimestamp"] = now,
                 ["resourceType"] = resourceType,

@@ -2,14 +2,35 @@
 // through them, and the notification schedules of the devices' event topics.
 namespace CloudService
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
     using Microsoft.AspNetCore.Builder;
     using Microsoft.AspNetCore.Http;
 
     public sealed partial class CloudServiceStandIn
     {
+        /// <summary>
+        /// What the service sees when a device's connection to it drops or comes back (a restart
+        /// takes the device away and brings it back): the device's network status changes, an
+        /// updated device event with its state before and after.
+        /// </summary>
+        public Task ReportDeviceConnectionAsync(string serialNumber, bool connected)
+        {
+            JsonObject before, current;
+            lock (gate)
+            {
+                var device = devices.Values.Single(d => d["serialNumber"]?.GetValue<string>() == serialNumber);
+                before = (JsonObject)Copy(device);
+                device["networkStatus"] = connected ? "connected" : "disconnected";
+                current = (JsonObject)Copy(device);
+            }
+
+            return PublishAsync("device", "updated", null, new JsonObject { ["device"] = current }, new JsonObject { ["device"] = before });
+        }
+
         private void MapDevicesAndAgents()
         {
             app.MapPost("/communication/organizations/{organizationId}/communicationagents/claim", async (string organizationId, HttpRequest request) =>
@@ -107,7 +128,9 @@ namespace CloudService
                 }
             });
 
-            app.MapPost("/device/devices/{id}", async (string id, HttpRequest request) =>
+            // The update is a job: the answer carries its correlation id, and the job's completion
+            // comes as an operation event under that id.
+            app.MapPost("/device/devices/{id}", async (string id, HttpRequest request, HttpResponse response) =>
             {
                 var body = await ReadAsync(request);
                 lock (gate)
@@ -121,9 +144,12 @@ namespace CloudService
                     {
                         device[property.Key] = Copy(property.Value);
                     }
-
-                    return Results.StatusCode(StatusCodes.Status202Accepted);
                 }
+
+                var correlationId = Guid.NewGuid().ToString();
+                response.Headers["X-Telvonex-Correlation-Id"] = correlationId;
+                await PublishAsync("operation", "updated", null, null, eventType: "completed", correlationId: correlationId);
+                return Results.StatusCode(StatusCodes.Status202Accepted);
             });
 
             app.MapGet("/device/folders/{id}/devices", (string id) =>

@@ -1,74 +1,72 @@
 namespace Tests.Devices
 {
     using System;
-    using System.Collections.Immutable;
     using System.Diagnostics;
+    using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
-    using CameraCompanion.ApplicationStartup.Services;
     using CameraCompanion.ApplicationWindow.Error;
-    using CameraCompanion.Common.Constants;
     using CameraCompanion.Configuration;
     using CameraCompanion.Devices;
-    using CameraCompanion.Devices.ProductInfo;
-    using CameraCompanion.Devices.VideoSources;
-    using CameraCompanion.NorraRia.Devices;
-    using CameraCompanion.Session;
-    using CameraCompanion.Session.Private;
-    using CameraCompanion.Sites.Access.User;
+    using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Restart;
     using CameraCompanion.Wrappers.Vapix.Param;
-    using global::Common;
-    using global::NorraRia.Common;
-    using Telvonex.Vapix;
-    using Tests.Cameras;
     using Tests.Recordings;
+    using Tests.Sites;
     using Xunit;
 
-    public class RestartTests
+    [Collection("Track")]
+    public sealed class RestartTests : IDisposable
     {
+        private readonly string dataFolder = Directory.CreateTempSubdirectory("restart").FullName;
+
+        public void Dispose() => Directory.Delete(dataFolder, true);
+
         [Fact]
         public async Task ARestartedDeviceComesBack()
         {
+            const string serial = "ACCC00000070";
             var host = DevicesContainer.SetUp("restart.test");
             host.Parameters["Brand.ProdNbr"] = "M3000";
+            var ct = CancellationToken.None;
             // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-            var c = ProgramContainer.Build(b =>
+            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
             {
                 b.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
                 b.RegisterInstance(Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-            }).WithoutCloud();
-            // The site's session holds the device, as opening the site gives it.
-            ((IAutoStartedPlugin)c.Resolve<ISessionDeviceMediator>()).Start();
-            c.Resolve<ISiteSessionService>().StartSession(UserAccessLevel.Administrator, new[]
-            {
-                new StartSessionDevice(new DeviceId("d-70"), new SerialNumber("ACCC00000070"), "agent-70", "Entrance", "M3000", "restart.test", "11.0.0", 80,
-                    ProtocolScheme.Http, ProductType.Camera, NetworkStatus.Connected, NetworkStatus.Connected, ImmutableList<VideoSourceModel>.Empty, 1,
-                    MaintenanceOperationStatus.None, false),
-            }, CancellationToken.None);
+            });
+            // The site's session holds the device, which the cloud knows.
+            await session.LogInWithDeviceAsync(serial, "Entrance", "restart.test");
             var clock = Stopwatch.StartNew();
-            while (!c.Resolve<IDeviceService>().IsSerialNumberInSession(new SerialNumber("ACCC00000070")) && clock.Elapsed < TimeSpan.FromSeconds(20))
-            {
-                await Task.Delay(20);
-            }
 
-            await c.Resolve<IRestartService>().RestartAsync(new SerialNumber("ACCC00000070"));
+            // The program's wait for the device to be back, which its restart waits on too.
+            var back = session.Resolve<IDeviceAwaiter>().WaitForDeviceConnectableAsync((global::Common.SerialNumber)serial, ct);
+
+            await session.Resolve<IRestartService>().RestartAsync((global::Common.SerialNumber)serial);
 
             while (host.Restarts == 0 && clock.Elapsed < TimeSpan.FromSeconds(20))
             {
                 await Task.Delay(20);
             }
 
-            Assert.Equal(1, host.Restarts);
-            var parameters = c.Resolve<IParamClientWrapper>();
-            var device = new Device("ACCC00000070");
+            // The device leaves the cloud as it restarts, and joins it again once it answers.
+            await session.Service.ReportDeviceConnectionAsync(serial, false);
             while (host.IsRestarting && clock.Elapsed < TimeSpan.FromSeconds(20))
             {
                 await Task.Delay(20);
             }
 
-            Assert.Equal("M3000", (await parameters.GetParametersAsync(device, new[] { "Brand.ProdNbr" }, CancellationToken.None))["Brand.ProdNbr"]);
+            Assert.False(back.IsCompleted);
+            await session.Service.ReportDeviceConnectionAsync(serial, true);
+
+            Assert.Equal(ConnectionStatus.Ok, await back.WaitAsync(TimeSpan.FromSeconds(10)));
+            // The wait ended on the event stream's thread, which the session's end waits for: the test
+            // goes on off it.
+            await Task.Yield();
+            Assert.Equal(1, host.Restarts);
+            var parameters = session.Resolve<IParamClientWrapper>();
+            Assert.Equal("M3000", (await parameters.GetParametersAsync(new Device(serial), new[] { "Brand.ProdNbr" }, ct))["Brand.ProdNbr"]);
         }
     }
 }

@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using CameraCompanion.Common.Utility;
-using CameraCompanion.Devices;
 using CameraCompanion.EventList;
 using CameraCompanion.EventList.Navigation;
 using CameraCompanion.EventList.Private;
-using CameraCompanion.Session.Private;
-using CameraCompanion.Sites.LogIn;
 using CameraCompanion.Wrappers.Connect.CloudStorage;
-using NorraRia.Communication.CommunicationAgents;
-using NorraRia.Devices;
 using Tests.Sites;
 using Xunit;
 
@@ -44,17 +38,7 @@ namespace Tests.Recordings
                 b.RegisterInstance(Double<IWorkspaceNavigatorService>.Answering((name, args) => null));
                 b.RegisterInstance(Double<IMidnightNotifier>.Answering((name, args) => null));
             });
-            // Of the plugins the program's start runs, the one that hands the session's devices on.
-            session.Resolve<SessionDeviceMediator>().Start();
-            var site = await session.CreateCurrentSiteAsync("Yard");
-            var agent = await session.Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, ct);
-            await session.Resolve<IDevicesClient>().AddDeviceAsync(Serial, "Gate", "192.0.2.10", new NetworkCredential("root", "pass"), agent.Data.Id, ct);
-            Assert.Equal(LogInResult.Ok, await session.Resolve<ILogInService>().LogInAsync(site, ct).WaitAsync(TimeSpan.FromSeconds(20)));
-            var devices = session.Resolve<IDeviceService>();
-            for (var i = 0; i < 100 && !devices.IsSerialNumberInSession((global::Common.SerialNumber)Serial); i++)
-            {
-                await Task.Delay(50);
-            }
+            await session.LogInWithDeviceAsync(Serial, "Gate", "192.0.2.10");
         }
 
         public async Task DisposeAsync()

@@ -1,6 +1,7 @@
 namespace Tests.Sites
 {
     using System;
+    using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
@@ -8,11 +9,18 @@ namespace Tests.Sites
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
     using CameraCompanion.NorraRia.Folders;
     using CameraCompanion.NorraRia.Private;
+    using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
+    using CameraCompanion.Session.Private;
+    using CameraCompanion.Devices;
     using CameraCompanion.Sites;
+    using CameraCompanion.Sites.LogIn;
     using CameraCompanion.Wrappers.Connect.Folders;
     using CloudService;
     using global::NorraRia.CloudBridge;
+    using global::NorraRia.Communication.CommunicationAgents;
+    using global::NorraRia.Devices;
+    using global::Common.Mediating;
     using global::Common.Security;
     using global::Common.Settings;
 
@@ -43,8 +51,10 @@ namespace Tests.Sites
                     replace?.Invoke(builder);
                 },
                 offline);
-            // Of the plugins the program's start runs, the one that loads the stored offline sites.
+            // Of the plugins the program's start runs, the one that loads the stored offline sites and
+            // the one that hands the session's devices on.
             session.Resolve<OfflineSiteInitializer>().Start();
+            session.Resolve<SessionDeviceMediator>().Start();
             // Offline, the addresses lead to nothing (port 9 of this machine).
             var address = session.Service?.Address ?? new Uri("http://127.0.0.1:9/");
             session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses
@@ -64,6 +74,13 @@ namespace Tests.Sites
             // The cloud relay process is not run here: its address leads to nothing (the stand-in's 404).
             session.Resolve<ICloudBridgeAddressStore>().Set(new Uri(address, "cloudbridge/"));
             session.Resolve<IAccessTokenStore>().Store(session.Service.IssueToken(), "refresh", TimeSpan.FromHours(1));
+            // As the sign-in ends: the user is fetched and announced, which opens the event stream
+            // that the plugin the program's start runs listens for.
+            session.Resolve<EventMediatorStarter>().Start();
+            var users = session.Resolve<ICurrentUserService>();
+            Assert.True(await users.UpdateCurrentUserAsync());
+            session.Resolve<IMediator>().NotifyNewData(new AccountChangedNotification(users.CurrentUser, AccountChangedAction.SignedIn));
+            await session.Service.Subscribed.WaitAsync(TimeSpan.FromSeconds(10));
             return session;
         }
 
@@ -78,6 +95,24 @@ namespace Tests.Sites
             var site = Resolve<ISiteService>().AddNewSite(folder.Name, folder.Id, organizationId);
             Assert.True(Resolve<ISiteService>().SetCurrentSite(site));
             return site;
+        }
+
+        /// <summary>
+        /// A current site whose session holds a device that the cloud knows at an address (added
+        /// through an agent claimed into the site), as logging in to the site gives it; the device's id.
+        /// </summary>
+        public async Task<string> LogInWithDeviceAsync(string serialNumber, string name, string address)
+        {
+            var site = await CreateCurrentSiteAsync("Yard");
+            var agent = await Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, CancellationToken.None);
+            var device = await Resolve<IDevicesClient>().AddDeviceAsync(serialNumber, name, address, new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None);
+            Assert.Equal(LogInResult.Ok, await Resolve<ILogInService>().LogInAsync(site, CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(20)));
+            for (var i = 0; i < 200 && !Resolve<IDeviceService>().IsSerialNumberInSession((global::Common.SerialNumber)serialNumber); i++)
+            {
+                await Task.Delay(50);
+            }
+
+            return device.Data.Id;
         }
 
         public async ValueTask DisposeAsync()
