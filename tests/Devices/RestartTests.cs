@@ -11,6 +11,9 @@ namespace Tests.Devices
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Restart;
+    using CameraCompanion.Metadata.Private;
+    using CameraCompanion.Metadata.SystemReady;
+    using CameraCompanion.Metadata.VisualConfirmationEvent.Private;
     using CameraCompanion.Wrappers.Vapix.Param;
     using Tests.Recordings;
     using Tests.Sites;
@@ -30,12 +33,17 @@ namespace Tests.Devices
             var host = DevicesContainer.SetUp("restart.test");
             host.Parameters["Brand.ProdNbr"] = "M3000";
             var ct = CancellationToken.None;
-            // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
+            // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing,
+            // nor does the metadata processor of the motion overlay (its rectangles are WPF's) take events.
             await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
             {
+                b.RegisterDecorator<IMetaDataEventProcessor>((c, p, processor) => processor is VisualConfirmationEventProcessor ? Double<IMetaDataEventProcessor>.Answering((name, args) => null) : processor);
                 b.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
                 b.RegisterInstance(Double<IConfigurationErrorHandler>.Answering((name, args) => null));
             });
+            // The program's start runs the metadata plugin, which opens each session device's metadata
+            // stream; its last step, listening for the power events, is Windows' alone.
+            Assert.Throws<PlatformNotSupportedException>(() => session.Resolve<MetadataService>().Start());
             // The site's session holds the device, which the cloud knows.
             await session.LogInWithDeviceAsync(serial, "Entrance", "restart.test");
             var clock = Stopwatch.StartNew();
@@ -65,6 +73,9 @@ namespace Tests.Devices
             // goes on off it.
             await Task.Yield();
             Assert.Equal(1, host.Restarts);
+            // The device reports system ready on its metadata stream (which the program opens 20 s after the
+            // device joins the session), as the restart waits for, well before the wait's timeout (60 s).
+            Assert.True(await session.Resolve<ISystemReadyService>().WaitAsync(new Device(serial), ct).WaitAsync(TimeSpan.FromSeconds(30)));
             var parameters = session.Resolve<IParamClientWrapper>();
             Assert.Equal("M3000", (await parameters.GetParametersAsync(new Device(serial), new[] { "Brand.ProdNbr" }, ct))["Brand.ProdNbr"]);
         }

@@ -7,6 +7,7 @@ using System.Net.Security;
 using System.Text;
 using System.Threading;
 using System.Web;
+using System.Xml.Linq;
 using Telvonex.MediaStreaming;
 using Telvonex.Vapix;
 
@@ -94,7 +95,8 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
         /// for: the media types (H.264 at the asked resolution), then, unless video is off, frames
         /// at the asked frame rate (else the configuration's default) from the asked start time
         /// (else now), paced as they fall due. A frame's bytes name the device, the camera and the
-        /// frame, not real video.
+        /// frame, not real video. The metadata stream (video off) carries, on subscription, the
+        /// device's stateful system-ready event (ready "1" unless a restart keeps the device away).
         /// Each packet is the frame's major format, sync flag and start time ticks, then its bytes.
         /// </summary>
         private class DeviceSession : IByteReadFilter
@@ -134,6 +136,11 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
                 if (this.query["video"] == "0")
                 {
+                    if (this.index == 1)
+                    {
+                        return Packet(MajorFormat.Metadata, true, DateTime.UtcNow, SystemReadyEvent(!DeviceHost.Of(this.uri.Host).IsRestarting));
+                    }
+
                     this.aborted.Wait();
                     return null;
                 }
@@ -162,6 +169,26 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
             public FilterInfo GetFilterInfo()
             {
                 return new FilterInfo(nameof(DeviceSession), this.GetHashCode());
+            }
+
+            /// <summary>The system-ready event as the device's metadata stream sends it: an ONVIF event message whose data item "ready" is the state.</summary>
+            private static byte[] SystemReadyEvent(bool ready)
+            {
+                XNamespace tt = "http://www.onvif.org/ver10/schema";
+                XNamespace wsnt = "http://docs.oasis-open.org/wsn/b-2";
+                var message = new XElement(
+                    tt + "Message",
+                    new XAttribute("UtcTime", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture)),
+                    new XAttribute("PropertyOperation", "Initialized"),
+                    new XElement(tt + "Source"),
+                    new XElement(tt + "Key"),
+                    new XElement(tt + "Data", new XElement(tt + "SimpleItem", new XAttribute("Name", "ready"), new XAttribute("Value", ready ? "1" : "0"))));
+                var document = new XElement(
+                    tt + "MetadataStream",
+                    new XAttribute(XNamespace.Xmlns + "tt", tt),
+                    new XAttribute(XNamespace.Xmlns + "wsnt", wsnt),
+                    new XElement(tt + "Event", new XElement(wsnt + "NotificationMessage", new XElement(wsnt + "Topic", "tns1:Device/tnsaxis:Status/SystemReady"), new XElement(wsnt + "Message", message))));
+                return Encoding.UTF8.GetBytes(document.ToString(SaveOptions.DisableFormatting));
             }
 
             private static byte[] Packet(MajorFormat majorFormat, bool isSyncPoint, DateTime startTime, byte[] data)
