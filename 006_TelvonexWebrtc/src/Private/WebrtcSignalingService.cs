@@ -160,13 +160,14 @@ namespace Telvonex.Webrtc.Private
             // A fresh session id lets the response be matched to this request when several are
             // pending.
             var initSessionRequest = InitSessionRequestMessage.CreateFrom(target, accessToken, sessionId, "data");
+            // Waiting for peer-connection to be created before session can be valid.
+            // Signaling server will respond with session-id and stun/turn servers needed for peer-connection.
+            // The wait subscribes before the request leaves, so a response that comes back at once is not missed.
+            Task<InitSessionResponseMessage> initSessionResponseTask = WaitForMessageAsync<InitSessionResponseMessage>(m => m.Data.SessionId == sessionId, ct);
             await sendMessageBuffer.SendAsync(initSessionRequest, ct);
 
             logger.LogInformation($"{target}:{sessionId}: Waiting for session...");
-
-            // Waiting for peer-connection to be created before session can be valid.
-            // Signaling server will respond with session-id and stun/turn servers needed for peer-connection.
-            InitSessionResponseMessage initSessionResponse = await WaitForMessageAsync<InitSessionResponseMessage>(m => m.Data.SessionId == sessionId, ct);
+            InitSessionResponseMessage initSessionResponse = await initSessionResponseTask;
 
             logger.LogInformation($"{target}:{sessionId}: Session received.");
 
