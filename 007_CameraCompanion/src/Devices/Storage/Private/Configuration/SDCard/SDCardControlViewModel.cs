@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices.Name;
@@ -46,10 +47,13 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
             associatedCameras = parameters.AssociatedCameras;
             isSingleCard = parameters.IsSingleCard;
             DiskName = parameters.DiskDisplayName;
+            TroubleshootingCommand = parameters.TroubleshootingCommand;
             SDCardSlots = new ObservableCollection<ISDCardSlot>();
         }
 
         public ObservableCollection<ISDCardSlot> SDCardSlots { get; }
+
+        public ICommand TroubleshootingCommand { get; }
 
         public StorageConfiguration StorageConfiguration { get; }
 
