@@ -1,10 +1,15 @@
 namespace Tests.Devices
 {
     using System;
+    using System.Collections.Immutable;
+    using System.Linq;
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
+    using CameraCompanion.ApplicationWindow.Error;
+    using CameraCompanion.Cameras;
+    using CameraCompanion.Configuration;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.Api;
     using CameraCompanion.Devices.Attributes;
@@ -12,8 +17,12 @@ namespace Tests.Devices
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Storage;
     using CameraCompanion.Devices.Storage.NetworkStorage;
+    using CameraCompanion.Devices.Storage.Private.Configuration;
+    using CameraCompanion.Devices.Storage.Private.Configuration.SDCard;
+    using global::Common;
     using Telvonex.Vapix;
     using Telvonex.Vapix.Disks;
+    using Tests.Cameras;
     using Xunit;
 
     /// <summary>
@@ -42,6 +51,26 @@ namespace Tests.Devices
             var device = DevicesContainer.NewDevice(out _);
 
             await Assert.ThrowsAsync<PrepareStorageException>(() => Prepare().PrepareSDCardAsync(device, ProductType.Camera, "SD_DISK", CancellationToken.None, 30));
+        }
+
+        [Fact]
+        public void AnSdCardsTroubleshootingOpensTheStorageDialogsTroubleshooting()
+        {
+            var opened = false;
+            var camera = new Camera(new SerialNumber("ACCC8E000001"), 0);
+            var card = new StorageConfiguration(new Disk("SD_DISK", "SD card", DiskStatus.Mounted, DiskFileSystem.Ext4, 1000, 900, "S0"));
+            var parameters = new StorageControlParameters(camera, ProductType.Camera, null, () => { },
+                ImmutableDictionary<StorageConfiguration, IImmutableList<Camera>>.Empty.Add(card, ImmutableList.Create(camera)), () => opened = true, () => 30, true);
+            var sdCards = (SDCardStorageControlViewModel)ProgramContainer.Build(b =>
+            {
+                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
+                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+            }).WithoutCloud().Resolve<Func<StorageControlParameters, ISDCardStorageControlViewModel>>()(parameters);
+
+            ((SDCardControlViewModel)sdCards.SDCardControlViewModels.Single()).TroubleshootingCommand.Execute(null);
+
+            Assert.True(opened);
         }
 
         private static IPrepareStorageService Prepare()
