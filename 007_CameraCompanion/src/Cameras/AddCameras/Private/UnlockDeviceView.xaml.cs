@@ -22,5 +22,16 @@ namespace CameraCompanion.Cameras.AddCameras.Private
                 Dispatcher.BeginInvoke(new System.Action(() => { Keyboard.Focus(nameTextBox); }), System.Windows.Threading.DispatcherPriority.Render);
             }
         }
+
+        /// <summary>
+        /// A password box's text can't be bound, so each change is handed to the view model here.
+        /// </summary>
+        private void PasswordInputBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is UnlockDeviceViewModel viewModel)
+            {
+                viewModel.Password = PasswordInputBox.Password;
+            }
+        }
     }
 }

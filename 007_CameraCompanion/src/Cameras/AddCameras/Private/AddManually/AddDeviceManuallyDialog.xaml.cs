@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace CameraCompanion.Cameras.AddCameras.Private.AddManually
 {
     /// <summary>
@@ -8,6 +10,17 @@ namespace CameraCompanion.Cameras.AddCameras.Private.AddManually
         public AddDeviceManuallyDialog()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A password box's text can't be bound, so each change is handed to the view model here.
+        /// </summary>
+        private void PasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is AddDeviceManuallyViewModel viewModel)
+            {
+                viewModel.Password = PasswordBox.Password;
+            }
         }
     }
 }
