@@ -5,7 +5,7 @@ namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.Overlay
     internal partial class OverlayControl : UserControl
     {
         /// <summary>
-        /// The markup is empty; content is supplied outside this class.
+        /// Shows the overlay settings of the bound OverlayControlViewModel.
         /// </summary>
         public OverlayControl()
         {
