@@ -3,12 +3,16 @@ namespace Tests.Cameras
     using System;
     using System.Collections.Generic;
     using System.Collections.Immutable;
+    using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
     using CameraCompanion.Cameras;
     using CameraCompanion.Cameras.ImageSettings.Private;
+    using CameraCompanion.Cameras.ImageSettings.Private.Controls;
     using CameraCompanion.Cameras.ImageSettings.Private.Groups.Appearance;
+    using CameraCompanion.Cameras.ImageSettings.Private.Groups.DayAndNight;
+    using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
     using CameraCompanion.Cameras.TiltOrientations;
     using CameraCompanion.Common.Constants;
     using CameraCompanion.Common.Delay;
@@ -18,6 +22,7 @@ namespace Tests.Cameras
     using CameraCompanion.Media.StreamProfiles.Resolutions;
     using global::Common;
     using Telvonex.Vapix;
+    using Telvonex.Vapix.Param.ParameterDefinitions;
     using Tests.Devices;
     using Xunit;
 
@@ -59,6 +64,26 @@ namespace Tests.Cameras
 
             Assert.Equal((true, 40), (current.IsSupported, current.Value));
             Assert.Equal((true, 70), (legacy.IsSupported, legacy.Value));
+        }
+
+        [Fact]
+        public async Task AnImageSettingWithChoicesOffersTheOnesTheCameraLists()
+        {
+            const string IrCutFilter = "ImageSource.I0.DayNight.IrCutFilter";
+            var host = DevicesContainer.SetUp("wiz-daynight.test");
+            host.Parameters[IrCutFilter] = "auto";
+            host.Definitions[IrCutFilter] = new EnumParameter(IrCutFilter, "auto", new Dictionary<string, string> { ["auto"] = "Auto", ["yes"] = "On", ["no"] = "Off" });
+            var container = ProgramContainer.Build();
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000024", 80, ProtocolScheme.Http, "wiz-daynight.test"));
+            var tree = await container.Resolve<IImageSettingsParameterTreeRetriever>().RetrieveAsync(new Camera("ACCC00000024", 0));
+            var settings = container.Resolve<IImageSettingsGroupParser<DayAndNightSettings>>().Parse(tree, 0u, null);
+
+            // As the day-and-night group provides it, without the change handler (its error dialog needs WPF).
+            var setting = container.Resolve<IImageSettingViewModelProvider>().Provide(
+                new ImageSettingViewModelParameter<EnumImageSetting, string>(null, "IR-cut filter", settings.IrcutFilter));
+
+            Assert.Equal(new[] { "auto", "yes", "no" }, setting.Values.Select(v => v.Value));
+            Assert.Equal("auto", setting.Value);
         }
 
         [Fact]

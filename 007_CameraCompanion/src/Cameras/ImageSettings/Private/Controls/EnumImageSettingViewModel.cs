@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
 
 namespace CameraCompanion.Cameras.ImageSettings.Private.Controls
@@ -6,6 +7,14 @@ namespace CameraCompanion.Cameras.ImageSettings.Private.Controls
     {
         public EnumImageSettingViewModel(ImageSettingViewModelParameter<EnumImageSetting, string> parameter)
             : base(parameter)
-        { }
+        {
+            Values = parameter.ImageSetting.EnumValues;
+        }
+
+        /// <summary>
+        /// The choices the camera lists for this setting, in its order, that the view offers; Value
+        /// is the Value of one of them.
+        /// </summary>
+        public IReadOnlyList<EnumImageSettingValue> Values { get; }
     }
 }
