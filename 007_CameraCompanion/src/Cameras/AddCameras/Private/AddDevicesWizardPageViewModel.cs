@@ -346,10 +346,11 @@ namespace CameraCompanion.Cameras.AddCameras.Private
         {
             DeviceItemStatus originalStatus = itemViewModel.Status;
             await itemViewModel.ContactDeviceAsync(ct);
-            // The auto-select value is applied only when an item first becomes Ready; an item that
-            // was already Ready keeps the user's choice when it is contacted again.
-            if (originalStatus != DeviceItemStatus.Ready &&
-                itemViewModel.Status == DeviceItemStatus.Ready)
+            // The auto-select value is applied only when an item first becomes Ok (addable, the
+            // state a contact ends in); an item that was already Ok keeps the user's choice when it
+            // is contacted again.
+            if (originalStatus != DeviceItemStatus.Ok &&
+                itemViewModel.Status == DeviceItemStatus.Ok)
             {
                 // The selection is set on the UI thread because discovery callbacks and contact
                 // continue on background threads.
@@ -364,11 +365,11 @@ namespace CameraCompanion.Cameras.AddCameras.Private
                 return;
             }
 
-            // Status changes trigger validation only when an item becomes Ready; changes to any
-            // other status are ignored.
+            // Status changes trigger validation only when an item becomes Ok; changes to any other
+            // status are ignored.
             if (e.PropertyName == nameof(IItemViewModel.Status) &&
                 sender is IItemViewModel itemViewModel &&
-                itemViewModel.Status != DeviceItemStatus.Ready)
+                itemViewModel.Status != DeviceItemStatus.Ok)
             {
                 return;
             }
@@ -386,10 +387,10 @@ namespace CameraCompanion.Cameras.AddCameras.Private
 
         private void ExecuteOpenUnlockDevice(IItemViewModel item)
         {
-            // Only locked items that pass the current filter are passed along, taken from the
-            // filtered view.
+            // Only locked items (those that ask for a password, as a contact leaves them) that pass
+            // the current filter are passed along, taken from the filtered view.
             IImmutableList<IItemViewModel> lockedDevices = DeviceCollection.Cast<IItemViewModel>()
-                                                                           .Where(i => i.Status == DeviceItemStatus.Locked || i.Status == DeviceItemStatus.InvalidCredentials)
+                                                                           .Where(i => i.Status == DeviceItemStatus.NoPassword || i.Status == DeviceItemStatus.WrongPassword)
                                                                            .ToImmutableArray();
             // Ctrl+A is turned off while the unlock view is open, and the close callback
             // subscribes it again.

@@ -59,7 +59,10 @@ namespace CameraCompanion.SetupWizard.Finish.ViewModel
         public override HelpId HelpId => HelpId.ExpressSetup_Installation;
 
         public IInstallStepsViewModel InstallStepsViewModel { get; }
-        public IInstallationStatusViewModel InstallationStatusViewModel { get; private set; }
+        /// <summary>
+        /// Set once the installation has started, after the page is shown, so it notifies the view.
+        /// </summary>
+        public IInstallationStatusViewModel InstallationStatusViewModel { get => Get<IInstallationStatusViewModel>(); private set => Set(value); }
         public IResultsViewModel ResultsViewModel { get; set; }
 
         public bool FailedToCreateConnectSite { get => Get<bool>(); private set => Set(value); }
