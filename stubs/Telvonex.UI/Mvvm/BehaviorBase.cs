@@ -1,35 +1,25 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the base of the behaviors
-// that hook an element (AssociatedObject) on Attach and unhook it on Detach.
+// that hook an element (AssociatedObject) on Attach and unhook it on Detach. A Blend behavior, so
+// views attach it through Interaction.Behaviors and its bindings take the element's data context.
 namespace Telvonex.UI.Mvvm
 {
-    using System;
     using System.Windows;
 
-    public abstract class BehaviorBase<T> : DependencyObject
+    public abstract class BehaviorBase<T> : System.Windows.Interactivity.Behavior<T>
         where T : DependencyObject
     {
-        public T AssociatedObject { get; private set; }
+        public new T AssociatedObject => base.AssociatedObject;
 
-        public void Attach(T associatedObject)
+        protected override void OnAttached()
         {
-            if (this.AssociatedObject != null)
-            {
-                throw new InvalidOperationException("The behavior is already attached.");
-            }
-
-            this.AssociatedObject = associatedObject ?? throw new ArgumentNullException(nameof(associatedObject));
+            base.OnAttached();
             this.Initialize();
         }
 
-        public void Detach()
+        protected override void OnDetaching()
         {
-            if (this.AssociatedObject == null)
-            {
-                return;
-            }
-
             this.Uninitialize();
-            this.AssociatedObject = null;
+            base.OnDetaching();
         }
 
         protected virtual void Initialize()

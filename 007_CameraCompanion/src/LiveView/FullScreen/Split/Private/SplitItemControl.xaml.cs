@@ -25,5 +25,14 @@ namespace CameraCompanion.LiveView.FullScreen.Split.Private
                 LiveContentControl.ContextMenu.IsOpen = true;
             }
         }
+
+        /// <summary>
+        /// A mouse move shows the hidden cursor again; the view model gets the event to read the
+        /// position from.
+        /// </summary>
+        private void ItemMouseMove(object sender, MouseEventArgs e)
+        {
+            (DataContext as SplitItemControlViewModel)?.MouseMoveCommand.Execute(e);
+        }
     }
 }
