@@ -116,6 +116,14 @@ namespace CameraCompanion.Recordings
         }
 
         /// <summary>
+        /// Dragging the splitter above the camera list stores the list's new height.
+        /// </summary>
+        private void CameraSelectionSplitterDragCompleted(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e)
+        {
+            (DataContext as RecordingsControlViewModel)?.SaveSelectionControlHeightCommand.Execute(null);
+        }
+
+        /// <summary>
         /// A touch hold or two-finger tap opens the same context menu as a right click.
         /// </summary>
         private void SystemGesture(object sender, StylusSystemGestureEventArgs e)

@@ -1,35 +1,27 @@
 // Stand-in for the maker's Telvonex.UI library (not part of this commit): the base of the behaviors
-// that hook an element (AssociatedObject) on Attach and unhook it on Detach.
+// that hook an element (AssociatedObject) on Attach and unhook it on Detach. It is a Blend behavior,
+// so XAML attaches it through Interaction.Behaviors and its bindings see the element's DataContext.
 namespace Telvonex.UI.Mvvm
 {
-    using System;
     using System.Windows;
+    using System.Windows.Interactivity;
 
-    public abstract class BehaviorBase<T> : DependencyObject
+    public abstract class BehaviorBase<T> : Behavior<T>
         where T : DependencyObject
     {
-        public T AssociatedObject { get; private set; }
+        public new T AssociatedObject => base.AssociatedObject;
 
-        public void Attach(T associatedObject)
+        protected override void OnAttached()
         {
-            if (this.AssociatedObject != null)
-            {
-                throw new InvalidOperationException("The behavior is already attached.");
-            }
-
-            this.AssociatedObject = associatedObject ?? throw new ArgumentNullException(nameof(associatedObject));
             this.Initialize();
         }
 
-        public void Detach()
+        protected override void OnDetaching()
         {
-            if (this.AssociatedObject == null)
+            if (this.AssociatedObject != null)
             {
-                return;
+                this.Uninitialize();
             }
-
-            this.Uninitialize();
-            this.AssociatedObject = null;
         }
 
         protected virtual void Initialize()
