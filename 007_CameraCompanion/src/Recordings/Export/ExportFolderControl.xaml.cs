@@ -1,0 +1,20 @@
+using Common.DependencyInjection;
+
+namespace CameraCompanion.Recordings.Export
+{
+   /// <summary>
+   /// Interaction logic for ExportFolderControl.xaml. No code builds its view model, so the view takes it
+   /// from the program's container; the view model reads and writes its setting directly.
+   /// </summary>
+   internal partial class ExportFolderControl
+   {
+      public ExportFolderControl()
+      {
+         InitializeComponent();
+         if (!System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
+         {
+            DataContext = ServiceResolver.Resolve<Private.ExportFolderControlViewModel>();
+         }
+      }
+   }
+}
