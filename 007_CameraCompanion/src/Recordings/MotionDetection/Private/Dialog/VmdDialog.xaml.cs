@@ -9,5 +9,17 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The video's shown size goes to the video's view model, as it expects from its view.
+        /// </summary>
+        private void VideoAreaSizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
+        {
+            if (DataContext is IVmdDialogViewModel viewModel)
+            {
+                viewModel.VmdVideoControlViewModel.VideoWidth = e.NewSize.Width;
+                viewModel.VmdVideoControlViewModel.VideoHeight = e.NewSize.Height;
+            }
+        }
     }
 }

@@ -6,8 +6,7 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VmdLite
     {
         public VmdLiteConfigControl()
         {
-            // Layout is built in code-behind or by the view model; the XAML holds only an empty
-            // grid.
+            // The XAML binds the exclude area count and the filters of the loaded configuration.
             InitializeComponent();
         }
     }

@@ -12,8 +12,20 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Dialog.VmdLite.Rect
         /// </summary>
         public RectOverlayControl()
         {
-            // Loads the markup; the control declares no content of its own.
+            // Loads the markup: the include area and the exclude areas on a canvas.
             this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// The overlay's size is the view model's, so the areas scale with the video.
+        /// </summary>
+        private void OnSizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
+        {
+            if (this.DataContext is RectOverlayControlViewModel viewModel)
+            {
+                viewModel.Width = e.NewSize.Width;
+                viewModel.Height = e.NewSize.Height;
+            }
         }
     }
 }
