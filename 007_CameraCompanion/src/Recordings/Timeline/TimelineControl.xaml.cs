@@ -38,10 +38,17 @@ namespace CameraCompanion.Recordings.Timeline
         }
 
         /// <summary>
-        /// A zoom widens the image; a new position or interval moves the position marker.
+        /// A zoom widens the image; a new position or interval moves the position marker. The
+        /// clock's ticks change the position off the UI thread, so the update is passed to it.
         /// </summary>
         private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => OnViewModelPropertyChanged(sender, e)));
+                return;
+            }
+
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(TimelineControlViewModel.ZoomLevel))
             {
                 UpdateTimelineWidth();
