@@ -71,11 +71,12 @@ namespace CloudService
         /// <summary>The service addresses: {0} is the service's name.</summary>
         public string BaseAddressFormat => Address + "{0}";
 
-        public static async Task<CloudServiceStandIn> StartAsync()
+        /// <summary>Starts the service on 127.0.0.1 at the port given, else at a free one.</summary>
+        public static async Task<CloudServiceStandIn> StartAsync(int port = 0)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
-            builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, 0));
+            builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, port));
             builder.Services.AddHostedMqttServer(o => o.WithoutDefaultEndpoint());
             builder.Services.AddMqttConnectionHandler();
             builder.Services.AddConnections();
@@ -98,6 +99,7 @@ namespace CloudService
             service.MapTokenizerAndVmd();
             service.MapFirmware();
             service.MapSignIn();
+            service.MapWebRtcOnboarding();
 
             await service.app.StartAsync();
             var address = service.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
@@ -160,9 +162,10 @@ namespace CloudService
 
         /// <summary>
         /// Records the event for the event feed and publishes it on the user's topic of the broker;
-        /// its event type is the resource type unless given, its correlation id new unless given.
+        /// its event type is the resource type unless given, its correlation id new unless given, its
+        /// data the current and former resource unless given.
         /// </summary>
-        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null, string eventType = null, string correlationId = null)
+        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null, string eventType = null, string correlationId = null, JsonObject data = null)
         {
             var now = DateTime.UtcNow.ToString("O");
             var evt = new JsonObject
@@ -177,7 +180,7 @@ namespace CloudService
                 ["resourceType"] = resourceType,
                 ["sourceEventId"] = Guid.NewGuid().ToString(),
                 ["userHid"] = UserId,
-                ["data"] = new JsonObject { ["current"] = current, ["before"] = before }
+                ["data"] = data ?? new JsonObject { ["current"] = current, ["before"] = before }
             };
 
             lock (gate)

@@ -18,14 +18,18 @@ namespace SignalingService
 {
     public sealed class SignalingServer : IAsyncDisposable
     {
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener listener;
         private readonly CancellationTokenSource stopCts = new CancellationTokenSource();
         private readonly ConcurrentDictionary<string, IPEndPoint> cameras = new ConcurrentDictionary<string, IPEndPoint>();
         private readonly ConcurrentDictionary<string, bool> accessTokens = new ConcurrentDictionary<string, bool>();
         private readonly Task acceptLoop;
 
-        public SignalingServer()
+        /// <summary>
+        /// Listens on 127.0.0.1 at the port given, else at a free one.
+        /// </summary>
+        public SignalingServer(int port = 0)
         {
+            this.listener = new TcpListener(IPAddress.Loopback, port);
             this.listener.Start();
             this.acceptLoop = this.AcceptAsync();
         }
@@ -36,6 +40,12 @@ namespace SignalingService
         public string Address => $"ws://127.0.0.1:{((IPEndPoint)this.listener.LocalEndpoint).Port}";
 
         public void AddAccessToken(string accessToken) => this.accessTokens[accessToken] = true;
+
+        /// <summary>
+        /// Whether an access token not added is accepted: none is, but where the start on its own
+        /// asks the cloud service stand-in that gave it (Program.cs).
+        /// </summary>
+        public Func<string, bool> AcceptsOtherToken { get; set; } = _ => false;
 
         /// <summary>
         /// Makes a camera reachable; its tunnels lead to the given web server.
@@ -78,7 +88,7 @@ namespace SignalingService
                 string query = target.Contains("?authorization=") ? target.Substring(target.IndexOf("?authorization=") + 15) : string.Empty;
                 string accessToken = Uri.UnescapeDataString(query).Replace("Bearer ", string.Empty);
                 string key = lines.Where(l => l.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)).Select(l => l.Substring(18).Trim()).FirstOrDefault();
-                if (!target.StartsWith("/client?") || key == null || !this.accessTokens.ContainsKey(accessToken))
+                if (!target.StartsWith("/client?") || key == null || !this.Accepts(accessToken))
                 {
                     await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 401 Unauthorized\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
                     return;
@@ -148,7 +158,7 @@ namespace SignalingService
             {
                 send(new JsonObject { ["type"] = "hello", ["id"] = Guid.NewGuid().ToString(), ["correlationId"] = (string)message["correlationId"] });
             }
-            else if ((type == "initSession" || type == "signaling") && !this.accessTokens.ContainsKey((string)message["accessToken"] ?? string.Empty))
+            else if ((type == "initSession" || type == "signaling") && !this.Accepts((string)message["accessToken"] ?? string.Empty))
             {
                 send(Error("UNAUTHORIZED", "The access token is not valid.", targetId));
             }
@@ -182,6 +192,8 @@ namespace SignalingService
                 camera.HandleSignaling((string)message["data"]["method"], message["data"]["params"].AsObject());
             }
         }
+
+        private bool Accepts(string accessToken) => this.accessTokens.ContainsKey(accessToken) || this.AcceptsOtherToken(accessToken);
 
         private static JsonObject Error(string code, string reason, string targetId)
             => new JsonObject { ["type"] = "error", ["code"] = code, ["reason"] = reason, ["targetId"] = targetId };

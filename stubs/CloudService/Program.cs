@@ -1,0 +1,35 @@
+// Starts the cloud service stand-in on its own, for a run of the program: on 127.0.0.1 at the port
+// given (else a free one), until it is stopped (Ctrl+C). It prints the NorraRiaAddresses setting that
+// points the program at it, as the program's application settings file (ApplicationSettings.xml in
+// its data folder) takes it.
+namespace CloudService
+{
+    using System;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    internal static class Program
+    {
+        public static async Task Main(string[] args)
+        {
+            await using var service = await CloudServiceStandIn.StartAsync(args.Length > 0 ? int.Parse(args[0]) : 0);
+            var address = service.Address.ToString();
+            Console.WriteLine($@"<settings version=""2"" description=""ApplicationSettings"">
+  <group>
+    <NorraRiaAddressesSetting>
+      <NorraRiaAddresses>
+        <BaseAddressFormat>{service.BaseAddressFormat}</BaseAddressFormat>
+        <VmsApiAddress>{address}vms/graphql</VmsApiAddress>
+        <TokenizerServiceAddress>{address}</TokenizerServiceAddress>
+        <WebRtcServiceAddress>{address}</WebRtcServiceAddress>
+        <TokenEndpoint>{service.TokenEndpoint}</TokenEndpoint>
+        <AuthorizationEndpoint>{service.AuthorizationEndpoint}</AuthorizationEndpoint>
+        <RevocationEndpoint>{service.RevocationEndpoint}</RevocationEndpoint>
+      </NorraRiaAddresses>
+    </NorraRiaAddressesSetting>
+  </group>
+</settings>");
+            await Task.Delay(Timeout.Infinite);
+        }
+    }
+}
