@@ -12,7 +12,8 @@ using Telvonex.Core.Logging;
 namespace CameraCompanion.ApplicationWindow.Menu.Private.Feedback.Private
 {
     /// <summary>
-    /// Sends mail through the internal server when it answers a ping, otherwise through the public
+    /// Sends mail through the server that the feedback mail server setting gives; where it gives no
+    /// host, through the internal server when it answers a ping, otherwise through the public
     /// service over TLS on port 587.
     /// </summary>
     internal class MailingService : IMailingService
@@ -33,6 +34,13 @@ namespace CameraCompanion.ApplicationWindow.Menu.Private.Feedback.Private
         /// </summary>
         private const int MailTimeout = 5000;
 
+        private readonly IFeedbackMailServerSetting feedbackMailServerSetting;
+
+        public MailingService(IFeedbackMailServerSetting feedbackMailServerSetting)
+        {
+            this.feedbackMailServerSetting = feedbackMailServerSetting;
+        }
+
         [SuppressMessage(
             "Microsoft.Reliability",
             "CA2000:Dispose objects before losing scope")]
@@ -41,7 +49,9 @@ namespace CameraCompanion.ApplicationWindow.Menu.Private.Feedback.Private
             Parameter.RequiresNotNull(message);
             Parameter.RequiresNotNull(attachments);
 
-            var onTelvonexNetwork = await IsOnTelvonexNetworkAsync();
+            var server = this.feedbackMailServerSetting.Value;
+            var given = !string.IsNullOrWhiteSpace(server.Host);
+            var onTelvonexNetwork = !given && await IsOnTelvonexNetworkAsync();
 
             if (onTelvonexNetwork)
             {
@@ -65,12 +75,12 @@ namespace CameraCompanion.ApplicationWindow.Menu.Private.Feedback.Private
                 var smtpClient = new SmtpClient
                 {
                     Timeout = MailTimeout,
-                    Host = GmailServer,
-                    Port = GmailPort,
-                    EnableSsl = true,
+                    Host = given ? server.Host : GmailServer,
+                    Port = given ? server.Port : GmailPort,
+                    EnableSsl = !given || server.EnableSsl,
                     DeliveryMethod = SmtpDeliveryMethod.Network,
                     UseDefaultCredentials = false,
-                    Credentials = new NetworkCredential(GmailUser, GmailPassword)
+                    Credentials = given ? new NetworkCredential(server.UserName, server.Password) : new NetworkCredential(GmailUser, GmailPassword)
                 };
 
                 using (var client = smtpClient)
