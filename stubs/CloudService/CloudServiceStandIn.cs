@@ -163,9 +163,9 @@ namespace CloudService
         /// <summary>
         /// Records the event for the event feed and publishes it on the user's topic of the broker;
         /// its event type is the resource type unless given, its correlation id new unless given, its
-        /// data the current and former resource unless given.
+        /// data the current and former resource unless given; fields are added beside the common ones.
         /// </summary>
-        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null, string eventType = null, string correlationId = null, JsonObject data = null)
+        private Task PublishAsync(string resourceType, string action, string organizationId, JsonObject current, JsonObject before = null, string eventType = null, string correlationId = null, JsonObject data = null, JsonObject fields = null)
         {
             var now = DateTime.UtcNow.ToString("O");
             var evt = new JsonObject
@@ -182,6 +182,11 @@ namespace CloudService
                 ["userHid"] = UserId,
                 ["data"] = data ?? new JsonObject { ["current"] = current, ["before"] = before }
             };
+
+            foreach (var field in fields ?? new JsonObject())
+            {
+                evt[field.Key] = Copy(field.Value);
+            }
 
             lock (gate)
             {

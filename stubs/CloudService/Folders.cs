@@ -1,7 +1,10 @@
-// Stand-in for the cloud service: folders (sites), their roles, and organizations.
+// Stand-in for the cloud service: folders (sites), their roles, and organizations; like every
+// change, a change of a user's roles in a folder is published (a role event).
 namespace CloudService
 {
+    using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Text.Json.Nodes;
     using Microsoft.AspNetCore.Builder;
     using Microsoft.AspNetCore.Http;
@@ -102,6 +105,7 @@ namespace CloudService
             app.MapPost("/folder/folders/{id}/users/{userId}/roles", async (string id, string userId, HttpRequest request) =>
             {
                 var roleId = (await ReadAsync(request))["id"]?.GetValue<string>();
+                JsonObject before;
                 lock (gate)
                 {
                     if (!folderRoles.TryGetValue(id, out var roles) || !users.ContainsKey(userId) || !PredefinedRoles.ContainsKey(roleId))
@@ -109,21 +113,31 @@ namespace CloudService
                         return Results.NotFound();
                     }
 
+                    before = UserRoles(id, userId);
                     if (!roles.Contains((userId, roleId)))
                     {
                         roles.Add((userId, roleId));
                     }
-
-                    return Results.StatusCode(StatusCodes.Status201Created);
                 }
+
+                await PublishRolesAsync("roleCreated", id, userId, before);
+                return Results.StatusCode(StatusCodes.Status201Created);
             });
 
-            app.MapDelete("/folder/folders/{id}/users/{userId}/roles/{roleId}", (string id, string userId, string roleId) =>
+            app.MapDelete("/folder/folders/{id}/users/{userId}/roles/{roleId}", async (string id, string userId, string roleId) =>
             {
+                JsonObject before;
                 lock (gate)
                 {
-                    return folderRoles.TryGetValue(id, out var roles) && roles.Remove((userId, roleId)) ? Results.NoContent() : Results.NotFound();
+                    before = UserRoles(id, userId);
+                    if (!folderRoles.TryGetValue(id, out var roles) || !roles.Remove((userId, roleId)))
+                    {
+                        return Results.NotFound();
+                    }
                 }
+
+                await PublishRolesAsync("roleDeleted", id, userId, before);
+                return Results.NoContent();
             });
 
             app.MapGet("/folder/organizations/{id}/folders", (string id) =>
@@ -152,6 +166,25 @@ namespace CloudService
                     return organizations.Remove(id) ? Results.NoContent() : Results.NotFound();
                 }
             });
+        }
+
+        /// <summary>The ids of a user's roles in a folder, as a role event carries them.</summary>
+        private JsonObject UserRoles(string folderId, string userId) =>
+            new JsonObject { ["roles"] = new JsonArray(folderRoles.GetValueOrDefault(folderId, new List<(string UserId, string RoleId)>()).Where(r => r.UserId == userId).Select(r => (JsonNode)r.RoleId).ToArray()) };
+
+        /// <summary>A change of a user's roles in a folder (a site): the role event with the roles before and now.</summary>
+        private Task PublishRolesAsync(string eventType, string folderId, string userId, JsonObject before)
+        {
+            JsonObject current;
+            string organizationId;
+            lock (gate)
+            {
+                current = UserRoles(folderId, userId);
+                organizationId = folders[folderId]["parent"]?["id"]?.GetValue<string>();
+            }
+
+            var fields = new JsonObject { ["siteId"] = folderId, ["permissionUsers"] = new JsonArray(userId) };
+            return PublishAsync("role", "updated", organizationId, current, before, eventType, fields: fields);
         }
 
         private static JsonObject Role(string roleId) => new JsonObject { ["id"] = roleId, ["name"] = PredefinedRoles[roleId] };

@@ -39,10 +39,18 @@ namespace Tests.Sites
             var bo = await access.AddCollaboratorAsync("bo@example.com", UserAccessLevel.Viewer, ct);
             var invited = new[] { "ann@example.com Operator", "bo@example.com Viewer", "user@example.com Administrator" };
             Assert.Equal(invited, await CloudUsersAsync(session, site));
-            Assert.Equal(invited, (await access.GetCollaboratorsAsync()).Select(c => $"{c.Email} {string.Join(",", c.AccessLevels)}").Order());
+            Assert.Equal(invited, await ListedAsync(access));
 
             Assert.True(await access.UpdateCollaboratorRoleAsync(bo.Id, UserAccessLevel.Administrator, bo.AccessLevels, ct));
-            Assert.Equal(new[] { "ann@example.com Operator", "bo@example.com Administrator", "user@example.com Administrator" }, await CloudUsersAsync(session, site));
+            var updated = new[] { "ann@example.com Operator", "bo@example.com Administrator", "user@example.com Administrator" };
+            Assert.Equal(updated, await CloudUsersAsync(session, site));
+            // The site's users list takes the new role from the cloud's events.
+            for (var i = 0; i < 100 && !(await ListedAsync(access)).SequenceEqual(updated); i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal(updated, await ListedAsync(access));
 
             Assert.True(await access.RemoveCollaboratorAsync(ann.Id, ct));
             Assert.Equal(new[] { "bo@example.com Administrator", "user@example.com Administrator" }, await CloudUsersAsync(session, site));
@@ -65,6 +73,10 @@ namespace Tests.Sites
             Assert.True(await sites.RefreshSitesAsync());
             Assert.Empty(sites.Sites);
         }
+
+        /// <summary>Each user of the site in the site's users list, with the names of the roles it shows.</summary>
+        private static async Task<IEnumerable<string>> ListedAsync(IUserAccessService access) =>
+            (await access.GetCollaboratorsAsync()).Select(c => $"{c.Email} {string.Join(",", c.AccessLevels.Order())}").Order();
 
         /// <summary>Each user of the site in the cloud, with the names of the roles the cloud holds.</summary>
         private async Task<IEnumerable<string>> CloudUsersAsync(ProgramSession session, Site site)
