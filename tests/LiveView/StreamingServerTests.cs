@@ -87,7 +87,7 @@ namespace Tests.LiveView
         }
 
         [Fact]
-        public async Task ARecordingIsPlayedOverItsSpanWithItsFramesInTimeOrder()
+        public async Task ARecordingIsPlayedFromAPointInItsSpanWithTheFrameInEffectThereThenItsFramesInTimeOrder()
         {
             var start = new DateTime(2026, 12, 13, 8, 0, 0, DateTimeKind.Utc);
             Tests.Devices.DevicesContainer.SetUp("recorder-of-playback.test").Items<ExportRecordingProperties>("Recordings").Add(new ExportRecordingProperties("rec", start, start.AddSeconds(2), 0, ExportFormat.Matroska));
@@ -101,17 +101,19 @@ namespace Tests.LiveView
             container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(recorder, 80, ProtocolScheme.Http, "recorder-of-playback.test"));
             var server = container.Resolve<IStreamingSessionService>();
             ((IAutoStartedPlugin)server).Start();
-            var configuration = new PlaybackConfiguration("rec", new Device(recorder), "SD_DISK", start, TimeSpan.FromSeconds(2), TimeSpan.Zero);
+            var configuration = new PlaybackConfiguration("rec", new Device(recorder), "SD_DISK", start.AddMilliseconds(250), TimeSpan.FromSeconds(1.75), TimeSpan.Zero);
             var point = new PlaybackConnectionPoint(new MediaServerInformation(recorder, default), Guid.NewGuid(), _ => { }, configuration, 0, 10);
             server.RegisterConnectionPoint(point);
 
-            var frames = await FramesAsync(server, point.Identifier, 23);
+            var frames = await FramesAsync(server, point.Identifier, 21);
 
             Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes }, frames.Take(2).Select(f => f.Format));
-            var video = frames.Skip(2).Take(20).ToList();
+            var video = frames.Skip(2).Take(18).ToList();
             Assert.All(video, f => Assert.Equal(MajorFormat.Video, f.Format));
-            Assert.Equal(Enumerable.Range(0, 20).Select(i => start.AddMilliseconds(100 * i)), video.Select(f => f.Time));
-            Assert.Equal(MajorFormat.Unknown, frames[22].Format);
+            // The recording's frame at 200 ms is in effect at the start, which it is shown at.
+            Assert.StartsWith("rec frame 2", Encoding.UTF8.GetString(video[0].Data));
+            Assert.Equal(Enumerable.Range(2, 18).Select(i => start.AddMilliseconds(Math.Max(250, 100 * i))), video.Select(f => f.Time));
+            Assert.Equal(MajorFormat.Unknown, frames[20].Format);
         }
 
         /// <summary>The program's streaming server, started, with a camera at an address.</summary>

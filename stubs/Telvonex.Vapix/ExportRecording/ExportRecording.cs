@@ -122,9 +122,10 @@ namespace Telvonex.Vapix.ExportRecording
         /// <summary>
         /// The recordings the device holds, kept under Items&lt;ExportRecordingProperties&gt;("Recordings"); their contents are
         /// not kept but computed: the part of the recording between the export's start and stop, as Matroska with one H.264
-        /// track of the size the device lists the recording with (Items&lt;VapixRecording&gt;("RecordingList")), a frame each
-        /// 1/frame rate (the listed rate, else one a second) and a sync point each second. A frame's bytes name the recording
-        /// and the frame, not real video.
+        /// track of the size the device lists the recording with (Items&lt;VapixRecording&gt;("RecordingList")); the recording
+        /// has a frame each 1/frame rate from its start (the listed rate, else one a second) and a sync point each second, and
+        /// the export begins with the frame in effect at its start, at that start and as a sync point (so a span of 1 ms
+        /// carries that frame). A frame's bytes name the recording and its frame, not real video.
         /// </summary>
         public Task<Stream> GetRecordingAsync(VapixDevice device, ExportRecordingOptions options, CancellationToken ct)
         {
@@ -172,13 +173,22 @@ namespace Telvonex.Vapix.ExportRecording
                     }
                 }
 
-                for (var frame = 0; from.AddTicks((long)(frame * TimeSpan.TicksPerSecond / rate)) < to; frame++)
+                // The frame in effect at the span's start comes first, at that start and as a sync point; then the frames
+                // that fall within the span, at their times in the recording.
+                var first = (long)Math.Floor((from - recording.StartTime).Ticks * rate / TimeSpan.TicksPerSecond);
+                for (var frame = first; ; frame++)
                 {
+                    var time = frame == first ? from : recording.StartTime.AddTicks((long)(frame * TimeSpan.TicksPerSecond / rate));
+                    if (time >= to)
+                    {
+                        break;
+                    }
+
                     using (var cluster = segment.StartMasterElement(VInt.FromEncoded(0x1F43B675)))
                     {
                         var text = global::System.Text.Encoding.UTF8.GetBytes($"{recording.RecordingId} frame {frame}");
-                        var block = new byte[] { 0x81, 0, 0, frame % Math.Max(1, (int)rate) == 0 ? (byte)0x80 : (byte)0 }.Concat(text).ToArray();
-                        cluster.Write(VInt.FromEncoded(0xE7), (ulong)(frame * 1000 / rate));
+                        var block = new byte[] { 0x81, 0, 0, frame == first || frame % Math.Max(1, (int)rate) == 0 ? (byte)0x80 : (byte)0 }.Concat(text).ToArray();
+                        cluster.Write(VInt.FromEncoded(0xE7), (ulong)(time - from).TotalMilliseconds);
                         cluster.Write(VInt.FromEncoded(0xA3), block);
                     }
                 }
