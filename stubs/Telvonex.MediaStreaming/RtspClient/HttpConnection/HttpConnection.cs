@@ -1,7 +1,9 @@
 // Stand-in for the maker's media streaming library (Telvonex.MediaStreaming.RtspClient.HttpConnection): RTSP over HTTP to a device; the devices are stand-ins (Telvonex.Vapix DeviceHost), so the session's stream is computed from what it asks for.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Text;
@@ -92,10 +94,12 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
         /// <summary>
         /// The session with a stand-in device (Telvonex.Vapix DeviceHost): a device the host does
         /// not hold cannot be reached. A held device sends the stream the session address asks
-        /// for: the media types (H.264 at the asked resolution), then, unless video is off, frames
-        /// at the asked frame rate (else the configuration's default) from the asked start time
-        /// (else now), paced as they fall due. A frame's bytes name the device, the camera and the
-        /// frame, not real video. The metadata stream (video off) carries, on subscription, the
+        /// for: the media types (H.264 at the asked resolution), then, unless video is off, the
+        /// video info (the transformation from sensor to video, and from metadata to video: a
+        /// rotation by the asked rotation, else by the camera's Image.I#.Appearance.Rotation
+        /// parameter) and frames at the asked frame rate (else the configuration's default) from
+        /// the asked start time (else now), paced as they fall due. A frame's bytes name the
+        /// device, the camera and the frame, not real video. The metadata stream (video off) carries, on subscription, the
         /// device's stateful system-ready event (ready "1" unless a restart keeps the device away).
         /// Each packet is the frame's major format, sync flag and start time ticks, then its bytes.
         /// </summary>
@@ -145,9 +149,15 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
                     return null;
                 }
 
-                var time = this.start.AddTicks((long)((this.index - 1) * TimeSpan.TicksPerSecond / this.frameRate));
+                if (this.index == 1)
+                {
+                    return Packet(MajorFormat.VideoInfo, true, this.start, this.VideoInfo());
+                }
+
+                var frame = this.index - 1;
+                var time = this.start.AddTicks((long)((frame - 1) * TimeSpan.TicksPerSecond / this.frameRate));
                 return this.aborted.Wait(time > DateTime.UtcNow ? time - DateTime.UtcNow : TimeSpan.Zero) ? null
-                    : Packet(MajorFormat.MediaSample, (this.index - 1) % Math.Max(1, (long)this.frameRate) == 0, time, Encoding.UTF8.GetBytes($"{this.uri.Host} camera {this.query["camera"]} frame {this.index}"));
+                    : Packet(MajorFormat.MediaSample, (frame - 1) % Math.Max(1, (long)this.frameRate) == 0, time, Encoding.UTF8.GetBytes($"{this.uri.Host} camera {this.query["camera"]} frame {frame}"));
             }
 
             /// <summary>The session hands out whole packets only.</summary>
@@ -169,6 +179,25 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
             public FilterInfo GetFilterInfo()
             {
                 return new FilterInfo(nameof(DeviceSession), this.GetHashCode());
+            }
+
+            /// <summary>
+            /// The video info frame: two 3x3 matrices (row by row, as doubles, a point being the
+            /// row (x, y, 1) in coordinates from -1 to 1), each the rotation of the video.
+            /// </summary>
+            private byte[] VideoInfo()
+            {
+                var record = DeviceHost.Of(this.uri.Host);
+                string rotation;
+                lock (record)
+                {
+                    var camera = int.TryParse(this.query["camera"], out var number) ? number - 1 : 0;
+                    rotation = this.query["rotation"] ?? record.Parameters.GetValueOrDefault($"Image.I{camera}.Appearance.Rotation");
+                }
+
+                var (cos, sin) = rotation switch { "90" => (0, 1), "180" => (-1, 0), "270" => (0, -1), _ => (1, 0) };
+                var matrix = new double[] { cos, sin, 0, -sin, cos, 0, 0, 0, 1 };
+                return matrix.Concat(matrix).SelectMany(BitConverter.GetBytes).ToArray();
             }
 
             /// <summary>The system-ready event as the device's metadata stream sends it: an ONVIF event message whose data item "ready" is the state.</summary>
