@@ -21,10 +21,15 @@ namespace SignalingService
             using var http = new HttpClient();
             server.AcceptsOtherToken = token =>
             {
+                if (cloud == null)
+                {
+                    return false;
+                }
+
                 // The cloud refuses (401) a token it did not give.
                 using var request = new HttpRequestMessage(HttpMethod.Get, new Uri(cloud, "user/")) { Headers = { Authorization = new AuthenticationHeaderValue("Bearer", token) } };
-                using var response = cloud == null ? null : http.Send(request);
-                return response != null && response.StatusCode != HttpStatusCode.Unauthorized;
+                using var response = http.Send(request);
+                return response.StatusCode != HttpStatusCode.Unauthorized;
             };
             foreach (var camera in args.Where(a => a.Contains('=') && !a.StartsWith("--")).Select(a => a.Split('=')))
             {
