@@ -1,10 +1,11 @@
 // Starts the cloud service stand-in on its own, for a run of the program: on 127.0.0.1 at the port
-// given (else a free one), until it is stopped (Ctrl+C). It prints the NorraRiaAddresses setting that
-// points the program at it, as the program's application settings file (ApplicationSettings.xml in
-// its data folder) takes it.
+// given (else a free one), with the WebRTC releases given (--webrtc=TRACK:VERSION), until it is
+// stopped (Ctrl+C). It prints the NorraRiaAddresses setting that points the program at it, as the
+// program's application settings file (ApplicationSettings.xml in its data folder) takes it.
 namespace CloudService
 {
     using System;
+    using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -12,7 +13,13 @@ namespace CloudService
     {
         public static async Task Main(string[] args)
         {
-            await using var service = await CloudServiceStandIn.StartAsync(args.Length > 0 ? int.Parse(args[0]) : 0);
+            await using var service = await CloudServiceStandIn.StartAsync(args.Length > 0 && int.TryParse(args[0], out var port) ? port : 0);
+            foreach (var release in args.Where(a => a.StartsWith("--webrtc=", StringComparison.Ordinal)))
+            {
+                // TRACK:VERSION, a release of the devices' WebRTC part that onboarding installs.
+                service.ReleaseWebRtc(release.Substring(9).Split(':')[0], release.Split(':').Last());
+            }
+
             var address = service.Address.ToString();
             Console.WriteLine($@"<settings version=""2"" description=""ApplicationSettings"">
   <group>
