@@ -72,11 +72,13 @@ namespace Tests.LiveView
         }
 
         [Fact]
-        public async Task ALiveSessionOfAHeldCameraCarriesItsMediaTypesThenItsFramesAtItsFrameRate()
+        public async Task ALiveSessionOfAHeldCameraCarriesItsMediaTypesThenItsFramesAtItsFrameRateAndGivesTheViewItsTransformation()
         {
-            DeviceHost.Of("live-held.test");
+            // The camera is mounted upside down: its image is rotated by 180 degrees.
+            DeviceHost.Of("live-held.test").Parameters["Image.I0.Appearance.Rotation"] = "180";
             var server = LiveServer("ACCC8E000022", "live-held.test");
-            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), null, _ => { }, new CustomLiveMediaConfiguration("live", frameRate: 20));
+            var transformations = new BlockingCollection<CameraCompanion.Media.Streaming.VideoInformation>();
+            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), transformations.Add, _ => { }, new CustomLiveMediaConfiguration("live", frameRate: 20));
             server.RegisterConnectionPoint(point);
 
             var frames = await FramesAsync(server, point.Identifier, 5);
@@ -84,10 +86,12 @@ namespace Tests.LiveView
             Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes, MajorFormat.MediaSample, MajorFormat.MediaSample, MajorFormat.MediaSample }, frames.Select(f => f.Format));
             Assert.Equal(TimeSpan.FromMilliseconds(50), frames[4].Time - frames[3].Time);
             Assert.StartsWith("live-held.test camera 1", Encoding.UTF8.GetString(frames[2].Data));
+            Assert.True(transformations.TryTake(out var transformation, TimeSpan.FromSeconds(10)));
+            Assert.Equal(new double[] { -1, 0, 0, 0, -1, 0, 0, 0, 1 }, transformation.VideoTransformationMatrix);
         }
 
         [Fact]
-        public async Task ARecordingIsPlayedOverItsSpanWithItsFramesInTimeOrder()
+        public async Task ARecordingIsPlayedFromAPointInItsSpanWithTheFrameInEffectThereThenItsFramesInTimeOrder()
         {
             var start = new DateTime(2026, 12, 13, 8, 0, 0, DateTimeKind.Utc);
             Tests.Devices.DevicesContainer.SetUp("recorder-of-playback.test").Items<ExportRecordingProperties>("Recordings").Add(new ExportRecordingProperties("rec", start, start.AddSeconds(2), 0, ExportFormat.Matroska));
@@ -101,17 +105,19 @@ namespace Tests.LiveView
             container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(recorder, 80, ProtocolScheme.Http, "recorder-of-playback.test"));
             var server = container.Resolve<IStreamingSessionService>();
             ((IAutoStartedPlugin)server).Start();
-            var configuration = new PlaybackConfiguration("rec", new Device(recorder), "SD_DISK", start, TimeSpan.FromSeconds(2), TimeSpan.Zero);
+            var configuration = new PlaybackConfiguration("rec", new Device(recorder), "SD_DISK", start.AddMilliseconds(250), TimeSpan.FromSeconds(1.75), TimeSpan.Zero);
             var point = new PlaybackConnectionPoint(new MediaServerInformation(recorder, default), Guid.NewGuid(), _ => { }, configuration, 0, 10);
             server.RegisterConnectionPoint(point);
 
-            var frames = await FramesAsync(server, point.Identifier, 23);
+            var frames = await FramesAsync(server, point.Identifier, 21);
 
             Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes }, frames.Take(2).Select(f => f.Format));
-            var video = frames.Skip(2).Take(20).ToList();
+            var video = frames.Skip(2).Take(18).ToList();
             Assert.All(video, f => Assert.Equal(MajorFormat.Video, f.Format));
-            Assert.Equal(Enumerable.Range(0, 20).Select(i => start.AddMilliseconds(100 * i)), video.Select(f => f.Time));
-            Assert.Equal(MajorFormat.Unknown, frames[22].Format);
+            // The recording's frame at 200 ms is in effect at the start, which it is shown at.
+            Assert.StartsWith("rec frame 2", Encoding.UTF8.GetString(video[0].Data));
+            Assert.Equal(Enumerable.Range(2, 18).Select(i => start.AddMilliseconds(Math.Max(250, 100 * i))), video.Select(f => f.Time));
+            Assert.Equal(MajorFormat.Unknown, frames[20].Format);
         }
 
         /// <summary>The program's streaming server, started, with a camera at an address.</summary>
