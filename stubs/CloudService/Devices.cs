@@ -103,7 +103,9 @@ namespace CloudService
                 return Json(Copy(device), StatusCodes.Status202Accepted);
             });
 
-            app.MapDelete("/device/v2/devices/{id}", async (string id) =>
+            // The delete is a job, as the update is: the answer carries its correlation id, and the
+            // job's completion comes as an operation event under that id.
+            app.MapDelete("/device/v2/devices/{id}", async (string id, HttpResponse response) =>
             {
                 JsonObject device;
                 lock (gate)
@@ -117,6 +119,9 @@ namespace CloudService
                 }
 
                 await PublishAsync("device", "deleted", null, null, new JsonObject { ["device"] = device });
+                var correlationId = Guid.NewGuid().ToString();
+                response.Headers["X-Telvonex-Correlation-Id"] = correlationId;
+                await PublishAsync("operation", "updated", null, null, eventType: "completed", correlationId: correlationId);
                 return Results.StatusCode(StatusCodes.Status202Accepted);
             });
 

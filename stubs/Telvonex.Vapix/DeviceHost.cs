@@ -9,10 +9,11 @@ using System.Text.RegularExpressions;
 namespace Telvonex.Vapix
 {
     /// <summary>
-    /// The devices the clients talk to. A device is known by its address; its state lives as long as
-    /// the process. Nothing goes over the network.
+    /// The devices the clients talk to. A device is known by its address (at 127.0.0.1, by address
+    /// and port); its state lives as long as the process. The clients' calls go over no network; a
+    /// device served at 127.0.0.1 answers the program's plain HTTP requests (DeviceHost.Web.cs).
     /// </summary>
-    public static class DeviceHost
+    public static partial class DeviceHost
     {
         private static readonly ConcurrentDictionary<string, DeviceRecord> Devices = new ConcurrentDictionary<string, DeviceRecord>(StringComparer.OrdinalIgnoreCase);
 
@@ -23,7 +24,7 @@ namespace Telvonex.Vapix
                 throw new ArgumentNullException(nameof(device));
             }
 
-            return Of(device.Address);
+            return Of(device.Address, device.Port);
         }
 
         public static DeviceRecord Of(string address)

@@ -12,6 +12,8 @@ namespace Tests.Sites
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Session.Private;
+    using CameraCompanion.Configuration.Caching.Private;
+    using CameraCompanion.Devices.Firmware.Private.FirmwareTriggeredState;
     using CameraCompanion.Devices;
     using CameraCompanion.Sites;
     using CameraCompanion.Sites.LogIn;
@@ -51,10 +53,13 @@ namespace Tests.Sites
                     replace?.Invoke(builder);
                 },
                 offline);
-            // Of the plugins the program's start runs, the one that loads the stored offline sites and
-            // the one that hands the session's devices on.
+            // Of the plugins the program's start runs, the one that loads the stored offline sites, the
+            // one that hands the session's devices on, the one that fills the caches of each device the
+            // session gains, and the one that keeps which devices a firmware upgrade has triggered.
             session.Resolve<OfflineSiteInitializer>().Start();
             session.Resolve<SessionDeviceMediator>().Start();
+            session.Resolve<AutomaticCacheRefresher>().Start();
+            session.Resolve<FirmwareTriggeredStateService>().Start();
             // Offline, the addresses lead to nothing (port 9 of this machine).
             var address = session.Service?.Address ?? new Uri("http://127.0.0.1:9/");
             session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses

@@ -1,4 +1,5 @@
-// Stand-in for the maker's Vapix PTZ client (com/ptz.cgi): the pan, tilt, zoom and presets a camera keeps.
+// Stand-in for the maker's Vapix PTZ client (com/ptz.cgi): the pan, tilt, zoom and presets a camera keeps (each preset
+// where it was saved; going to one moves the camera there).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -111,6 +112,9 @@ namespace Telvonex.Vapix.Ptz
             public readonly Dictionary<int, PtzPosition> Positions = new Dictionary<int, PtzPosition>();
             public readonly Dictionary<int, SortedDictionary<int, string>> Presets = new Dictionary<int, SortedDictionary<int, string>>();
             public readonly Dictionary<int, NameValueCollection> Parameters = new Dictionary<int, NameValueCollection>();
+
+            /// <summary>Where each preset was saved, by video source and preset id.</summary>
+            public readonly Dictionary<(int, int), PtzPosition> PresetPositions = new Dictionary<(int, int), PtzPosition>();
         }
 
         public Task<PtzCapabilities> GetPtzCapabilitiesAsync(VapixVideoSource source, CancellationToken cancellationToken)
@@ -169,6 +173,7 @@ namespace Telvonex.Vapix.Ptz
             }
         }
 
+        /// <summary>Moves the camera to the position the preset was saved at.</summary>
         public Task GotoPresetAsync(VapixVideoSource source, int presetId, CancellationToken cancellationToken)
         {
             var presets = this.Presets(source);
@@ -180,6 +185,14 @@ namespace Telvonex.Vapix.Ptz
                 }
             }
 
+            var state = DeviceHost.Authorized(source.Device).Get<State>();
+            this.Update(source, p =>
+            {
+                lock (state)
+                {
+                    return state.PresetPositions.TryGetValue((source.VideoSourceIndex, presetId), out var saved) ? saved : p;
+                }
+            });
             return Task.CompletedTask;
         }
 
@@ -195,6 +208,12 @@ namespace Telvonex.Vapix.Ptz
                 }
 
                 presets[id] = presetName;
+                var position = this.Update(source, p => p);
+                var state = DeviceHost.Authorized(source.Device).Get<State>();
+                lock (state)
+                {
+                    state.PresetPositions[(source.VideoSourceIndex, id)] = position;
+                }
             }
 
             return Task.CompletedTask;
@@ -206,6 +225,12 @@ namespace Telvonex.Vapix.Ptz
             lock (presets)
             {
                 presets.Remove(presetId);
+            }
+
+            var state = DeviceHost.Authorized(source.Device).Get<State>();
+            lock (state)
+            {
+                state.PresetPositions.Remove((source.VideoSourceIndex, presetId));
             }
 
             return Task.CompletedTask;

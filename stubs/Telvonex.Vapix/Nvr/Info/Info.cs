@@ -40,10 +40,22 @@ namespace Telvonex.Vapix.Nvr.Info
             return Task.FromResult(state.Parameters.TryGetValue("Properties.Firmware.Version", out var version) ? version : null);
         }
 
+        /// <summary>
+        /// What the recorder reports of itself: a device for each of its PoE ports, and the
+        /// capacity of its disk (DiskInformation); or the capabilities it was given.
+        /// </summary>
         public Task<NvrCapabilities> GetCapabilitiesAsync(VapixDevice device, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load("NvrCapabilities", new NvrCapabilities(0, 0)));
+            var ports = state.Items<Poe.PortStatus>("PoePorts");
+            int portCount;
+            lock (ports)
+            {
+                portCount = ports.Count;
+            }
+
+            var disk = state.Load<Disk.DiskInformation>("DiskInformation");
+            return Task.FromResult(state.Load("NvrCapabilities", new NvrCapabilities(portCount, (int)(disk?.Capacity ?? 0))));
         }
 
         public Task<string> GetHardwareIdAsync(VapixDevice device, CancellationToken ct)

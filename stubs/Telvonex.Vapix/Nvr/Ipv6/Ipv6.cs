@@ -56,7 +56,28 @@ namespace Telvonex.Vapix.Nvr.Ipv6
         public Task<NvrIpv6Info> GetIpv6InfoAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(new NvrIpv6Info(state.Load("NvrIpv6Status", NvrIpv6Status.Disabled), state.Load<string>("NvrIpv6Address")));
+            var status = state.Load("NvrIpv6Status", NvrIpv6Status.Disabled);
+            return Task.FromResult(new NvrIpv6Info(status, state.Load<string>("NvrIpv6Address") ?? (status == NvrIpv6Status.Enabled ? LinkLocal(state) : string.Empty)));
+        }
+
+        /// <summary>
+        /// The link-local address an enabled recorder takes from its MAC address (its serial number,
+        /// Properties.System.SerialNumber), as EUI-64 gives it; an empty address without one.
+        /// </summary>
+        private static string LinkLocal(DeviceRecord state)
+        {
+            lock (state)
+            {
+                if (!state.Parameters.TryGetValue("Properties.System.SerialNumber", out var serial) || serial.Length != 12 ||
+                    !ulong.TryParse(serial, global::System.Globalization.NumberStyles.HexNumber, null, out var mac))
+                {
+                    return string.Empty;
+                }
+
+                var b = BitConverter.GetBytes(mac);
+                var id = new byte[] { (byte)(b[5] ^ 0x02), b[4], b[3], 0xff, 0xfe, b[2], b[1], b[0] };
+                return new global::System.Net.IPAddress(new byte[] { 0xfe, 0x80, 0, 0, 0, 0, 0, 0 }.Concat(id).ToArray()).ToString();
+            }
         }
     }
 }

@@ -82,7 +82,9 @@ internal class NvrInfoRetriever : INvrInfoRetriever
             var connectedToSwitchTask = nvrConnectedDevicesService.GetDevicesAsync(device, ct);
             var capabilitiesTask = nvrSystemService.GetCapabilitiesAsync(device, ct);
             var connectionInfo = connectionInfoProvider.Create(serialNumber);
-            var deviceBrandInfoTask = deviceBrandClient.GetBrandInfoAsync(connectionInfo.Address, ct);
+            // The brand page is asked for where the recorder is reached, its port included (the
+            // authority leaves out the scheme's default port).
+            var deviceBrandInfoTask = deviceBrandClient.GetBrandInfoAsync(connectionInfo.GetUrl().Authority, ct);
             var ipv6InfoTask = nvrNetworkSettingsService.GetIpv6InfoAsync(device, ct);
             var isRestoreNeededTask = restoreDeviceInfoService.IsRestoreNeededAsync(device, hardwareId, ct);
             var acaInfoTask = acaClientWrapper.SafeGetAcaInfoAsync(device, ct);
