@@ -2,48 +2,112 @@ namespace Tests.Cameras
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.Immutable;
+    using System.Linq;
+    using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
+    using CameraCompanion.ApplicationWindow.Error;
     using CameraCompanion.Cameras.AddCameras.Items;
+    using CameraCompanion.Cameras.AddCameras.Private;
     using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.Delay;
+    using CameraCompanion.Configuration;
+    using CameraCompanion.Credentials;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.Devices.Storage;
+    using CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage;
+    using CameraCompanion.SetupWizard;
+    using CameraCompanion.SetupWizard.Finish;
+    using CameraCompanion.SetupWizard.InstallCameras;
+    using CameraCompanion.SetupWizard.InstallCameras.Private;
+    using CameraCompanion.SetupWizard.Passphrase;
+    using CameraCompanion.Settings;
+    using CameraCompanion.Sites;
     using global::Common;
+    using global::Common.Settings;
     using Telvonex.Vapix;
+    using Telvonex.Vapix.ActionRules;
+    using Telvonex.Vapix.ActionRules.Actions.V1;
+    using Telvonex.Vapix.ActionRules.Events;
     using Telvonex.Vapix.Nvr.Disk;
     using Telvonex.Vapix.Nvr.Poe;
+    using Telvonex.Vapix.Nvr.Storage;
+    using Telvonex.Vapix.Shares;
     using Tests.Devices;
     using Xunit;
 
     public class RecorderTests
     {
+        /// <summary>
+        /// A recorder at 127.0.0.1 on a port of its own (where it answers HTTP, as its brand page is
+        /// read over it) and a camera, as the add-devices page lists and contacts them; the camera is
+        /// then installed to record on the recorder, as the storage page assigns it.
+        /// </summary>
         [Fact]
         public async Task ARecorderIsContactedAndInstalledWithACamera()
         {
             var port = DeviceHost.Serve();
             var recorder = DevicesContainer.SetUp("127.0.0.1:" + port, "s3cret");
-            recorder.Parameters["Properties.System.SerialNumber"] = "ACCC00000080";
-            recorder.Parameters["Properties.System.HardwareID"] = "9A1";
-            recorder.Parameters["Properties.Firmware.Version"] = "11.0.0";
-            recorder.Parameters["Brand.Brand"] = "Telvonex";
-            recorder.Parameters["Brand.ProdShortName"] = "S3008";
-            recorder.Parameters["Brand.ProdFullName"] = "Telvonex S3008 Recorder";
-            recorder.Parameters["Brand.ProdNbr"] = "S3008";
-            recorder.Parameters["Brand.ProdType"] = "Network Video Recorder";
+            foreach (var (name, value) in new[] { ("Properties.System.SerialNumber", "ACCC00000080"), ("Properties.System.HardwareID", "9A1"),
+                ("Properties.Firmware.Version", "11.0.0"), ("Brand.Brand", "Telvonex"), ("Brand.ProdShortName", "S3008"),
+                ("Brand.ProdFullName", "Telvonex S3008 Recorder"), ("Brand.ProdNbr", "S3008"), ("Brand.ProdType", "Network Video Recorder") })
+            {
+                recorder.Parameters[name] = value;
+            }
+
             for (uint i = 1; i <= 8; i++)
             {
                 recorder.Items<PortStatus>("PoePorts").Add(new PortStatus(i, true, "Port " + i, 15.4, null));
             }
 
             recorder.Save("DiskInformation", new DiskInformation(2000000, 0));
-            var c = ProgramContainer.Build().WithoutCloud();
-            c.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000080", (uint)port, ProtocolScheme.Http, "127.0.0.1"));
+            var camera = DevicesContainer.SetUp("rec-camera.test", "s3cret");
+            foreach (var (name, value) in new[] { ("Properties.System.SerialNumber", "ACCC00000081"), ("Properties.System.HardwareID", "7A1"),
+                ("Properties.Firmware.Version", "11.0.0"), ("Brand.ProdShortName", "M3000"), ("Brand.ProdType", "Network Camera"), ("ImageSource.NbrOfSources", "1"),
+                ("Properties.Image.Resolution", "1920x1080,1280x720,640x360"), ("Properties.Image.Format", "jpeg,mjpeg,h264"),
+                ("Properties.NetworkShare.NetworkShare", "yes") })
+            {
+                camera.Parameters[name] = value;
+            }
 
-            var item = c.Resolve<Func<ItemParameters, IItemViewModel>>()(new ItemParameters(new ConnectionInfo((uint)port, ProtocolScheme.Http, "127.0.0.1"), (SerialNumber)"ACCC00000080", ProductType.PritaRo, "Recorder"));
-            await item.ContactDeviceAsync(CancellationToken.None, "s3cret");
+            camera.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
+            camera.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
+            var c = ProgramContainer.Build(b =>
+            {
+                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
+                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
+                // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
+                b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
+            }).WithoutCloud();
+            var addresses = c.Resolve<IIpAddressCache>();
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000080", (uint)port, ProtocolScheme.Http, "127.0.0.1"));
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000081", 80, ProtocolScheme.Http, "rec-camera.test"));
+            var recorderItem = c.Resolve<Func<ItemParameters, IItemViewModel>>()(
+                new ItemParameters(new ConnectionInfo((uint)port, ProtocolScheme.Http, "127.0.0.1"), (SerialNumber)"ACCC00000080", ProductType.PritaRo));
 
-            Assert.Equal(DeviceItemStatus.Ok, item.Status);
+            await recorderItem.ContactDeviceAsync(CancellationToken.None, "s3cret");
+
+            Assert.Equal(DeviceItemStatus.Ok, recorderItem.Status);
+            var nvr = Assert.IsType<WizardNvr>(recorderItem.CreateWizardDevice());
+            // The camera's item would also fetch its snapshot, a WPF image: the camera is read as its item reads it.
+            var credentials = new NetworkCredential("root", "s3cret");
+            c.Resolve<INetworkCredentialsService>().AddOrUpdate("ACCC00000081", credentials, AuthenticationMode.Digest);
+            var cameraInfo = await c.Resolve<IAddDeviceInfoRetriever>().GetAsync((SerialNumber)"ACCC00000081", credentials, ProductType.Camera, CancellationToken.None);
+            var wizardCamera = Assert.IsType<WizardCamera>(cameraInfo.WizardDeviceBuilder.Create("Entrance", credentials));
+            wizardCamera.StorageInformationProvider = new SimpleStorageProvider(new NvrDeviceStorageInfo(nvr.NvrInfo, nvr.Name, wizardCamera.SerialNumber));
+
+            await c.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(ImmutableArray.Create<WizardDevice>(nvr, wizardCamera),
+                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("s3cret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
+                new Site("Home", "site-1", "org-1"), ImmutableArray.Create(InstallStep.ConfigureDevices)), CancellationToken.None);
+
+            Assert.Equal("ACCC00000081", Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
+            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == "127.0.0.1" && s.Path == "/ACCC00000081" && s.IsBound);
+            Assert.Contains(camera.Items<ActionRule>("ActionRules"), r => r.Action is RecordToLocalStorage { StorageId: "NetworkShare" });
         }
     }
 }

@@ -104,12 +104,28 @@ namespace Telvonex.Vapix.Shares
             var share = this.Find(device, shareId);
             share.IsBound = true;
             share.DiskId = "NetworkShare";
+            // The bound share is the device's network disk, as its disk list shows it (unmounted until mounted).
+            var disks = DeviceHost.Authorized(device).Items<Disks.Disk>("Disks");
+            lock (disks)
+            {
+                if (!disks.Any(d => d.Id == share.DiskId))
+                {
+                    disks.Add(new Disks.Disk(share.DiskId, share.NiceName, autoMount ? Disks.DiskStatus.Mounted : Disks.DiskStatus.Unmounted, Disks.DiskFileSystem.Unknown, 0, 0, "S1"));
+                }
+            }
+
             return Task.FromResult(share.DiskId);
         }
 
         public Task UnbindNetworkShareAsync(VapixDevice device, string shareId, CancellationToken ct)
         {
             var share = this.Find(device, shareId);
+            var disks = DeviceHost.Authorized(device).Items<Disks.Disk>("Disks");
+            lock (disks)
+            {
+                disks.RemoveAll(d => d.Id == share.DiskId);
+            }
+
             share.IsBound = false;
             share.DiskId = null;
             return Task.CompletedTask;
