@@ -118,7 +118,8 @@ namespace CloudService
                     cloudStorageTriggers.Remove(id);
                 }
 
-                await PublishAsync("device", "deleted", null, null, new JsonObject { ["device"] = device });
+                // A delete names itself in its event type, which is what the program reads of it.
+                await PublishAsync("device", "deleted", null, null, new JsonObject { ["device"] = device }, eventType: "deleted");
                 var correlationId = Guid.NewGuid().ToString();
                 response.Headers["X-Telvonex-Correlation-Id"] = correlationId;
                 await PublishAsync("operation", "updated", null, null, eventType: "completed", correlationId: correlationId);

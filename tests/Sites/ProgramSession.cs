@@ -12,7 +12,9 @@ namespace Tests.Sites
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Session.Private;
+    using CameraCompanion.Configuration.Caching;
     using CameraCompanion.Configuration.Caching.Private;
+    using CameraCompanion.Devices.LensParam.Private;
     using CameraCompanion.Devices.Firmware.Private.FirmwareTriggeredState;
     using CameraCompanion.Devices;
     using CameraCompanion.Sites;
@@ -50,16 +52,17 @@ namespace Tests.Sites
                 {
                     builder.RegisterType<NoProtection>().As<IStringProtector>();
                     builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
+                    // The lens profile cache's profiles are WPF's (Media3D), which does not load here: it
+                    // takes no part in a device's cache refresh, which would otherwise end at it.
+                    builder.RegisterDecorator<ICachePlugin>((c, p, plugin) => plugin is LensProfileCache
+                        ? Tests.Recordings.Double<ICachePlugin>.Answering((name, args) => name.EndsWith("Async") ? Task.CompletedTask : null) : plugin);
                     replace?.Invoke(builder);
                 },
                 offline);
-            // Of the plugins the program's start runs, the one that loads the stored offline sites, the
-            // one that hands the session's devices on, the one that fills the caches of each device the
-            // session gains, and the one that keeps which devices a firmware upgrade has triggered.
+            // Of the plugins the program's start runs, the one that loads the stored offline sites and
+            // the one that hands the session's devices on.
             session.Resolve<OfflineSiteInitializer>().Start();
             session.Resolve<SessionDeviceMediator>().Start();
-            session.Resolve<AutomaticCacheRefresher>().Start();
-            session.Resolve<FirmwareTriggeredStateService>().Start();
             // Offline, the addresses lead to nothing (port 9 of this machine).
             var address = session.Service?.Address ?? new Uri("http://127.0.0.1:9/");
             session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INorraRiaAddressesSetting>(), new NorraRiaAddresses
@@ -71,6 +74,13 @@ namespace Tests.Sites
                 TokenEndpoint = session.Service?.TokenEndpoint,
                 RevocationEndpoint = session.Service?.RevocationEndpoint,
             });
+            // And, once the cloud's addresses are set (which their services take as they are made),
+            // the one that fills the caches of each device the session gains, the one that keeps
+            // which devices a firmware upgrade has triggered, and the one that ends a session's work
+            // as it ends (a device the cloud deletes leaves the session under it).
+            session.Resolve<AutomaticCacheRefresher>().Start();
+            session.Resolve<FirmwareTriggeredStateService>().Start();
+            session.Resolve<SessionEndingCancellationProvider>().Start();
             if (offline)
             {
                 return session;
