@@ -170,7 +170,7 @@ namespace Tests.Cameras
 
             Assert.Same(camera, Assert.Single(installed));
             var share = Assert.IsType<NvrShareStorageInfo>(camera.StorageInformationProvider.Get(0)).ShareToInstall;
-            Assert.Equal(("wiz-nvr.test", "/ACCC00000043"), (share.Address, share.ShareName));
+            Assert.Equal(("wiz-nvr.test", "share_ACCC00000043"), (share.Address, share.ShareName));
             var onRecorder = Assert.Single(DeviceHost.Of("wiz-nvr.test").Items<NvrListedNetworkShare>("NvrShares"));
             Assert.Equal("ACCC00000043", onRecorder.ShareId);
             Assert.True(onRecorder.QuotaSizeMB > 0);

@@ -106,7 +106,7 @@ namespace Tests.Cameras
                 new Site("Home", "site-1", "org-1"), ImmutableArray.Create(InstallStep.ConfigureDevices)), CancellationToken.None);
 
             Assert.Equal("ACCC00000081", Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
-            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == "127.0.0.1" && s.Path == "/ACCC00000081" && s.IsBound);
+            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == "127.0.0.1" && s.Path == "share_ACCC00000081" && s.IsBound);
             Assert.Contains(camera.Items<ActionRule>("ActionRules"), r => r.Action is RecordToLocalStorage { StorageId: "NetworkShare" });
         }
     }

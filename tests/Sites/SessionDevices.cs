@@ -15,7 +15,8 @@ namespace Tests.Sites
     /// <summary>
     /// A current site whose session holds devices that the cloud knows, each at its address in the
     /// device host, with the product its agent reported from the device (Brand.ProdType and
-    /// ProdShortName), as logging in to the site gives them.
+    /// ProdShortName) and a camera's video sources (ImageSource.NbrOfSources) as its install wrote
+    /// them, as logging in to the site gives them.
     /// </summary>
     internal static class SessionDevices
     {
@@ -30,6 +31,11 @@ namespace Tests.Sites
                 var device = await session.Resolve<IDevicesClient>().AddDeviceAsync(serial, serial, address, new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None);
                 var parameters = DeviceHost.Of(address).Parameters;
                 await session.Service.ReportDeviceProductAsync(serial, parameters.GetValueOrDefault("Brand.ProdType"), parameters.GetValueOrDefault("Brand.ProdShortName"));
+                // A camera's video sources, as its install wrote them to the cloud.
+                if (int.TryParse(parameters.GetValueOrDefault("ImageSource.NbrOfSources"), out var sources))
+                {
+                    await session.Resolve<IDevicesClient>().UpdateDeviceAsync(device.Data.Id, site.Id, CancellationToken.None, videoSourceCount: sources);
+                }
                 ids[serial] = device.Data.Id;
             }
 

@@ -85,6 +85,7 @@ namespace Telvonex.Vapix.Shares
             {
                 var id = "share" + (shares.Count + 1);
                 shares.Add(new NetworkShare(id, niceName, address, shareName, userName) { Password = password });
+                Publish(DeviceHost.Of(device), shares);
                 return Task.FromResult(id);
             }
         }
@@ -95,6 +96,7 @@ namespace Telvonex.Vapix.Shares
             lock (shares)
             {
                 shares.RemoveAll(s => s.ShareId == shareId);
+                Publish(DeviceHost.Of(device), shares);
                 return Task.FromResult(shareId);
             }
         }
@@ -137,6 +139,28 @@ namespace Telvonex.Vapix.Shares
             lock (shares)
             {
                 return Task.FromResult<IEnumerable<NetworkShare>>(shares.ToList());
+            }
+        }
+
+        /// <summary>The device's shares as its parameters show them (NetworkShare.N0, N1 ... in the order added).</summary>
+        private static void Publish(DeviceRecord state, List<NetworkShare> shares)
+        {
+            lock (state)
+            {
+                foreach (var name in state.Parameters.Keys.Where(k => k.StartsWith("NetworkShare.N", StringComparison.Ordinal)).ToList())
+                {
+                    state.Parameters.Remove(name);
+                }
+
+                for (var i = 0; i < shares.Count; i++)
+                {
+                    var group = "NetworkShare.N" + i + ".";
+                    state.Parameters[group + "Name"] = shares[i].NiceName;
+                    state.Parameters[group + "Address"] = shares[i].Address;
+                    state.Parameters[group + "Share"] = shares[i].Path;
+                    state.Parameters[group + "Username"] = shares[i].UserName ?? string.Empty;
+                    state.Parameters[group + "ShareId"] = shares[i].ShareId;
+                }
             }
         }
 

@@ -115,14 +115,16 @@ namespace Telvonex.Vapix.Nvr.Storage
                     throw new VapixException($"Share {serial} exists on {device}.");
                 }
 
-                shares.Add(new NvrListedNetworkShare(serial, description, "/" + serial, serial, serial, (uint)quota, 0));
-                return Task.FromResult(new NvrNetworkShare("/" + serial, serial, password));
+                // The recorder names a device's share share_<serial>, which is how the program knows its shares.
+                shares.Add(new NvrListedNetworkShare(serial, description, "share_" + serial, serial, serial, (uint)quota, 0));
+                return Task.FromResult(new NvrNetworkShare("share_" + serial, serial, password));
             }
         }
 
         public Task<NvrDeviceResult> CreateStorageDeviceAsync(VapixDevice device, string serial, string description, CancellationToken ct)
         {
-            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, null, serial), false));
+            // A storage device (not a tunnel) has no address of its own on the recorder: it lists an empty one.
+            return Task.FromResult(this.Put(device, new NvrStorageDevice(serial, description, string.Empty, serial), false));
         }
 
         public Task<NvrDeviceResult> CreateTunnelDeviceAsync(VapixDevice device, string serial, string description, string userName, string password, string address, CancellationToken ct)

@@ -26,7 +26,7 @@ namespace CameraCompanion.Devices.Storage.Disks.Private
     /// serial number.
     /// </summary>
     [SingleInstance]
-    internal class DiskCapabilitiesCache : DeviceCacheBase<DiskCapabilitiesInfo>, IDiskCapabilitiesCache, IDiskCache
+    internal class DiskCapabilitiesCache : DeviceCacheBase<DiskCapabilitiesInfo>, IDiskCapabilitiesCache, IDiskCache, ICachePlugin
     {
         private readonly IDiskClientWrapper diskClientWrapper;
         private readonly ICurrentUserAccessLevelService currentUserAccessLevelService;
