@@ -5,10 +5,7 @@ namespace Tests.Devices
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using Autofac;
-    using CameraCompanion.ApplicationWindow.Error;
     using CameraCompanion.Cameras;
-    using CameraCompanion.Configuration;
     using CameraCompanion.Devices.Storage;
     using CameraCompanion.Devices.Storage.Private.Configuration.Recorder.RecorderStorage;
     using Telvonex.Vapix;
@@ -19,7 +16,6 @@ namespace Tests.Devices
     using Telvonex.Vapix.Nvr.Poe;
     using Telvonex.Vapix.Nvr.Storage;
     using Telvonex.Vapix.Shares;
-    using Tests.Recordings;
     using Tests.Sites;
     using Xunit;
 
@@ -59,12 +55,7 @@ namespace Tests.Devices
 
             recorder.Save("DiskInformation", new DiskInformation(2000000, 0));
             var ct = CancellationToken.None;
-            // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
-            {
-                b.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
-                b.RegisterInstance(Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-            });
+            await using var session = await ProgramSession.StartAsync(dataFolder);
             await session.LogInWithDevicesAsync(("ACCC00000094", "storage-camera.test"), ("ACCC00000095", "storage-recorder.test"));
             var cameras = session.Resolve<ICameraService>();
             for (var i = 0; i < 100 && cameras.GetCamerasForDevice((global::Common.SerialNumber)"ACCC00000094").Count == 0; i++)

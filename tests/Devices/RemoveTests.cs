@@ -5,8 +5,6 @@ namespace Tests.Devices
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using Autofac;
-    using CameraCompanion.ApplicationWindow.Error;
     using CameraCompanion.Cameras;
     using CameraCompanion.Configuration;
     using CameraCompanion.Configuration.Private.Cameras.Private.RemoveCameras;
@@ -14,7 +12,6 @@ namespace Tests.Devices
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.NorraRia.Devices;
     using global::NorraRia.Devices;
-    using Tests.Recordings;
     using Tests.Sites;
     using Xunit;
 
@@ -33,12 +30,7 @@ namespace Tests.Devices
             speakerHost.Parameters["Brand.ProdType"] = "Network Speaker";
             speakerHost.Parameters["Brand.ProdShortName"] = "C1310";
             var ct = CancellationToken.None;
-            // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
-            {
-                b.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
-                b.RegisterInstance(Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-            });
+            await using var session = await ProgramSession.StartAsync(dataFolder);
             var ids = await session.LogInWithDevicesAsync(("ACCC00000092", "remove-camera.test"), ("ACCC00000093", "remove-speaker.test"));
             var devices = session.Resolve<IDeviceService>();
             Assert.True(devices.TryGetDevice((global::Common.SerialNumber)"ACCC00000093", out var speaker));

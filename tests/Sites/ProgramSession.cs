@@ -12,6 +12,8 @@ namespace Tests.Sites
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Session.Private;
+    using CameraCompanion.ApplicationWindow.Error;
+    using CameraCompanion.Configuration;
     using CameraCompanion.Configuration.Caching;
     using CameraCompanion.Configuration.Caching.Private;
     using CameraCompanion.Devices.LensParam.Private;
@@ -52,6 +54,10 @@ namespace Tests.Sites
                 {
                     builder.RegisterType<NoProtection>().As<IStringProtector>();
                     builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
+                    // The main window's error overlay and error dialogs (WPF, which does not load here), which
+                    // the configuration service that the cache refresh runs in takes, show nothing.
+                    builder.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                    builder.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
                     // The lens profile cache's profiles are WPF's (Media3D), which does not load here: it
                     // takes no part in a device's cache refresh, which would otherwise end at it.
                     builder.RegisterDecorator<ICachePlugin>((c, p, plugin) => plugin is LensProfileCache
