@@ -12,6 +12,8 @@ namespace Tests.Devices
     using Telvonex.Vapix.ActionRules;
     using Telvonex.Vapix.ActionRules.Actions.V1;
     using Telvonex.Vapix.ActionRules.Events;
+    using Telvonex.Vapix.ApiDiscovery;
+    using Telvonex.Vapix.Disks;
     using Telvonex.Vapix.Nvr.Disk;
     using Telvonex.Vapix.Nvr.Poe;
     using Telvonex.Vapix.Nvr.Storage;
@@ -28,50 +30,72 @@ namespace Tests.Devices
 
         /// <summary>
         /// A site's camera and recorder, as logging in to the site gives them; the camera's recording
-        /// storage is set to a share on the recorder through the program's storage service.
+        /// storage is set to the recorder through the storage dialog's service: a share on it, or,
+        /// where the recorder has the disk management API, its own storage of the camera's stream.
         /// </summary>
-        [Fact]
-        public async Task ACameraRecordsOnAShareOfTheRecorder()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task ACameraRecordsOnTheRecorder(bool diskManagement)
         {
-            var camera = DevicesContainer.SetUp("storage-camera.test");
-            camera.Parameters["Brand.ProdType"] = "Network Camera";
-            camera.Parameters["Properties.NetworkShare.NetworkShare"] = "yes";
-            camera.Parameters["Brand.ProdShortName"] = "M3000";
-            camera.Parameters["Properties.System.HardwareID"] = "7A1";
-            camera.Parameters["ImageSource.NbrOfSources"] = "1";
-            camera.Parameters["Properties.Image.Resolution"] = "1920x1080,1280x720,640x360";
-            camera.Parameters["Properties.Image.Format"] = "jpeg,mjpeg,h264";
+            var (cameraSerial, recorderSerial) = diskManagement ? ("ACCC00000096", "ACCC00000097") : ("ACCC00000094", "ACCC00000095");
+            var camera = DevicesContainer.SetUp(cameraSerial + ".test");
+            foreach (var (name, value) in new[] { ("Brand.ProdType", "Network Camera"), ("Brand.ProdShortName", "M3000"), ("Properties.System.HardwareID", "7A1"), ("Properties.System.SerialNumber", cameraSerial),
+                ("Properties.NetworkShare.NetworkShare", "yes"), ("ImageSource.NbrOfSources", "1"), ("Properties.Image.Resolution", "1920x1080,1280x720,640x360"),
+                ("Properties.Image.Format", "jpeg,mjpeg,h264") })
+            {
+                camera.Parameters[name] = value;
+            }
+
             camera.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
             camera.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
-            var recorder = DevicesContainer.SetUp("storage-recorder.test");
-            recorder.Parameters["Brand.ProdType"] = "Network Video Recorder";
-            recorder.Parameters["Brand.ProdShortName"] = "S3008";
-            recorder.Parameters["Properties.Firmware.Version"] = "11.0.0";
-            recorder.Parameters["Properties.System.HardwareID"] = "9A1";
+            var recorder = DevicesContainer.SetUp(recorderSerial + ".test");
+            foreach (var (name, value) in new[] { ("Brand.ProdType", "Network Video Recorder"), ("Brand.ProdShortName", "S3008"),
+                ("Properties.Firmware.Version", "11.0.0"), ("Properties.System.HardwareID", "9A1") })
+            {
+                recorder.Parameters[name] = value;
+            }
+
             for (uint i = 1; i <= 8; i++)
             {
                 recorder.Items<PortStatus>("PoePorts").Add(new PortStatus(i, true, "Port " + i, 15.4, null));
             }
 
             recorder.Save("DiskInformation", new DiskInformation(2000000, 0));
+            recorder.Items<Disk>("Disks").Add(new Disk("HDD_DISK", "Hard disk", DiskStatus.Mounted, DiskFileSystem.Ext4, 2000000, 2000000));
+            recorder.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
+            recorder.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
+            if (diskManagement)
+            {
+                recorder.Items<ApiInformation>("Apis").Add(new ApiInformation("disk-management", "1.0"));
+            }
+
             var ct = CancellationToken.None;
             await using var session = await ProgramSession.StartAsync(dataFolder);
-            await session.LogInWithDevicesAsync(("ACCC00000094", "storage-camera.test"), ("ACCC00000095", "storage-recorder.test"));
+            await session.LogInWithDevicesAsync((cameraSerial, cameraSerial + ".test"), (recorderSerial, recorderSerial + ".test"));
             var cameras = session.Resolve<ICameraService>();
-            for (var i = 0; i < 100 && cameras.GetCamerasForDevice((global::Common.SerialNumber)"ACCC00000094").Count == 0; i++)
+            for (var i = 0; i < 100 && cameras.GetCamerasForDevice((global::Common.SerialNumber)cameraSerial).Count == 0; i++)
             {
                 await Task.Delay(50);
             }
 
-            var onCamera = Assert.Single(cameras.GetCamerasForDevice((global::Common.SerialNumber)"ACCC00000094"));
+            var onCamera = Assert.Single(cameras.GetCamerasForDevice((global::Common.SerialNumber)cameraSerial));
+            var storages = session.Resolve<ISelectedStorageService>();
 
-            var current = await session.Resolve<ISelectedStorageService>().GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30));
-            await session.Resolve<IRecorderStorageConfigurationService>().CleanUpAndConfigureStorageAsync((global::Common.SerialNumber)"ACCC00000095", onCamera, null, 30, current, ct).WaitAsync(TimeSpan.FromSeconds(30));
+            var current = await storages.GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30));
+            await session.Resolve<IRecorderStorageConfigurationService>().CleanUpAndConfigureStorageAsync((global::Common.SerialNumber)recorderSerial, onCamera, null, 30, current, ct).WaitAsync(TimeSpan.FromSeconds(30));
 
-            Assert.Equal("ACCC00000094", Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
-            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == "storage-recorder.test" && s.IsBound);
-            var storage = Assert.IsType<NetworkShareStorage>(await session.Resolve<ISelectedStorageService>().GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30)));
-            Assert.Equal(("storage-recorder.test", "share_ACCC00000094"), (storage.Address, storage.NetworkShareInfo.ShareName));
+            var storage = await storages.GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30));
+            if (diskManagement)
+            {
+                Assert.Equal(recorderSerial, (string)Assert.IsType<StreamStorage>(storage).NvrSerial);
+                return;
+            }
+
+            Assert.Equal(cameraSerial, Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
+            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == recorderSerial + ".test" && s.IsBound);
+            var share = Assert.IsType<NetworkShareStorage>(storage);
+            Assert.Equal((recorderSerial + ".test", "share_" + cameraSerial), (share.Address, share.NetworkShareInfo.ShareName));
         }
     }
 }

@@ -67,6 +67,13 @@ namespace Telvonex.Vapix.Param
                 {
                     state.Parameters[Full(key)] = parameters[key];
                 }
+
+                // A device that IPv6 is enabled on takes its link-local address on its interface.
+                if (state.Parameters.TryGetValue("Network.IPv6.Enabled", out var ipv6) && ipv6 == "yes" &&
+                    !state.Parameters.ContainsKey("Network.eth0.IPv6.IPAddresses") && Nvr.Ipv6.Ipv6Client.LinkLocal(state) is { Length: > 0 } linkLocal)
+                {
+                    state.Parameters["Network.eth0.IPv6.IPAddresses"] = linkLocal + "/64";
+                }
             }
 
             return Task.CompletedTask;

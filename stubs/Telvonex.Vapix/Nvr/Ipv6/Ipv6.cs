@@ -61,10 +61,10 @@ namespace Telvonex.Vapix.Nvr.Ipv6
         }
 
         /// <summary>
-        /// The link-local address an enabled recorder takes from its MAC address (its serial number,
-        /// Properties.System.SerialNumber), as EUI-64 gives it; an empty address without one.
+        /// The link-local address a device with IPv6 enabled takes from its MAC address (its serial
+        /// number, Properties.System.SerialNumber), as EUI-64 gives it; an empty address without one.
         /// </summary>
-        private static string LinkLocal(DeviceRecord state)
+        internal static string LinkLocal(DeviceRecord state)
         {
             lock (state)
             {
