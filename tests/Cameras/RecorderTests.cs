@@ -92,7 +92,8 @@ namespace Tests.Cameras
 
             await recorderItem.ContactDeviceAsync(CancellationToken.None, "s3cret");
 
-            Assert.Equal(DeviceItemStatus.Ok, recorderItem.Status);
+            // The model is the short product name on the recorder's brand page.
+            Assert.Equal((DeviceItemStatus.Ok, "S3008"), (recorderItem.Status, recorderItem.ModelName));
             var nvr = Assert.IsType<WizardNvr>(recorderItem.CreateWizardDevice());
             // The camera's item would also fetch its snapshot, a WPF image: the camera is read as its item reads it.
             var credentials = new NetworkCredential("root", "s3cret");
