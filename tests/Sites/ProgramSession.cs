@@ -12,6 +12,12 @@ namespace Tests.Sites
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Session.Private;
+    using CameraCompanion.ApplicationWindow.Error;
+    using CameraCompanion.Configuration;
+    using CameraCompanion.Configuration.Caching;
+    using CameraCompanion.Configuration.Caching.Private;
+    using CameraCompanion.Devices.LensParam.Private;
+    using CameraCompanion.Devices.Firmware.Private.FirmwareTriggeredState;
     using CameraCompanion.Devices;
     using CameraCompanion.Sites;
     using CameraCompanion.Sites.LogIn;
@@ -48,6 +54,14 @@ namespace Tests.Sites
                 {
                     builder.RegisterType<NoProtection>().As<IStringProtector>();
                     builder.RegisterInstance(new DataFolder(dataFolder)).As<IApplicationDataPath>();
+                    // The main window's error overlay and error dialogs (WPF, which does not load here), which
+                    // the configuration service that the cache refresh runs in takes, show nothing.
+                    builder.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                    builder.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+                    // The lens profile cache's profiles are WPF's (Media3D), which does not load here: it
+                    // takes no part in a device's cache refresh, which would otherwise end at it.
+                    builder.RegisterDecorator<ICachePlugin>((c, p, plugin) => plugin is LensProfileCache
+                        ? Tests.Recordings.Double<ICachePlugin>.Answering((name, args) => name.EndsWith("Async") ? Task.CompletedTask : null) : plugin);
                     replace?.Invoke(builder);
                 },
                 offline);
@@ -66,6 +80,13 @@ namespace Tests.Sites
                 TokenEndpoint = session.Service?.TokenEndpoint,
                 RevocationEndpoint = session.Service?.RevocationEndpoint,
             });
+            // And, once the cloud's addresses are set (which their services take as they are made),
+            // the one that fills the caches of each device the session gains, the one that keeps
+            // which devices a firmware upgrade has triggered, and the one that ends a session's work
+            // as it ends (a device the cloud deletes leaves the session under it).
+            session.Resolve<AutomaticCacheRefresher>().Start();
+            session.Resolve<FirmwareTriggeredStateService>().Start();
+            session.Resolve<SessionEndingCancellationProvider>().Start();
             if (offline)
             {
                 return session;
