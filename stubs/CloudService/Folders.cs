@@ -43,7 +43,8 @@ namespace CloudService
                     folderRoles[folder["id"].GetValue<string>()] = new() { (UserId, AdministratorRoleId) };
                 }
 
-                await PublishAsync("folder", "created", organizationId, FolderData(folder));
+                // A folder event names what happened in its event type, which is what the program reads of it.
+                await PublishAsync("folder", "created", organizationId, FolderData(folder), eventType: "created");
                 return Json(folder, StatusCodes.Status201Created);
             });
 
@@ -59,6 +60,7 @@ namespace CloudService
             {
                 var body = await ReadAsync(request);
                 JsonObject folder, before;
+                bool renamed;
                 lock (gate)
                 {
                     if (!folders.TryGetValue(id, out folder))
@@ -67,11 +69,12 @@ namespace CloudService
                     }
 
                     before = FolderData(folder);
+                    renamed = folder["name"]?.GetValue<string>() != body["name"]?.GetValue<string>();
                     folder["name"] = body["name"]?.GetValue<string>();
                     folder["attributes"] = Copy(body["attributes"]) ?? new JsonArray();
                 }
 
-                await PublishAsync("folder", "updated", folder["parent"]?["id"]?.GetValue<string>(), FolderData(folder), before);
+                await PublishAsync("folder", "updated", folder["parent"]?["id"]?.GetValue<string>(), FolderData(folder), before, renamed ? "renamed" : null);
                 return Json(Copy(folder));
             });
 
@@ -86,7 +89,7 @@ namespace CloudService
                     }
                 }
 
-                await PublishAsync("folder", "deleted", folder["parent"]?["id"]?.GetValue<string>(), null, FolderData(folder));
+                await PublishAsync("folder", "deleted", folder["parent"]?["id"]?.GetValue<string>(), null, FolderData(folder), eventType: "deleted");
                 return Results.NoContent();
             });
 
