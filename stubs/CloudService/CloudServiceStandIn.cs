@@ -97,6 +97,7 @@ namespace CloudService
             service.MapVideoSources();
             service.MapTokenizerAndVmd();
             service.MapFirmware();
+            service.MapEnrolment();
             service.MapSignIn();
 
             await service.app.StartAsync();
@@ -139,8 +140,10 @@ namespace CloudService
                 known = header != null && header.StartsWith("Bearer ", StringComparison.Ordinal) && tokens.Contains(header.Substring(7));
             }
 
-            // The sign-in and the revocation of a token take no bearer token: what they act on is in the request.
-            var open = context.Request.Path.StartsWithSegments("/mqtt") || context.Request.Path.StartsWithSegments(SignInPath) || context.Request.Path.StartsWithSegments("/revoke");
+            // The sign-in and the revocation of a token take no bearer token: what they act on is in the request;
+            // nor do the deployment service's installers and the agents' calls (an agent has no user's token).
+            var open = context.Request.Path.StartsWithSegments("/mqtt") || context.Request.Path.StartsWithSegments(SignInPath) || context.Request.Path.StartsWithSegments("/revoke")
+                || context.Request.Path.StartsWithSegments(DeploymentPath);
             if (!known && !open)
             {
                 context.Response.StatusCode = StatusCodes.Status401Unauthorized;

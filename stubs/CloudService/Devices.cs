@@ -1,5 +1,5 @@
 // Stand-in for the cloud service: communication agents claimed into folders, the devices added
-// through them, and the notification schedules of the devices' event topics.
+// through them (connected once added, while their agent is), and the notification schedules of the devices' event topics.
 namespace CloudService
 {
     using System;
@@ -12,34 +12,19 @@ namespace CloudService
 
     public sealed partial class CloudServiceStandIn
     {
-        /// <summary>
-        /// What the service sees when a device's connection to it drops or comes back (a restart
-        /// takes the device away and brings it back): the device's network status changes, an
-        /// updated device event with its state before and after.
-        /// </summary>
-        public Task ReportDeviceConnectionAsync(string serialNumber, bool connected)
-        {
-            JsonObject before, current;
-            lock (gate)
-            {
-                var device = devices.Values.Single(d => d["serialNumber"]?.GetValue<string>() == serialNumber);
-                before = (JsonObject)Copy(device);
-                device["networkStatus"] = connected ? "connected" : "disconnected";
-                current = (JsonObject)Copy(device);
-            }
-
-            return PublishAsync("device", "updated", null, new JsonObject { ["device"] = current }, new JsonObject { ["device"] = before });
-        }
-
         private void MapDevicesAndAgents()
         {
-            app.MapPost("/communication/organizations/{organizationId}/communicationagents/claim", async (string organizationId, HttpRequest request) =>
+            // The claim is a job, as a device's add is: the answer carries its correlation id and an
+            // operation event under it tells of its completion.
+            app.MapPost("/communication/organizations/{organizationId}/communicationagents/claim", async (string organizationId, HttpRequest request, HttpResponse response) =>
             {
                 var body = await ReadAsync(request);
                 var folderId = body["folder"]?["id"]?.GetValue<string>();
+                // An agent that registered is claimed under its identity (the token it was given names it).
+                var registered = RegisteredAgent(body["token"]?.GetValue<string>());
                 var agent = new JsonObject
                 {
-                    ["id"] = NewId("agent"),
+                    ["id"] = registered ?? NewId("agent"),
                     ["name"] = "Agent " + body["token"]?.GetValue<string>(),
                     ["type"] = "agent",
                     ["networkStatus"] = "connected",
@@ -55,6 +40,15 @@ namespace CloudService
                     agents[agent["id"].GetValue<string>()] = agent;
                 }
 
+                if (registered != null)
+                {
+                    // The registered agent, already connected to the service, is now the folder's.
+                    var before = (JsonObject)Copy(agent);
+                    before["networkStatus"] = "disconnected";
+                    await PublishAsync("communicationAgent", "updated", null, new JsonObject { ["communicationAgent"] = Copy(agent) }, new JsonObject { ["communicationAgent"] = before });
+                }
+
+                await CompleteJobAsync(response);
                 return Json(new JsonObject { ["id"] = Copy(agent["id"]), ["name"] = Copy(agent["name"]) }, StatusCodes.Status202Accepted);
             });
 
@@ -74,7 +68,7 @@ namespace CloudService
                 }
             });
 
-            app.MapPost("/device/v2/devices", async (HttpRequest request) =>
+            app.MapPost("/device/v2/devices", async (HttpRequest request, HttpResponse response) =>
             {
                 var body = await ReadAsync(request);
                 var agentId = body["agent"]?["id"]?.GetValue<string>();
@@ -92,14 +86,32 @@ namespace CloudService
                         ["serialNumber"] = Copy(body["serialNumber"]),
                         ["name"] = Copy(body["name"]),
                         ["address"] = Copy(body["address"]),
-                        ["networkStatus"] = "connected",
+                        ["networkStatus"] = "disconnected",
                         ["communicationAgent"] = Reference(agentId),
                         ["folder"] = Copy(agent["folder"])
                     };
+                    DescribeAddedDevice(device);
                     devices[device["id"].GetValue<string>()] = device;
                 }
 
                 await PublishAsync("device", "created", null, new JsonObject { ["device"] = Copy(device) });
+                // The agent reaches the device: a registered agent with the credentials it is given
+                // (the device is connected if they let it in); through any other agent it is connected
+                // while its agent is.
+                var given = await RunJobAsync(device["id"].GetValue<string>(), new JsonObject
+                {
+                    ["type"] = "device",
+                    ["username"] = Copy(body["username"]),
+                    ["password"] = Copy(body["password"])
+                }, TimeSpan.FromSeconds(30));
+                (JsonObject Before, JsonObject Current) reached;
+                lock (gate)
+                {
+                    reached = SetNetworkStatus(device, given == null ? AgentConnected(device) : given["error"] == null);
+                }
+
+                await PublishAsync("device", "updated", null, new JsonObject { ["device"] = reached.Current }, new JsonObject { ["device"] = reached.Before });
+                await CompleteJobAsync(response);
                 return Json(Copy(device), StatusCodes.Status202Accepted);
             });
 

@@ -70,6 +70,7 @@ namespace CloudService
 
             app.MapPost("/device/devices/{id}/firmware/upgrade", (string id) =>
             {
+                string version;
                 lock (gate)
                 {
                     if (!devices.TryGetValue(id, out var device))
@@ -83,9 +84,13 @@ namespace CloudService
                         return Results.Conflict();
                     }
 
-                    device["firmwareUpgrade"] = NewerReleases(device).Last().Version.ToString();
-                    return Results.StatusCode(StatusCodes.Status202Accepted);
+                    version = NewerReleases(device).Last().Version.ToString();
+                    device["firmwareUpgrade"] = version;
                 }
+
+                // The device's agent deploys it: the device restarts on it and its agent reports the version.
+                _ = RunJobAsync(id, new JsonObject { ["type"] = "firmware", ["version"] = version }, TimeSpan.FromMinutes(1));
+                return Results.StatusCode(StatusCodes.Status202Accepted);
             });
 
             app.MapGet("/device/firmware/deployments", (string firmwareVersion, string hardwareId, string track) =>

@@ -1,5 +1,5 @@
 // Stand-in for the cloud service's tokenizer (revoking an access token) and its installation of the
-// motion detection (VMD) application on a device.
+// motion detection (VMD) application on a device (through the device's agent).
 namespace CloudService
 {
     using System.Text.Json.Nodes;
@@ -28,26 +28,41 @@ namespace CloudService
                 return Results.NoContent();
             });
 
-            app.MapPost("/device/devices/{id}/applications/vmd", (string id) =>
+            // The application is deployed through the device's agent, which installs and starts the
+            // package for the device's architecture; without an agent that answers, the deploy fails.
+            app.MapPost("/device/devices/{id}/applications/vmd", async (string id) =>
             {
                 lock (gate)
                 {
-                    if (!devices.TryGetValue(id, out var device))
+                    if (!devices.ContainsKey(id))
                     {
                         return Results.NotFound();
                     }
+                }
 
-                    device["vmd"] = VmdApplicationId;
+                var architecture = ArchitectureOf(id);
+                var result = architecture == null ? null : await RunJobAsync(id, new JsonObject
+                {
+                    ["type"] = "install",
+                    ["downloadUrl"] = new System.Uri(Address, DeploymentPath + "/installers/" + InstallerFile("vmd", architecture)).ToString()
+                }, System.TimeSpan.FromSeconds(30));
+                var error = result == null ? "The device's agent did not answer." : result["error"]?.GetValue<string>();
+                if (error == null)
+                {
+                    lock (gate)
+                    {
+                        devices[id]["vmd"] = VmdApplicationId;
+                    }
                 }
 
                 return Json(new JsonObject
                 {
                     ["applicationId"] = VmdApplicationId,
                     ["version"] = "4",
-                    ["deployOperation"] = "Succeeded",
-                    ["deployError"] = null,
-                    ["startOperation"] = "Succeeded",
-                    ["startError"] = null
+                    ["deployOperation"] = error == null ? "Succeeded" : "Failed",
+                    ["deployError"] = error,
+                    ["startOperation"] = error == null ? "Succeeded" : "Failed",
+                    ["startError"] = error
                 });
             });
         }

@@ -9,8 +9,8 @@ using System.Text.RegularExpressions;
 namespace Telvonex.Vapix
 {
     /// <summary>
-    /// The devices the clients talk to. A device is known by its address; its state lives as long as
-    /// the process. Nothing goes over the network.
+    /// The devices the clients talk to. A device is known by its address (or reached through the cloud
+    /// relay's port for it); its state lives as long as the process.
     /// </summary>
     public static class DeviceHost
     {
@@ -23,7 +23,7 @@ namespace Telvonex.Vapix
                 throw new ArgumentNullException(nameof(device));
             }
 
-            return Of(device.Address);
+            return DeviceRelay.Carried(device, Devices.Values) ?? Of(device.Address);
         }
 
         public static DeviceRecord Of(string address)
@@ -64,8 +64,12 @@ namespace Telvonex.Vapix
                     throw new UserSetupRequiredException($"{device} has no users yet: its first user must be set up.");
                 }
 
-                if (device.Credentials != null &&
-                    !users.Any(u => u.Name == device.Credentials.UserName && u.Password == device.Credentials.Password))
+                // A request the cloud relay carried (it let in the relay's own credentials) is made with
+                // the credentials the device's agent was given.
+                var credentials = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) ? device.Credentials
+                    : state.Load(Applications.DeploymentAgent.CredentialsKey, new NetworkCredential());
+                if (credentials != null &&
+                    !users.Any(u => u.Name == credentials.UserName && u.Password == credentials.Password))
                 {
                     throw new InvalidCredentialsException($"Invalid credentials for {device}.");
                 }
@@ -84,7 +88,11 @@ namespace Telvonex.Vapix
         internal DeviceRecord(string address)
         {
             this.Address = address;
+            DeviceDefaults.Apply(this);
         }
+
+        /// <summary>A restart begins (an application running on the device sees it go).</summary>
+        internal event Action Restarting;
 
         public string Address { get; }
 
@@ -140,6 +148,8 @@ namespace Telvonex.Vapix
                 this.Restarts++;
                 this.awayUntil = DateTime.UtcNow + RestartTime;
             }
+
+            this.Restarting?.Invoke();
         }
 
         /// <summary>Keeps the last value the device was given under a name (a configuration set).</summary>

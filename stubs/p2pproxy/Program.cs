@@ -3,8 +3,9 @@
 // authentication and keeps the access token, the configuration and the device configurations it is
 // sent in memory. A long poll is answered once the configuration or the devices change (the
 // program answers one by refreshing the access token, so a new token answers none). It reaches no
-// exchange server and no device: each device is given a port of its own on 127.0.0.1 that nothing
-// is carried through.
+// exchange server: each device is given a port of its own on 127.0.0.1 whose HTTP requests are
+// answered with the serial number of the device carried there, by which the device stand-in
+// (stubs/Telvonex.Vapix DeviceHost) takes the requests as the device's own.
 namespace P2PProxy
 {
     using System;
@@ -54,7 +55,7 @@ namespace P2PProxy
 
                 await next();
             });
-            Map(app);
+            Map(app, authorization);
 
             try
             {
@@ -71,7 +72,7 @@ namespace P2PProxy
             return 0;
         }
 
-        private static void Map(WebApplication app)
+        private static void Map(WebApplication app, string authorization)
         {
             app.MapPost("/api/token", async (HttpRequest request) =>
             {
@@ -127,8 +128,14 @@ namespace P2PProxy
                 var turn = sent["comMode"]?.GetValue<string>() == "turn";
                 lock (Gate)
                 {
-                    var listener = Devices.TryGetValue(serial, out var known) ? known.Port : new TcpListener(IPAddress.Loopback, 0);
-                    listener.Start();
+                    var listener = Devices.TryGetValue(serial, out var known) ? known.Port : null;
+                    if (listener == null)
+                    {
+                        listener = new TcpListener(IPAddress.Loopback, 0);
+                        listener.Start();
+                        _ = CarryAsync(listener, serial, authorization);
+                    }
+
                     Devices[serial] = (new JsonObject
                     {
                         ["serialID"] = serial,
@@ -178,6 +185,46 @@ namespace P2PProxy
                 await change.WaitAsync(context.RequestAborted);
                 return Results.Ok();
             });
+        }
+
+        /// <summary>
+        /// The device's port: each HTTP request on it with the relay's credentials is answered with the
+        /// serial number of the device carried there (the stand-ins' device, in the program's process,
+        /// answers the requests themselves); any other with 401.
+        /// </summary>
+        private static async Task CarryAsync(TcpListener listener, string serial, string authorization)
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = await listener.AcceptTcpClientAsync();
+                }
+                catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    return;
+                }
+
+                _ = Task.Run(async () =>
+                {
+                    using (client)
+                    using (var stream = client.GetStream())
+                    {
+                        var reader = new StreamReader(stream, Encoding.ASCII);
+                        var authorized = false;
+                        for (var line = await reader.ReadLineAsync(); !string.IsNullOrEmpty(line); line = await reader.ReadLineAsync())
+                        {
+                            authorized |= line.Equals("Authorization: " + authorization, StringComparison.OrdinalIgnoreCase);
+                        }
+
+                        var body = Encoding.UTF8.GetBytes(authorized ? new JsonObject { ["serialID"] = serial }.ToJsonString() : string.Empty);
+                        var head = Encoding.ASCII.GetBytes($"HTTP/1.1 {(authorized ? "200 OK" : "401 Unauthorized")}\r\nContent-Type: application/json\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n");
+                        await stream.WriteAsync(head);
+                        await stream.WriteAsync(body);
+                    }
+                });
+            }
         }
 
         /// <summary>Answers the long polls waiting now; later ones wait for the next change.</summary>

@@ -85,62 +85,6 @@ namespace Tests.Cameras
         }
 
         [Fact]
-        public async Task TwoCamerasInstalledToASiteGetThePasswordTimeStorageAndOrientationChosen()
-        {
-            var c = ProgramContainer.Build(b =>
-            {
-                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
-                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
-                // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
-                b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
-            }).WithoutCloud();
-            // The folder the agents are downloaded to, which the first download makes.
-            System.IO.Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
-            // The time server is this machine's (where none answers).
-            c.Resolve<ISettingsService>().WriteSetting(c.Resolve<INtpServerSetting>(), "127.0.0.1");
-            var cameras = new List<WizardCamera>();
-            foreach (var (serial, address) in new[] { ("ACCC00000044", "wiz-site-a.test"), ("ACCC00000045", "wiz-site-b.test") })
-            {
-                var host = DevicesContainer.SetUp(address);
-                host.Parameters["Properties.Firmware.Version"] = "11.0.0";
-                host.Parameters["Properties.Image.Resolution"] = "1920x1080,1280x720,640x360";
-                host.Parameters["Properties.Image.Format"] = "jpeg,mjpeg,h264";
-                host.Parameters["Properties.System.HardwareID"] = "7A1";
-                host.Parameters["Properties.LocalStorage.LocalStorage"] = "yes";
-                host.Items<Disk>("Disks").Add(new Disk("SD_DISK", "SD card", DiskStatus.Mounted, DiskFileSystem.Ext4, 1000, 900, "S0"));
-                host.Save("DiskCapabilities:SD_DISK", new DiskCapabilities(false, new[] { new FileSystemCapabilities(DiskFileSystem.Ext4, true) }));
-                host.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
-                host.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
-                c.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serial, 80, ProtocolScheme.Http, address));
-                var camera = Camera(serial, address, orientation: TiltOrientation.Ceiling, capabilities: new DeviceCapabilities(hasLocalStorageSupport: true));
-                camera.StorageInformationProvider = new SimpleStorageProvider(new SdCardStorageInformation(host.Items<Disk>("Disks")[0]));
-                cameras.Add(camera);
-            }
-
-            // Onboarding downloads the cloud's agent, which no cloud gives here: the devices configured before
-            // onboarding are then configured as the wizard's next step does after it.
-            foreach (var step in new[] { InstallStep.SetUpRemoteCommunication, InstallStep.ConfigureDevices })
-            {
-                await c.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(cameras.ToImmutableArray<WizardDevice>(),
-                    ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("N3w-secret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
-                    new Site("Home", "site-1", "org-1"), ImmutableArray.Create(step)), CancellationToken.None);
-            }
-
-            foreach (var address in new[] { "wiz-site-a.test", "wiz-site-b.test" })
-            {
-                var host = DeviceHost.Of(address);
-                Assert.Equal("N3w-secret", Assert.Single(host.Get<List<User>>(), u => u.Name == "root").Password);
-                Assert.Equal(("NTP", "127.0.0.1"), (host.Parameters["Time.SyncSource"], host.Parameters["Time.NTP.Server"]));
-                Assert.InRange(DateTime.Now - DeviceClock.Get(host).LocalDateTime, TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
-                Assert.Equal("fifo", host.Parameters["Storage.S0.CleanupPolicyActive"]);
-                Assert.Contains(host.Items<ActionRule>("ActionRules"), r => r.Action is RecordToLocalStorage { StorageId: "SD_DISK" });
-                Assert.Equal("-90", host.Parameters["ImageSource.I0.CameraTiltOrientation"]);
-            }
-        }
-
-        [Fact]
         public async Task APtzCameraIsSetToAnswerInUtf8()
         {
             DevicesContainer.SetUp("wiz-ptz.test").Parameters["PTZ.ResponseEncoding"] = "iso-8859-1";

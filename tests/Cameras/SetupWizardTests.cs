@@ -1,13 +1,59 @@
 namespace Tests.Cameras
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.Immutable;
+    using System.Collections.Specialized;
+    using System.IO;
+    using System.Linq;
+    using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
+    using Autofac;
+    using CameraCompanion.ApplicationWindow.Error;
+    using CameraCompanion.Cameras.TiltOrientations;
+    using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.Delay;
     using CameraCompanion.Common.Service;
+    using CameraCompanion.Configuration;
+    using CameraCompanion.Devices.Cache;
+    using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Devices.Firmware;
+    using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.Devices.Storage;
+    using CameraCompanion.Devices.Storage.SDCard;
+    using CameraCompanion.SetupWizard;
+    using CameraCompanion.SetupWizard.Finish;
+    using CameraCompanion.SetupWizard.InstallCameras;
+    using CameraCompanion.SetupWizard.InstallCameras.Private;
     using CameraCompanion.SetupWizard.Onboarding.Private;
+    using CameraCompanion.SetupWizard.Passphrase;
+    using CameraCompanion.Settings;
+    using CameraCompanion.Wrappers.Connect.Devices;
+    using global::Common;
+    using global::Common.Mediating;
+    using global::Common.Settings;
+    using Telvonex.Firmware.FirmwareInfo;
+    using Telvonex.Vapix;
+    using Telvonex.Vapix.ActionRules;
+    using Telvonex.Vapix.ActionRules.Actions.V1;
+    using Telvonex.Vapix.ActionRules.Events;
+    using Telvonex.Vapix.Applications;
+    using Telvonex.Vapix.DateAndTime;
+    using Telvonex.Vapix.Disks;
+    using Telvonex.Vapix.Shares;
+    using Telvonex.Vapix.Users;
+    using Tests.Devices;
+    using Tests.Sites;
     using Xunit;
 
-    public class SetupWizardTests
+    [Collection("Track")]
+    public sealed class SetupWizardTests : IDisposable
     {
+        private readonly string dataFolder = Directory.CreateTempSubdirectory("wizard").FullName;
+
+        public void Dispose() => Directory.Delete(dataFolder, true);
+
         [Fact]
         public async Task OnboardingSucceedsOnlyWhenTheAddedDeviceAlsoConnects()
         {
@@ -25,6 +71,73 @@ namespace Tests.Cameras
 
             var connected = await RemoteCallTaskHelper.WaitForCompletedAsync(added, Task.CompletedTask, new CancellationTokenSource());
             Assert.True(connected.TryGetResult(out var device) && device == "device");
+        }
+
+        [Fact]
+        public async Task TwoCamerasInstalledToASiteJoinItAtTheCloudWithThePasswordTimeStorageOrientationAndMotionDetectionChosen()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
+            {
+                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
+                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
+                // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
+                b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
+            });
+            var site = await session.CreateCurrentSiteAsync("Home");
+            // The program starts the relay beside itself once signed in.
+            await session.StartRelayAsync();
+            // The folder the agents are downloaded to, which the first download makes.
+            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
+            // The time server is this machine's (where none answers).
+            session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INtpServerSetting>(), "127.0.0.1");
+            var statuses = new List<DeviceInstallStatusNotification>();
+            session.Resolve<IMediator>().DataObservable<DeviceInstallStatusNotification>().Subscribe(s => { lock (statuses) statuses.Add(s); });
+            var cameras = new List<WizardCamera>();
+            // Cameras on this machine's addresses, where the agent the program installs on each answers.
+            foreach (var (serial, address) in new[] { ("ACCC00000044", "127.0.26.1"), ("ACCC00000045", "127.0.26.2") })
+            {
+                var host = DevicesContainer.SetUp(address);
+                host.Parameters["Properties.Firmware.Version"] = "11.0.0";
+                host.Parameters["Properties.Image.Resolution"] = "1920x1080,1280x720,640x360";
+                host.Parameters["Properties.Image.Format"] = "jpeg,mjpeg,h264";
+                host.Parameters["Properties.System.HardwareID"] = "7A1";
+                host.Parameters["Properties.LocalStorage.LocalStorage"] = "yes";
+                host.Parameters["Brand.ProdNbr"] = "M3000";
+                host.Parameters["Properties.System.SerialNumber"] = serial;
+                host.Items<Disk>("Disks").Add(new Disk("SD_DISK", "SD card", DiskStatus.Mounted, DiskFileSystem.Ext4, 1000, 900, "S0"));
+                host.Save("DiskCapabilities:SD_DISK", new DiskCapabilities(false, new[] { new FileSystemCapabilities(DiskFileSystem.Ext4, true) }));
+                host.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
+                host.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
+                session.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serial, 80, ProtocolScheme.Http, address));
+                var camera = new WizardCamera("Entrance " + serial, serial, new NetworkCredential("root", "pass"), new ConnectionInfo(80, ProtocolScheme.Http, address), "M3000", false, 1, "11.0.0",
+                    new HardwareId("7A1"), new DeviceCapabilities(hasLocalStorageSupport: true), ProductType.Camera, new NameValueCollection(), ImmutableArray<ActionRule>.Empty,
+                    ImmutableArray<NetworkShare>.Empty, ImmutableArray<Disk>.Empty, TiltOrientation.Ceiling, ImmutableArray<FirmwareDeployment>.Empty, false, true);
+                camera.StorageInformationProvider = new SimpleStorageProvider(new SdCardStorageInformation(host.Items<Disk>("Disks")[0]));
+                cameras.Add(camera);
+            }
+
+            // The steps the setup wizard runs (ISetupSiteService.Start) when no firmware is to be upgraded.
+            await session.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(cameras.ToImmutableArray<WizardDevice>(),
+                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("N3w-secret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
+                site, ImmutableArray.Create(InstallStep.SetUpRemoteCommunication, InstallStep.ConfigureDevices)), CancellationToken.None);
+
+            Assert.DoesNotContain(statuses, s => s.StatusType == StatusType.FatalError || s.StatusType == StatusType.Error);
+            var atCloud = await session.Resolve<IDevicesClientWrapper>().TryGetDevicesAsync(site.Id, CancellationToken.None);
+            Assert.Equal(new[] { ("ACCC00000044", "M3000"), ("ACCC00000045", "M3000") }, atCloud.Select(d => ((string)d.SerialNumber, d.Model)).OrderBy(d => d.Item1));
+            foreach (var address in new[] { "127.0.26.1", "127.0.26.2" })
+            {
+                var host = DeviceHost.Of(address);
+                Assert.Equal("N3w-secret", Assert.Single(host.Get<List<User>>(), u => u.Name == "root").Password);
+                Assert.Equal(("NTP", "127.0.0.1"), (host.Parameters["Time.SyncSource"], host.Parameters["Time.NTP.Server"]));
+                Assert.InRange(DateTime.Now - DeviceClock.Get(host).LocalDateTime, TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
+                Assert.Equal("fifo", host.Parameters["Storage.S0.CleanupPolicyActive"]);
+                Assert.Contains(host.Items<ActionRule>("ActionRules"), r => r.Action is RecordToLocalStorage { StorageId: "SD_DISK" });
+                Assert.Equal("-90", host.Parameters["ImageSource.I0.CameraTiltOrientation"]);
+                Assert.Contains(host.Items<CameraApplicationV2>("Applications"), a => a.ApplicationId == CloudService.CloudServiceStandIn.VmdApplicationId && a.Status == ApplicationStatus.Running);
+                Assert.NotNull(host.Load<Telvonex.Vapix.Vmd.Vmd4Configuration>("Vmd4Configuration"));
+            }
         }
     }
 }

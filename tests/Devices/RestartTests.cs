@@ -58,16 +58,7 @@ namespace Tests.Devices
                 await Task.Delay(20);
             }
 
-            // The device leaves the cloud as it restarts, and joins it again once it answers.
-            await session.Service.ReportDeviceConnectionAsync(serial, false);
-            while (host.IsRestarting && clock.Elapsed < TimeSpan.FromSeconds(20))
-            {
-                await Task.Delay(20);
-            }
-
-            Assert.False(back.IsCompleted);
-            await session.Service.ReportDeviceConnectionAsync(serial, true);
-
+            // The device's agent tells the cloud of its connection going as it restarts, and coming back once it answers.
             Assert.Equal(ConnectionStatus.Ok, await back.WaitAsync(TimeSpan.FromSeconds(10)));
             // The wait ended on the event stream's thread, which the session's end waits for: the test
             // goes on off it.

@@ -7,6 +7,7 @@ namespace Tests.Sites
     using Autofac;
     using Xunit;
     using CameraCompanion.ConnectSignIn.OpenIdConnect;
+    using CameraCompanion.NorraRia.CloudBridge;
     using CameraCompanion.NorraRia.Folders;
     using CameraCompanion.NorraRia.Private;
     using CameraCompanion.NorraRia.Users;
@@ -32,6 +33,7 @@ namespace Tests.Sites
     internal sealed class ProgramSession : IAsyncDisposable
     {
         private IContainer container;
+        private global::NorraRia.ProcessHelper.IProcessWrapper relay;
 
         public CloudServiceStandIn Service { get; private set; }
 
@@ -115,8 +117,30 @@ namespace Tests.Sites
             return device.Data.Id;
         }
 
+        /// <summary>
+        /// The cloud relay process (stubs/p2pproxy), started as CloudBridgeRunner starts it (the runner
+        /// itself reaches WPF's Application here) and given the access token; it ends with the session.
+        /// </summary>
+        public async Task StartRelayAsync()
+        {
+            relay = Resolve<ICloudBridgeProcessProvider>().Create();
+            Assert.True(Resolve<global::NorraRia.ProcessHelper.IProcessService>().TryStartProcess(relay));
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!await Resolve<ICloudBridgeService>().UpdateAccessTokenAsync(Service.IssueToken(), CancellationToken.None))
+            {
+                Assert.True(DateTime.UtcNow < deadline && !relay.HasExited, "The relay did not start.");
+                await Task.Delay(100);
+            }
+        }
+
         public async ValueTask DisposeAsync()
         {
+            if (relay != null)
+            {
+                relay.Kill();
+                relay.WaitForExit();
+            }
+
             await container.DisposeAsync();
             if (Service != null)
             {

@@ -85,9 +85,11 @@ namespace Telvonex.Vapix.Applications
 
         public Task<ApplicationControlResult> RemoveApplicationAsync(VapixDevice device, string applicationName, CancellationToken ct)
         {
-            var apps = DeviceHost.Authorized(device).Items<CameraApplicationV2>("Applications");
+            var state = DeviceHost.Authorized(device);
+            var apps = state.Items<CameraApplicationV2>("Applications");
             lock (apps)
             {
+                DeploymentAgent.Stop(state, applicationName);
                 return Task.FromResult(apps.RemoveAll(a => a.Name == applicationName) > 0 ? ApplicationControlResult.Success : ApplicationControlResult.ApplicationNotFound);
             }
         }
@@ -114,13 +116,16 @@ namespace Telvonex.Vapix.Applications
             return Task.FromResult(new LicenseKeyUploadResult());
         }
 
-        /// <summary>Takes the package; the stand-in cannot read a package's name, so it lists nothing new.</summary>
+        /// <summary>Takes the package: a package in the stand-ins' layout is installed (stopped), any other upload only noted.</summary>
         public Task<ApplicationUploadResult> UploadApplicationAsync(VapixDevice device, Func<Stream> applicationStreamProvider, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(device);
             using (var stream = applicationStreamProvider())
+            using (var bytes = new MemoryStream())
             {
-                state.Record($"UploadApplicationAsync({stream.Length} bytes)");
+                stream.CopyTo(bytes);
+                state.Record($"UploadApplicationAsync({bytes.Length} bytes)");
+                Packages.Install(state, bytes.ToArray());
             }
 
             return Task.FromResult(ApplicationUploadResult.Success);
@@ -143,6 +148,15 @@ namespace Telvonex.Vapix.Applications
                 }
 
                 app.Status = status;
+                if (status == ApplicationStatus.Running)
+                {
+                    DeploymentAgent.Start(DeviceHost.Of(device), applicationName);
+                }
+                else
+                {
+                    DeploymentAgent.Stop(DeviceHost.Of(device), applicationName);
+                }
+
                 return ApplicationControlResult.Success;
             }
         }

@@ -28,12 +28,10 @@ namespace NorraRia.Deployment.Private
                 { "architecture", $"{architecture}" }
             };
 
-            // The host name embeds the connect environment, so this request ignores the base
-            // address that ConnectRequestBuilderBase would supply for the Deployment service.
-            string path = string.Format(CultureInfo.InvariantCulture, "https://api.{0}.deployment.service.example/public/api/deployments/installers", environmentProvider.ConnectEnvironment);
-
+            // The Deployment service's base address comes from the environment's addresses, as every
+            // service's does (the example host here reached no service).
             // A GET carries no body, so an empty string is passed as the content.
-            return new Request(uriHelper.BuildEncodedUrl(path, nameValues), HttpMethod.Get, "");
+            return new Request(BuildEncodedUri("/public/api/deployments/installers", nameValues), HttpMethod.Get, "");
         }
     }
 }
