@@ -31,6 +31,12 @@ namespace Telvonex.Vapix
             return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
         }
 
+        /// <summary>The device reached at a device address (through the cloud relay's port for it, or held at the address), or null.</summary>
+        public static DeviceRecord At(VapixDevice device)
+        {
+            return DeviceRelay.Carried(device, Devices.Values) ?? (Holds(device.Address) ? Of(device.Address) : null);
+        }
+
         /// <summary>Whether a device is at an address: whether any client or test has reached it there.</summary>
         public static bool Holds(string address)
         {

@@ -1,7 +1,6 @@
 namespace Tests.Devices
 {
     using System;
-    using System.Diagnostics;
     using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
@@ -30,8 +29,10 @@ namespace Tests.Devices
         public async Task ARestartedDeviceComesBack()
         {
             const string serial = "ACCC00000070";
-            var host = DevicesContainer.SetUp("restart.test");
+            // A camera at an address of this machine, where the agent that enrols it with the cloud answers.
+            var host = DevicesContainer.SetUp("127.0.26.3");
             host.Parameters["Brand.ProdNbr"] = "M3000";
+            host.Parameters["Properties.System.SerialNumber"] = serial;
             var ct = CancellationToken.None;
             // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing,
             // nor does the metadata processor of the motion overlay (its rectangles are WPF's) take events.
@@ -44,19 +45,15 @@ namespace Tests.Devices
             // The program's start runs the metadata plugin, which opens each session device's metadata
             // stream; its last step, listening for the power events, is Windows' alone.
             Assert.Throws<PlatformNotSupportedException>(() => session.Resolve<MetadataService>().Start());
-            // The site's session holds the device, which the cloud knows.
-            await session.LogInWithDeviceAsync(serial, "Entrance", "restart.test");
-            var clock = Stopwatch.StartNew();
+            // The program starts the relay beside itself once signed in.
+            await session.StartRelayAsync();
+            // The site's session holds the device, which is enrolled with the cloud.
+            await session.LogInWithDeviceAsync(serial, "Entrance", "127.0.26.3", enrolled: true);
 
             // The program's wait for the device to be back, which its restart waits on too.
             var back = session.Resolve<IDeviceAwaiter>().WaitForDeviceConnectableAsync((global::Common.SerialNumber)serial, ct);
 
             await session.Resolve<IRestartService>().RestartAsync((global::Common.SerialNumber)serial);
-
-            while (host.Restarts == 0 && clock.Elapsed < TimeSpan.FromSeconds(20))
-            {
-                await Task.Delay(20);
-            }
 
             // The device's agent tells the cloud of its connection going as it restarts, and coming back once it answers.
             Assert.Equal(ConnectionStatus.Ok, await back.WaitAsync(TimeSpan.FromSeconds(10)));

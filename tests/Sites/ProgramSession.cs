@@ -1,6 +1,8 @@
 namespace Tests.Sites
 {
     using System;
+    using System.Collections.Immutable;
+    using System.Collections.Specialized;
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
@@ -13,7 +15,15 @@ namespace Tests.Sites
     using CameraCompanion.NorraRia.Users;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
     using CameraCompanion.Session.Private;
+    using CameraCompanion.Cameras.TiltOrientations;
+    using CameraCompanion.Common.Constants;
     using CameraCompanion.Devices;
+    using CameraCompanion.Devices.Cache;
+    using CameraCompanion.Devices.DeviceConnection;
+    using CameraCompanion.Devices.Firmware;
+    using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.SetupWizard;
+    using CameraCompanion.SetupWizard.Onboarding.Private;
     using CameraCompanion.Sites;
     using CameraCompanion.Sites.LogIn;
     using CameraCompanion.Wrappers.Connect.Folders;
@@ -24,6 +34,10 @@ namespace Tests.Sites
     using global::Common.Mediating;
     using global::Common.Security;
     using global::Common.Settings;
+    using Telvonex.Firmware.FirmwareInfo;
+    using Telvonex.Vapix.ActionRules;
+    using Telvonex.Vapix.Disks;
+    using Telvonex.Vapix.Shares;
 
     /// <summary>
     /// The program's services as CameraCompanionModule registers them (Tests.Cameras.ProgramContainer),
@@ -102,19 +116,46 @@ namespace Tests.Sites
         /// <summary>
         /// A current site whose session holds a device that the cloud knows at an address (added
         /// through an agent claimed into the site), as logging in to the site gives it; the device's id.
+        /// Enrolled, the device (at an address of this machine) joins the site as the setup wizard's
+        /// onboarding has it join: the cloud's agent is downloaded, installed and started on it, and
+        /// claimed into the site, and the device is added through it.
         /// </summary>
-        public async Task<string> LogInWithDeviceAsync(string serialNumber, string name, string address)
+        public async Task<string> LogInWithDeviceAsync(string serialNumber, string name, string address, bool enrolled = false)
         {
             var site = await CreateCurrentSiteAsync("Yard");
-            var agent = await Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, CancellationToken.None);
-            var device = await Resolve<IDevicesClient>().AddDeviceAsync(serialNumber, name, address, new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None);
+            string id;
+            if (enrolled)
+            {
+                id = await EnrolAsync(serialNumber, name, address);
+            }
+            else
+            {
+                var agent = await Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, CancellationToken.None);
+                id = (await Resolve<IDevicesClient>().AddDeviceAsync(serialNumber, name, address, new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None)).Data.Id;
+            }
+
             Assert.Equal(LogInResult.Ok, await Resolve<ILogInService>().LogInAsync(site, CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(20)));
             for (var i = 0; i < 200 && !Resolve<IDeviceService>().IsSerialNumberInSession((global::Common.SerialNumber)serialNumber); i++)
             {
                 await Task.Delay(50);
             }
 
-            return device.Data.Id;
+            return id;
+        }
+
+        /// <summary>The setup wizard's onboarding of a camera at an address into the current site; the device's id at the cloud.</summary>
+        public async Task<string> EnrolAsync(string serialNumber, string name, string address)
+        {
+            var ct = CancellationToken.None;
+            Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serialNumber, 80, ProtocolScheme.Http, address));
+            var camera = new WizardCamera(name, serialNumber, new NetworkCredential("root", "pass"), new ConnectionInfo(80, ProtocolScheme.Http, address), "Camera", false, 1, "11.0.0",
+                new HardwareId("0"), new DeviceCapabilities(), ProductType.Camera, new NameValueCollection(), ImmutableArray<ActionRule>.Empty, ImmutableArray<NetworkShare>.Empty,
+                ImmutableArray<Disk>.Empty, TiltOrientation.Wall, ImmutableArray<FirmwareDeployment>.Empty, false, true);
+            // The folder the agents are downloaded to, which the first download makes.
+            System.IO.Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
+            Assert.All(await Resolve<IAgentAcapFileService>().DownloadRequiredAgentAcapsAsync(ImmutableArray.Create<WizardDevice>(camera), ct), d => Assert.True(d.succeeded));
+            var device = await Resolve<IOnboardingService>().OnboardDeviceAsync(new OnboardingDevice(camera.SerialNumber, camera.Credentials, ProductType.Camera, name), ct);
+            return device.Id;
         }
 
         /// <summary>

@@ -106,11 +106,14 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
             private readonly double frameRate;
             private readonly ManualResetEventSlim aborted = new ManualResetEventSlim();
             private readonly DateTime start;
+            private readonly NetworkCredential credentials;
+            private DeviceRecord device;
             private long index = -1;
 
             public DeviceSession(HttpRtspClientConfiguration configuration)
             {
                 this.uri = configuration.HttpConfiguration.Uri;
+                this.credentials = configuration.HttpConfiguration.Credentials;
                 this.query = HttpUtility.ParseQueryString(configuration.SessionParameters.SessionUri.Query);
                 this.frameRate = double.TryParse(this.query["fps"], NumberStyles.Float, CultureInfo.InvariantCulture, out var fps) && fps > 0 ? fps : configuration.DefaultFrameRate;
                 this.start = configuration.StreamStartTime ?? DateTime.UtcNow;
@@ -118,7 +121,9 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
 
             public void Start()
             {
-                if (!DeviceHost.Holds(this.uri.Host))
+                // The device held at the address, or carried by the cloud relay at the address's port.
+                this.device = DeviceHost.At(new VapixDevice(this.uri.Host, this.uri.Port, this.credentials));
+                if (this.device == null)
                 {
                     throw new ContactException($"Could not connect to {this.uri}: no device there.");
                 }
@@ -138,7 +143,7 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
                 {
                     if (this.index == 1)
                     {
-                        return Packet(MajorFormat.Metadata, true, DateTime.UtcNow, SystemReadyEvent(!DeviceHost.Of(this.uri.Host).IsRestarting));
+                        return Packet(MajorFormat.Metadata, true, DateTime.UtcNow, SystemReadyEvent(!this.device.IsRestarting));
                     }
 
                     this.aborted.Wait();
