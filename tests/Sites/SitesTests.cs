@@ -70,22 +70,31 @@ namespace Tests.Sites
         }
 
         [Fact]
-        public async Task UpgradeTriggeredOnADeviceChangesItsFirmwareStatusOnTheSite()
+        public async Task UpgradeTriggeredOnAnEnrolledDeviceBringsItUpToDateOnTheSite()
         {
+            // A camera at an address of this machine, where the agent that enrols it with the cloud answers.
+            var host = Tests.Devices.DevicesContainer.SetUp("127.0.26.4");
+            host.Parameters["Properties.System.HardwareID"] = "7A1";
+            host.Parameters["Properties.Firmware.Version"] = "10.12.0";
             await using var session = await ProgramSession.StartAsync(dataFolder);
             var site = await session.CreateCurrentSiteAsync("Yard");
-            var agent = await session.Resolve<ICommunicationAgentClient>().ClaimAgentAsync("agent-token", site.Id, site.OrganizationId, CancellationToken.None);
-            var device = await session.Resolve<IDevicesClient>().AddDeviceAsync("ACCC8E000001", "Gate", "192.0.2.10", new NetworkCredential("root", "pass"), agent.Data.Id, CancellationToken.None);
-            session.Service.ReportDeviceFirmware(device.Data.Id, "7A1", "10.12.0");
+            var deviceId = await session.EnrolAsync("ACCC8E000001", "Gate", "127.0.26.4");
             session.Service.ReleaseFirmware("7A1", "Latest", "11.1.0");
             var firmware = session.Resolve<IFirmwareClientWrapper>();
 
             var before = Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None));
-            Assert.True(await firmware.TriggerAvailableUpgradeAsync(device.Data.Id, CancellationToken.None));
-            var after = Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None));
+            Assert.True(await firmware.TriggerAvailableUpgradeAsync(deviceId, CancellationToken.None));
+            // The device restarts on the new firmware, and its agent reports it once the device is back.
+            var seen = new System.Collections.Generic.List<FirmwareStatus>();
+            for (var i = 0; i < 200 && (i == 0 || seen[^1] != FirmwareStatus.UpToDate); i++)
+            {
+                seen.Add(Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None)).Status);
+                await Task.Delay(50);
+            }
 
-            Assert.Equal((device.Data.Id, FirmwareStatus.CanDeployFirmware), (before.DeviceId, before.Status));
-            Assert.Equal((device.Data.Id, FirmwareStatus.OngoingDeployment), (after.DeviceId, after.Status));
+            Assert.Equal((deviceId, FirmwareStatus.CanDeployFirmware), (before.DeviceId, before.Status));
+            Assert.Equal(new[] { FirmwareStatus.OngoingDeployment, FirmwareStatus.UpToDate }, seen.Distinct());
+            Assert.Equal(("11.1.0", 1), (host.Parameters["Properties.Firmware.Version"], host.Restarts));
         }
 
         [Fact]
