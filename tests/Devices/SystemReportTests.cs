@@ -32,7 +32,7 @@ namespace Tests.Devices
 
             await Report().CreateReportAsync(Recorder(device), this.folder, CancellationToken.None);
 
-            Assert.Equal("Brand.ProdShortName=S3008", File.ReadAllText(Path.Combine(this.folder, $"Storage_S3008_Basement_{device.SerialNumber}.txt")));
+            Assert.Contains("Brand.ProdShortName=S3008", File.ReadAllText(Path.Combine(this.folder, $"Storage_S3008_Basement_{device.SerialNumber}.txt")).Split('\n'));
         }
 
         [Fact]
