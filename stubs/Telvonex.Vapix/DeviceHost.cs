@@ -10,8 +10,9 @@ namespace Telvonex.Vapix
 {
     /// <summary>
     /// The devices the clients talk to. A device is known by its address (at 127.0.0.1, by address
-    /// and port); its state lives as long as the process. The clients' calls go over no network; a
-    /// device served at 127.0.0.1 answers the program's plain HTTP requests (DeviceHost.Web.cs).
+    /// and port), or reached through the cloud relay's port for it; its state lives as long as the
+    /// process. The clients' calls go over no network; a device served at 127.0.0.1 answers the
+    /// program's plain HTTP requests (DeviceHost.Web.cs).
     /// </summary>
     public static partial class DeviceHost
     {
@@ -24,12 +25,23 @@ namespace Telvonex.Vapix
                 throw new ArgumentNullException(nameof(device));
             }
 
-            return Of(device.Address, device.Port);
+            return (Holds($"{device.Address}:{device.Port}") ? null : DeviceRelay.Carried(device, Devices.Values)) ?? Of(device.Address, device.Port);
         }
 
         public static DeviceRecord Of(string address)
         {
             return Devices.GetOrAdd(address ?? string.Empty, a => new DeviceRecord(a));
+        }
+
+        /// <summary>The device reached at a device address (through the cloud relay's port for it, or held at the address), or null.</summary>
+        public static DeviceRecord At(VapixDevice device)
+        {
+            if (Holds($"{device.Address}:{device.Port}"))
+            {
+                return Of(device.Address, device.Port);
+            }
+
+            return DeviceRelay.Carried(device, Devices.Values) ?? (Holds(device.Address) ? Of(device.Address) : null);
         }
 
         /// <summary>Whether a device is at an address: whether any client or test has reached it there.</summary>
@@ -65,8 +77,12 @@ namespace Telvonex.Vapix
                     throw new UserSetupRequiredException($"{device} has no users yet: its first user must be set up.");
                 }
 
-                if (device.Credentials != null &&
-                    !users.Any(u => u.Name == device.Credentials.UserName && u.Password == device.Credentials.Password))
+                // A request the cloud relay carried (it let in the relay's own credentials) is made with
+                // the credentials the device's agent was given.
+                var credentials = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) ? device.Credentials
+                    : state.Load(Applications.DeploymentAgent.CredentialsKey, new NetworkCredential());
+                if (credentials != null &&
+                    !users.Any(u => u.Name == credentials.UserName && u.Password == credentials.Password))
                 {
                     throw new InvalidCredentialsException($"Invalid credentials for {device}.");
                 }
@@ -85,7 +101,11 @@ namespace Telvonex.Vapix
         internal DeviceRecord(string address)
         {
             this.Address = address;
+            DeviceDefaults.Apply(this);
         }
+
+        /// <summary>A restart begins (an application running on the device sees it go).</summary>
+        internal event Action Restarting;
 
         public string Address { get; }
 
@@ -141,6 +161,8 @@ namespace Telvonex.Vapix
                 this.Restarts++;
                 this.awayUntil = DateTime.UtcNow + RestartTime;
             }
+
+            this.Restarting?.Invoke();
         }
 
         /// <summary>Keeps the last value the device was given under a name (a configuration set).</summary>
