@@ -16,12 +16,13 @@ namespace Telvonex.Vapix
     public static partial class DeviceHost
     {
         /// <summary>
-        /// The device at an address and port: devices at 127.0.0.1 are told apart by their ports,
-        /// any other address is one device whatever the port.
+        /// The device at an address and port: a device served at 127.0.0.1 (Serve) is told apart by its
+        /// port; any other address is one device whatever the port.
         /// </summary>
         public static DeviceRecord Of(string address, int port)
         {
-            return Of(IPAddress.TryParse(address ?? string.Empty, out var ip) && IPAddress.IsLoopback(ip) ? $"{address}:{port}" : address);
+            var served = $"{address}:{port}";
+            return Of(Holds(served) ? served : address);
         }
 
         /// <summary>
@@ -33,7 +34,7 @@ namespace Telvonex.Vapix
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Of(IPAddress.Loopback.ToString(), port);
+            Of($"{IPAddress.Loopback}:{port}");
             Task.Run(async () =>
             {
                 while (true)

@@ -79,7 +79,8 @@ namespace Telvonex.Vapix
 
                 // A request the cloud relay carried (it let in the relay's own credentials) is made with
                 // the credentials the device's agent was given.
-                var credentials = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) ? device.Credentials
+                var direct = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) || string.Equals(state.Address, $"{device.Address}:{device.Port}", StringComparison.OrdinalIgnoreCase);
+                var credentials = direct ? device.Credentials
                     : state.Load(Applications.DeploymentAgent.CredentialsKey, new NetworkCredential());
                 if (credentials != null &&
                     !users.Any(u => u.Name == credentials.UserName && u.Password == credentials.Password))
