@@ -259,6 +259,12 @@ namespace CameraCompanion.Properties {
             }
         }
         
+        public static string FeedbackDialog_Send {
+            get {
+                return ResourceManager.GetString("FeedbackDialog_Send", resourceCulture);
+            }
+        }
+        
         public static string FeedbackDialog_Title {
             get {
                 return ResourceManager.GetString("FeedbackDialog_Title", resourceCulture);
