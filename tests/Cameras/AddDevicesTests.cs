@@ -3,6 +3,7 @@ namespace Tests.Cameras
     using System;
     using System.Collections.Generic;
     using System.Collections.Immutable;
+    using System.IO;
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
@@ -12,6 +13,7 @@ namespace Tests.Cameras
     using CameraCompanion.Cameras.AddCameras.Private.AddManually;
     using CameraCompanion.Cameras.AddCameras.Private.WizardDeviceBuilders;
     using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.Delay;
     using CameraCompanion.Common.Retries;
     using CameraCompanion.Credentials;
     using CameraCompanion.Devices;
@@ -20,7 +22,12 @@ namespace Tests.Cameras
     using CameraCompanion.Devices.Name;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Webpage;
+    using CameraCompanion.SetupWizard;
+    using CameraCompanion.SetupWizard.InstallCameras;
+    using CameraCompanion.SetupWizard.Passphrase;
     using CameraCompanion.SetupWizard.Service;
+    using CameraCompanion.SetupWizard.Finish;
+    using CameraCompanion.Wrappers.Connect.Devices;
     using CameraCompanion.Wrappers.Vapix.BasicDeviceInformation;
     using CameraCompanion.Wrappers.Vapix.Param;
     using global::Common;
@@ -29,10 +36,16 @@ namespace Tests.Cameras
     using Telvonex.Vapix;
     using Telvonex.Vapix.TelvonexCameraAssistant;
     using Telvonex.Vapix.Users;
+    using Tests.Sites;
     using Xunit;
 
-    public class AddDevicesTests
+    [Collection("Track")]
+    public sealed class AddDevicesTests : IDisposable
     {
+        private readonly string dataFolder = Directory.CreateTempSubdirectory("add-devices").FullName;
+
+        public void Dispose() => Directory.Delete(dataFolder, true);
+
         [Fact]
         public async Task UnlockingADeviceStoresThePasswordThatOpensIt()
         {
@@ -68,6 +81,37 @@ namespace Tests.Cameras
             Assert.Equal(("Lobby", "ACCC00000002", "s3cret"), (added.Name, (string)added.SerialNumber, added.Credentials.Password));
         }
 
+        /// <summary>
+        /// A device listed under the name discovery found is added under it, and installed to the
+        /// site under it: the wizard's remote communication step, at the cloud and its relay.
+        /// </summary>
+        [Fact]
+        public async Task ADiscoveredDeviceKeepsItsNameThroughAddingAndInstalling()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
+            {
+                b.RegisterType<DeviceInfoFromDevice>().As<IAddDeviceInfoRetriever>();
+                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
+            });
+            var site = await session.CreateCurrentSiteAsync("Home");
+            await session.StartRelayAsync();
+            // The folder the agents are downloaded to, which the first download makes.
+            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
+            var item = Item(session.Resolve<ILifetimeScope>(), "127.0.30.1", "ACCC00000003", "Lobby speaker");
+            var host = DeviceHost.Of("127.0.30.1");
+            host.Parameters["Properties.System.SerialNumber"] = "ACCC00000003";
+            host.Parameters["Properties.Firmware.Version"] = "1.95";
+
+            await item.ContactDeviceAsync(CancellationToken.None, "s3cret");
+            Assert.Equal("Lobby speaker", item.Name);
+            await session.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(ImmutableArray.Create(item.CreateWizardDevice()),
+                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("s3cret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
+                site, ImmutableArray.Create(InstallStep.SetUpRemoteCommunication)), CancellationToken.None);
+
+            var atCloud = Assert.Single(await session.Resolve<IDevicesClientWrapper>().TryGetDevicesAsync(site.Id, CancellationToken.None));
+            Assert.Equal(("ACCC00000003", "Lobby speaker"), ((string)atCloud.SerialNumber, atCloud.Name));
+        }
+
         [Fact]
         public async Task ADeviceAddedByItsAddressIsKeptWithThePasswordThatOpensIt()
         {
@@ -99,25 +143,30 @@ namespace Tests.Cameras
             Assert.Equal(DefaultCredentials.DefaultTelvonexPassword, container.Resolve<INetworkCredentialsService>().GetCredentialsOrDefault("ACCC00000031").Password);
         }
 
-        /// <summary>
-        /// A speaker found at the address whose root password is s3cret, as the add-devices page
-        /// lists it; the device information comes from the device itself.
-        /// </summary>
         private static (IContainer, ItemViewModel, SerialNumber) Discovered(string address, string serial)
         {
-            DeviceHost.Of(address).Get<List<User>>().Add(new User(DefaultCredentials.TelvonexUserName, UserGroup.Root, true, "s3cret"));
             var container = ProgramContainer.Build(b => b.RegisterType<DeviceInfoFromDevice>().As<IAddDeviceInfoRetriever>());
+            return (container, Item(container, address, serial), (SerialNumber)serial);
+        }
+
+        /// <summary>
+        /// A speaker found at the address whose root password is s3cret, as the add-devices page
+        /// lists it (with the name discovery found, if any); the device information comes from the
+        /// device itself.
+        /// </summary>
+        private static ItemViewModel Item(ILifetimeScope container, string address, string serial, string name = null)
+        {
+            DeviceHost.Of(address).Get<List<User>>().Add(new User(DefaultCredentials.TelvonexUserName, UserGroup.Root, true, "s3cret"));
             var serialNumber = (SerialNumber)serial;
             container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo(serialNumber, 80, ProtocolScheme.Http, address));
 
             // The snapshot service and the dialog host need WPF; a speaker uses neither.
-            var item = new ItemViewModel(
-                new ItemParameters(new ConnectionInfo(80, ProtocolScheme.Http, address), serialNumber, ProductType.Speaker),
+            return new ItemViewModel(
+                new ItemParameters(new ConnectionInfo(80, ProtocolScheme.Http, address), serialNumber, ProductType.Speaker, name),
                 container.Resolve<INetworkCredentialsService>(), container.Resolve<IAddDeviceInfoRetriever>(),
                 container.Resolve<ISupportedDeviceService>(), container.Resolve<IUsedPasswordsLookupService>(), null, null,
                 container.Resolve<IRetryService>(), container.Resolve<ICameraLimitTracker>(),
                 container.Resolve<Func<DeviceWebpageServiceParameters, IDeviceWebpageService>>(), container.Resolve<IDeviceFriendlyNameService>());
-            return (container, item, serialNumber);
         }
 
         /// <summary>The add-manually dialog's OK, without the window that closes on success.</summary>

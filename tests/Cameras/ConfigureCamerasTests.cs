@@ -7,6 +7,7 @@ namespace Tests.Cameras
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
+    using CameraCompanion.ApplicationWindow.Error;
     using CameraCompanion.Cameras;
     using CameraCompanion.Cameras.ImageSettings.Private;
     using CameraCompanion.Cameras.ImageSettings.Private.Controls;
@@ -14,8 +15,13 @@ namespace Tests.Cameras
     using CameraCompanion.Cameras.ImageSettings.Private.Groups.DayAndNight;
     using CameraCompanion.Cameras.ImageSettings.Private.SettingTypes;
     using CameraCompanion.Cameras.TiltOrientations;
+    using CameraCompanion.Common.BrowserDialog;
+    using CameraCompanion.Common.ConfirmationDialog;
     using CameraCompanion.Common.Constants;
+    using CameraCompanion.Common.UI.Progress;
     using CameraCompanion.Common.Delay;
+    using CameraCompanion.Configuration;
+    using CameraCompanion.Configuration.WebPage.Private;
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Media.StreamProfiles;
@@ -102,6 +108,27 @@ namespace Tests.Cameras
             Assert.Equal(new[] { "High", "Low" }, await profiles.GetStreamProfileNamesAsync(device, CancellationToken.None));
             var low = await profiles.TryGetStreamProfileAsync(device, "Low", CancellationToken.None);
             Assert.Equal(("Live view", 5, 640), (low.Description, low.FrameRate, low.VideoResolution.Width));
+        }
+
+        [Fact]
+        public async Task ACamerasWebPageOpensOnItsViewPage()
+        {
+            Uri opened = null;
+            var container = ProgramContainer.Build(b =>
+            {
+                // The browser dialog, the warning shown before it, the progress dialog and the main window's
+                // error overlay are WPF's.
+                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+                b.RegisterInstance(Tests.Recordings.Double<IProgressService>.Answering((name, args) => null));
+                b.RegisterInstance(Tests.Recordings.Double<IShowBrowserDialogService>.Answering((name, args) => opened = ((BrowserDialogParameters)args[0]).Path));
+                b.RegisterInstance(Tests.Recordings.Double<IConfirmationDialogService>.Answering((name, args) => null));
+            });
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000024", 80, ProtocolScheme.Http, "wiz-page.test"));
+            container.Resolve<IDeviceSelectionPublisher>().NotifySelectionChange("ACCC00000024");
+
+            await container.Resolve<OpenDeviceWebPageCommand>().ExecuteAsync();
+
+            Assert.Equal(("/", "#view"), (opened.AbsolutePath, opened.Fragment));
         }
 
         /// <summary>The site's record of each device's orientation (the cloud's device service, which this test leaves out).</summary>

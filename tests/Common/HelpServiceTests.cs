@@ -5,15 +5,15 @@ using System.Threading.Tasks;
 using Autofac;
 using Common.Help;
 using Common.Localization;
-using Common.OS;
+using Common.OS.Private;
 using Common.Settings;
 using Xunit;
 
 namespace Tests.Common
 {
     /// <summary>
-    /// Help through Common's HelpService and LanguageService; the shell that would open the browser
-    /// is a test double that records what it is asked to start.
+    /// Help through Common's HelpService, LanguageService and Shell; the process that would open the
+    /// browser is a test double that records what it is asked to start.
     /// </summary>
     public sealed class HelpServiceTests : IDisposable
     {
@@ -24,35 +24,30 @@ namespace Tests.Common
             Directory.Delete(this.installFolder, true);
         }
 
+        /// <summary>
+        /// The shell opens the address as Windows' shell does (in the default browser), as .NET
+        /// Framework's process start did by default.
+        /// </summary>
         [Fact]
-        public void HelpOpensTheTopicsSectionInTheSelectedLanguage()
+        public async Task HelpOpensTheTopicsSectionInTheSelectedLanguage()
         {
             Directory.CreateDirectory(Path.Combine(this.installFolder, "de"));
-            var shell = new RecordingShell();
+            var started = new TaskCompletionSource<ProcessStartInfo>();
             var help = CommonContainer.Build(
                 builder =>
                 {
                     builder.RegisterInstance(new InstallFolder(this.installFolder)).As<IEntryAssemblyPath>();
                     builder.RegisterInstance(new PreferredLanguage { Value = "de" }).As<IPreferredLanguageSetting>();
-                    builder.RegisterInstance(shell).As<IShell>();
+                    builder.RegisterInstance(Tests.Recordings.Double<IProcess>.Answering((name, args) => started.TrySetResult((ProcessStartInfo)args[0])));
                 },
                 "Common.Localization.Private",
-                "Common.Help.Private").Resolve<IHelpService>();
+                "Common.Help.Private",
+                "Common.OS.Private").Resolve<IHelpService>();
 
             help.ShowHelp(HelpId.AddCamerasPage);
 
-            Assert.Equal("https://help.vendor.example/de-de/obbevia-4#add-cameras-to-your-site", shell.Command);
-        }
-
-        private sealed class RecordingShell : IShell
-        {
-            public string Command { get; private set; }
-
-            public Task<bool> StartAsync(string command, string arguments = "", ProcessWindowStyle windowStyle = ProcessWindowStyle.Normal)
-            {
-                this.Command = command;
-                return Task.FromResult(true);
-            }
+            var startInfo = await started.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal(("https://help.vendor.example/de-de/obbevia-4#add-cameras-to-your-site", true), (startInfo.FileName, startInfo.UseShellExecute));
         }
     }
 }

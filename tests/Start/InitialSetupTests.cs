@@ -25,12 +25,12 @@ namespace Tests.Start
         {
             using var container = ProgramContainer.Build(builder => builder.RegisterInstance<IEntryAssemblyPath>(new ProgramFolderPath()));
             var processes = container.Resolve<Func<ProcessStartInfo, IProcessWrapper>>();
-            string asked = null;
+            ProcessStartInfo asked = null;
             var service = new InitialSetupService(
                 container.Resolve<global::NorraRia.CloudBridge.ICloudBridgeExecutableProvider>(),
                 info =>
                 {
-                    asked = info.FileName;
+                    asked = info;
                     string ruleName = info.Arguments.Split("\"\"\" \"\"\"")[0] + "\"\"\"";
                     return processes(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ProgramFolder, Path.ChangeExtension(info.FileName, ".dll"))}\" {ruleName}"));
                 },
@@ -38,7 +38,8 @@ namespace Tests.Start
                 container.Resolve<IEntryAssemblyPath>());
 
             Assert.Equal(InitialSetupResult.InvalidArguments, service.Run());
-            Assert.Equal("RalreNorInitialSetup.exe", asked);
+            // Elevated (runas), which only the shell does.
+            Assert.Equal(("RalreNorInitialSetup.exe", "runas", true), (asked.FileName, asked.Verb, asked.UseShellExecute));
             Assert.Contains("got 1 arguments", File.ReadAllText(Path.Combine(ProgramFolder, "InitialSetup.log")));
         }
 

@@ -54,7 +54,7 @@ namespace CameraCompanion.ApplicationUtilities.Private
             var argumentsStr = string.Join(" ", arguments);
 
             Log.Debug($"Restarting application in debug with arguments: {argumentsStr}.");
-            Process.Start(System.Windows.Application.ResourceAssembly.Location, argumentsStr);
+            Process.Start(Environment.ProcessPath, argumentsStr);
             System.Windows.Application.Current.Shutdown();
         }
     }

@@ -103,7 +103,8 @@ namespace CameraCompanion.ApplicationUtilities.Private
 
         /// <summary>
         /// The rule name and the executable path are each wrapped in tripled quotes, so the helper
-        /// receives them with quote characters around them. The runas verb requests elevation.
+        /// receives them with quote characters around them. The runas verb requests elevation, which
+        /// only the shell does.
         /// </summary>
         private ProcessStartInfo GetProcessStartInfo()
         {
@@ -113,6 +114,7 @@ namespace CameraCompanion.ApplicationUtilities.Private
                 Arguments = Txt.I($"\"\"\"{RuleName}\"\"\" \"\"\"{executableProvider.FilePath}\"\"\""),
                 CreateNoWindow = true,
                 Verb = "runas",
+                UseShellExecute = true,
                 WindowStyle = ProcessWindowStyle.Hidden
             };
         }

@@ -29,7 +29,8 @@ namespace CameraCompanion.Devices.DeviceConnection
         public ProtocolScheme ProtocolScheme { get; }
 
         /// <summary>
-        /// Only Https gives an https URL; every other scheme value gives http.
+        /// Only Https gives an https URL; every other scheme value gives http. A path that begins
+        /// with # is the URL's fragment (#view), any other is its path.
         /// </summary>
         public Uri GetUrl(string path = "")
         {
@@ -38,7 +39,8 @@ namespace CameraCompanion.Devices.DeviceConnection
                 Port = (int) Port,
                 Host = Address,
                 Scheme = (ProtocolScheme == ProtocolScheme.Https) ? Uri.UriSchemeHttps : Uri.UriSchemeHttp,
-                Path = path
+                Path = path.StartsWith('#') ? string.Empty : path,
+                Fragment = path.StartsWith('#') ? path : string.Empty
             };
             return builder.Uri;
         }

@@ -30,7 +30,9 @@ namespace Common.OS.Private
                 var startInfo = new ProcessStartInfo(command)
                 {
                     Arguments = arguments,
-                    WindowStyle = windowStyle
+                    WindowStyle = windowStyle,
+                    // Through the shell, as on .NET Framework: an address opens in the default browser.
+                    UseShellExecute = true
                 };
 
                 return processProvider().Start(startInfo);

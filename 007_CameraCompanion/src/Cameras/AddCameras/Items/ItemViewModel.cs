@@ -89,8 +89,8 @@ namespace CameraCompanion.Cameras.AddCameras.Items
             Credentials = DefaultCredentials.DefaultNetworkCredential;
             Status = DeviceItemStatus.Working;
             IsReadOnly = true;
-            // The serial number is the display name until contact or an edit changes it.
-            Name = (string)SerialNumber;
+            // The name it is given (the serial number where none is given) until an edit changes it.
+            Name = parameters.Name;
             PendingName = Name;
             readMoreAction = DoNothing();
 

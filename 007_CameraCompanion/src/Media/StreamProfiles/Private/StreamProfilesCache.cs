@@ -15,7 +15,7 @@ using CameraCompanion.Configuration.Caching;
 namespace CameraCompanion.Media.StreamProfiles.Private
 {
     [SingleInstance]
-    internal class StreamProfilesCache : CameraCacheBase<IImmutableList<StreamProfile>>, IStreamProfilesCache
+    internal class StreamProfilesCache : CameraCacheBase<IImmutableList<StreamProfile>>, IStreamProfilesCache, ICachePlugin
     {
         private readonly ConcurrentDictionary<CameraId, AsyncLock> cacheLocks = new ConcurrentDictionary<CameraId, AsyncLock>();
         private readonly IStreamProfileService streamProfileService;

@@ -22,9 +22,8 @@ internal static class CommonChromiumBehaviors
 
         try
         {
-            // Process.Start with a URL relies on the shell file association, which is the default
-            // on .NET Framework.
-            Process.Start(targetUrl);
+            // A URL opens through the shell file association, which .NET Framework used by default.
+            Process.Start(new ProcessStartInfo(targetUrl) { UseShellExecute = true });
         }
         catch (Win32Exception ex)
         {
