@@ -253,7 +253,7 @@ internal class AddDeviceManuallyViewModel : DialogViewModelBase, IAddDeviceManua
         }
 
         return new DiscoveredDevice(serialNumber, connectionInfo.Address, connectionInfo.Port,
-            "name", DeviceType.GenericTelvonexDevice, null);
+            serialNumber, DeviceType.GenericTelvonexDevice, null);
     }
 
     /// <summary>
