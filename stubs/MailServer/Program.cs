@@ -1,12 +1,13 @@
 // Starts the mail server stand-in on its own, for a run of the program: on 127.0.0.1 at the port
 // given (else a free one), for the sender named (feedback / feedback unless given), until it is
-// stopped (Ctrl+C). It prints the FeedbackMailServer setting that points the program's feedback at
-// it, as the program's application settings file takes it, and each message as it arrives.
+// stopped (Ctrl+C or a termination signal). It prints the FeedbackMailServer setting that points
+// the program's feedback at it, as the program's application settings file takes it, and each
+// message as it arrives.
 namespace MailServer
 {
     using System;
     using System.Net;
-    using System.Threading;
+    using System.Runtime.InteropServices;
     using System.Threading.Tasks;
 
     internal static class Program
@@ -24,7 +25,12 @@ namespace MailServer
     <Password>{sender.Password}</Password>
   </FeedbackMailServer>
 </FeedbackMailServerSetting>");
-            await Task.Delay(Timeout.Infinite);
+            // Ctrl+C or a termination signal ends it (a second one ends it at once).
+            var stopped = new TaskCompletionSource();
+            Action<PosixSignalContext> stop = signal => signal.Cancel = stopped.TrySetResult();
+            using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, stop);
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, stop);
+            await stopped.Task;
         }
     }
 }

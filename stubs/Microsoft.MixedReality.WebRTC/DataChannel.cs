@@ -1,6 +1,6 @@
-// Stand-in for Microsoft.MixedReality.WebRTC (not served on NuGet): a data channel of an
-// in-process peer connection. It is paired with the channel of the same label on the connected
-// peer; what one end sends reaches the other end in order, on a background thread.
+// Stand-in for Microsoft.MixedReality.WebRTC (not served on NuGet): a data channel of a peer
+// connection. It is paired with the channel of the same label on the connected peer; what one end
+// sends goes over the peers' connection and reaches the other end in order, on a background thread.
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -17,7 +17,6 @@ namespace Microsoft.MixedReality.WebRTC
     public class DataChannel
     {
         private readonly object sync = new object();
-        private DataChannel otherEnd;
         private Task delivery = Task.CompletedTask;
 
         internal DataChannel(PeerConnection peerConnection, string label)
@@ -44,7 +43,7 @@ namespace Microsoft.MixedReality.WebRTC
         public event Action<MessageKind, byte[]> MessageReceivedEx;
 
         /// <summary>
-        /// Never raised: the in-process link does not buffer.
+        /// Never raised: a message is written to the peers' connection as it is sent.
         /// </summary>
         public event Action<ulong, ulong, ulong> BufferingChanged;
 
@@ -55,7 +54,8 @@ namespace Microsoft.MixedReality.WebRTC
         public ChannelState State { get; private set; } = ChannelState.Connecting;
 
         /// <summary>
-        /// Set under the peers' link lock once the channel is given an other end.
+        /// Set under the peer connection's channel lock once the channel is named to the connected
+        /// peer, or was named by it.
         /// </summary>
         internal bool IsPaired { get; set; }
 
@@ -71,11 +71,10 @@ namespace Microsoft.MixedReality.WebRTC
             this.Send(messageKind, message);
         }
 
-        internal void Open(DataChannel channel)
+        internal void Open()
         {
             lock (this.sync)
             {
-                this.otherEnd = channel;
                 this.State = ChannelState.Open;
             }
 
@@ -83,11 +82,10 @@ namespace Microsoft.MixedReality.WebRTC
         }
 
         /// <summary>
-        /// Closes both ends; messages already sent are delivered first.
+        /// Closes this end; messages already received are delivered first.
         /// </summary>
         internal void Close()
         {
-            DataChannel channel;
             lock (this.sync)
             {
                 if (this.State == ChannelState.Closed)
@@ -96,32 +94,21 @@ namespace Microsoft.MixedReality.WebRTC
                 }
 
                 this.State = ChannelState.Closed;
-                channel = this.otherEnd;
-                this.otherEnd = null;
                 this.delivery = this.delivery.ContinueWith(_ => this.StateChanged?.Invoke(), TaskScheduler.Default);
             }
 
             this.PeerConnection.RemoveDataChannel(this);
-            channel?.Close();
         }
 
         private void Send(MessageKind messageKind, byte[] message)
         {
-            DataChannel channel;
-            lock (this.sync)
+            if (this.State != ChannelState.Open || !this.PeerConnection.TrySend(this, messageKind, message))
             {
-                if (this.State != ChannelState.Open)
-                {
-                    throw new DataChannelNotOpenException();
-                }
-
-                channel = this.otherEnd;
+                throw new DataChannelNotOpenException();
             }
-
-            channel.Receive(messageKind, message);
         }
 
-        private void Receive(MessageKind messageKind, byte[] message)
+        internal void Receive(MessageKind messageKind, byte[] message)
         {
             lock (this.sync)
             {

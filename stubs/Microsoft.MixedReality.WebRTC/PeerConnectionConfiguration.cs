@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.MixedReality.WebRTC (not served on NuGet): the configuration a peer
-// connection is initialized with. Peers of one process need no ICE server, so it is only kept.
+// connection is initialized with. Peers that connect on 127.0.0.1 need no ICE server, so it is only kept.
 using System.Collections.Generic;
 
 namespace Microsoft.MixedReality.WebRTC

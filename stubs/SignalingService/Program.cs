@@ -1,7 +1,8 @@
 // Starts the signaling service stand-in on its own, for a run of the program: on 127.0.0.1 at the
-// port given (else a free one), until it is stopped (Ctrl+C). It accepts the access tokens that the
-// cloud service stand-in at --cloud= accepts, and reaches each camera given as ID=HOST:PORT at that
-// web server. It prints the element of the NorraRiaAddresses setting that points the program at it.
+// port given (else a free one), until it is stopped (Ctrl+C or a termination signal). It accepts
+// the access tokens that the cloud service stand-in at --cloud= accepts, and reaches each camera
+// given as ID=HOST:PORT at that web server. It prints the element of the NorraRiaAddresses setting
+// that points the program at it.
 namespace SignalingService
 {
     using System;
@@ -9,7 +10,7 @@ namespace SignalingService
     using System.Net;
     using System.Net.Http;
     using System.Net.Http.Headers;
-    using System.Threading;
+    using System.Runtime.InteropServices;
     using System.Threading.Tasks;
 
     internal static class Program
@@ -37,7 +38,12 @@ namespace SignalingService
             }
 
             Console.WriteLine($"<SignalingServiceAddress>{server.Address}</SignalingServiceAddress>");
-            await Task.Delay(Timeout.Infinite);
+            // Ctrl+C or a termination signal ends it (a second one ends it at once).
+            var stopped = new TaskCompletionSource();
+            Action<PosixSignalContext> stop = signal => signal.Cancel = stopped.TrySetResult();
+            using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, stop);
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, stop);
+            await stopped.Task;
         }
     }
 }
