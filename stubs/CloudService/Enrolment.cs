@@ -167,6 +167,12 @@ namespace CloudService
                     await PublishAsync("device", "updated", null, new JsonObject { ["device"] = current }, new JsonObject { ["device"] = before });
                 }
 
+                // A firmware deployment that ended takes the device out of maintenance.
+                if (before?["maintenance"] != null && current["maintenance"] == null)
+                {
+                    await PublishAsync("device", "updated", null, new JsonObject { ["device"] = Copy(current) }, new JsonObject { ["device"] = Copy(before) }, "maintenanceStopped");
+                }
+
                 return Results.NoContent();
             });
         }
@@ -224,11 +230,12 @@ namespace CloudService
                 }
             }
 
-            // The upgrade is over once the device runs the version it was upgraded to.
+            // The upgrade is over once the device runs the version it was upgraded to, and so is its maintenance.
             if (device["firmwareUpgrade"] != null && Version.TryParse(device["firmwareVersion"]?.GetValue<string>(), out var running)
                 && running >= Version.Parse(device["firmwareUpgrade"].GetValue<string>()))
             {
                 device.Remove("firmwareUpgrade");
+                device.Remove("maintenance");
             }
         }
 

@@ -68,9 +68,10 @@ namespace CloudService
                 }
             });
 
-            app.MapPost("/device/devices/{id}/firmware/upgrade", (string id) =>
+            app.MapPost("/device/devices/{id}/firmware/upgrade", async (string id) =>
             {
                 string version;
+                JsonObject before, current;
                 lock (gate)
                 {
                     if (!devices.TryGetValue(id, out var device))
@@ -85,8 +86,14 @@ namespace CloudService
                     }
 
                     version = NewerReleases(device).Last().Version.ToString();
+                    before = (JsonObject)Copy(device);
                     device["firmwareUpgrade"] = version;
+                    device["maintenance"] = new JsonObject { ["maintainer"] = "deployment", ["operation"] = "firmware-install" };
+                    current = (JsonObject)Copy(device);
                 }
+
+                // The device is in maintenance while the deployment runs (it ends as the agent reports the version).
+                await PublishAsync("device", "updated", null, new JsonObject { ["device"] = current }, new JsonObject { ["device"] = before }, "maintenanceStarted");
 
                 // The device's agent deploys it: the device restarts on it and its agent reports the version.
                 _ = RunJobAsync(id, new JsonObject { ["type"] = "firmware", ["version"] = version }, TimeSpan.FromMinutes(1));

@@ -15,9 +15,10 @@ namespace Telvonex.MediaStreaming
         Visual,
         MediaSample,
         MediaAudio,
+        /// <summary>The stream's media types; the program names this one frame three ways.</summary>
         MediaTypes,
-        MediaType,
-        MediaTypeFrame,
+        MediaType = MediaTypes,
+        MediaTypeFrame = MediaTypes,
         VideoInfo,
         Configuration,
         Trick

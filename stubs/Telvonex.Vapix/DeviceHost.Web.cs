@@ -26,6 +26,25 @@ namespace Telvonex.Vapix
         }
 
         /// <summary>
+        /// A served device whose certificate is activated answers HTTPS where a device does, at port
+        /// 443 of its address, 127.0.0.1 (where the program moves it as it switches to HTTPS): it is
+        /// then also <c>Of("127.0.0.1", 443)</c>, the last one activated where several are served.
+        /// </summary>
+        internal static void ServeHttps(DeviceRecord device)
+        {
+            if (HostOf(device) != device.Address)
+            {
+                Devices[$"{IPAddress.Loopback}:443"] = device;
+            }
+        }
+
+        /// <summary>The address a device is at: a served device's is 127.0.0.1, without the port it is told apart by.</summary>
+        internal static string HostOf(DeviceRecord device)
+        {
+            return device.Address.StartsWith($"{IPAddress.Loopback}:", StringComparison.Ordinal) ? IPAddress.Loopback.ToString() : device.Address;
+        }
+
+        /// <summary>
         /// A new device at 127.0.0.1, which listens for HTTP on a port of its own that the system
         /// gives; the port. The device is then <c>Of("127.0.0.1", port)</c>.
         /// </summary>

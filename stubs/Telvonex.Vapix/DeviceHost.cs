@@ -79,7 +79,7 @@ namespace Telvonex.Vapix
 
                 // A request the cloud relay carried (it let in the relay's own credentials) is made with
                 // the credentials the device's agent was given.
-                var direct = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) || string.Equals(state.Address, $"{device.Address}:{device.Port}", StringComparison.OrdinalIgnoreCase);
+                var direct = string.Equals(state.Address, device.Address, StringComparison.OrdinalIgnoreCase) || Devices.TryGetValue($"{device.Address}:{device.Port}", out var served) && served == state;
                 var credentials = direct ? device.Credentials
                     : state.Load(Applications.DeploymentAgent.CredentialsKey, new NetworkCredential());
                 if (credentials != null &&

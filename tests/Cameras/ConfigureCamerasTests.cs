@@ -3,11 +3,13 @@ namespace Tests.Cameras
     using System;
     using System.Collections.Generic;
     using System.Collections.Immutable;
+    using System.Collections.Specialized;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
     using CameraCompanion.Cameras;
+    using CameraCompanion.Cameras.FocusAndZoom;
     using CameraCompanion.Cameras.ImageSettings.Private;
     using CameraCompanion.Cameras.ImageSettings.Private.Controls;
     using CameraCompanion.Cameras.ImageSettings.Private.Groups.Appearance;
@@ -87,6 +89,23 @@ namespace Tests.Cameras
         }
 
         [Fact]
+        public async Task TheZoomAndFocusSetAreWhereTheCameraThenIs()
+        {
+            DevicesContainer.SetUp("wiz-optics.test");
+            var container = ProgramContainer.Build();
+            container.Resolve<IIpAddressCache>().AddOrUpdate(new DeviceAddressInfo("ACCC00000025", 80, ProtocolScheme.Http, "wiz-optics.test"));
+            var optics = container.Resolve<IOpticsService>();
+            var camera = new Camera("ACCC00000025", 0);
+
+            // As the image settings' zoom and focus sliders send them, one at a time (0 to 100).
+            await optics.SetParametersAsync(camera, new NameValueCollection { ["azoom"] = "40" }, CancellationToken.None);
+            await optics.SetParametersAsync(camera, new NameValueCollection { ["afocus"] = "75" }, CancellationToken.None);
+
+            var positions = await optics.GetOpticsSetupPositionAsync(camera, CancellationToken.None);
+            Assert.Equal((0.4f, 0.75f), (positions.Zoom, positions.Focus));
+        }
+
+        [Fact]
         public async Task TwoAddedStreamProfilesAreListedBack()
         {
             DevicesContainer.SetUp("wiz-profiles.test");
@@ -118,12 +137,12 @@ namespace Tests.Cameras
             }
         }
 
-        /// <summary>The time the camera is given to apply a change passes at once.</summary>
+        /// <summary>The time the camera is given to apply a change passes at once (unless the wait is cancelled).</summary>
         internal sealed class NoWait : IDelayService
         {
             public Task WaitAsync(TimeSpan time) => Task.CompletedTask;
 
-            public Task WaitAsync(TimeSpan time, CancellationToken ct) => Task.CompletedTask;
+            public Task WaitAsync(TimeSpan time, CancellationToken ct) => ct.IsCancellationRequested ? Task.FromCanceled(ct) : Task.CompletedTask;
 
             public void Wait(TimeSpan time, CancellationToken ct)
             {

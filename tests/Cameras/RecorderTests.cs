@@ -3,6 +3,7 @@ namespace Tests.Cameras
     using System;
     using System.Collections.Generic;
     using System.Collections.Immutable;
+    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Threading;
@@ -27,6 +28,7 @@ namespace Tests.Cameras
     using CameraCompanion.Settings;
     using CameraCompanion.Sites;
     using global::Common;
+    using global::Common.Mediating;
     using global::Common.Settings;
     using Telvonex.Vapix;
     using Telvonex.Vapix.ActionRules;
@@ -36,15 +38,23 @@ namespace Tests.Cameras
     using Telvonex.Vapix.Nvr.Poe;
     using Telvonex.Vapix.Nvr.Storage;
     using Telvonex.Vapix.Shares;
+    using Telvonex.Vapix.Users;
     using Tests.Devices;
+    using Tests.Sites;
     using Xunit;
 
-    public class RecorderTests
+    [Collection("Track")]
+    public sealed class RecorderTests : IDisposable
     {
+        private readonly string dataFolder = Directory.CreateTempSubdirectory("recorder").FullName;
+
+        public void Dispose() => Directory.Delete(dataFolder, true);
+
         /// <summary>
         /// A recorder at 127.0.0.1 on a port of its own (where it answers HTTP, as its brand page is
-        /// read over it) and a camera, as the add-devices page lists and contacts them; the camera is
-        /// then installed to record on the recorder, as the storage page assigns it.
+        /// read over it) and a camera, as the add-devices page lists and contacts them; both then go
+        /// through the setup wizard's steps (the switch to HTTPS, the new password, onboarding to the
+        /// site), the camera to record on the recorder, as the storage page assigns it.
         /// </summary>
         [Fact]
         public async Task ARecorderIsContactedAndInstalledWithACamera()
@@ -64,7 +74,8 @@ namespace Tests.Cameras
             }
 
             recorder.Save("DiskInformation", new DiskInformation(2000000, 0));
-            var camera = DevicesContainer.SetUp("rec-camera.test", "s3cret");
+            // The camera at an address of this machine, where the agent the program installs on it answers.
+            var camera = DevicesContainer.SetUp("127.0.26.5", "s3cret");
             foreach (var (name, value) in new[] { ("Properties.System.SerialNumber", "ACCC00000081"), ("Properties.System.HardwareID", "7A1"),
                 ("Properties.Firmware.Version", "11.0.0"), ("Brand.ProdShortName", "M3000"), ("Brand.ProdType", "Network Camera"), ("ImageSource.NbrOfSources", "1"),
                 ("Properties.Image.Resolution", "1920x1080,1280x720,640x360"), ("Properties.Image.Format", "jpeg,mjpeg,h264"),
@@ -75,7 +86,7 @@ namespace Tests.Cameras
 
             camera.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
             camera.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
-            var c = ProgramContainer.Build(b =>
+            await using var c = await ProgramSession.StartAsync(this.dataFolder, replace: b =>
             {
                 // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
                 b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
@@ -83,10 +94,19 @@ namespace Tests.Cameras
                 b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
                 // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
                 b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
-            }).WithoutCloud();
+            });
+            var site = await c.CreateCurrentSiteAsync("Home");
+            // The program starts the relay beside itself once signed in.
+            await c.StartRelayAsync();
+            // The folder the agents are downloaded to, which the first download makes.
+            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
+            // The time server is this machine's (where none answers).
+            c.Resolve<ISettingsService>().WriteSetting(c.Resolve<INtpServerSetting>(), "127.0.0.1");
+            var statuses = new List<DeviceInstallStatusNotification>();
+            c.Resolve<IMediator>().DataObservable<DeviceInstallStatusNotification>().Subscribe(s => { lock (statuses) statuses.Add(s); });
             var addresses = c.Resolve<IIpAddressCache>();
             addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000080", (uint)port, ProtocolScheme.Http, "127.0.0.1"));
-            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000081", 80, ProtocolScheme.Http, "rec-camera.test"));
+            addresses.AddOrUpdate(new DeviceAddressInfo("ACCC00000081", 80, ProtocolScheme.Http, "127.0.26.5"));
             var recorderItem = c.Resolve<Func<ItemParameters, IItemViewModel>>()(
                 new ItemParameters(new ConnectionInfo((uint)port, ProtocolScheme.Http, "127.0.0.1"), (SerialNumber)"ACCC00000080", ProductType.PritaRo));
 
@@ -103,9 +123,12 @@ namespace Tests.Cameras
             wizardCamera.StorageInformationProvider = new SimpleStorageProvider(new NvrDeviceStorageInfo(nvr.NvrInfo, nvr.Name, wizardCamera.SerialNumber));
 
             await c.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(ImmutableArray.Create<WizardDevice>(nvr, wizardCamera),
-                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("s3cret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
-                new Site("Home", "site-1", "org-1"), ImmutableArray.Create(InstallStep.ConfigureDevices)), CancellationToken.None);
+                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("N3w-secret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
+                site, ImmutableArray.Create(InstallStep.SetUpRemoteCommunication, InstallStep.ConfigureDevices)), CancellationToken.None);
 
+            Assert.Empty(statuses.Where(s => s.StatusType == StatusType.FatalError || s.StatusType == StatusType.Error).Select(s => ((string)s.SerialNumber, s.NewStatus)));
+            // The recorder, reached at its HTTPS port after the switch, is the one served: it has the new password.
+            Assert.Equal("N3w-secret", Assert.Single(recorder.Get<List<User>>(), u => u.Name == "root").Password);
             Assert.Equal("ACCC00000081", Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
             Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == "127.0.0.1" && s.Path == "share_ACCC00000081" && s.IsBound);
             Assert.Contains(camera.Items<ActionRule>("ActionRules"), r => r.Action is RecordToLocalStorage { StorageId: "NetworkShare" });

@@ -1,12 +1,15 @@
 namespace Tests.Devices
 {
     using System;
+    using System.Collections.Immutable;
     using System.IO;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
     using CameraCompanion.Cameras;
+    using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Storage;
+    using CameraCompanion.Devices.Storage.Private.Configuration;
     using CameraCompanion.Devices.Storage.Private.Configuration.Recorder.RecorderStorage;
     using Telvonex.Vapix;
     using Telvonex.Vapix.ActionRules;
@@ -39,7 +42,9 @@ namespace Tests.Devices
         public async Task ACameraRecordsOnTheRecorder(bool diskManagement)
         {
             var (cameraSerial, recorderSerial) = diskManagement ? ("ACCC00000096", "ACCC00000097") : ("ACCC00000094", "ACCC00000095");
-            var camera = DevicesContainer.SetUp(cameraSerial + ".test");
+            // Both at addresses of this machine, on one network.
+            var (cameraAddress, recorderAddress) = diskManagement ? ("127.0.27.6", "127.0.27.7") : ("127.0.27.4", "127.0.27.5");
+            var camera = DevicesContainer.SetUp(cameraAddress);
             foreach (var (name, value) in new[] { ("Brand.ProdType", "Network Camera"), ("Brand.ProdShortName", "M3000"), ("Properties.System.HardwareID", "7A1"), ("Properties.System.SerialNumber", cameraSerial),
                 ("Properties.NetworkShare.NetworkShare", "yes"), ("ImageSource.NbrOfSources", "1"), ("Properties.Image.Resolution", "1920x1080,1280x720,640x360"),
                 ("Properties.Image.Format", "jpeg,mjpeg,h264") })
@@ -49,7 +54,7 @@ namespace Tests.Devices
 
             camera.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
             camera.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
-            var recorder = DevicesContainer.SetUp(recorderSerial + ".test");
+            var recorder = DevicesContainer.SetUp(recorderAddress);
             foreach (var (name, value) in new[] { ("Brand.ProdType", "Network Video Recorder"), ("Brand.ProdShortName", "S3008"),
                 ("Properties.Firmware.Version", "11.0.0"), ("Properties.System.HardwareID", "9A1") })
             {
@@ -72,7 +77,7 @@ namespace Tests.Devices
 
             var ct = CancellationToken.None;
             await using var session = await ProgramSession.StartAsync(dataFolder);
-            await session.LogInWithDevicesAsync((cameraSerial, cameraSerial + ".test"), (recorderSerial, recorderSerial + ".test"));
+            await session.LogInWithDevicesAsync((cameraSerial, cameraAddress), (recorderSerial, recorderAddress));
             var cameras = session.Resolve<ICameraService>();
             for (var i = 0; i < 100 && cameras.GetCamerasForDevice((global::Common.SerialNumber)cameraSerial).Count == 0; i++)
             {
@@ -83,6 +88,11 @@ namespace Tests.Devices
             var storages = session.Resolve<ISelectedStorageService>();
 
             var current = await storages.GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30));
+            // The storage dialog offers the recorder (one that manages its disks, on the camera's network).
+            var dialog = (RecorderStorageViewModel)session.Resolve<Func<StorageControlParameters, IRecorderStorageViewModel>>()(new StorageControlParameters(onCamera,
+                ProductType.Camera, current, () => { }, ImmutableDictionary<StorageConfiguration, IImmutableList<Camera>>.Empty, () => { }, () => 30, diskManagement));
+            await dialog.OnLoadedAsync().WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.True(Assert.Single(dialog.NvrDevices).IsValidOption);
             await session.Resolve<IRecorderStorageConfigurationService>().CleanUpAndConfigureStorageAsync((global::Common.SerialNumber)recorderSerial, onCamera, null, 30, current, ct).WaitAsync(TimeSpan.FromSeconds(30));
 
             var storage = await storages.GetSelectedStorageAsync(onCamera.Id).WaitAsync(TimeSpan.FromSeconds(30));
@@ -93,9 +103,9 @@ namespace Tests.Devices
             }
 
             Assert.Equal(cameraSerial, Assert.Single(recorder.Items<NvrListedNetworkShare>("NvrShares")).ShareId);
-            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == recorderSerial + ".test" && s.IsBound);
+            Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == recorderAddress && s.IsBound);
             var share = Assert.IsType<NetworkShareStorage>(storage);
-            Assert.Equal((recorderSerial + ".test", "share_" + cameraSerial), (share.Address, share.NetworkShareInfo.ShareName));
+            Assert.Equal((recorderAddress, "share_" + cameraSerial), (share.Address, share.NetworkShareInfo.ShareName));
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
+using CameraCompanion.ApplicationWindow.Error;
 using CameraCompanion.Cameras;
 using CameraCompanion.Devices;
 using CameraCompanion.Devices.Name;
@@ -12,6 +13,8 @@ using CameraCompanion.NorraRia.CloudBridge;
 using CameraCompanion.Recordings;
 using CameraCompanion.Recordings.Export.Private.RecordingExport;
 using CameraCompanion.Recordings.Export.Private.RecordingExport.Private;
+using CameraCompanion.Recordings.Investigation.Private.StreamTranscoding;
+using CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Private;
 using CameraCompanion.Recordings.Playback.Scheduling;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Wrappers.Vapix.ExportRecording.Private;
@@ -101,6 +104,30 @@ namespace Tests.Recordings
             Assert.Equal(started.Select(e => e["UniqueExportId"]), failed.Select(e => e["UniqueExportId"]));
             Assert.All(failed, e => Assert.Contains(e.Values, v => v.Contains("MediaFileWriter.Start") && v.Contains(nameof(PlatformNotSupportedException))));
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Frame by frame: a span of the recording is read from the recorder into the transcoder, which
+        /// picks its decoder by the stream's type (H.264): a COM class, which this machine does not
+        /// have, so here the transcoding fails there.
+        /// </summary>
+        [Fact]
+        public async Task FrameByFrameTheStreamsTypePicksTheTranscodersDecoder()
+        {
+            var recorder = RecorderHolding("recorder-of-frame-by-frame-test");
+            var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0007", 0);
+            using var program = ProgramContainer.Build(builder =>
+            {
+                builder.RegisterInstance(Recorder(recorder)).As<IToVapixDeviceConverter>();
+                builder.RegisterInstance(RecordedOn()).As<IRecordedVideoProviderService>();
+                // The main window's error overlay (WPF, which does not load here) shows nothing.
+                builder.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
+            });
+
+            var failure = await Assert.ThrowsAsync<TranscodeStreamException>(() => program.Resolve<IStreamTranscodeService>()
+                .GetImagesAsync(camera, "held", "SD_DISK", Start.AddMinutes(10), Start.AddMinutes(10).AddSeconds(1)).WaitAsync(TimeSpan.FromMinutes(1)));
+
+            Assert.Contains(nameof(H26XMediaFrameTranscoder) + ".CreateMediaDecoder", failure.ToString());
         }
 
         /// <summary>The cloud relay process (stubs/p2pproxy), started as CloudBridgeRunner starts it, and when it listens.</summary>

@@ -6,6 +6,8 @@ namespace Tests.Sites
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
+    using CameraCompanion.Devices.Firmware;
+    using CameraCompanion.Devices.Firmware.Private.UpgradeDialog;
     using CameraCompanion.OfflineMode;
     using CameraCompanion.OfflineMode.Private;
     using CameraCompanion.OfflineMode.Private.OfflineSites;
@@ -16,6 +18,8 @@ namespace Tests.Sites
     using global::NorraRia.Communication.CommunicationAgents;
     using global::NorraRia.Devices;
     using global::NorraRia.Firmware;
+    using global::Common;
+    using global::Common.Mediating;
     using Telvonex.Firmware.FirmwareInfo;
     using Xunit;
 
@@ -77,13 +81,17 @@ namespace Tests.Sites
             host.Parameters["Properties.System.HardwareID"] = "7A1";
             host.Parameters["Properties.Firmware.Version"] = "10.12.0";
             await using var session = await ProgramSession.StartAsync(dataFolder);
-            var site = await session.CreateCurrentSiteAsync("Yard");
-            var deviceId = await session.EnrolAsync("ACCC8E000001", "Gate", "127.0.26.4");
+            var deviceId = await session.LogInWithDeviceAsync("ACCC8E000001", "Gate", "127.0.26.4", enrolled: true);
+            Assert.True(session.Resolve<ISiteService>().TryGetCurrentSite(out var site));
             session.Service.ReleaseFirmware("7A1", "Latest", "11.1.0");
             var firmware = session.Resolve<IFirmwareClientWrapper>();
+            var triggered = session.Resolve<IFirmwareTriggeredStateService>();
 
             var before = Assert.Single(await firmware.GetFirmwareStatusAsync(site.Id, CancellationToken.None));
             Assert.True(await firmware.TriggerAvailableUpgradeAsync(deviceId, CancellationToken.None));
+            // As the upgrade dialog tells of the upgrade it triggered (its view model needs WPF, which does not load here).
+            session.Resolve<IMediator>().NotifyNewData(new UpgradeTriggeredNotification((SerialNumber)"ACCC8E000001", true));
+            Assert.Equal(new[] { (SerialNumber)"ACCC8E000001" }, triggered.GetTriggeredDevices());
             // The device restarts on the new firmware, and its agent reports it once the device is back.
             var seen = new System.Collections.Generic.List<FirmwareStatus>();
             for (var i = 0; i < 200 && (i == 0 || seen[^1] != FirmwareStatus.UpToDate); i++)
@@ -92,9 +100,16 @@ namespace Tests.Sites
                 await Task.Delay(50);
             }
 
+            // The deployment's end takes the device out of maintenance, which ends its triggered state.
+            for (var i = 0; i < 100 && triggered.GetTriggeredDevices().Count > 0; i++)
+            {
+                await Task.Delay(50);
+            }
+
             Assert.Equal((deviceId, FirmwareStatus.CanDeployFirmware), (before.DeviceId, before.Status));
             Assert.Equal(new[] { FirmwareStatus.OngoingDeployment, FirmwareStatus.UpToDate }, seen.Distinct());
             Assert.Equal(("11.1.0", 1), (host.Parameters["Properties.Firmware.Version"], host.Restarts));
+            Assert.Empty(triggered.GetTriggeredDevices());
         }
 
         [Fact]

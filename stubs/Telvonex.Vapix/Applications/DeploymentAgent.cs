@@ -136,13 +136,14 @@ namespace Telvonex.Vapix.Applications
         /// <summary>The agent answers at the device's address, where that is an IP address (a device of this machine).</summary>
         private void Listen()
         {
-            if (!IPAddress.TryParse(this.device.Address, out _))
+            var address = DeviceHost.HostOf(this.device);
+            if (!IPAddress.TryParse(address, out _))
             {
                 return;
             }
 
             this.listener = new HttpListener();
-            this.listener.Prefixes.Add($"http://{this.device.Address}:{Port}/");
+            this.listener.Prefixes.Add($"http://{address}:{Port}/");
             this.listener.Start();
             _ = Task.Run(async () =>
             {

@@ -60,12 +60,12 @@ namespace Telvonex.Vapix.DateAndTime
         }
     }
 
-    /// <summary>A device's clock: the time it was set to runs on from when it was set.</summary>
+    /// <summary>A device's clock: the time it was set to runs on from when it was set; out of the box it is on UTC (POSIX "UTC0").</summary>
     public static class DeviceClock
     {
         public static DateTimeInfo Get(DeviceRecord state)
         {
-            var info = state.Load<DateTimeInfo>("DateTimeInfo") ?? new DateTimeInfo(DateTime.UtcNow, null, false);
+            var info = state.Load<DateTimeInfo>("DateTimeInfo") ?? new DateTimeInfo(DateTime.UtcNow, "UTC0", false);
             var setAt = state.Load("DateTimeSetAt", DateTime.UtcNow);
             return new DateTimeInfo(info.UtcDateTime + (DateTime.UtcNow - setAt), info.PosixTimeZone, info.IsDaylightSavingsEnabled);
         }

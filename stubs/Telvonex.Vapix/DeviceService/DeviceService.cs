@@ -134,9 +134,11 @@ namespace Telvonex.Vapix.DeviceService
             }
         }
 
+        /// <summary>Sets the certificates' statuses; with one active, the device answers HTTPS.</summary>
         public Task SetCertificatesStatusAsync(VapixDevice device, SetCertificatesStatusRequest request, CancellationToken ct)
         {
-            var statuses = DeviceHost.Authorized(device).Items<CertificateStatus>("CertificateStatuses");
+            var state = DeviceHost.Authorized(device);
+            var statuses = state.Items<CertificateStatus>("CertificateStatuses");
             lock (statuses)
             {
                 foreach (var status in request.Statuses)
@@ -144,6 +146,11 @@ namespace Telvonex.Vapix.DeviceService
                     statuses.RemoveAll(s => s.CertificateIdField == status.CertificateIdField);
                     statuses.Add(status);
                 }
+            }
+
+            if (request.Statuses.Any(s => s.StatusField))
+            {
+                DeviceHost.ServeHttps(state);
             }
 
             return Task.CompletedTask;

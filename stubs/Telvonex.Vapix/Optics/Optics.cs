@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -49,10 +50,16 @@ namespace Telvonex.Vapix.Optics
 
     internal class OpticsClient : IOpticsClient
     {
+        /// <summary>Moves the source's zoom (azoom) and focus (afocus) to the positions sent, fractions of their range.</summary>
         public Task SetParametersAsync(VapixVideoSource source, NameValueCollection parameters, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(source.Device);
-            state.Save("NameValueCollection", parameters);
+            lock (state)
+            {
+                var positions = Positions(state, source);
+                state.Save(PositionsKey(source), new OpticsSetupPositions(Position(parameters["azoom"]) ?? positions.Zoom, Position(parameters["afocus"]) ?? positions.Focus));
+            }
+
             return Task.CompletedTask;
         }
 
@@ -65,14 +72,26 @@ namespace Telvonex.Vapix.Optics
 
         public Task<OpticsSetupPositions> GetPositionsAsync(VapixVideoSource source, CancellationToken ct)
         {
-            var state = DeviceHost.Authorized(source.Device);
-            return Task.FromResult(state.Load("OpticsSetupPositions", new OpticsSetupPositions(0, 0)));
+            return Task.FromResult(Positions(DeviceHost.Authorized(source.Device), source));
         }
 
         public Task<OpticsSetupCapabilities> GetOpticsSetupCapabilitiesAsync(VapixVideoSource source, CancellationToken ct)
         {
             var state = DeviceHost.Authorized(source.Device);
             return Task.FromResult(state.Load("OpticsSetupCapabilities", new OpticsSetupCapabilities(false, false)));
+        }
+
+        /// <summary>Where the source's zoom and focus are (at the start of their range until moved).</summary>
+        private static OpticsSetupPositions Positions(DeviceRecord state, VapixVideoSource source)
+        {
+            return state.Load(PositionsKey(source), new OpticsSetupPositions(0, 0));
+        }
+
+        private static string PositionsKey(VapixVideoSource source) => "OpticsSetupPositions:" + source.VideoSourceIndex;
+
+        private static float? Position(string value)
+        {
+            return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var position) ? position : (float?)null;
         }
     }
 }

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Vapix;
@@ -33,10 +35,25 @@ namespace Telvonex.Vapix.Nvr.Ipv4
 
     internal class Ipv4Client : IIpv4Client
     {
+        /// <summary>
+        /// The recorder's network configuration; by default its address with the mask its address's
+        /// class implies (127.0.0.1: 255.0.0.0), none for a host name.
+        /// </summary>
         public Task<Ipv4Configuration> GetIpv4ConfigurationAsync(VapixDevice device, CancellationToken ct, TimeSpan? timeout = null)
         {
             var state = DeviceHost.Authorized(device);
-            return Task.FromResult(state.Load("Ipv4Configuration", new Ipv4Configuration(device.Address, null, false)));
+            return Task.FromResult(state.Load("Ipv4Configuration", new Ipv4Configuration(device.Address, ClassfulMask(device.Address), false)));
+        }
+
+        private static string ClassfulMask(string address)
+        {
+            if (!IPAddress.TryParse(address, out var ip) || ip.AddressFamily != AddressFamily.InterNetwork)
+            {
+                return null;
+            }
+
+            var first = ip.GetAddressBytes()[0];
+            return first < 128 ? "255.0.0.0" : first < 192 ? "255.255.0.0" : first < 224 ? "255.255.255.0" : null;
         }
     }
 }
