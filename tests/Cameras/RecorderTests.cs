@@ -8,13 +8,9 @@ namespace Tests.Cameras
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
-    using Autofac;
-    using CameraCompanion.ApplicationWindow.Error;
     using CameraCompanion.Cameras.AddCameras.Items;
     using CameraCompanion.Cameras.AddCameras.Private;
     using CameraCompanion.Common.Constants;
-    using CameraCompanion.Common.Delay;
-    using CameraCompanion.Configuration;
     using CameraCompanion.Credentials;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.ProductInfo;
@@ -25,11 +21,9 @@ namespace Tests.Cameras
     using CameraCompanion.SetupWizard.InstallCameras;
     using CameraCompanion.SetupWizard.InstallCameras.Private;
     using CameraCompanion.SetupWizard.Passphrase;
-    using CameraCompanion.Settings;
     using CameraCompanion.Sites;
     using global::Common;
     using global::Common.Mediating;
-    using global::Common.Settings;
     using Telvonex.Vapix;
     using Telvonex.Vapix.ActionRules;
     using Telvonex.Vapix.ActionRules.Actions.V1;
@@ -86,22 +80,8 @@ namespace Tests.Cameras
 
             camera.Items<string>("ActionTemplates").Add(RecordToLocalStorage.TemplateId);
             camera.Items<Topic>("EventTopics").Add(new Topic("Storage", Namespace.Tns1, new[] { new Topic("Disruption", Namespace.Tns1) }));
-            await using var c = await ProgramSession.StartAsync(this.dataFolder, replace: b =>
-            {
-                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
-                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
-                // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
-                b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
-            });
-            var site = await c.CreateCurrentSiteAsync("Home");
-            // The program starts the relay beside itself once signed in.
-            await c.StartRelayAsync();
-            // The folder the agents are downloaded to, which the first download makes.
-            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
-            // The time server is this machine's (where none answers).
-            c.Resolve<ISettingsService>().WriteSetting(c.Resolve<INtpServerSetting>(), "127.0.0.1");
+            await using var c = await ProgramSession.StartAsync(this.dataFolder, replace: SetupWizardTests.ReplaceWindowsServices);
+            var site = await SetupWizardTests.PrepareInstallAsync(c);
             var statuses = new List<DeviceInstallStatusNotification>();
             c.Resolve<IMediator>().DataObservable<DeviceInstallStatusNotification>().Subscribe(s => { lock (statuses) statuses.Add(s); });
             var addresses = c.Resolve<IIpAddressCache>();

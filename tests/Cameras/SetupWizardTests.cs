@@ -29,6 +29,7 @@ namespace Tests.Cameras
     using CameraCompanion.SetupWizard.Onboarding.Private;
     using CameraCompanion.SetupWizard.Passphrase;
     using CameraCompanion.Settings;
+    using CameraCompanion.Sites;
     using CameraCompanion.Wrappers.Connect.Devices;
     using global::Common;
     using global::Common.Mediating;
@@ -54,6 +55,33 @@ namespace Tests.Cameras
 
         public void Dispose() => Directory.Delete(dataFolder, true);
 
+        /// <summary>
+        /// What the wizard's install reaches and this machine cannot load: the main window's error
+        /// overlay and error dialogs (WPF) show nothing, the program's waits are not waited, and
+        /// Windows' user region (kernel32) is the culture's region, as when Windows fails.
+        /// </summary>
+        internal static void ReplaceWindowsServices(ContainerBuilder b)
+        {
+            b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
+            b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+            b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
+            b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
+        }
+
+        /// <summary>
+        /// The current site "Home" to install to, with the relay the program starts beside itself once
+        /// signed in, the folder the agents are downloaded to (which the first download makes) and this
+        /// machine as the time server (where none answers).
+        /// </summary>
+        internal static async Task<Site> PrepareInstallAsync(ProgramSession session)
+        {
+            var site = await session.CreateCurrentSiteAsync("Home");
+            await session.StartRelayAsync();
+            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
+            session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INtpServerSetting>(), "127.0.0.1");
+            return site;
+        }
+
         [Fact]
         public async Task OnboardingSucceedsOnlyWhenTheAddedDeviceAlsoConnects()
         {
@@ -76,22 +104,8 @@ namespace Tests.Cameras
         [Fact]
         public async Task TwoCamerasInstalledToASiteJoinItAtTheCloudWithThePasswordTimeStorageOrientationAndMotionDetectionChosen()
         {
-            await using var session = await ProgramSession.StartAsync(dataFolder, replace: b =>
-            {
-                // The main window's error overlay and error dialogs (WPF, which does not load here) show nothing.
-                b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
-                b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
-                b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
-                // Windows' user region (kernel32), which this machine lacks: the region of the culture, as when Windows fails.
-                b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
-            });
-            var site = await session.CreateCurrentSiteAsync("Home");
-            // The program starts the relay beside itself once signed in.
-            await session.StartRelayAsync();
-            // The folder the agents are downloaded to, which the first download makes.
-            Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
-            // The time server is this machine's (where none answers).
-            session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INtpServerSetting>(), "127.0.0.1");
+            await using var session = await ProgramSession.StartAsync(dataFolder, replace: ReplaceWindowsServices);
+            var site = await PrepareInstallAsync(session);
             var statuses = new List<DeviceInstallStatusNotification>();
             session.Resolve<IMediator>().DataObservable<DeviceInstallStatusNotification>().Subscribe(s => { lock (statuses) statuses.Add(s); });
             var cameras = new List<WizardCamera>();
