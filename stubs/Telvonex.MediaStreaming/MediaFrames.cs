@@ -12,16 +12,18 @@ namespace Telvonex.MediaStreaming
         Audio,
         Text,
         Metadata,
-        Visual,
-        MediaSample,
-        MediaAudio,
         /// <summary>The stream's media types; the program names this one frame three ways.</summary>
         MediaTypes,
         MediaType = MediaTypes,
         MediaTypeFrame = MediaTypes,
         VideoInfo,
         Configuration,
-        Trick
+        Trick,
+        /// <summary>A video frame; the program names it three ways.</summary>
+        Visual = Video,
+        MediaSample = Video,
+        /// <summary>An audio frame; the program names it two ways.</summary>
+        MediaAudio = Audio
     }
 
     public enum ErrorMediaType

@@ -78,7 +78,8 @@ namespace Tests.LiveView
             DeviceHost.Of("live-held.test").Parameters["Image.I0.Appearance.Rotation"] = "180";
             var server = LiveServer("ACCC8E000022", "live-held.test");
             var transformations = new BlockingCollection<CameraCompanion.Media.Streaming.VideoInformation>();
-            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), transformations.Add, _ => { }, new CustomLiveMediaConfiguration("live", frameRate: 20));
+            var dataRates = new ConcurrentQueue<DataRate>();
+            var point = new LiveConnectionPoint(new MediaServerInformation(new SerialNumber("ACCC8E000022"), default), Guid.NewGuid(), transformations.Add, dataRates.Enqueue, new CustomLiveMediaConfiguration("live", frameRate: 20));
             server.RegisterConnectionPoint(point);
 
             var frames = await FramesAsync(server, point.Identifier, 5);
@@ -86,6 +87,7 @@ namespace Tests.LiveView
             Assert.Equal(new[] { MajorFormat.Configuration, MajorFormat.MediaTypes, MajorFormat.MediaSample, MajorFormat.MediaSample, MajorFormat.MediaSample }, frames.Select(f => f.Format));
             Assert.Equal(TimeSpan.FromMilliseconds(50), frames[4].Time - frames[3].Time);
             Assert.StartsWith("live-held.test camera 1", Encoding.UTF8.GetString(frames[2].Data));
+            Assert.Contains(dataRates, rate => rate.CurrentDataRate > 0);
             Assert.True(transformations.TryTake(out var transformation, TimeSpan.FromSeconds(10)));
             Assert.Equal(new double[] { -1, 0, 0, 0, -1, 0, 0, 0, 1 }, transformation.VideoTransformationMatrix);
         }

@@ -17,12 +17,14 @@ using CameraCompanion.Recordings.Investigation.Private.StreamTranscoding;
 using CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Private;
 using CameraCompanion.Recordings.Playback.Scheduling;
 using CameraCompanion.Recordings.RecordedVideoProvider;
+using CameraCompanion.Recordings.Scrubbing;
 using CameraCompanion.Wrappers.Vapix.ExportRecording.Private;
 using Common.FileSystem;
 using global::NorraRia.CloudBridge;
 using global::NorraRia.ProcessHelper;
 using Tests.Cameras;
 using Tests.Common;
+using Telvonex.MediaStreaming;
 using Telvonex.Vapix;
 using Telvonex.Vapix.ExportRecording;
 using Telvonex.Vapix.Recordings;
@@ -108,27 +110,79 @@ namespace Tests.Recordings
 
         /// <summary>
         /// Frame by frame: a span of the recording is read from the recorder into the transcoder, which
-        /// picks its decoder by the stream's type (H.264): a COM class, which this machine does not
-        /// have, so here the transcoding fails there.
+        /// picks its decoder by the stream's type (H.264) and hands it the span's video frames; each
+        /// picture that comes out is an image.
         /// </summary>
         [Fact]
-        public async Task FrameByFrameTheStreamsTypePicksTheTranscodersDecoder()
+        public async Task FrameByFrameTheStreamsTypePicksTheDecoderWhosePicturesAreTheImages()
         {
             var recorder = RecorderHolding("recorder-of-frame-by-frame-test");
             var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0007", 0);
-            using var program = ProgramContainer.Build(builder =>
+            var types = new List<TelvonexMediaType>();
+            var frames = new List<MediaFrame>();
+            using var program = DecodingFrom(recorder, types, frames);
+
+            var images = await program.Resolve<IStreamTranscodeService>()
+                .GetImagesAsync(camera, "held", "SD_DISK", Start.AddMinutes(10), Start.AddMinutes(10).AddSeconds(1)).WaitAsync(TimeSpan.FromMinutes(1));
+
+            Assert.Equal(VideoEncoding.H264, types.Single().VideoEncoding);
+            Assert.NotEmpty(frames);
+            Assert.All(frames, f => Assert.Equal(MajorFormat.Video, f.MajorFormat));
+            Assert.Equal(frames.Count, images.Count);
+        }
+
+        /// <summary>
+        /// Scrubbing: the frames at a point of the recording reach the decoder with the stream's video
+        /// type (H.264); the bitmap is then made by GDI+, which this machine does not have.
+        /// </summary>
+        [Fact]
+        public async Task ScrubbingHandsTheDecoderTheFramesAtAPointWithTheStreamsType()
+        {
+            var recorder = RecorderHolding("recorder-of-scrubbing-test");
+            var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0008", 0);
+            var types = new List<TelvonexMediaType>();
+            var frames = new List<MediaFrame>();
+            using var program = DecodingFrom(recorder, types, frames);
+
+            await Assert.ThrowsAsync<TypeInitializationException>(() => program.Resolve<IScrubbingService>()
+                .TryGetBitmapAsync(camera, "held", "SD_DISK", Start.AddMinutes(10), CancellationToken.None).WaitAsync(TimeSpan.FromMinutes(1)));
+
+            Assert.Equal(VideoEncoding.H264, types.Single().VideoEncoding);
+            Assert.NotEmpty(frames);
+            Assert.All(frames, f => Assert.Equal(MajorFormat.Video, f.MajorFormat));
+        }
+
+        /// <summary>
+        /// The program reading recordings from the recorder. Its decoders are COM classes, which this
+        /// machine does not have: here each keeps the type it is made for and the frames it is given,
+        /// and gives them back as its pictures.
+        /// </summary>
+        private static IContainer DecodingFrom(VapixDevice recorder, IList<TelvonexMediaType> types, IList<MediaFrame> frames) =>
+            ProgramContainer.Build(builder =>
             {
                 builder.RegisterInstance(Recorder(recorder)).As<IToVapixDeviceConverter>();
                 builder.RegisterInstance(RecordedOn()).As<IRecordedVideoProviderService>();
                 // The main window's error overlay (WPF, which does not load here) shows nothing.
                 builder.RegisterInstance(Double<IErrorOverlayService>.Answering((name, args) => null));
+                builder.RegisterInstance(Decoder(types, frames));
             });
 
-            var failure = await Assert.ThrowsAsync<TranscodeStreamException>(() => program.Resolve<IStreamTranscodeService>()
-                .GetImagesAsync(camera, "held", "SD_DISK", Start.AddMinutes(10), Start.AddMinutes(10).AddSeconds(1)).WaitAsync(TimeSpan.FromMinutes(1)));
+        private static IMediaFrameTranscoderProvider Decoder(IList<TelvonexMediaType> types, IList<MediaFrame> frames) =>
+            Double<IMediaFrameTranscoderProvider>.Answering((name, args) =>
+            {
+                types.Add((TelvonexMediaType)args[0]);
+                var output = new JpegMediaFrameTranscoder((IWriteFilter<MediaFrame>)args[2]);
+                return Double<IMediaFrameTranscoder>.Answering((member, frame) =>
+                {
+                    if (member == nameof(IMediaFrameTranscoder.Transcode))
+                    {
+                        frames.Add((MediaFrame)frame[0]);
+                        output.Transcode((MediaFrame)frame[0]);
+                    }
 
-            Assert.Contains(nameof(H26XMediaFrameTranscoder) + ".CreateMediaDecoder", failure.ToString());
-        }
+                    return null;
+                });
+            });
 
         /// <summary>The cloud relay process (stubs/p2pproxy), started as CloudBridgeRunner starts it, and when it listens.</summary>
         private static (IProcessWrapper Process, Task Listening) StartRelay(IContainer program)

@@ -48,9 +48,9 @@ namespace CameraCompanion.Media.Streaming
 		{
 			Log.Trace(FormattableString.Invariant($"Write {mediaItem}"));
 
-			if (mediaItem.MajorFormat == MajorFormat.Metadata)
+			if (mediaItem.MajorFormat == MajorFormat.MediaTypes)
 			{
-				// The latest metadata frame replaces earlier type data and travels with later
+				// The latest media type frame replaces earlier type data and travels with later
 				// video frames.
 				mediaTypeData = mediaItem.GetData();
 			}
@@ -66,7 +66,7 @@ namespace CameraCompanion.Media.Streaming
 				mediaFrames.Add(mediaItem);
 
 				// Called after every video frame with a snapshot of the list; mediaTypeData is
-				// still null if no metadata frame has arrived.
+				// still null if no media type frame has arrived.
 				handleResult(cameraId, new MediaFrameInfo(mediaFrames.ToImmutableArray(), mediaTypeData.ToImmutableArray()));
 			}
 		}

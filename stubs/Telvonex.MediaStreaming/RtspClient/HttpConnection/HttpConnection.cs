@@ -162,7 +162,7 @@ namespace Telvonex.MediaStreaming.RtspClient.HttpConnection
                 var frame = this.index - 1;
                 var time = this.start.AddTicks((long)((frame - 1) * TimeSpan.TicksPerSecond / this.frameRate));
                 return this.aborted.Wait(time > DateTime.UtcNow ? time - DateTime.UtcNow : TimeSpan.Zero) ? null
-                    : Packet(MajorFormat.MediaSample, (frame - 1) % Math.Max(1, (long)this.frameRate) == 0, time, Encoding.UTF8.GetBytes($"{this.uri.Host} camera {this.query["camera"]} frame {frame}"));
+                    : Packet(MajorFormat.Video, (frame - 1) % Math.Max(1, (long)this.frameRate) == 0, time, Encoding.UTF8.GetBytes($"{this.uri.Host} camera {this.query["camera"]} frame {frame}"));
             }
 
             /// <summary>The session hands out whole packets only.</summary>
