@@ -36,6 +36,8 @@ namespace CloudService
         private readonly Dictionary<string, List<string>> cloudStorageTriggers = new Dictionary<string, List<string>>();
         private readonly Dictionary<string, JsonArray> schedules = new Dictionary<string, JsonArray>();
         private readonly Dictionary<string, JsonObject> videoSources = new Dictionary<string, JsonObject>();
+        private readonly HashSet<string> optedInFolders = new HashSet<string>();
+        private readonly List<string> storageRefreshes = new List<string>();
         private readonly List<JsonObject> events = new List<JsonObject>();
         private readonly TaskCompletionSource subscribed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly WebApplication app;
@@ -64,6 +66,18 @@ namespace CloudService
 
         /// <summary>Completes once a client has subscribed to a topic of the broker (the event stream is open).</summary>
         public Task Subscribed => subscribed.Task;
+
+        /// <summary>The ids of the devices whose companion storage configuration was refreshed, once per refresh.</summary>
+        public IReadOnlyList<string> StorageRefreshes
+        {
+            get
+            {
+                lock (gate)
+                {
+                    return storageRefreshes.ToList();
+                }
+            }
+        }
 
         /// <summary>http://127.0.0.1:port</summary>
         public Uri Address { get; private set; }

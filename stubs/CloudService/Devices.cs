@@ -1,5 +1,6 @@
 // Stand-in for the cloud service: communication agents claimed into folders, the devices added
-// through them (connected once added, while their agent is), and the notification schedules of the devices' event topics.
+// through them (connected once added, while their agent is), the notification schedules of the devices' event topics,
+// and the companion storage's refresh of a device's configuration.
 namespace CloudService
 {
     using System;
@@ -168,6 +169,22 @@ namespace CloudService
                 response.Headers["X-Telvonex-Correlation-Id"] = correlationId;
                 await PublishAsync("operation", "updated", null, null, eventType: "completed", correlationId: correlationId);
                 return Results.StatusCode(StatusCodes.Status202Accepted);
+            });
+
+            // Behind CompanionStorageServiceAddress: the storage service reads a device's
+            // configuration again.
+            app.MapPost("/api/devices/{id}/refresh", (string id) =>
+            {
+                lock (gate)
+                {
+                    if (!devices.ContainsKey(id))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    storageRefreshes.Add(id);
+                    return Results.NoContent();
+                }
             });
 
             app.MapGet("/device/folders/{id}/devices", (string id) =>

@@ -1,4 +1,4 @@
-// Stand-in for the cloud service: folders (sites), their roles, and organizations; like every
+// Stand-in for the cloud service: folders (sites), their roles, their in-device diagnostics opt-in, and organizations; like every
 // change, a change of a user's roles in a folder is published (a role event).
 namespace CloudService
 {
@@ -87,10 +87,44 @@ namespace CloudService
                     {
                         return Results.NotFound();
                     }
+
+                    optedInFolders.Remove(id);
                 }
 
                 await PublishAsync("folder", "deleted", folder["parent"]?["id"]?.GetValue<string>(), null, FolderData(folder), eventType: "deleted");
                 return Results.NoContent();
+            });
+
+            // Behind InDeviceDiagnosticsServiceAddress: whether a folder's devices send diagnostics
+            // (PUT turns it on, DELETE off).
+            app.MapGet("/sites/{id}/optin", (string id) =>
+            {
+                lock (gate)
+                {
+                    return folders.ContainsKey(id) ? Json(new JsonObject { ["hasOptin"] = optedInFolders.Contains(id) }) : Results.NotFound();
+                }
+            });
+
+            app.MapMethods("/sites/{id}/optin", new[] { HttpMethods.Put, HttpMethods.Delete }, (string id, HttpRequest request) =>
+            {
+                lock (gate)
+                {
+                    if (!folders.ContainsKey(id))
+                    {
+                        return Results.NotFound();
+                    }
+
+                    if (HttpMethods.IsPut(request.Method))
+                    {
+                        optedInFolders.Add(id);
+                    }
+                    else
+                    {
+                        optedInFolders.Remove(id);
+                    }
+
+                    return Results.NoContent();
+                }
             });
 
             app.MapGet("/folder/roles", () => Json(new JsonArray(PredefinedRoles.Select(r => (JsonNode)Role(r.Key)).ToArray())));

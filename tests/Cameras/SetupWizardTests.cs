@@ -20,7 +20,9 @@ namespace Tests.Cameras
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Firmware;
     using CameraCompanion.Devices.ProductInfo;
+    using CameraCompanion.Installation;
     using CameraCompanion.Devices.Storage;
+    using CameraCompanion.Devices.Storage.CompanionStorageService.Private;
     using CameraCompanion.Devices.Storage.SDCard;
     using CameraCompanion.SetupWizard;
     using CameraCompanion.SetupWizard.Finish;
@@ -57,25 +59,27 @@ namespace Tests.Cameras
 
         /// <summary>
         /// What the wizard's install reaches and this machine cannot load: the main window's error
-        /// overlay and error dialogs (WPF) show nothing, the program's waits are not waited, and
+        /// overlay and error dialogs (WPF) show nothing, the finish page's device statuses (each with its
+        /// camera's snapshot, a WPF image) are not kept, the program's waits are not waited, and
         /// Windows' user region (kernel32) is the culture's region, as when Windows fails.
         /// </summary>
         internal static void ReplaceWindowsServices(ContainerBuilder b)
         {
             b.RegisterInstance(Tests.Recordings.Double<IErrorOverlayService>.Answering((name, args) => null));
             b.RegisterInstance(Tests.Recordings.Double<IConfigurationErrorHandler>.Answering((name, args) => null));
+            b.RegisterInstance(Tests.Recordings.Double<IInstallationStatusService>.Answering((name, args) => null));
             b.RegisterType<ConfigureCamerasTests.NoWait>().As<IDelayService>();
             b.RegisterInstance(Tests.Recordings.Double<ILocationService>.Answering((name, args) => System.Globalization.RegionInfo.CurrentRegion.GeoId));
         }
 
         /// <summary>
-        /// The current site "Home" to install to, with the relay the program starts beside itself once
+        /// The current site to install to, a new one "Home" unless given, with the relay the program starts beside itself once
         /// signed in, the folder the agents are downloaded to (which the first download makes) and this
         /// machine as the time server (where none answers).
         /// </summary>
-        internal static async Task<Site> PrepareInstallAsync(ProgramSession session)
+        internal static async Task<Site> PrepareInstallAsync(ProgramSession session, Site site = null)
         {
-            var site = await session.CreateCurrentSiteAsync("Home");
+            site ??= await session.CreateCurrentSiteAsync("Home");
             await session.StartRelayAsync();
             Directory.CreateDirectory(CameraCompanion.ApplicationUtilities.ApplicationPaths.Applications);
             session.Resolve<ISettingsService>().WriteSetting(session.Resolve<INtpServerSetting>(), "127.0.0.1");
@@ -101,13 +105,24 @@ namespace Tests.Cameras
             Assert.True(connected.TryGetResult(out var device) && device == "device");
         }
 
+        /// <summary>
+        /// The setup wizard's installation to the site the user is in, which holds a camera already; once it
+        /// completes, the companion storage of the site's cameras is refreshed at the cloud (by the plugin the
+        /// program's start runs).
+        /// </summary>
         [Fact]
         public async Task TwoCamerasInstalledToASiteJoinItAtTheCloudWithThePasswordTimeStorageOrientationAndMotionDetectionChosen()
         {
             await using var session = await ProgramSession.StartAsync(dataFolder, replace: ReplaceWindowsServices);
-            var site = await PrepareInstallAsync(session);
+            DevicesContainer.SetUp("wiz-earlier.test").Parameters["Brand.ProdType"] = "Network Camera";
+            var earlier = (await session.LogInWithDevicesAsync(("ACCC00000046", "wiz-earlier.test")))["ACCC00000046"];
+            Assert.True(session.Resolve<ISiteService>().TryGetCurrentSite(out var current));
+            var site = await PrepareInstallAsync(session, current);
+            session.Resolve<CompanionStorageConfigurationService>().Start();
             var statuses = new List<DeviceInstallStatusNotification>();
             session.Resolve<IMediator>().DataObservable<DeviceInstallStatusNotification>().Subscribe(s => { lock (statuses) statuses.Add(s); });
+            var completed = new TaskCompletionSource();
+            session.Resolve<IMediator>().DataObservable<InstallationProgressNotification>().Subscribe(n => { if (n.Progress == InstallationProgress.Completed) completed.TrySetResult(); });
             var cameras = new List<WizardCamera>();
             // Cameras on this machine's addresses, where the agent the program installs on each answers.
             foreach (var (serial, address) in new[] { ("ACCC00000044", "127.0.26.1"), ("ACCC00000045", "127.0.26.2") })
@@ -132,14 +147,20 @@ namespace Tests.Cameras
                 cameras.Add(camera);
             }
 
-            // The steps the setup wizard runs (ISetupSiteService.Start) when no firmware is to be upgraded.
-            await session.Resolve<IInstallService>().InstallDevicesAsync(new InstallDevicesParameters(cameras.ToImmutableArray<WizardDevice>(),
-                ImmutableArray<WizardDevice>.Empty, DevicePassword.FromString("N3w-secret"), new Dictionary<SerialNumber, DiskEncryptionInformation>(),
-                site, ImmutableArray.Create(InstallStep.SetUpRemoteCommunication, InstallStep.ConfigureDevices)), CancellationToken.None);
+            session.Resolve<ISetupSiteService>().Start(cameras.ToImmutableArray<WizardDevice>(), site, DevicePassword.FromString("N3w-secret"),
+                new Dictionary<SerialNumber, DiskEncryptionInformation>(), false, CancellationToken.None);
+            await completed.Task.WaitAsync(TimeSpan.FromMinutes(3));
 
             Assert.DoesNotContain(statuses, s => s.StatusType == StatusType.FatalError || s.StatusType == StatusType.Error);
             var atCloud = await session.Resolve<IDevicesClientWrapper>().TryGetDevicesAsync(site.Id, CancellationToken.None);
-            Assert.Equal(new[] { ("ACCC00000044", "M3000"), ("ACCC00000045", "M3000") }, atCloud.Select(d => ((string)d.SerialNumber, d.Model)).OrderBy(d => d.Item1));
+            Assert.Equal(new[] { ("ACCC00000044", "M3000"), ("ACCC00000045", "M3000") },
+                atCloud.Where(d => d.Id != earlier).Select(d => ((string)d.SerialNumber, d.Model)).OrderBy(d => d.Item1));
+            for (var i = 0; i < 100 && !session.Service.StorageRefreshes.Contains(earlier); i++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.Contains(earlier, session.Service.StorageRefreshes);
             foreach (var address in new[] { "127.0.26.1", "127.0.26.2" })
             {
                 var host = DeviceHost.Of(address);

@@ -111,24 +111,28 @@ namespace Tests.Recordings
         /// <summary>
         /// Frame by frame: a span of the recording is read from the recorder into the transcoder, which
         /// picks its decoder by the stream's type (H.264) and hands it the span's video frames; each
-        /// picture that comes out is an image.
+        /// picture that comes out is an image, one a frame: 30 for a second at 30 fps from the recording's
+        /// second frame (1/30 s after its start, in whole ticks).
         /// </summary>
         [Fact]
         public async Task FrameByFrameTheStreamsTypePicksTheDecoderWhosePicturesAreTheImages()
         {
             var recorder = RecorderHolding("recorder-of-frame-by-frame-test");
+            DeviceHost.Of(recorder.Address).Items<VapixRecording>("RecordingList").Add(new VapixRecording(
+                "held", "SD_DISK", "1", null, Start, Start.AddHours(1), 640, 480, 30, RecordingStatus.Stopped, false));
             var camera = new Camera((global::Common.SerialNumber)"ACCC8E5E0007", 0);
             var types = new List<TelvonexMediaType>();
             var frames = new List<MediaFrame>();
             using var program = DecodingFrom(recorder, types, frames);
+            var secondFrame = Start.AddTicks(TimeSpan.TicksPerSecond / 30);
 
             var images = await program.Resolve<IStreamTranscodeService>()
-                .GetImagesAsync(camera, "held", "SD_DISK", Start.AddMinutes(10), Start.AddMinutes(10).AddSeconds(1)).WaitAsync(TimeSpan.FromMinutes(1));
+                .GetImagesAsync(camera, "held", "SD_DISK", secondFrame, secondFrame.AddSeconds(1)).WaitAsync(TimeSpan.FromMinutes(1));
 
             Assert.Equal(VideoEncoding.H264, types.Single().VideoEncoding);
-            Assert.NotEmpty(frames);
             Assert.All(frames, f => Assert.Equal(MajorFormat.Video, f.MajorFormat));
             Assert.Equal(frames.Count, images.Count);
+            Assert.Equal(30, images.Count);
         }
 
         /// <summary>

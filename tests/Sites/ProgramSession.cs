@@ -92,6 +92,8 @@ namespace Tests.Sites
                 BaseAddressFormat = address + "{0}",
                 VmsApiAddress = address + "vms/graphql",
                 TokenizerServiceAddress = address.ToString(),
+                CompanionStorageServiceAddress = address.ToString(),
+                InDeviceDiagnosticsServiceAddress = address.ToString(),
                 AuthorizationEndpoint = session.Service?.AuthorizationEndpoint,
                 TokenEndpoint = session.Service?.TokenEndpoint,
                 RevocationEndpoint = session.Service?.RevocationEndpoint,

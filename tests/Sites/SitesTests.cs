@@ -6,6 +6,7 @@ namespace Tests.Sites
     using System.Net;
     using System.Threading;
     using System.Threading.Tasks;
+    using CameraCompanion.Configuration.SiteAnalytics.Private;
     using CameraCompanion.Devices.Firmware;
     using CameraCompanion.Devices.Firmware.Private.UpgradeDialog;
     using CameraCompanion.OfflineMode;
@@ -41,6 +42,26 @@ namespace Tests.Sites
 
             Assert.True(await sites.RefreshSitesAsync());
             Assert.Equal("Shop 2", Assert.Single(sites.Sites).Name);
+        }
+
+        /// <summary>
+        /// The site page's device analytics: a site the program creates starts opted in, and the toggle's
+        /// off and on are read back from the cloud; with no current site there is nothing to set.
+        /// </summary>
+        [Fact]
+        public async Task ASitesDeviceAnalyticsStartOnAndAreReadBackAsSet()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder);
+            var analytics = session.Resolve<ISiteAnalyticsService>();
+            Assert.False(await analytics.SetSiteAnalyticsAsync(true, CancellationToken.None));
+
+            Assert.True((await session.Resolve<ICreateSiteService>().CreateOrganizationAndSiteAsync("Shop", "Org", CancellationToken.None)).Success);
+
+            Assert.True((await analytics.GetSiteAnalyticsAsync(CancellationToken.None)).TryGetResult(out var created) && created);
+            Assert.True(await analytics.SetSiteAnalyticsAsync(false, CancellationToken.None));
+            Assert.True((await analytics.GetSiteAnalyticsAsync(CancellationToken.None)).TryGetResult(out var off) && !off);
+            Assert.True(await analytics.SetSiteAnalyticsAsync(true, CancellationToken.None));
+            Assert.True((await analytics.GetSiteAnalyticsAsync(CancellationToken.None)).TryGetResult(out var on) && on);
         }
 
         [Fact]

@@ -174,8 +174,15 @@ namespace Telvonex.Vapix.ExportRecording
                 }
 
                 // The frame in effect at the span's start comes first, at that start and as a sync point; then the frames
-                // that fall within the span, at their times in the recording.
-                var first = (long)Math.Floor((from - recording.StartTime).Ticks * rate / TimeSpan.TicksPerSecond);
+                // that fall within the span, at their times in the recording. The first is found on the frames' own whole
+                // ticks, so a span that starts on a frame begins with that frame.
+                var offset = (from - recording.StartTime).Ticks;
+                var first = (long)Math.Floor(offset * rate / TimeSpan.TicksPerSecond);
+                while ((long)((first + 1) * TimeSpan.TicksPerSecond / rate) <= offset)
+                {
+                    first++;
+                }
+
                 for (var frame = first; ; frame++)
                 {
                     var time = frame == first ? from : recording.StartTime.AddTicks((long)(frame * TimeSpan.TicksPerSecond / rate));
