@@ -50,11 +50,10 @@ namespace NorraRia.CloudBridge.Configuration.Private {
         }
 
         /// <summary>
-        /// Always pairs the fixed account name with the current credential's password, even when
-        /// the credential was built for the external user.
+        /// Pairs the current credential's account name with its password.
         /// </summary>
         public string AuthenticationString =>
-            string.Format(CultureInfo.InvariantCulture, AuthenticationStringFormat, BasicAuthenticationUsername, this.Credential.Password);
+            string.Format(CultureInfo.InvariantCulture, AuthenticationStringFormat, this.Credential.UserName, this.Credential.Password);
 
         public NetworkCredential Credential => this.networkCredentialsLazy.Value;
 
