@@ -30,9 +30,12 @@ namespace NorraRia.Common.Net.Private
             // again each time.
             AppendHeader(request);
 
-            // Only the Uri is copied into the message, so headers added above, including the
-            // token, are not sent.
+            // The Uri and the headers added above, including the token, are copied into the message.
             using var requestMessage = new HttpRequestMessage(HttpMethod.Get, request.Uri);
+            foreach (var key in request.AdditionalHeaders.AllKeys)
+            {
+                requestMessage.Headers.TryAddWithoutValidation(key, request.AdditionalHeaders[key]);
+            }
             
             Log.Trace($"Pinging with GET Uri: {requestMessage.RequestUri}");
             // Disposed by the using block below even when the status check returns early.
