@@ -82,9 +82,18 @@ namespace NorraRia.Event
         
         private void HandleEvent(MqttApplicationMessage m)
         {
-            // The payload is decoded as UTF-8 JSON. Parse errors are not caught here.
-            JObject eventObject = JsonConvert.DeserializeObject<JObject>(Encoding.UTF8.GetString(m.Payload));
-            EventDto eventData = this.eventParser.ParseEventDto(eventObject);
+            // The payload is decoded as UTF-8 JSON. Parse errors are logged and the message is skipped.
+            EventDto eventData;
+            try
+            {
+                JObject eventObject = JsonConvert.DeserializeObject<JObject>(Encoding.UTF8.GetString(m.Payload));
+                eventData = this.eventParser.ParseEventDto(eventObject);
+            }
+            catch (Exception ex) when (ex.IsNotFatal())
+            {
+                Log.Debug($"Exception when parsing MQTT event. Exception: {ex}");
+                return;
+            }
                                 
             // The lock is needed because the timer purge runs on another thread alongside message
             // handling.
