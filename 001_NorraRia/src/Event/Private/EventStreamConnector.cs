@@ -95,9 +95,25 @@ namespace NorraRia.Event.Private
                 ct = cts.Token;
             }
 
+            lock (locker)
+            {
+                // The loop of the cancelled token does not clear the flag, so reset it here.
+                isReconnecting = false;
+            }
+
             // A new suffix per connect gives a client id no other session of the same user still
             // holds.
             clientIdSuffix = Guid.NewGuid();
+
+            // A client left from an earlier connect is released before a new one replaces it.
+            if (mqttClientWrapper != null)
+            {
+                mqttClientWrapper.UseConnectedHandler(null);
+                mqttClientWrapper.UseDisconnectedHandler(null);
+                mqttClientWrapper.UseApplicationMessageReceivedHandler(null);
+                await InternalDisconnectAsync();
+                mqttClientWrapper.Dispose();
+            }
 
             mqttClientWrapper = clientProvider();
 
@@ -274,7 +290,7 @@ namespace NorraRia.Event.Private
                     {
                         lock (locker)
                         {
-                            // Cleared only on success; on cancellation DisconnectAsync resets it.
+                            // Cleared only on success; on cancellation DisconnectAsync or ConnectAsync resets it.
                             isReconnecting = false;
                         }
                         break;
