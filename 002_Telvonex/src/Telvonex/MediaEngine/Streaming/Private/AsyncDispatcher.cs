@@ -46,6 +46,8 @@ namespace Telvonex.MediaEngine.Streaming.Private
 
         private WorkItem currentWorkItem;
 
+        private WorkItem shutdownWorkItem;
+
         #endregion
 
         /// <summary>
@@ -76,7 +78,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
             // Shutdown runs as an ordinary work item, so everything queued before it still
             // executes. Only items queued behind it are abandoned. A second Dispose call returns
             // null from EnqueueWorkItem once disposed is set, or finds disposed true and returns.
-            this.EnqueueWorkItem(() =>
+            this.EnqueueWorkItem(this.shutdownWorkItem = CreateWorkItem(() =>
             {
                 lock (this.workItemQueueLock)
                 {
@@ -102,7 +104,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
 
                     this.log.Debug("Dispatcher disposed");
                 }
-            });
+            }, description: nameof(this.Dispose)));
         }
         
         /// <summary>
@@ -191,13 +193,25 @@ namespace Telvonex.MediaEngine.Streaming.Private
 
                 // Items that were discarded are signalled as completed, so blocked DoWorkItem
                 // callers return instead of hanging. Their work and callbacks never run.
+                var pendingShutdown = false;
                 foreach (var inboundItem in this.workItemQueue)
                 {
+                    if (inboundItem == this.shutdownWorkItem)
+                    {
+                        pendingShutdown = true;
+                        continue;
+                    }
+
                     inboundItem.SetCompletedEvent();
                 }
 
                 this.log.Debug("Clearing dispatcher queue for '{0}'", this.workerThread.Name);
                 this.workItemQueue.Clear();
+
+                if (pendingShutdown)
+                {
+                    this.workItemQueue.Enqueue(this.shutdownWorkItem);
+                }
 
                 this.workItemQueue.Enqueue(item);
 
