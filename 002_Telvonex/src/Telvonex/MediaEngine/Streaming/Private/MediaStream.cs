@@ -212,8 +212,8 @@ namespace Telvonex.MediaEngine.Streaming.Private
         {
             get
             {
-                var currentUtcPositionTicks = new long?(
-                    directShowDispatcher.DoWorkItem<long>(() => directShowBridge?.GetCurrentUtcPositionFromRenderer()));
+                var currentUtcPositionTicks =
+                    directShowDispatcher.DoWorkItem<long?>(() => directShowBridge?.GetCurrentUtcPositionFromRenderer());
 
                 if (currentUtcPositionTicks != null)
                 {
@@ -419,6 +419,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
         public void Pause(bool synchronizePosition)
         {
             // MediaStreamExceptionException about window handle etc. is the result if we try to access directShowBridge when this is closing.
+            var pauseSynchronously = false;
             WhenNotClosing(
                 desc =>
                     {
@@ -426,13 +427,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
                         // positionInTicks holds the paused frame position.
                         if (synchronizePosition)
                         {
-                            directShowDispatcher.DoWorkItem(
-                                () =>
-                                    {
-                                        directShowBridge?.Pause();
-                                        SynchronizePosition();
-                                    }, 
-                                    description: desc);
+                            pauseSynchronously = true;
                         }
                         else
                         {
@@ -444,6 +439,18 @@ namespace Telvonex.MediaEngine.Streaming.Private
                                 description: desc);
                         }
                     });
+
+            // The wait happens outside the lock, so a running work item that takes the lock can finish.
+            if (pauseSynchronously)
+            {
+                directShowDispatcher.DoWorkItem(
+                    () =>
+                        {
+                            directShowBridge?.Pause();
+                            SynchronizePosition();
+                        },
+                    description: nameof(Pause));
+            }
         }
 
         public void Play()
@@ -502,8 +509,10 @@ namespace Telvonex.MediaEngine.Streaming.Private
             }
 
             dewarpRuntimeControl?.Dispose();
+            dewarpRuntimeControl = null;
 
             redactionRuntimeControl?.Dispose();
+            redactionRuntimeControl = null;
 
             Log.Debug("Deallocating graph manager");
             // The dispatcher drops its reference before the bridge is disposed, so it does not use
@@ -782,13 +791,18 @@ namespace Telvonex.MediaEngine.Streaming.Private
         }
 
         /// <summary>
-        /// Everything from the first "key=" onward is cut from the logged source and replaced with
-        /// a fixed placeholder.
+        /// Everything from the first "key=" (or, if absent, the first "token") onward is cut from
+        /// the logged source and replaced with a fixed placeholder.
         /// </summary>
         private static void ReportMediaStreamStartUp(StreamConfiguration configuration)
         {
             string source = configuration.SourceFilterConfiguration.Source;
             int tokenPosition = source.IndexOf("key=", StringComparison.Ordinal);
+            if (tokenPosition == -1)
+            {
+                tokenPosition = source.IndexOf("token", StringComparison.Ordinal);
+            }
+
             string cameraName = configuration.CameraName;
 
             Log.Info(
