@@ -63,23 +63,33 @@ namespace MediaEngine_Intermediate_DirectShow
             IntPtr hBitmap;
             BitmapSizeOptions sizeOptions;
             System.Windows.Int32Rect sourceRect;
+            hBitmap = IntPtr.Zero;
+            try
             {
                 // GDI+ copies the native bitmap, and GetHbitmap makes a second HBITMAP from that
                 // copy. Both handles are freed below.
-                hBitmap = System.Drawing.Image.FromHbitmap((System.IntPtr)pBitmap).GetHbitmap();
+                using (System.Drawing.Bitmap gdiBitmap = System.Drawing.Image.FromHbitmap((System.IntPtr)pBitmap))
+                {
+                    hBitmap = gdiBitmap.GetHbitmap();
+                }
                 sourceRect = System.Windows.Int32Rect.Empty;
                 sizeOptions = System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions();
 
                 // CreateBitmapSourceFromHBitmap copies the pixels. This is why both HBITMAPs can
                 // be deleted right after the call.
                 System.Windows.Media.Imaging.BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, sourceRect, sizeOptions);
-
+                return bitmapSource;
+            }
+            finally
+            {
                 // DeleteObject removes it from system
                 NativeModule.DeleteObject(pBitmap);
                 // Deletes the HBITMAP made by GetHbitmap. Both deletes must come after the
                 // BitmapSource is created.
-                NativeModule.DeleteObject(hBitmap.ToPointer());
-                return bitmapSource;
+                if (hBitmap != IntPtr.Zero)
+                {
+                    NativeModule.DeleteObject(hBitmap.ToPointer());
+                }
             }
         }
 
