@@ -20,6 +20,7 @@ namespace Telvonex.MediaEngine.UI
 
         private readonly IRenderWindowService renderWindowService;
         private Window ownerWindow;
+        private DispatcherOperation pendingAttach;
 
         public AttachRenderWindowBehavior()
         {
@@ -72,10 +73,14 @@ namespace Telvonex.MediaEngine.UI
         {
             // Kept so that OnUnloaded detaches from the window that was used for the attach.
             ownerWindow = Window.GetWindow(AssociatedObject);
+            if (ownerWindow == null)
+            {
+                return;
+            }
 
             // Logic in this method is going to dynamically change the visual internals of the WPF page.
             // We know DispatcherPriority.ContextIdle should be safe to run layout visual changes.
-            Dispatcher.BeginInvoke(new Action(() =>
+            pendingAttach = Dispatcher.BeginInvoke(new Action(() =>
             {
                 // RenderWindowGeometryParameters requires a non-null window and Background.
                 // ownerWindow is null when the element is not hosted in a Window.
@@ -92,6 +97,8 @@ namespace Telvonex.MediaEngine.UI
         {
             // Unload can arrive when no render window was ever attached, for example when the
             // deferred attach has not run yet. In that case nothing is detached.
+            pendingAttach?.Abort();
+            pendingAttach = null;
             if (ownerWindow == null || !renderWindowService.IsRenderWindowAttached(ownerWindow))
             {
                 return;
