@@ -31,8 +31,6 @@ namespace Telvonex.MediaEngine.UI.Private
         {
             var dpi = GetDpi(visual);
             var screenPoint = visual.PointToScreen(point);
-            screenPoint.X *= dpi.Width;
-            screenPoint.Y *= dpi.Height;
             return screenPoint;
         }
 

@@ -623,8 +623,6 @@ namespace CameraCompanion.Video.RenderWindow
         {
             var dpi = GetDpi(visual);
             var screen = visual.PointToScreen(point);
-            screen.X *= dpi.Width;
-            screen.Y *= dpi.Height;
             return screen;
         }
 
