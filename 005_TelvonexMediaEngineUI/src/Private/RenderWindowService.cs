@@ -141,22 +141,29 @@ namespace Telvonex.MediaEngine.UI.Private
         }
 
         /// <summary>
-        /// Runs outside the main lock, apart from the lookup; a null result from
-        /// FindRenderWindowData throws here.
+        /// Runs under the main lock; an unknown id is ignored after the lookup logs it.
         /// </summary>
         public void DetachVideo(RenderSurfaceId id)
         {
-            var renderWindowData = FindRenderWindowData(id);
-            renderWindowData.RenderSurfaceIds.Remove(id);
-            renderWindowData.RenderWindowGeometryService.DetachVideo(id);
-
-            // If we have any delayed RenderWindows we close it down.
-            if (!renderWindowData.RenderSurfaceIds.Any() &&
-                delayedRenderWindowsData.ContainsKey(renderWindowData.Owner))
+            lock (renderWindowsData)
             {
-                // This re-enters DetachRenderWindow, which now finds the owner in the delayed map
-                // and no surfaces left, so the window is closed and disposed.
-                this.DetachRenderWindow(renderWindowData.Owner);
+                var renderWindowData = FindRenderWindowData(id);
+                if (renderWindowData == null)
+                {
+                    return;
+                }
+
+                renderWindowData.RenderSurfaceIds.Remove(id);
+                renderWindowData.RenderWindowGeometryService.DetachVideo(id);
+
+                // If we have any delayed RenderWindows we close it down.
+                if (!renderWindowData.RenderSurfaceIds.Any() &&
+                    delayedRenderWindowsData.ContainsKey(renderWindowData.Owner))
+                {
+                    // This re-enters DetachRenderWindow, which now finds the owner in the delayed map
+                    // and no surfaces left, so the window is closed and disposed.
+                    this.DetachRenderWindow(renderWindowData.Owner);
+                }
             }
         }
 
@@ -206,8 +213,8 @@ namespace Telvonex.MediaEngine.UI.Private
 
         public bool GetVisibility(RenderSurfaceId id)
         {
-            // An unknown id makes the lookup return null, so this call throws.
-            return FindRenderWindowData(id).RenderWindowGeometryService.GetVisibility(id);
+            // An unknown id makes the lookup return null, so this call reports not visible.
+            return FindRenderWindowData(id)?.RenderWindowGeometryService.GetVisibility(id) ?? false;
         }
 
         /// <summary>
