@@ -264,7 +264,7 @@ namespace Telvonex.Webrtc.Private
                     messageSubject.OnNext(dataChannelMessage);
                 }
             }
-            catch (JsonSerializationException e)
+            catch (JsonException e)
             {
                 logger.LogError(e, $"{Label}: Unable to deserialize incoming data channel message");
             }
