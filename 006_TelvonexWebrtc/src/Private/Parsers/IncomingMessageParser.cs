@@ -28,9 +28,17 @@ namespace Telvonex.Webrtc.Private.Parsers
 
             logger.LogTrace("Client <--" + messageString + "--< WebRTC SignalServer");
 
-            // This deserialization sits outside the try, so malformed JSON here throws
-            // JsonReaderException to the caller instead of returning false.
-            var jMessage = JsonConvert.DeserializeObject<JObject>(messageString);
+            // Malformed JSON or a non-object top level is logged here and reported as false.
+            JObject jMessage;
+            try
+            {
+                jMessage = JsonConvert.DeserializeObject<JObject>(messageString);
+            }
+            catch (JsonException ex)
+            {
+                logger.LogError($"Failed to parse incoming message. {ex}.");
+                return false;
+            }
             // Missing "type" gives null, which falls to the unknown-type branch and logs a
             // warning.
             var messageType = jMessage.Value<string>("type");
