@@ -27,14 +27,14 @@ namespace CameraCompanion.ApplicationStartup
                     Telvonex.Core.Logging.Log.Info(formatter.Invoke(state, exception), className: className);
                     break;
                 case LogLevel.Warning:
-                    Telvonex.Core.Logging.Log.Warn(formatter.Invoke(state, exception), className: className);
+                    Telvonex.Core.Logging.Log.Warn(formatter.Invoke(state, exception) + (exception != null ? Environment.NewLine + exception : string.Empty), className: className);
                     break;
                 case LogLevel.Error:
-                    Telvonex.Core.Logging.Log.Error(formatter.Invoke(state, exception), className: className);
+                    Telvonex.Core.Logging.Log.Error(formatter.Invoke(state, exception) + (exception != null ? Environment.NewLine + exception : string.Empty), className: className);
                     break;
-                // Critical is written at Trace level, not Error.
+                // Critical is written at Error level.
                 case LogLevel.Critical:
-                    Telvonex.Core.Logging.Log.Trace(formatter.Invoke(state, exception), className: className);
+                    Telvonex.Core.Logging.Log.Error(formatter.Invoke(state, exception) + (exception != null ? Environment.NewLine + exception : string.Empty), className: className);
                     break;
                 case LogLevel.None:
                     break;
