@@ -84,8 +84,8 @@ namespace CameraCompanion.ApplicationStartup.Services.Private.Diagnostics
                 {
                     _stopSource?.Cancel();
                     _stopSource?.Dispose();
-                    // Set to null after dispose, so a callback that runs later fails on
-                    // _stopSource rather than reading a disposed source.
+                    // Set to null after dispose, so a callback that runs later does not read
+                    // a disposed source.
                     _stopSource = null;
                     if (_timer != null)
                     {
@@ -134,7 +134,7 @@ namespace CameraCompanion.ApplicationStartup.Services.Private.Diagnostics
 
         private void TimerCallback(object obj)
         {
-            if (_timerStopWatch != null && !_stopSource.IsCancellationRequested)
+            if (_timerStopWatch != null && _stopSource?.IsCancellationRequested == false)
             {
                 // Stop and Reset clear IsRunning, which lets the loop start the next probe.
                 _timerStopWatch.Stop();
@@ -152,7 +152,7 @@ namespace CameraCompanion.ApplicationStartup.Services.Private.Diagnostics
 
         private void ThreadPoolThreadCallback(object obj)
         {
-            if (_threadPoolStopWatch != null && !_stopSource.IsCancellationRequested)
+            if (_threadPoolStopWatch != null && _stopSource?.IsCancellationRequested == false)
             {
                 _threadPoolStopWatch.Stop();
                 var elapsed = _threadPoolStopWatch.ElapsedMilliseconds;
