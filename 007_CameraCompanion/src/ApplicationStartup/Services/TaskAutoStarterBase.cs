@@ -95,7 +95,14 @@ namespace CameraCompanion.ApplicationStartup.Services
                     cts.Cancel();
                     // This blocks until RunAsync has finished, so a run that ignores the token
                     // also blocks stopping and disposing.
-                    task?.Wait();
+                    try
+                    {
+                        task?.Wait();
+                    }
+                    catch (AggregateException)
+                    {
+                        // A cancelled run ends here; a faulted run is already reported through FailOnFaulted.
+                    }
                     cts.Dispose();
                     cts = null;
                 }
