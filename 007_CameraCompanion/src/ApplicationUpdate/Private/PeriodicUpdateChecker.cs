@@ -154,8 +154,13 @@ namespace CameraCompanion.ApplicationUpdate.Private
                 // Only Public decides the minimum; Preview is logged but not used.
                 MinimumVersionInfo minVersion = JsonConvert.DeserializeObject<MinimumVersionInfo>(json);
 
-                // If the JSON is the literal null, minVersion is null and the next line throws
-                // NullReferenceException, which none of the handlers below catch.
+                // If the JSON is empty or the literal null, minVersion is null and the check fails.
+                if (minVersion == null)
+                {
+                    Log.Error($"The application_requirements.json held no version information, source: {versionInfoSource}");
+                    return ServiceResponse<Version>.FailedResponse;
+                }
+
                 bool correctlyParsed = Version.TryParse(minVersion.Public, out Version minimumRequiredVersion);
                 Log.Info($"Minimum client versions: {minVersion.Public} (public), {minVersion.Preview} (preview), source: {versionInfoSource}");
                 return correctlyParsed ? new ServiceResponse<Version>(minimumRequiredVersion) : ServiceResponse<Version>.FailedResponse;
@@ -180,6 +185,10 @@ namespace CameraCompanion.ApplicationUpdate.Private
             catch (HttpRequestException e)
             {
                 Log.Error($"The S3-server couldn't be reached. Exception: {e}");
+            }
+            catch (TaskCanceledException e) when (!ct.IsCancellationRequested)
+            {
+                Log.Error($"The S3-server did not respond in time. Exception: {e}");
             }
 
             return ServiceResponse<Version>.FailedResponse;
