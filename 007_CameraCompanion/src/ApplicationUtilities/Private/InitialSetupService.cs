@@ -89,15 +89,25 @@ namespace CameraCompanion.ApplicationUtilities.Private
 
         /// <summary>
         /// Appends the helper's InitialSetup.log, read from the entry assembly folder, to the error
-        /// log. The read happens before logging, so if it throws, the message is not logged.
+        /// log. The message is logged first; if the read fails, the failure is logged instead of the content.
         /// </summary>
         private void LogError(string message)
         {
             var initialSetupLogPath = Path.Combine(entryAssemblyPath.Value, "InitialSetup.log");
 
-            var content = fileSystemOperations.ReadAllText(initialSetupLogPath);
-            
             Log.Error(message);
+
+            string content;
+            try
+            {
+                content = fileSystemOperations.ReadAllText(initialSetupLogPath);
+            }
+            catch (Exception readException) when (readException is IOException || readException is UnauthorizedAccessException || readException is SecurityException)
+            {
+                Log.Error($"Could not read initial setup log: {readException.Message}");
+                return;
+            }
+
             Log.Error($"Initial setup log: {content}");
         }
 
