@@ -97,9 +97,20 @@ namespace CameraCompanion.ApplicationWindow.Workspace
 
         public override int GetHashCode()
         {
-            // Any total of zero or less hashes to 0, so empty and all-zero counts that compare
+            // The hash is built from the count of every ProductType value, so counts that compare
             // equal also hash equally.
-            return ((errorCountDictionary == null) || (errorCountDictionary.Sum(x => x.Value) <= 0)) ? 0 : errorCountDictionary.GetHashCode();
+            if (errorCountDictionary == null)
+            {
+                return 0;
+            }
+
+            var hash = 17;
+            foreach (var productType in (ProductType[])Enum.GetValues(typeof(ProductType)))
+            {
+                hash = unchecked((hash * 31) + GetErrorCount(productType));
+            }
+
+            return hash;
         }
     }
 }
