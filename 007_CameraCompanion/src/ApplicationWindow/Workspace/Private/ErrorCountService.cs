@@ -149,7 +149,7 @@ namespace CameraCompanion.ApplicationWindow.Workspace.Private
                     foreach (var camera in cameras)
                     {
                         var cameraStatus = configurationStatusService.TryGetCurrentStatus(camera.Id);
-                        messageQueue.Add(new UpdateErrorCountMessage(ProductType.Camera, camera.Id.ToString(), cameraStatus.HasError));
+                        messageQueue.Add(new UpdateErrorCountMessage(ProductType.Camera, camera.Id.ToString(), EvaluateError(deviceStatus, cameraStatus.HasError)));
                     }
                 }
                 else
