@@ -272,6 +272,11 @@ internal class AddDeviceManuallyViewModel : DialogViewModelBase, IAddDeviceManua
         {
             await usersClient.AddUserAsync(deviceInfo, user, ct);
         }
+        catch (OperationCanceledException)
+        {
+            Message = Resources.AddDeviceManuallyDialog_Cancelled;
+            return false;
+        }
         catch (VapixException e)
         {
             Message = Resources.AddManuallyError;
@@ -304,7 +309,9 @@ internal class AddDeviceManuallyViewModel : DialogViewModelBase, IAddDeviceManua
     {
         RemoveAddressPrefix();
         RemoveSlashSuffix();
-        return !string.IsNullOrWhiteSpace(AddressText) ? AddressText.Split(':')[0].Trim() : string.Empty;
+        return !string.IsNullOrWhiteSpace(AddressText)
+            ? (AddressText.Split(':') is { Length: 2 } parts ? parts[0] : AddressText).Trim()
+            : string.Empty;
     }
 
     private uint ParsePortFromSearchString()
