@@ -142,7 +142,7 @@ namespace CameraCompanion.Cameras.CameraSnapshot.Private
                 return CameraImage.Snapshot;
             }
 
-            if (ConfigurationStatusNotification.Status == ConfigurationStatus.Error)
+            if (ConfigurationStatusNotification?.Status == ConfigurationStatus.Error)
             {
                 return CameraImage.Error;
             }
@@ -156,8 +156,8 @@ namespace CameraCompanion.Cameras.CameraSnapshot.Private
 
             // Snapshots are also fetched for a recorded video provider error, where the camera
             // itself is still reachable.
-            if (ConfigurationStatusNotification.IsConfigurable ||
-                ConfigurationStatusNotification.Error is ErrorStatus.RecordedVideoProviderError)
+            if (ConfigurationStatusNotification?.IsConfigurable == true ||
+                ConfigurationStatusNotification?.Error is ErrorStatus.RecordedVideoProviderError)
             {
                 Log.Info($"Fetch snapshot from camera {cameraId}");
                 if (cameraService.TryGetCamera(cameraId, out var camera))
@@ -174,7 +174,7 @@ namespace CameraCompanion.Cameras.CameraSnapshot.Private
                     }
                 }
             }
-            else if (ConfigurationStatusNotification.Status != ConfigurationStatus.Loading)
+            else if (ConfigurationStatusNotification?.Status != ConfigurationStatus.Loading)
             {
                 Snapshot = null;
             }
