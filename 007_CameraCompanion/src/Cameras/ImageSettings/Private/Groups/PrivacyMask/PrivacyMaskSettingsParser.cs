@@ -52,7 +52,7 @@ namespace CameraCompanion.Cameras.ImageSettings.Private.Groups.PrivacyMask
             // with 'M' and followed by a number counts. For example,
             // "Image.I0.Overlay.MaskWindows.M3.Name" yields 3. Distinct stops each window being
             // parsed once per field.
-            return parameterTree.Parameters(I($"Image.I{0}.Overlay.MaskWindows.M"))
+            return parameterTree.Parameters(I($"Image.I{imageSourceIndex}.Overlay.MaskWindows.M"))
                 .SelectMany(parameter => parameter.FullName.Split('.'))
                 .Where(parameterGroup => parameterGroup.First() == 'M')
                 .Select(parameterGroup => parameterGroup.Substring(1))
