@@ -183,6 +183,9 @@ namespace CameraCompanion.Cameras.ImageSettings.Private
                 ImageSettingsGroupViewModels
                     .Select(viewModel => viewModel.OnUnloadedAsync())
                     .ToArray());
+
+            using var _ = await restartStreamLock.LockAsync(CancellationToken.None);
+            await SmoothVideoViewModel.CloseStreamsAsync();
         }
 
         /// <summary>
