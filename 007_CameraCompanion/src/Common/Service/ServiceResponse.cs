@@ -215,9 +215,9 @@ namespace CameraCompanion.Common.Service
         /// <inheritdoc />
         public bool Equals(ServiceResponse<TResult, TError> other)
         {
-            // Compares only result and Error, not Success; a success with default values and a
-            // failure created with default(TError) compare equal, yet their hash codes differ.
-            return EqualityComparer<TResult>.Default.Equals(result, other.result) && EqualityComparer<TError>.Default.Equals(Error, other.Error);
+            // Compares result, Error and Success; a success with default values and a failure
+            // created with default(TError) differ because of the flag.
+            return EqualityComparer<TResult>.Default.Equals(result, other.result) && EqualityComparer<TError>.Default.Equals(Error, other.Error) && Success == other.Success;
         }
 
         /// <inheritdoc />
