@@ -78,6 +78,13 @@ internal class ItemScrollingBehavior : BehaviorBase<ScrollViewer>
         AssociatedObject.StylusSystemGesture -= OnStylusSystemGesture;
         AssociatedObject.ManipulationDelta -= OnManipulationDelta;
 
+        if (scrollCommandsApplied)
+        {
+            leftButton.ClearValue(ButtonBase.CommandProperty);
+            rightButton.ClearValue(ButtonBase.CommandProperty);
+            scrollCommandsApplied = false;
+        }
+
         listBox = null;
         leftButton = null;
         rightButton = null;
