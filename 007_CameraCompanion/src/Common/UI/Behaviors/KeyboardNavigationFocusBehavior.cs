@@ -58,14 +58,15 @@ public static class KeyboardNavigationFocusBehavior
         if ((bool)e.NewValue)
         {
             element.GotKeyboardFocus += OnGotKeyboardFocus;
-            // Unloaded detaches the handlers, so an element that loads again gets no tracking
-            // until ObserveNavigationFocus is set anew.
+            // Unloaded detaches the handlers, and Loaded attaches them again when the element
+            // returns.
             element.Unloaded += OnUnloaded;
         }
         else
         {
             element.GotKeyboardFocus -= OnGotKeyboardFocus;
             element.Unloaded -= OnUnloaded;
+            element.Loaded -= OnLoaded;
         }
     }
 
@@ -94,5 +95,15 @@ public static class KeyboardNavigationFocusBehavior
         var element = (FrameworkElement)sender;
         element.GotKeyboardFocus -= OnGotKeyboardFocus;
         element.Unloaded -= OnUnloaded;
+        element.Loaded -= OnLoaded;
+        element.Loaded += OnLoaded;
+    }
+
+    private static void OnLoaded(object sender, RoutedEventArgs e)
+    {
+        var element = (FrameworkElement)sender;
+        element.Loaded -= OnLoaded;
+        element.GotKeyboardFocus += OnGotKeyboardFocus;
+        element.Unloaded += OnUnloaded;
     }
 }
