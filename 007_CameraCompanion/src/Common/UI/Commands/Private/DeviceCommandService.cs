@@ -34,6 +34,7 @@ namespace CameraCompanion.Common.UI.Commands.Private
         private readonly IDisposable connectionStatusSubscription;
         private readonly IDisposable configurationStatusSubscription;
         private readonly IDisposable deviceSelectionSubscription;
+        private readonly IDisposable cameraSelectionSubscription;
         /// <summary>
         /// Every default predicate passes, so a command that registers none is limited only by the
         /// connection check.
@@ -88,9 +89,9 @@ namespace CameraCompanion.Common.UI.Commands.Private
                 _ => dispatcherService.DispatchOnUIThreadAsync(
                     RunExecuteActionAsync).FailOnFaulted());
 
-            // A camera selection change only re-targets the configuration subscription; it does
-            // not evaluate by itself.
-            cameraSelectionService.SelectedCameraChanged.Subscribe(
+            // A camera selection change re-targets the configuration subscription and
+            // re-evaluates.
+            cameraSelectionSubscription = cameraSelectionService.SelectedCameraChanged.Subscribe(
                 HandleCameraSelectionChanged);
         }
 
@@ -133,6 +134,7 @@ namespace CameraCompanion.Common.UI.Commands.Private
             connectionStatusSubscription?.Dispose();
             configurationStatusSubscription?.Dispose();
             deviceSelectionSubscription?.Dispose();
+            cameraSelectionSubscription?.Dispose();
             canExecuteSubject.Dispose();
             cameraConfigurationStatusSubscription?.Dispose();
         }
@@ -272,6 +274,8 @@ namespace CameraCompanion.Common.UI.Commands.Private
         {
             // Disposed first, so switching to None also stops listening to the previous camera.
             cameraConfigurationStatusSubscription?.Dispose();
+            dispatcherService.DispatchOnUIThreadAsync(
+                RunExecuteActionAsync).FailOnFaulted();
 
             if (cameraId == CameraId.None)
             {
