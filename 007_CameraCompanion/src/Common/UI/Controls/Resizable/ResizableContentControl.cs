@@ -164,6 +164,14 @@ namespace CameraCompanion.Common.UI.Controls.Resizable
             gridSplitterBottom = Template.FindName(PART_GridSplitterBottom, this) as GridSplitter;
 
             RegisterEventListeners();
+            Loaded -= OnReloaded;
+            Unloaded += UnregisterEventListeners;
+        }
+
+        private void OnReloaded(object o, RoutedEventArgs args)
+        {
+            Loaded -= OnReloaded;
+            RegisterEventListeners();
             Unloaded += UnregisterEventListeners;
         }
 
@@ -242,6 +250,7 @@ namespace CameraCompanion.Common.UI.Controls.Resizable
             gridSplitterBottom.DragCompleted -= OnGridSplitterDragCompleted;
 
             Unloaded -= UnregisterEventListeners;
+            Loaded += OnReloaded;
         }
 
         private void RegisterEventListeners()
