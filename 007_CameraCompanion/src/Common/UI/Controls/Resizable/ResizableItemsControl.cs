@@ -62,6 +62,19 @@ namespace CameraCompanion.Common.UI.Controls.Resizable
 
             this.isSelectedDependencyPropertyDescriptor.RemoveValueChanged(resizableContentControl, OnSelectionChanged);
             resizableContentControl.Unloaded -= ResizableContentControlOnUnloaded;
+            resizableContentControl.Loaded += ResizableContentControlOnLoaded;
+        }
+
+        private void ResizableContentControlOnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is not ResizableContentControl resizableContentControl)
+            {
+                return;
+            }
+
+            resizableContentControl.Loaded -= ResizableContentControlOnLoaded;
+            this.isSelectedDependencyPropertyDescriptor.AddValueChanged(resizableContentControl, OnSelectionChanged);
+            resizableContentControl.Unloaded += ResizableContentControlOnUnloaded;
         }
 
         /// <summary>
