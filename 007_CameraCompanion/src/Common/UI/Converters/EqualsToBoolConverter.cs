@@ -18,7 +18,11 @@ namespace CameraCompanion.Common.UI.Converters
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Convert parameter to the type of the value
-            var converted = System.Convert.ChangeType(parameter, value.GetType(), CultureInfo.InvariantCulture);
+            if (value == null)
+                return false;
+            var converted = value is Enum && parameter is string
+                ? Enum.Parse(value.GetType(), (string)parameter)
+                : System.Convert.ChangeType(parameter, value.GetType(), CultureInfo.InvariantCulture);
             //check converted value
             return object.Equals(converted, value);
         }
