@@ -14,9 +14,9 @@ namespace CameraCompanion.Common.UI.Converters
 		{
 			if (!(value is double x)) return DependencyProperty.UnsetValue;
 
-			// The parameter is parsed with the current culture, so "0.5" may fail in cultures that
-			// use a decimal comma.
-			return !double.TryParse(parameter?.ToString(), out var y)
+			// The parameter is parsed with the invariant culture, so "0.5" reads the same in cultures
+			// that use a decimal comma.
+			return !double.TryParse(parameter?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out var y)
 				? DependencyProperty.UnsetValue
 				: Math.Max(0, x + y);
 		}
