@@ -61,7 +61,7 @@ namespace CameraCompanion.Common.UI.DependencyProperties
 		/// </summary>
 		private void HandleKeyEvent(object sender, KeyEventArgs args)
 		{
-			if (this.ToggleCommand != null && args.Key == this.Key)
+			if (this.ToggleCommand != null && args.Key == this.Key && !args.IsRepeat)
 			{
 				this.ToggleCommand.Execute(args);
 			}
