@@ -25,6 +25,11 @@ namespace CameraCompanion.Common.UI.DependencyProperties
 
 		private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
+			if (d is ListBox boundListBox)
+			{
+				boundListBox.SelectionChanged -= OnListBoxSelectionChanged;
+			}
+
 			var value = e.NewValue;
 			if (value is IList listToBind && d is ListBox listBox)
 			{
@@ -40,28 +45,35 @@ namespace CameraCompanion.Common.UI.DependencyProperties
 					}
 				}
 
-				// A handler is added on every property change and never removed, so replacing the
-				// list leaves the older lists still being updated.
-				listBox.SelectionChanged += (s, e2) =>
-				{
-					if (e2.RemovedItems != null)
-					{
-						foreach (var item in e2.RemovedItems)
-						{
-							// Removed items are taken out before added items are put in, so an
-							// item that is both removed and added ends up in the list.
-							listToBind.Remove(item);
-						}
-					}
+				// A single handler is kept per ListBox and always writes to the currently bound list.
+				listBox.SelectionChanged += OnListBoxSelectionChanged;
+			}
+		}
 
-					if (e2.AddedItems != null)
-					{
-						foreach (var item in e2.AddedItems)
-						{
-							listToBind.Add(item);
-						}
-					}
-				};
+		private static void OnListBoxSelectionChanged(object sender, SelectionChangedEventArgs e2)
+		{
+			var listToBind = GetSelectedItems((ListBox)sender);
+			if (listToBind == null)
+			{
+				return;
+			}
+
+			if (e2.RemovedItems != null)
+			{
+				foreach (var item in e2.RemovedItems)
+				{
+					// Removed items are taken out before added items are put in, so an
+					// item that is both removed and added ends up in the list.
+					listToBind.Remove(item);
+				}
+			}
+
+			if (e2.AddedItems != null)
+			{
+				foreach (var item in e2.AddedItems)
+				{
+					listToBind.Add(item);
+				}
 			}
 		}
 	}
