@@ -79,7 +79,7 @@ namespace CameraCompanion.Configuration.Notifications.Schedules.Private.ViewMode
             // example, applying a template clears the list and then adds each slot, and that gives
             // one save, not one per slot.
             subject.Throttle(TimeSpan.FromMilliseconds(100))
-                   .Subscribe(_ => HandleSaveAsync().FailOnFaulted());
+                   .Subscribe(_ => Application.Current.Dispatcher.InvokeAsync(() => HandleSaveAsync().FailOnFaulted()));
         }
 
         #region Commands
@@ -410,7 +410,7 @@ namespace CameraCompanion.Configuration.Notifications.Schedules.Private.ViewMode
                     {
                         viewModel.TimeslotChanged
                             .Throttle(TimeSpan.FromMilliseconds(DelayBeforeSaving))
-                            .Subscribe(_ => HandleSaveAsync().FailOnFaulted());
+                            .Subscribe(_ => Application.Current.Dispatcher.InvokeAsync(() => HandleSaveAsync().FailOnFaulted()));
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
