@@ -82,10 +82,14 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private
         public CameraId CameraId => Camera.Id;
 
         /// <summary>
-        /// Plain auto-property with no change notification, unlike its neighbours. Bindings read it
-        /// once and do not see the later value set by RetrieveDeviceInformationAsync.
+        /// Raises change notification like its neighbours, so bindings see the later value set by
+        /// RetrieveDeviceInformationAsync.
         /// </summary>
-        public bool IsChipsetArmV5Tejl { get; private set; }
+        public bool IsChipsetArmV5Tejl
+        {
+            get => Get<bool>();
+            private set => Set(value);
+        }
 
         public bool MultipleHighStreamsActive
         {
