@@ -59,7 +59,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
             var activeSchedules = profileDialogViewModel.IsSchedulesChecked ? profileDialogViewModel.ActiveScheduleIds.ToList() : new List<string>();
             var schedules = profileDialogViewModel.Schedules.ToList();
             // Conditions come from the old continuous configuration and stay null when there was
-            // none. The motion configuration below reuses them too.
+            // none. The motion configuration below keeps its own conditions.
             var conditions = oldConditions?.ToList();
             var selectedQuality = defaultStreamProfileService.GetStreamProfileQuality(profileDialogViewModel.StreamProfile.Name);
             var streamDevice = deviceFactory.Create(profileDialogViewModel.SerialNumber);
@@ -105,7 +105,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings {
                     isEnabled: oldMotionConfiguration?.IsEnabled ?? false,
                     schedules,
                     activeScheduleIds,
-                    conditions,
+                    oldMotionConfiguration?.ConditionDescriptions?.ToList(),
                     oldMotionConfiguration?.EnabledActionRuleNames,
                     oldMotionConfiguration?.RecordingGroupId
                     ));
