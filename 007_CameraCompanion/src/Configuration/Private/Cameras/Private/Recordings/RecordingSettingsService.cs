@@ -90,7 +90,7 @@ namespace CameraCompanion.Configuration.Private.Cameras.Private.Recordings
       List<string> newIds = new List<string>(activeScheduleIds);
       // The filter is evaluated lazily against the list being changed, so later edits can match
       // ids added by earlier ones.
-      foreach (ScheduleEdit editedSchedule in editedSchedules.Where<ScheduleEdit>((Func<ScheduleEdit, bool>) (editedSchedule => newIds.Contains(editedSchedule.OldId))).OrderBy<ScheduleEdit, DateTime>((Func<ScheduleEdit, DateTime>) (es => es.EditTimestamp)))
+      foreach (ScheduleEdit editedSchedule in editedSchedules.OrderBy<ScheduleEdit, DateTime>((Func<ScheduleEdit, DateTime>) (es => es.EditTimestamp)).Where<ScheduleEdit>((Func<ScheduleEdit, bool>) (editedSchedule => newIds.Contains(editedSchedule.OldId))))
       {
         newIds.Remove(editedSchedule.OldId);
         newIds.Add(editedSchedule.NewId);
