@@ -15,15 +15,32 @@ namespace CameraCompanion.Configuration.Private
 		/// </summary>
 		private readonly ConcurrentDictionary<T, AsyncLock> operationLocks = new ConcurrentDictionary<T, AsyncLock>();
 
+		/// <summary>
+		/// Lets only one call at a time queue its requests for the key locks, so every lock's
+		/// waiters queue in the same order and no two calls wait for each other.
+		/// </summary>
+		private readonly SemaphoreSlim acquisitionGate = new SemaphoreSlim(1, 1);
+
 		public async Task<IDisposable> LockAsync(IEnumerable<T> keys, CancellationToken ct)
 		{
 			// Locks for all keys are requested together. The releaser is returned only after every
 			// key is held, and disposing it releases them all.
-			return new ConfigurationLockReleaser(
-				await Task.WhenAll(
+			Task<IDisposable[]> activeLocks;
+			await acquisitionGate.WaitAsync();
+			try
+			{
+				activeLocks = Task.WhenAll(
 						keys
+							.Distinct()
 							.Select(key => operationLocks.GetOrAdd(key, _ => new AsyncLock()))
-							.Select(asyncLock => asyncLock.LockAsync())));
+							.Select(asyncLock => asyncLock.LockAsync()));
+			}
+			finally
+			{
+				acquisitionGate.Release();
+			}
+
+			return new ConfigurationLockReleaser(await activeLocks);
 		}
 
 		public async Task<IDisposable> LockAsync(T key, CancellationToken ct)
