@@ -52,7 +52,7 @@ namespace CameraCompanion.Configuration.SiteAnalytics.Private
 
         public override async Task OnUnloadedAsync()
         {
-            await base.OnLoadedAsync();
+            await base.OnUnloadedAsync();
             // Cancels any pending refresh or toggle. The next call creates a fresh token source.
             DisposeCurrentCancellationTokenSource();
         }
