@@ -99,7 +99,7 @@ namespace CameraCompanion.Configuration.WebPage.Private
                 return;
             }
 
-            // The token is handed to the WebRTC connection; it is disposed only after the modal
+            // The token is handed to the WebRTC connection; it is cancelled only after the modal
             // browser dialog returns, which ends that connection.
             using (var cancelProxyCts = new CancellationTokenSource())
             {
@@ -163,7 +163,7 @@ namespace CameraCompanion.Configuration.WebPage.Private
                         url,
                         cloudBridgeCredentialsService.Credential,
                         false));
-                cancelProxyCts.Dispose();
+                cancelProxyCts.Cancel();
             }
         }
 
