@@ -137,8 +137,8 @@ namespace CameraCompanion.Configuration.WebRtc.WebRtcWizard.Private
             }
 
             BasicConfigurationResult = new InstallWebRtcConfigurationResult(currentSite, viewModels.Where(x => x.IsSelected).Cast<IWebRtcDeviceViewModel>().ToImmutableArray());
-            // Marks the page as skipped.
-            IsSkipped = true;
+            // Marks the page as not skipped.
+            IsSkipped = false;
         }
 
         protected override bool OnValidate()
