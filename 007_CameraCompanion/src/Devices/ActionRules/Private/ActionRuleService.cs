@@ -208,7 +208,7 @@ namespace CameraCompanion.Devices.ActionRules.Private
       // check ignores case here, unlike in HasLowRuleInStreamProfile.
       var recordWithRecordingGroupActions = GetRecordWithRecordingGroupActions(actionRules);
       var continuousRules = actionRuleFilterer.FilterOnContinuousActionRules(actionRules, camera.SerialNumber, camera.VideoSourceIndex);
-      if (recordWithRecordingGroupActions.Any() && (continuousRules.Any(rule => this.actionRuleParser.ParseActionRuleStreamProfileName(rule).StartsWith(defaultStreamProfileService.DefaultLowProfileNamePrefix, StringComparison.OrdinalIgnoreCase))))
+      if (recordWithRecordingGroupActions.Any() && (continuousRules.Any(rule => this.actionRuleParser.ParseActionRuleStreamProfileName(rule)?.StartsWith(defaultStreamProfileService.DefaultLowProfileNamePrefix, StringComparison.OrdinalIgnoreCase) == true)))
       {
         Log.Info($"{onDevice}: Optimized rule updated when recording using recording groups for {camera}, recreating continuous rules.");
         await UpdateActionRulesAsync(onDevice, continuousRules, ct);
