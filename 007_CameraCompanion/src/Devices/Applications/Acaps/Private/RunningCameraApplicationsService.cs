@@ -32,7 +32,7 @@ namespace CameraCompanion.Devices.Applications.Acaps.Private
     {
         /// <summary>
         /// Keyed by camera serial number and holding the names of running applications. The inner
-        /// HashSet is not thread-safe, so it is mutated from event handlers without a lock.
+        /// HashSet is not thread-safe, so every read and mutation locks on the set itself.
         /// </summary>
         private readonly ConcurrentDictionary<SerialNumber, HashSet<string>> runningAppNamesDictionary = new ConcurrentDictionary<SerialNumber, HashSet<string>>();
 
@@ -101,7 +101,10 @@ namespace CameraCompanion.Devices.Applications.Acaps.Private
                     // query.
                     if (runningAppNamesDictionary.TryGetValue(device.SerialNumber, out var runningAppNames))
                     {
-                        return new ServiceResponse<IImmutableList<string>>(runningAppNames.ToImmutableArray());
+                        lock (runningAppNames)
+                        {
+                            return new ServiceResponse<IImmutableList<string>>(runningAppNames.ToImmutableArray());
+                        }
                     }
 
                     Log.Debug($"Could not find {device} in running applications cache.");
@@ -110,7 +113,10 @@ namespace CameraCompanion.Devices.Applications.Acaps.Private
                     // The freshly fetched set always wins over any set added since the lookup
                     // missed. Events that landed in the replaced set in that window are lost.
                     runningAppNamesDictionary.AddOrUpdate(device.SerialNumber, appNames, (serialNumber, existingHashSet) => appNames);
-                    return new ServiceResponse<IImmutableList<string>>(appNames.ToImmutableArray());
+                    lock (appNames)
+                    {
+                        return new ServiceResponse<IImmutableList<string>>(appNames.ToImmutableArray());
+                    }
                 }
                 catch (VapixException e)
                 {
@@ -144,16 +150,19 @@ namespace CameraCompanion.Devices.Applications.Acaps.Private
         private void HandleApplicationEventReceived(CameraApplicationEventNotification notification)
         {
             var hashSet = runningAppNamesDictionary.AddOrUpdate(notification.SerialNumber, CreateEmptyHashSet, UseExistingHashSet);
-            switch (notification.Operation)
+            lock (hashSet)
             {
-                case CameraApplicationOperation.Initialized:
-                    // Adding a name twice, or removing one that is absent, is a no-op because this
-                    // is a set.
-                    hashSet.Add(notification.AppName);
-                    break;
-                case CameraApplicationOperation.Deleted:
-                    hashSet.Remove(notification.AppName);
-                    break;
+                switch (notification.Operation)
+                {
+                    case CameraApplicationOperation.Initialized:
+                        // Adding a name twice, or removing one that is absent, is a no-op because this
+                        // is a set.
+                        hashSet.Add(notification.AppName);
+                        break;
+                    case CameraApplicationOperation.Deleted:
+                        hashSet.Remove(notification.AppName);
+                        break;
+                }
             }
         }
 
