@@ -76,9 +76,12 @@ namespace CameraCompanion.Devices.Firmware.Private.UpgradeDialog
         public override void OnLoaded()
         {
             base.OnLoaded();
-            // Buttons are created on load, so handlers are attached here and detached in
+            // Buttons are created on the first load, so handlers are attached here and detached in
             // OnUnloaded.
-            UpgradableDevices.AddRange(deviceButtonFactory.CreateViewModels(upgradeDevices.ToImmutableArray()));
+            if (!UpgradableDevices.Any())
+            {
+                UpgradableDevices.AddRange(deviceButtonFactory.CreateViewModels(upgradeDevices.ToImmutableArray()));
+            }
             foreach (var upgradableDevice in UpgradableDevices)
             {
                 upgradableDevice.PropertyChanged += UpgradableDevicePropertyChangedHandler;
