@@ -152,9 +152,9 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.Nvr.Storage.Installatio
 			}
 			if (!supportsDiskCgi)
 			{
-				// No retention is passed here, so new and updated volumes always get the 30-day
-				// default.
-				if (!await SetupVolumeAsync(nvrDevice, storageVolumes, cameraSerial, ct))
+				// The retention period from the storage info is passed through here, so it replaces
+				// the 30-day default.
+				if (!await SetupVolumeAsync(nvrDevice, storageVolumes, cameraSerial, ct, info.RetentionTimeInDays))
 				{
 					return GetFailedStorageInfo(deviceCameraList, nvrDevice, "Failed to setup volume on NVR.");
 				}
