@@ -269,7 +269,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.Recorder
                 // The camera's clock is pointed at the NVR's IPv6 address. When the stream storage
                 // info has no IPv6 info the address passed is null, which is the same value
                 // uninstall uses to clear it.
-                await ntpSettingsService.SetNtpServerAsync(new NtpParameter(device, ProductType.Camera, streamStorageInfo.NvrIpv6Info?.Ipv6Address), ct);
+                await ntpSettingsService.SetNtpServerAsync(new NtpParameter(device, productType, streamStorageInfo.NvrIpv6Info?.Ipv6Address), ct);
 
 
                 // Motion detection is installed last, so a failure in any earlier step leaves it
