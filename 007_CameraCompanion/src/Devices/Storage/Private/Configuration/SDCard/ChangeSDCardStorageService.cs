@@ -107,9 +107,9 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
 
                     if (isSDCardEncryptionConfigured)
                     {
-                        // The && short-circuits, so after one card fails the storage change is not
-                        // run for later cards, though their encryption and refresh still are.
-                        isAllConfigurationSuccessful = isAllConfigurationSuccessful &&
+                        // The storage change is run for every card, even after an earlier card
+                        // fails; encryption and refresh are run for every card as well.
+                        isAllConfigurationSuccessful &=
                                                        await configurationService.ConfigureDeviceAsync(cameraInList.SerialNumber, new DeviceOperation(
                                                            (_, __) =>
                                                                changeStorageConfigurationService.ChangeConfigurationAsync(configuration.Value, configuration.Key,
@@ -119,7 +119,7 @@ namespace CameraCompanion.Devices.Storage.Private.Configuration.SDCard
                     {
                         // After a failed encryption step the storage change is still attempted,
                         // using the overload that takes Actions.DoNothing.
-                        isAllConfigurationSuccessful = isAllConfigurationSuccessful &&
+                        isAllConfigurationSuccessful &=
                                                        await configurationService.ConfigureDeviceAsync(cameraInList.SerialNumber, Actions.DoNothing, new DeviceOperation(
                                                            (_, __) =>
                                                                changeStorageConfigurationService.ChangeConfigurationAsync(configuration.Value, configuration.Key,
