@@ -143,8 +143,8 @@ internal class StorageDialogViewModel : HelpEnabledDialogViewModelBase, IStorage
         NumberOfDaysToStore = currentStorage?.CleanupMaxAge ?? MaxNumberOfDaysAllowed;
         IsUsingMaxStorage = NumberOfDaysToStore == MaxNumberOfDaysAllowed;
 
-        // Returns null when the recorder's capabilities cannot be read, and
-        // SetSelectedStorageControlViewModel would then throw on the null collection.
+        // Returns an empty collection when the recorder's capabilities cannot be read, and
+        // SetSelectedStorageControlViewModel then leaves the selection null.
         StorageControlViewModels = await CreateStorageControlViewModelsAsync();
         SetSelectedStorageControlViewModel();
 
@@ -211,8 +211,8 @@ internal class StorageDialogViewModel : HelpEnabledDialogViewModelBase, IStorage
             if (nvrCapabilitiesInfo == null)
             {
                 Log.Warn($"Unable to retrieve basic device information for {streamStorage.NvrSerial}");
-                // Returning null here gives the caller no storage choices at all.
-                return null;
+                // Returning an empty collection here gives the caller no storage choices at all.
+                return new ObservableCollection<IStorageControlViewModel>();
             }
 
             nvrSupportsSlots = nvrCapabilitiesInfo.SupportsDiskCgi;
