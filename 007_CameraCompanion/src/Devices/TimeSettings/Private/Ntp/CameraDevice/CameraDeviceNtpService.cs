@@ -94,9 +94,9 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.CameraDevice
 
         private static string GetCustomNtpAddress(NameValueCollection ntpServerResult)
         {
-            // With DHCP on, the server supplied by DHCP is the one in effect, so it is reported
-            // instead of the static one.
-            if (ntpServerResult[ObtainFromDHCP] == "yes")
+            // With DHCP on and a server supplied by DHCP, that server is the one in effect, so it is
+            // reported instead of the static one.
+            if (ntpServerResult[ObtainFromDHCP] == "yes" && !string.IsNullOrEmpty(ntpServerResult[NTP.VolatileServer]) && ntpServerResult[NTP.VolatileServer] != "0.0.0.0")
             {
                 return ntpServerResult[NTP.VolatileServer];
             }
