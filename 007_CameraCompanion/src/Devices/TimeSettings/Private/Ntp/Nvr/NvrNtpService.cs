@@ -82,9 +82,8 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr
                 if (apiAvailable)
                 {
                     var ntpClientInfo = await ntpClientWrapper.GetNtpInfoAsync(device, ct);
-                    // On this path the result is either the default address or null, so a recorder
-                    // set to another server through this API is reported as neither default nor
-                    // custom.
+                    // On this path the result is the default address when it is in use, otherwise
+                    // the first server of the active source, or null when there is none.
                     serverAddress = TryGetNtpServerInUse(ntpClientInfo);
                 }
                 else
@@ -104,7 +103,8 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr
 
         /// <summary>
         /// Returns null when the NTP client is disabled. Otherwise returns the configured default
-        /// if it appears among the servers of the active source, static or advertised.
+        /// if it appears among the servers of the active source, static or advertised, or else the
+        /// first server of that source.
         /// </summary>
         private string TryGetNtpServerInUse(NtpClientInfo ntpClientInfo)
         {
@@ -117,11 +117,11 @@ namespace CameraCompanion.Devices.TimeSettings.Private.Ntp.Nvr
 
             if (ntpClientInfo.ServersSource == NtpServersSource.Static)
             {
-                ntpServerInUse = ntpClientInfo.StaticServers.FirstOrDefault(server => server == ntpServerSetting.Value);
+                ntpServerInUse = ntpClientInfo.StaticServers.FirstOrDefault(server => server == ntpServerSetting.Value) ?? ntpClientInfo.StaticServers.FirstOrDefault();
             }
             else
             {
-                ntpServerInUse = ntpClientInfo.AdvertisedServers.FirstOrDefault(server => server == ntpServerSetting.Value);
+                ntpServerInUse = ntpClientInfo.AdvertisedServers.FirstOrDefault(server => server == ntpServerSetting.Value) ?? ntpClientInfo.AdvertisedServers.FirstOrDefault();
             }
 
             return ntpServerInUse;
