@@ -109,7 +109,7 @@ namespace CameraCompanion.EventList
         {
             // Elements marked with IsSource keep the panel open, e.g. the trigger button itself,
             // which would otherwise close and then reopen it.
-            bool isSource = (bool)((UIElement)e.Source).GetValue(IsSourceProperty);
+            bool isSource = e.Source is DependencyObject source && (bool)source.GetValue(IsSourceProperty);
             bool isShown = (bool)AssociatedObject.GetValue(IsShownProperty);
             if (isShown && !AssociatedObject.IsMouseOver && !isSource)
             {
@@ -118,7 +118,7 @@ namespace CameraCompanion.EventList
         }
 
         /// <summary>
-        /// Walks logical parents up to the Window; an element not inside a Window ends in a null
+        /// Finds the Window that hosts the element; an element not inside a Window ends in a null
         /// reference.
         /// </summary>
         private static Window GetWindow(FrameworkElement element)
@@ -128,7 +128,7 @@ namespace CameraCompanion.EventList
                 return window;
             }
 
-            return GetWindow(element.Parent as FrameworkElement);
+            return Window.GetWindow(element);
         }
 
         private static class ShowRequestHandler
