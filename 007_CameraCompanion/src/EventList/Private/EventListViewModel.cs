@@ -196,6 +196,12 @@ internal class EventListViewModel : ViewModelBase, IEventListViewModel
 
             var events = await eventListService.GetLatestMetadataEventsAsync(cts.Token);
             IsInsideSite = isInSite;
+            foreach (var eventDay in EventsByDay)
+            {
+                eventDay.Dispose();
+            }
+
+            EventsByDay.Clear();
             EventsByDay.AddRange(events);
             SendCountNotification();
 
