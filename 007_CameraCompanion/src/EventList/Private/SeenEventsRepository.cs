@@ -39,6 +39,7 @@ namespace CameraCompanion.EventList.Private
 		private readonly JsonSerializer jsonSerializer;
 		private readonly string directoryPath;
 		private readonly HashSet<SeenEvent> seenEvents;
+		private readonly HashSet<string> siteIdsWithFile = new HashSet<string>();
 		private readonly AsyncLock fileLock = new AsyncLock();
 		private readonly object seenEventsLockObject = new object();
 		private readonly ISiteService siteService;
@@ -114,6 +115,7 @@ namespace CameraCompanion.EventList.Private
 
 					foreach (Site site in siteService.Sites)
 					{
+						siteIdsWithFile.Add(site.Id);
 						ReadSiteFile(site);
 					}
 
@@ -216,6 +218,7 @@ namespace CameraCompanion.EventList.Private
 			lock (seenEventsLockObject)
 			{
 				seenEvents.Clear();
+				siteIdsWithFile.Clear();
 			}
 		}
 
@@ -240,11 +243,13 @@ namespace CameraCompanion.EventList.Private
 
 					lock (seenEventsLockObject)
 					{
-						// One file is written per site that has events. A site whose events were
-						// all removed keeps its old file on disk.
+						// One file is written per site that has events. A site read at
+						// initialization or written since, whose events were all removed, has its
+						// old file deleted.
 						foreach (var siteGroup in seenEvents.GroupBy(e => e.SiteId))
 						{
 							string filePath = BuildFilePath(siteGroup.Key);
+							siteIdsWithFile.Add(siteGroup.Key);
 							try
 							{
 								// CreateText overwrites the whole file each time, so the file
@@ -260,6 +265,19 @@ namespace CameraCompanion.EventList.Private
 									Resources.EventListErrors_SeenEventsSaving_Title,
 									Resources.EventListErrors_SeenEventsSaving_Content.FormatUI());
 								Log.Error($"Failed to write to file: {filePath}. {e}");
+							}
+						}
+
+						foreach (string siteId in siteIdsWithFile.Where(id => seenEvents.All(e => e.SiteId != id)))
+						{
+							string filePath = BuildFilePath(siteId);
+							try
+							{
+								File.Delete(filePath);
+							}
+							catch (Exception e) when (e.IsNotFatal())
+							{
+								Log.Error($"Failed to delete file: {filePath}. {e}");
 							}
 						}
 					}
