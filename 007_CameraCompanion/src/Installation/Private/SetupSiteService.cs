@@ -85,29 +85,34 @@ namespace CameraCompanion.Installation.Private
             installationStatusService.BeginTrackStatusForInstallation(installationId, devices, ct);
 
             mediator.NotifyNewData(new InstallationProgressNotification(InstallationProgress.Started, installationId));
-            // Asks the user to confirm closing while installation runs; it is cleared only on the
-            // normal completion path.
+            // Asks the user to confirm closing while installation runs; it is cleared when the
+            // installation ends, whether or not it succeeded.
             closeApplicationWarner.SetWarningState(true, Resources.Common_Are_you_sure_you_want_to_cancel_installation);
 
-            // Steps are empty only when there are no devices; offline mode setup still runs in
-            // that case.
-            if (steps.Any())
+            try
             {
-                var installParams = new InstallDevicesParameters(
-                    devices,
-                    devicesToUpgrade,
-                    password,
-                    diskEncryptionInformation,
-                    site,
-                    steps);
+                // Steps are empty only when there are no devices; offline mode setup still runs in
+                // that case.
+                if (steps.Any())
+                {
+                    var installParams = new InstallDevicesParameters(
+                        devices,
+                        devicesToUpgrade,
+                        password,
+                        diskEncryptionInformation,
+                        site,
+                        steps);
 
-                await installService.InstallDevicesAsync(installParams, ct);
+                    await installService.InstallDevicesAsync(installParams, ct);
+                }
+
+                await SetupOfflineModeIfEnabledAsync(shouldEnableOfflineMode, site, installationId, ct);
             }
-
-            await SetupOfflineModeIfEnabledAsync(shouldEnableOfflineMode, site, installationId, ct);
-
-            mediator.NotifyNewData(new InstallationProgressNotification(InstallationProgress.Completed, installationId));
-            closeApplicationWarner.SetWarningState(false, null);
+            finally
+            {
+                mediator.NotifyNewData(new InstallationProgressNotification(InstallationProgress.Completed, installationId));
+                closeApplicationWarner.SetWarningState(false, null);
+            }
         }
 
 
