@@ -152,7 +152,7 @@ namespace CameraCompanion.LiveView.CustomActions.Private
             // and the start event is ignored even if no condition matches.
             if (virtualActionRule.ConditionDescriptions != null && virtualActionRule.ConditionDescriptions.Any())
             {
-                return virtualActionRule.ConditionDescriptions.FirstOrDefault(cd => cd.MessageFilter.Contains(PortIdentifier));
+                return virtualActionRule.ConditionDescriptions.FirstOrDefault(cd => cd.MessageFilter != null && cd.MessageFilter.Contains(PortIdentifier));
             }
 
             return virtualActionRule.StartEventDescription;
