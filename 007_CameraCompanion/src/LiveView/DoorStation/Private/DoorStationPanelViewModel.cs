@@ -129,7 +129,7 @@ namespace CameraCompanion.LiveView.DoorStation.Private
 
             // Closing the panel always ends the call, so sound, timer and audio are shut off and
             // other clients are notified.
-            EndCallCommand.Execute(null);
+            EndCallCommand?.Execute(null);
             callStateChangedSubscription?.Dispose();
         }
 
@@ -239,8 +239,8 @@ namespace CameraCompanion.LiveView.DoorStation.Private
         {
             ConditionalExecution(
                 newCallState == CallState.OngoingCall && thisClientHasAnswered,
-                callTimer.Start,
-                callTimer.Stop);
+                () => callTimer?.Start(),
+                () => callTimer?.Stop());
         }
 
         private void ToggleAudio(CallState newCallState)
