@@ -90,7 +90,14 @@ namespace CameraCompanion.LiveView.DoorStation.Private
             // active callers hear it at once.
             if (soundRequesters.Any())
             {
-                player.PlayLooping();
+                try
+                {
+                    player.PlayLooping();
+                }
+                catch (InvalidOperationException e)
+                {
+                    Log.Warn($"Sound not playable. {e}");
+                }
             }
         }
 
