@@ -70,9 +70,10 @@ namespace CameraCompanion.LiveView.FullScreen.Private
 
         public void Suspend()
         {
+            bool wasStarted = this.isStarted;
             this.StopHideCursorTimer();
             // Set after stopping, because StopHideCursorTimer clears it.
-            this.isSuspended = true;
+            this.isSuspended = this.isSuspended || wasStarted;
         }
 
         public void Unsuspend()
