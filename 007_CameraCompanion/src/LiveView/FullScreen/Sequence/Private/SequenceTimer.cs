@@ -32,7 +32,7 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence.Private
             {
                 isStarted = false;
                 // Cancelling ends the current wait early; the continuation skips timerAction for a
-                // cancelled delay and the loop exits because isStarted is false.
+                // cancelled delay and the loop exits because its own token is cancelled.
                 cts.Cancel();
             }            
         }
@@ -40,12 +40,13 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence.Private
         private async Task RunAsync()
         {
             isStarted = true;
-            cts = new CancellationTokenSource();
+            var runCts = new CancellationTokenSource();
+            cts = runCts;
             do
             {
                 // ContinueWith swallows the cancellation, so the awaited task never throws and cts
                 // is disposed after the loop.
-                await Task.Delay(TimeSpan.FromSeconds(sequenceItemDurationSetting.Value), cts.Token)
+                await Task.Delay(TimeSpan.FromSeconds(sequenceItemDurationSetting.Value), runCts.Token)
                     .ContinueWith(x =>
                     {
                         if (!x.IsCanceled)
@@ -53,9 +54,9 @@ namespace CameraCompanion.LiveView.FullScreen.Sequence.Private
                             timerAction();
                         }
                     });
-            } while (isStarted);
+            } while (!runCts.IsCancellationRequested);
 
-            cts.Dispose();
+            runCts.Dispose();
         }
     }
 }
