@@ -104,9 +104,8 @@ namespace CameraCompanion.LiveView.FullScreen.Split.Private
 
             for (uint i = 0; i < nrOfEmptySlots; i++)
             {
-                // The empty-slot index restarts at 0 rather than continuing after the camera
-                // cells.
-                this.SplitItems.Add(this.splitItemControlProvider(new SplitItemParameters(quality, this.fullScreenCommands, this.currentRows, this.currentColumns, i)));
+                // The empty-slot index continues after the camera cells.
+                this.SplitItems.Add(this.splitItemControlProvider(new SplitItemParameters(quality, this.fullScreenCommands, this.currentRows, this.currentColumns, (uint)this.SplitItems.Count)));
             }
 
             // The rebuilt cells no longer match the camera the joystick was set to.
