@@ -402,7 +402,7 @@ namespace CameraCompanion.LiveView.FullScreen.Split.Private
                 viewModeAreaIdentityBuilder.ToSplitAndSequenceIdentifier(parameters.ActualRows, parameters.ActualColumns, parameters.Index),
                 false, PtzPresetsControlViewModel.HasPtzSupport, isInSplit: true, isInFullScreen: true));
 
-            VideoControlViewModel.IsStretchingVideo = videoStretchSetting.Value;
+            VideoControlViewModel.IsStretchingVideo = !resolutionFormat.IsCorridorOrPanorama(VideoControlViewModel.Resolution) & videoStretchSetting.Value;
             // Muted tiles get volume 0 rather than the stored live view volume.
             VideoControlViewModel.Volume = mute ? 0 : liveViewVolumeSetting.Value;
             // Reads the Camera property, so it relies on the selection already being updated
