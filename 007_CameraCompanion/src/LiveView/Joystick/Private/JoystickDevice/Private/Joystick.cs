@@ -121,6 +121,7 @@ namespace CameraCompanion.LiveView.Joystick.Private.JoystickDevice.Private
             catch (OperationCanceledException)
             {
                 Log.Info("Stopped monitoring");
+                this.joystickModuleWrapper.DeactivateJoystick();
             }
             finally
             {
