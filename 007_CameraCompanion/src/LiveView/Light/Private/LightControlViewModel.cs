@@ -64,8 +64,14 @@ namespace CameraCompanion.LiveView.Light.Private
 
                 // The door station check runs only when the camera reports light support, because
                 // && short-circuits.
-                hasLight = await lightControlService.GetLightExistsAsync(localCamera) &&
+                var localHasLight = await lightControlService.GetLightExistsAsync(localCamera) &&
                            !await doorStationService.IsDoorStationAsync(updatedCamera.Device);
+                if (!ReferenceEquals(localCamera, camera))
+                {
+                    return;
+                }
+
+                hasLight = localHasLight;
                 // Raised before the light state is read so visibility updates even if the state
                 // query below throws.
                 NotifyAllPropertiesChanged();
@@ -73,7 +79,11 @@ namespace CameraCompanion.LiveView.Light.Private
                 {
                     // The state is only queried for cameras that passed the light check; otherwise
                     // IsLightOn keeps its previous value.
-                    IsLightOn = await lightControlService.IsLightOnAsync(localCamera, CancellationToken.None);
+                    var localIsLightOn = await lightControlService.IsLightOnAsync(localCamera, CancellationToken.None);
+                    if (ReferenceEquals(localCamera, camera))
+                    {
+                        IsLightOn = localIsLightOn;
+                    }
                 }
             }
             catch (VapixException ex)
