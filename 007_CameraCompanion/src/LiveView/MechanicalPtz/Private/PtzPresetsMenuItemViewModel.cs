@@ -140,7 +140,7 @@ namespace CameraCompanion.LiveView.MechanicalPtz.Private
         {
             // This is checked again because the presets await is a second point where the selected
             // camera may have changed.
-            if (device.Id != currentCamera.Id)
+            if (currentCamera is null || device.Id != currentCamera.Id)
             {
                 return;
             }
