@@ -140,7 +140,7 @@ namespace CameraCompanion.LiveView.Mirroring
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(depObj); i++)
             {
                 var child = VisualTreeHelper.GetChild(depObj, i);
-                var result = (child as T) ?? GetChildOfType<T>(child);
+                var result = (child as T) ?? FindChildOfType<T>(child);
                 if (result != null)
                 {
                     return result;
@@ -148,6 +148,27 @@ namespace CameraCompanion.LiveView.Mirroring
             }
 
             throw Asserter.FailException("A child of type {0} could not be found", typeof(T));
+        }
+
+        /// <summary>
+        /// Depth-first search for a child of a specific type, returning null when none is found
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="depObj"></param>
+        /// <returns></returns>
+        private static T FindChildOfType<T>(DependencyObject depObj) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(depObj); i++)
+            {
+                var child = VisualTreeHelper.GetChild(depObj, i);
+                var result = (child as T) ?? FindChildOfType<T>(child);
+                if (result != null)
+                {
+                    return result;
+                }
+            }
+
+            return null;
         }
     }
 }
