@@ -25,8 +25,9 @@ namespace CameraCompanion.LiveView.Private.AudioTransmission
         public async Task StartAsync()
         {
             // Each start replaces the source, so Stop cancels only the most recent run; the
-            // finally block disposes it and clears the field once the run ends.
-            cts = new CancellationTokenSource();
+            // finally block disposes its own source and clears the field if it still holds it.
+            var source = new CancellationTokenSource();
+            cts = source;
             try
             {
                 await audioTransmitFilterChainRunner.ExecuteAsync(serialNumber, cts.Token);
@@ -46,8 +47,11 @@ namespace CameraCompanion.LiveView.Private.AudioTransmission
             }
             finally
             {
-                cts.Dispose();
-                cts = null;
+                source.Dispose();
+                if (cts == source)
+                {
+                    cts = null;
+                }
             }
         }
 
