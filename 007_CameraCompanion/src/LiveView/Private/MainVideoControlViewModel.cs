@@ -453,7 +453,11 @@ namespace CameraCompanion.LiveView.Private
         {
             if (IsUsingMechanicalPtz)
             {
-                ((UIElement)View.Element).Focus();
+                if (View != null)
+                {
+                    ((UIElement)View.Element).Focus();
+                }
+
                 mechanicalPtzCommands.PanTiltCommand.Execute(direction);
             }
         }
