@@ -11,6 +11,7 @@ namespace CameraCompanion.Media.Audio.Transmit.Private
     class AudioBuffer
     {
         private readonly Queue<byte[]> audioQueue = new Queue<byte[]>();
+        private bool released;
         
         public void Add(byte[] audioData)
         {
@@ -27,7 +28,7 @@ namespace CameraCompanion.Media.Audio.Transmit.Private
         {
             lock (audioQueue)
             {
-                if (audioQueue.Count == 0)
+                if (audioQueue.Count == 0 && !released)
                 {
                     // A single Wait, not a loop: a Pulse from Release wakes the reader with the
                     // queue empty, and it then gets null instead of blocking again.
@@ -47,6 +48,7 @@ namespace CameraCompanion.Media.Audio.Transmit.Private
             lock (audioQueue)
             {
                 audioQueue.Clear();
+                released = true;
                 // Wakes a reader blocked in TakeNext so that it returns null and streaming can
                 // end.
                 Monitor.Pulse(audioQueue);
