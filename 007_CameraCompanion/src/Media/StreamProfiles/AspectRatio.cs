@@ -104,7 +104,7 @@ namespace CameraCompanion.Media.StreamProfiles
             }
 
             // Reversed order: a wider ratio sorts first, so 16:9 < 4:3.
-            return thisRatio < otherRatio ? 1 : -1;
+            return otherRatio.CompareTo(thisRatio);
         }
 
         public override string ToString()
