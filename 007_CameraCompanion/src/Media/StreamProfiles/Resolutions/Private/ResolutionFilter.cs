@@ -23,8 +23,13 @@ namespace CameraCompanion.Media.StreamProfiles.Resolutions.Private
 
             // With limiting on, only low resolutions stay, plus the single highest one so the list
             // never lacks the top size.
+            if (distinctResolutions.IsEmpty)
+            {
+                return distinctResolutions;
+            }
+
             var filteredResolutions = FilterLowResolutions(distinctResolutions);
-            // Throws when the input is empty, since First needs at least one element.
+            // The input is non-empty here, since First needs at least one element.
             var highestResolution = GetHighestResolution(distinctResolutions);
 
             // If we can't find any resolution 'higher' than the low resolution limit, we add the one with the highest resolution to the list.
