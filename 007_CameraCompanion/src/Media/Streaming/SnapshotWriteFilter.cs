@@ -67,7 +67,7 @@ namespace CameraCompanion.Media.Streaming
 
 				// Called after every video frame with a snapshot of the list; mediaTypeData is
 				// still null if no media type frame has arrived.
-				handleResult(cameraId, new MediaFrameInfo(mediaFrames.ToImmutableArray(), mediaTypeData.ToImmutableArray()));
+				handleResult(cameraId, new MediaFrameInfo(mediaFrames.ToImmutableArray(), mediaTypeData == null ? ImmutableArray<byte>.Empty : mediaTypeData.ToImmutableArray()));
 			}
 		}
 	}
