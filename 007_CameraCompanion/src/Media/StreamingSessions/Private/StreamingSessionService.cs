@@ -159,27 +159,31 @@ namespace CameraCompanion.Media.StreamingSessions.Private {
         }
 
         private async Task ReceiveConnectionAsync(Socket socket, CancellationToken ct) {
-            // The channel is never disposed on this path, so the socket stays open after a 400 or
-            // 404 until the channel is collected.
+            // The channel and its socket are released when this connection ends, on every path.
             var dataChannel = this.tcpDataChannelProvider.GetTcpDataChannel(socket);
 
-            StreamingRequest streamingRequest;
             try {
-                streamingRequest = await this.streamingRequestParser.ParseAsync(dataChannel.ReadAsync, ct);
-            } catch (StreamingRequestException e) {
-                await HandleBadStreamingRequestAsync(dataChannel.WriteAsync, e, ct);
-                return;
-            }
+                StreamingRequest streamingRequest;
+                try {
+                    streamingRequest = await this.streamingRequestParser.ParseAsync(dataChannel.ReadAsync, ct);
+                } catch (StreamingRequestException e) {
+                    await HandleBadStreamingRequestAsync(dataChannel.WriteAsync, e, ct);
+                    return;
+                }
 
-            ConnectionPoint connectionPoint;
-            // Live and recorded streams share this lookup; an identifier that is not registered
-            // gets a 404.
-            if (!this.connectionPoints.TryGetValue(streamingRequest.Identifier, out connectionPoint)) {
-                await DenyStreamingRequestAsync(dataChannel, streamingRequest, ct);
-                return;
-            }
+                ConnectionPoint connectionPoint;
+                // Live and recorded streams share this lookup; an identifier that is not registered
+                // gets a 404.
+                if (!this.connectionPoints.TryGetValue(streamingRequest.Identifier, out connectionPoint)) {
+                    await DenyStreamingRequestAsync(dataChannel, streamingRequest, ct);
+                    return;
+                }
 
-            await this.AcceptStreamingRequestAsync(dataChannel, streamingRequest, connectionPoint, ct);
+                await this.AcceptStreamingRequestAsync(dataChannel, streamingRequest, connectionPoint, ct);
+            } finally {
+                (dataChannel as IDisposable)?.Dispose();
+                socket.Dispose();
+            }
         }
 
         private static async Task DenyStreamingRequestAsync(IDataChannel dataChannel, StreamingRequest streamingRequest, CancellationToken ct) {
