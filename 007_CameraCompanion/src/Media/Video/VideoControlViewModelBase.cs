@@ -463,7 +463,7 @@ namespace CameraCompanion.Media.Video
         }
 
         protected virtual Task<LiveViewConfig> GetLiveViewConfigAsync() =>
-            GetLiveViewConfigAsync(StreamProfileQuality);
+            GetLiveViewConfigAsync(GetAllowedStreamProfileQuality(StreamProfileQuality));
 
         /// <summary>
         /// The profile name comes from the default profile service for the given quality, camera
