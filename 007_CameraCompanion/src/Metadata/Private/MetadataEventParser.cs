@@ -112,8 +112,12 @@ namespace CameraCompanion.Metadata.Private
                     throw new XmlException(Invariant($"No attribute found with name {MetadataConstants.Value}"));
                 }
 
-                // Add throws ArgumentException on a duplicate Name. That is not an XmlException,
-                // so it escapes ParseDocument.
+                // A duplicate Name is raised as XmlException so ParseDocument returns an empty result.
+                if (dictionary.ContainsKey(nameattribute.Value))
+                {
+                    throw new XmlException(Invariant($"Duplicate attribute {MetadataConstants.Name} with value {nameattribute.Value}"));
+                }
+
                 dictionary.Add(nameattribute.Value, valueattribute.Value);
             }
 
