@@ -63,7 +63,15 @@ namespace CameraCompanion.Metadata.VisualConfirmationEvent.Private
             var pointAttribute = element.Attribute(PointsAttribute)?.Value.Trim();
             // Points are separated by spaces and written as "x,y". Trimming first avoids an empty
             // leading or trailing token.
-            points = pointAttribute?.Split(AttributeSeparator).Select(ParsePoint).ToImmutableList();
+            try
+            {
+                points = pointAttribute?.Split(AttributeSeparator).Select(ParsePoint).ToImmutableList();
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is OverflowException)
+            {
+                // Malformed points leave the element without points, so it is skipped.
+                points = null;
+            }
 
             var styleAttributes = element.Attribute(StyleAttribute)?.Value.Split(StyleSeparator);
             // Skips the five characters of "fill:" to leave just the color text.
