@@ -75,7 +75,8 @@ namespace CameraCompanion.NorraRia.Events.Private
 
                 // StartAsync runs on the thread pool so the notification thread is not held up by
                 // the loop.
-                pollingTask = Task.Run(() => eventPoller.StartAsync(cts.Token));
+                var token = cts.Token;
+                pollingTask = Task.Run(() => eventPoller.StartAsync(token));
                 pollingTask.FailOnFaulted();
             }
         }
