@@ -142,6 +142,7 @@ namespace CameraCompanion.OfflineMode.Private
             {
                 // Waits for any login in progress before disposing its token source.
                 loginCancellationTokenSource?.Dispose();
+                loginCancellationTokenSource = null;
             }
         }
 
@@ -182,15 +183,16 @@ namespace CameraCompanion.OfflineMode.Private
 
                 // Created inside the lock, so a second Enter waits until the first finishes.
                 loginCancellationTokenSource = new CancellationTokenSource();
+                var loginToken = loginCancellationTokenSource.Token;
                 try
                 {
-                    var result = await offlineAccessService.CheckSiteAccessibilityAsync(offlineSite, loginCancellationTokenSource.Token);
+                    var result = await offlineAccessService.CheckSiteAccessibilityAsync(offlineSite, loginToken);
                     switch (result)
                     {
                         case SiteAccessibility.Accessible:
                             // The session starts before EnterSiteAction, and telemetry is saved
                             // only after both succeed.
-                            await startOfflineModeSessionService.StartAsync(offlineSite, loginCancellationTokenSource.Token);
+                            await startOfflineModeSessionService.StartAsync(offlineSite, loginToken);
                             parameters.EnterSiteAction();
                             await offlineTelemetryService.SaveEnterOfflineSiteAsync();
                             break;
