@@ -104,7 +104,7 @@ namespace CameraCompanion.OfflineMode.Private.OfflineSites.Persistance
                 {
                     // A null result from deserializing turns into an empty list; a bad file is
                     // logged and also gives an empty list.
-                    return DecryptSensitiveData(offlineSerializer.Deserialize(filePath))?.Where(ValidSite) ?? Enumerable.Empty<OfflineSite>();
+                    return DecryptSensitiveData(offlineSerializer.Deserialize(filePath))?.Where(ValidSite).ToList() ?? Enumerable.Empty<OfflineSite>();
                 }
                 catch (JsonException e)
                 {
