@@ -83,10 +83,16 @@ namespace CameraCompanion.OfflineMode.Private.OfflineTelemetry
                 return;
             }
 
-            // The save is not awaited, and FailFast runs straight after, so the record may not be
-            // fully written before the process ends.
-            this.offlineTelemetryService.SaveExceptionAsync(typeOfException, this.productVersionProvider.GetProductVersion(), exception);
-            Environment.FailFast(typeOfException, exception);
+            // The save is waited for off the calling thread, and FailFast runs once it has
+            // finished, so the record is written before the process ends.
+            try
+            {
+                Task.Run(() => this.offlineTelemetryService.SaveExceptionAsync(typeOfException, this.productVersionProvider.GetProductVersion(), exception)).Wait();
+            }
+            finally
+            {
+                Environment.FailFast(typeOfException, exception);
+            }
         }
     }
 }
