@@ -85,10 +85,10 @@ namespace CameraCompanion.Recordings.ActionRules.RecordingGroups.Private
 
 		protected override async Task<IImmutableList<RecordingGroup>> RetrieveValueToCacheAsync(Device device, CancellationToken ct)
 		{
-			// A recorder without the "recording-group" API yields the empty default instead of a
-			// failed request, and that empty list is what gets cached.
+			// A recorder without the "recording-group" API, or a null list from the client, yields
+			// the empty default instead of a failed request, and that empty list is what gets cached.
 			return await apiService.IsApiAvailableAsync(device, "recording-group", ct) ?
-				await recordingGroupClientWrapper.ListRecordingGroupsAsync(device, ct) : GetDefaultValue(device.SerialNumber);
+				await recordingGroupClientWrapper.ListRecordingGroupsAsync(device, ct) ?? GetDefaultValue(device.SerialNumber) : GetDefaultValue(device.SerialNumber);
 		}
 	}
 }

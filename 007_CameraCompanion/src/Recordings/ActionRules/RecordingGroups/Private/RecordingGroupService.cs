@@ -49,7 +49,8 @@ namespace CameraCompanion.Recordings.ActionRules.RecordingGroups.Private
 
             using (Log.CreateDisposableContext())
             {
-                var recordingGroups = await recordingGroupClientWrapper.ListRecordingGroupsAsync(onDevice, ct).ConfigureAwait(false);
+                var recordingGroups = await recordingGroupClientWrapper.ListRecordingGroupsAsync(onDevice, ct).ConfigureAwait(false)
+                    ?? ImmutableList<RecordingGroup>.Empty;
                 var vmd = await vmdService.GetInstalledVmdAsync(camera.Device, ct).ConfigureAwait(false);
 
                 // All requests run at the same time. Each one picks create or update from the
