@@ -57,7 +57,7 @@ namespace CameraCompanion.Recordings.Export.Private
             get
             {
                 // Canvas.Left is NaN until set, which is read as the left edge.
-                double left = Canvas.GetLeft(AssociatedObject);
+                double left = AssociatedObject != null ? Canvas.GetLeft(AssociatedObject) : double.NaN;
                 if (!double.IsNaN(left))
                 {
                     return left;
