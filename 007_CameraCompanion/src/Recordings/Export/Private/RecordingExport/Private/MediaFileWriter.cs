@@ -41,8 +41,8 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
         private DateTime? lastAudioTime;
 
         /// <summary>
-        /// Never reset by Stop, so sample times of a later export on the same instance are measured
-        /// from this export's first frame.
+        /// Reset by Stop, so sample times of each export on the same instance are measured
+        /// from that export's own first frame.
         /// </summary>
         private DateTime? firstFrameTime;
 
@@ -96,6 +96,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
                 lastVideoTime = null;
                 lastAudioTime = null;
                 firstMediaFrame = null;
+                firstFrameTime = null;
 
                 telvonexFileWriter.EndRecording();
             }
