@@ -275,11 +275,12 @@ namespace CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Pri
 
             int maxLength;
             inputBuffer.GetMaxLength(out maxLength);
-            // The buffer is sized once from the decoder's minimum input size. Any frame larger
-            // than that is rejected instead of being truncated.
+            // The buffer is sized first from the decoder's minimum input size. Any frame larger
+            // than that gets a larger buffer instead of being truncated.
             if (maxLength < data.Length)
             {
-                throw new MediaException("Buffer size too small");
+                inputBuffer.Dispose();
+                inputBuffer = new MediaBuffer(data.Length);
             }
 
             IntPtr buffer;
@@ -346,12 +347,12 @@ namespace CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Pri
 
             try
             {
-                var jpegImage = jpegEncoder.Encode(buffer, bufferLength, (int)resolution.Width, (int)resolution.Height);
-
                 // The output buffer length is reset so the decoder can write into it again.
                 outputBuffer.SetLength(0);
 
                 var srcMediaFrame = bufferedDecoderFrames.Dequeue();
+
+                var jpegImage = jpegEncoder.Encode(buffer, bufferLength, (int)resolution.Width, (int)resolution.Height);
                 // The result is marked as a sync point, since every JPEG can be decoded on its
                 // own.
                 var mediaFrame = new MediaFrame(srcMediaFrame.MajorFormat, true, false, srcMediaFrame.StartTime, jpegImage);
@@ -360,8 +361,8 @@ namespace CameraCompanion.Recordings.Investigation.Private.StreamTranscoding.Pri
             }
             catch (ExternalException e)
             {
-                // When encoding fails, the output length is not reset and the queued source frame
-                // is not dequeued.
+                // When encoding fails, the picture is skipped and its queued source frame is
+                // dropped.
                 Log.Warn($"Failed to encode data. {e}");
             }
         }
