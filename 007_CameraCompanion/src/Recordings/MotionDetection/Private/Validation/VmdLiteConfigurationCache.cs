@@ -66,10 +66,10 @@ namespace CameraCompanion.Recordings.MotionDetection.Private.Validation
         public async Task<bool> IsVmdLiteConfiguredAsync(SerialNumber serialNumber)
         {
             var vmdConfiguration = await GetCachedValueAsync(serialNumber);
-            // The cast assumes the cached value is always a Vmd4CompatibleConfiguration; a camera
+            // Only a cached Vmd4CompatibleConfiguration can count as configured; a camera
             // counts as configured only when it has at least one profile, so the default value
             // reads as not configured.
-            return ((Vmd4CompatibleConfiguration)vmdConfiguration).Profiles.Any();
+            return vmdConfiguration is Vmd4CompatibleConfiguration vmd4Configuration && vmd4Configuration.Profiles.Any();
         }
 
         public async Task RefreshAsync(Camera camera, CancellationToken ct)
