@@ -154,8 +154,9 @@ namespace CameraCompanion.Recordings.Playback
         public void Pause()
         {
             Log.Debug("Pause");
+            canResumePlayback = CurrentState == PlaybackState.Playing ||
+                (CurrentState == PlaybackState.Paused && canResumePlayback);
             CurrentState = PlaybackState.Paused;
-            canResumePlayback = true;
         }
 
         public void Stop()
