@@ -57,8 +57,8 @@ namespace CameraCompanion.Recordings.Playback.Scheduling
         }
         
         /// <summary>
-        /// Old schedules are cleared, but camera ids build up across calls, so AllCameraIds can
-        /// list cameras from earlier searches.
+        /// Old schedules and camera ids are cleared, so AllCameraIds lists only the cameras of the
+        /// latest search.
         /// </summary>
         public void AddSearchTasks(IDictionary<CameraId, Task<RecordingSearchResult>> searchTasks, DateTimeInterval searchInterval)
         {
@@ -68,6 +68,7 @@ namespace CameraCompanion.Recordings.Playback.Scheduling
                 cameraSchedules.Clear();
                 
                 Log.Debug("Add search tasks to schedule");
+                cameraIds.Clear();
                 cameraIds.AddRange(searchTasks.Keys);
             }
 
