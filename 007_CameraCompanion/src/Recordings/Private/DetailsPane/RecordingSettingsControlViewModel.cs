@@ -33,6 +33,7 @@ namespace CameraCompanion.Recordings.Private.DetailsPane
         private ValidRecordingInfo cameraRecordingInfo;
         private IStorage selectedStorage;
         private IDisposable configurationStatusSubscription;
+        private CameraId selectedCameraId;
 
         protected RecordingSettingsControlViewModel(
             Func<Camera, ICommand> openProfileDialogCommandProvider,
@@ -112,6 +113,7 @@ namespace CameraCompanion.Recordings.Private.DetailsPane
         private void RegisterConfigurationObserver(CameraId newCameraId)
         {
             configurationStatusSubscription?.Dispose();
+            selectedCameraId = newCameraId;
 
             // State is cleared before the lookup, so an unknown camera leaves an empty, collapsed
             // panel instead of stale data.
@@ -148,11 +150,15 @@ namespace CameraCompanion.Recordings.Private.DetailsPane
                 // notification are not mixed with those of another.
                 using (await asyncLock.LockAsync())
                 {
-                    selectedStorage = await selectedStorageService.GetSelectedStorageAsync(cameraId);
+                    var storage = await selectedStorageService.GetSelectedStorageAsync(cameraId);
                     var recordingInfoList = await recordingInfoService.GetRecordingInfoListAsync(cameraId);
-                    // Can be null when no matching configuration is found; IsRecordingEnabled then
-                    // reports false.
-                    cameraRecordingInfo = TryGetRecordConfiguration(recordingInfoList);
+                    if (cameraId == selectedCameraId)
+                    {
+                        selectedStorage = storage;
+                        // Can be null when no matching configuration is found; IsRecordingEnabled then
+                        // reports false.
+                        cameraRecordingInfo = TryGetRecordConfiguration(recordingInfoList);
+                    }
                 }
             }
             NotifyAllPropertiesChanged();
