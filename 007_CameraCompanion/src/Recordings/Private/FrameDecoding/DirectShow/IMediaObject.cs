@@ -7,6 +7,7 @@ namespace CameraCompanion.Recordings.Private.FrameDecoding.DirectShow
     /// DMO COM interface. Method order must follow the native vtable exactly, and every call
     /// returns an HRESULT.
     /// </summary>
+    [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("D8AD0F58-5494-4102-97C5-EC798E59BCF4")]
     internal interface IMediaObject
