@@ -101,7 +101,14 @@ namespace CameraCompanion.Recordings.Private
 		public int Volume
 		{
 			get => Get<int>();
-			set => Set(value);
+			set
+			{
+				Set(value);
+				if (PlaybackVideoControlViewModel != null)
+				{
+					PlaybackVideoControlViewModel.Volume = value;
+				}
+			}
 		}
 
 		public H264QualityMode QualityMode
