@@ -23,9 +23,9 @@ namespace CameraCompanion.Recordings.Schedules.Private
 
         public bool Equals(VeventWeeklyRecurrence other)
         {
-            // True when every day in this instance also appears in the other, so a subset compares
-            // equal; e.g. {Mon} equals {Mon, Tue}, but not the reverse.
-            return this.Days.ToList().Intersect(other.Days).Count() == this.Days.Count;
+            // True when both instances hold the same set of days, regardless of order or repeats;
+            // e.g. {Mon} does not equal {Mon, Tue}, either way round.
+            return !this.Days.Except(other.Days).Any() && !other.Days.Except(this.Days).Any();
         }
     }
 }
