@@ -69,14 +69,22 @@ namespace CameraCompanion.Recordings.Scrubbing.Private
 					isRetrievingImage = false;
 					return;
 				}
-				var bitmap = await scrubbingService.TryGetBitmapAsync(playbackService.SelectedCamera, recordingClip.RecordingId, recordingClip.Recording.DiskId, position, CancellationToken.None);
-				if (bitmap != null)
+				try
 				{
-					Image = Convert(bitmap);
+					var bitmap = await scrubbingService.TryGetBitmapAsync(playbackService.SelectedCamera, recordingClip.RecordingId, recordingClip.Recording.DiskId, position, CancellationToken.None);
+					if (bitmap != null)
+					{
+						using (bitmap)
+						{
+							Image = Convert(bitmap);
+						}
+					}
 				}
-				// If TryGetBitmapAsync throws, this line is skipped and the flag stays set,
-				// blocking further previews.
-				isRetrievingImage = false;
+				finally
+				{
+					// Cleared even when TryGetBitmapAsync throws, so further previews are not blocked.
+					isRetrievingImage = false;
+				}
 			}
 		}
 
