@@ -36,11 +36,15 @@ namespace CameraCompanion.Recordings.Thumbnails.Private
 					Log.Info("ControlEvent - Show video in thumbnails set to {0}", value);
 					showVideoInThumbnailsSetting.Value = value;
 
-					// The event is raised only when video is switched off, never when it is
+					// The event is raised both when video is switched off and when it is
 					// switched on.
 					if (!showVideoInThumbnailsSetting.Value)
 					{
 						OnVideoInThumbnailsDisabled();
+					}
+					else
+					{
+						RaiseEvent(VideoInThumbnailsChanged, new VideoInThumbnailsEventArgs(isShowingVideo: true));
 					}
 
 					// If we are disabling thumbnails, we need to pause the video streams
