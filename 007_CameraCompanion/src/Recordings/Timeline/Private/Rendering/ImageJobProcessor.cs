@@ -58,7 +58,19 @@ namespace CameraCompanion.Recordings.Timeline.Private.Rendering
 
         private async Task StartAsync(IList<RecordingClip> recordings, DateTimeInterval interval, int timelineWidth, TaskCompletionSource<Brush> tcs)
         {
-            SetResultAndStartQueuedJob(await timelineRenderer.RenderTimelineAsync(recordings, interval, timelineWidth), tcs);
+            Brush timelineBrush;
+            try
+            {
+                timelineBrush = await timelineRenderer.RenderTimelineAsync(recordings, interval, timelineWidth);
+            }
+            catch (Exception ex)
+            {
+                tcs.TrySetException(ex);
+                SetResultAndStartQueuedJob(null, tcs);
+                return;
+            }
+
+            SetResultAndStartQueuedJob(timelineBrush, tcs);
         }
 
         private void SetResultAndStartQueuedJob(Brush timelineBrush, TaskCompletionSource<Brush> tcs)
