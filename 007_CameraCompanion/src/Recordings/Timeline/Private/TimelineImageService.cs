@@ -148,11 +148,12 @@ namespace CameraCompanion.Recordings.Timeline.Private
         private void RenderImage(CameraId cameraId, double timelineWidth)
         {
             IImageJobProcessor imageProcessor;
+            ISchedule schedule;
             lock (syncRoot)
             {
                 // The slot is written even when the result is null, so a redraw caused by a width
                 // change knows the camera without an image.
-                recordingSearchSchedules[cameraId] = scheduleAggregator.TryGetSchedule(cameraId);
+                schedule = recordingSearchSchedules[cameraId] = scheduleAggregator.TryGetSchedule(cameraId);
                 if (recordingSearchSchedules[cameraId] == null) return;
 
                 // Each completed search gets a fresh processor, which replaces any earlier one for
@@ -160,7 +161,7 @@ namespace CameraCompanion.Recordings.Timeline.Private
                 imageProcessor = imageJobProcessorProvider();
                 cameraImageProcessors[cameraId] = imageProcessor;
             }
-            RenderImage(imageProcessor, recordingSearchSchedules[cameraId], timelineWidth);
+            RenderImage(imageProcessor, schedule, timelineWidth);
         }
 
         private void RenderImage(IImageJobProcessor imageProcessor, ISchedule schedule, double timelineWidth)
