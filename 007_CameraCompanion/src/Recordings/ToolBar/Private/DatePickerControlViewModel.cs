@@ -69,9 +69,8 @@ namespace CameraCompanion.Recordings.ToolBar.Private
         {
             get
             {
-                // Compares the local CurrentDate with today's midnight converted to UTC, so the
-                // result depends on the machine's UTC offset.
-                return CurrentDate < DateTime.Today.ToUniversalTime();
+                // Compares the local CurrentDate with today's local date.
+                return CurrentDate < DateTime.Today;
             }
         }
 
