@@ -219,8 +219,14 @@ namespace CameraCompanion.Session.Private
 
         private async Task HandleDeviceRemovedEventAsync(DeviceRemovedEventNotification notification)
         {
-            // This check reads the set without taking sessionLock.
-            if (this.sessionDevices.Contains(d => d.Id == notification.DeviceId))
+            // This check reads the set while holding sessionLock.
+            bool isSessionDevice;
+            lock (this.sessionLock)
+            {
+                isSessionDevice = this.sessionDevices.Contains(d => d.Id == notification.DeviceId);
+            }
+
+            if (isSessionDevice)
             {
                 // The token is tied to session ending, so a refresh that is still running gets
                 // cancelled when the session ends.
