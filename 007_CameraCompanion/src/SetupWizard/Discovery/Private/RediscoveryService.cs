@@ -131,6 +131,7 @@ namespace CameraCompanion.SetupWizard.Discovery.Private
             // the recursion.
             if (connectivityResult == ConnectivityResult.NoContact) {
                 // start a new rediscovery try since this is unexpected
+                await delayService.WaitAsync(timeBetweenHttpConnectionAttempts, ct);
                 return await RediscoverAndCheckConnectivityAsync(productType, device, ct, previousAddress);
             }
             
