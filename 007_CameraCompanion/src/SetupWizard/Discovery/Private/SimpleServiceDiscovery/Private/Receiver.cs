@@ -60,9 +60,11 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.SimpleServiceDiscovery.P
 					// missed.
 					Task receiverTask = StartReceiverTasksAsync(udpClient, reportUdpResponseAction, ct);
 					Task senderTask = StartSenderTaskAsync(udpClient, deviceTypes, ct);
+					// A failed sender closes the shared client so the blocked receive loop ends too.
+					senderTask.ContinueWith(_ => udpClient.Close(), TaskContinuationOptions.OnlyOnFaulted);
 					// Both loops share one client, so a failure in either ends the whole search
 					// with the exception below.
-					await Task.WhenAll(receiverTask, senderTask);
+					await Task.WhenAll(senderTask, receiverTask);
 					Log.Info($"SSDP receiver and sender have finished: {networkInterfaceEndPoint}");
 				}
 			}
