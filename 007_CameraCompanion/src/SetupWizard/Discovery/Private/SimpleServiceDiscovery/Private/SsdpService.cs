@@ -146,7 +146,14 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.SimpleServiceDiscovery.P
             Log.Info("Waiting for all process tasks");
             // Report tasks started by ReportDevices must finish before leftovers are reported, so
             // the order of reports stays the same.
-            await Task.WhenAll(processParameters.Tasks);
+            try
+            {
+                await Task.WhenAll(processParameters.Tasks);
+            }
+            catch (OperationCanceledException)
+            {
+                Log.Debug("SSDP discovery cancelled before all report tasks started");
+            }
 
             // Assume all parallel threads have terminated, since packet queue have been completed.
             IEnumerable<DiscoveredSsdpDevice> leftoverDevices = processParameters.DevicesOnHold.Values;
@@ -155,7 +162,9 @@ namespace CameraCompanion.SetupWizard.Discovery.Private.SimpleServiceDiscovery.P
                 Log.Info("Processing left-over devices");
                 // Default token so held-back devices are still reported after the search has been
                 // cancelled.
+                int leftoverTaskStart = processParameters.Tasks.Count;
                 ReportDevices(processParameters, leftoverDevices, ct: default);
+                await Task.WhenAll(processParameters.Tasks.Skip(leftoverTaskStart));
                 Log.Info("Left-over devices reported");
             }
         }
