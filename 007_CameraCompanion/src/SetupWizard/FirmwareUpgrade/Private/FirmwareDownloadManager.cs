@@ -41,14 +41,14 @@ namespace CameraCompanion.SetupWizard.FirmwareUpgrade.Private
 
             using (var fileStream = firmwareFileOperations.CreateFirmwareFile(tempFilePath))
             {
-                // On a non-fatal download error the path is still returned, but only the ".part"
-                // file exists on disk.
+                // On a non-fatal download error no path is returned; only the ".part" file exists
+                // on disk.
                 if (!await DownloadFirmwareAsync(firmwareId, new Progress<double>(progress =>
                 {
                     ReportFirmwareDownloadProgress(firmwareId, progress);
                 }), fileStream, ct))
                 {
-                    return filePath;
+                    return null;
                 }
             }
 
