@@ -106,7 +106,7 @@ namespace CameraCompanion.SetupWizard.FirmwareUpgrade.Private
         /// </summary>
         private static bool MatchFirmware(int firmwareId, string path)
         {
-            return Path.GetFileName(path)?.StartsWith(firmwareId.ToString(CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase) ?? false;
+            return Path.GetFileName(path)?.StartsWith(firmwareId.ToString(CultureInfo.InvariantCulture) + ElementSeparator, StringComparison.OrdinalIgnoreCase) ?? false;
         }
 
         private void RemoveInvalidAndOldFiles(string modelName, string latestVersion)
