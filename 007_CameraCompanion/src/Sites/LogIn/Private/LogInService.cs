@@ -92,7 +92,7 @@ namespace CameraCompanion.Sites.LogIn.Private
                                  {
                                      IsLoginInProgress = false;
                                  }
-                             }, ct);
+                             });
         }
 
 
