@@ -54,6 +54,7 @@ namespace CameraCompanion.Sites.LogIn.Private
         /// run first, or this is still null.
         /// </summary>
         private CancellationTokenSource logInCts;
+        private int logInAttempt;
         private IDisposable subscription;
         private IKeyboardListener keyboardListener;
         private IDisposable keyboardSubscription;
@@ -314,6 +315,7 @@ namespace CameraCompanion.Sites.LogIn.Private
                 return;
             }
 
+            var attempt = ++logInAttempt;
             IsLoggingIn = true;
             mediator.NotifyNewData(new EnterSiteNotification(EnterSiteState.EnteringSite));
             HasLoginError = false;
@@ -335,12 +337,18 @@ namespace CameraCompanion.Sites.LogIn.Private
                 }
 
                 var result = await logInService.LogInAsync(site, logInCts.Token);
-                HandleLogInResult(result);
+                if (attempt == logInAttempt)
+                {
+                    HandleLogInResult(result);
+                }
             }
             finally
             {
-                IsLoggingIn = false;
-                mediator.NotifyNewData(new EnterSiteNotification(EnterSiteState.EnteredSite));
+                if (attempt == logInAttempt)
+                {
+                    IsLoggingIn = false;
+                    mediator.NotifyNewData(new EnterSiteNotification(EnterSiteState.EnteredSite));
+                }
             }
         }
 
