@@ -308,14 +308,17 @@ namespace CameraCompanion.Sites.Private
             var renamedSite = new Site(folderName, folderId, organization);
             sites.AddOrUpdate(folderId, renamedSite);
 
-            // SetCurrentSite takes the same lock. Monitor locks are re-entrant, so the nested lock
-            // on this thread does not deadlock.
+            // SetCurrentSite is called outside the lock so that CurrentSiteChanged handlers do not
+            // run under syncRoot.
+            bool isCurrent;
             lock (syncRoot)
             {
-                if (folderId == (currentSite?.Id))
-                {
-                    SetCurrentSite(renamedSite);
-                }
+                isCurrent = folderId == (currentSite?.Id);
+            }
+
+            if (isCurrent)
+            {
+                SetCurrentSite(renamedSite);
             }
 
             siteUpdatedSubject.OnNext(new SiteUpdatedNotification(renamedSite, SiteUpdatedAction.Renamed));
