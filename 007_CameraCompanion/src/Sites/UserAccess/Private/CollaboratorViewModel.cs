@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reactive.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CameraCompanion.NorraRia.Users;
@@ -95,7 +96,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
 		{
 			// The current levels are passed along with the new role for the service to use in the
 			// update.
-			var succeed = await userAccessService.UpdateCollaboratorRoleAsync(Id, role, accessLevels);
+			var succeed = await userAccessService.UpdateCollaboratorRoleAsync(Id, role, accessLevels, CancellationToken.None);
 
 			if (succeed)
 			{
