@@ -21,15 +21,15 @@ namespace CameraCompanion.Sites.UserAccess
         /// Gets all collaborators.
         /// </summary>
         Task<IImmutableList<Collaborator>> GetCollaboratorsAsync();
-        Task<Collaborator> AddCollaboratorAsync(string email, UserAccessLevel accessLevel, CancellationToken ct = default);
+        Task<Collaborator> AddCollaboratorAsync(string email, UserAccessLevel accessLevel, CancellationToken ct);
         /// <summary>
         /// Returns whether the collaborator was removed.
         /// </summary>
-        Task<bool> RemoveCollaboratorAsync(string userId, CancellationToken ct = default);
+        Task<bool> RemoveCollaboratorAsync(string userId, CancellationToken ct);
         /// <summary>
         /// Takes the current roles so the change can be checked against them.
         /// </summary>
-        Task<bool> UpdateCollaboratorRoleAsync(string userId, UserAccessLevel newRole, IImmutableList<UserAccessLevel> currentRoles, CancellationToken ct = default);
+        Task<bool> UpdateCollaboratorRoleAsync(string userId, UserAccessLevel newRole, IImmutableList<UserAccessLevel> currentRoles, CancellationToken ct);
         /// <summary>
         /// Reloads collaborators.
         /// </summary>

@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -139,7 +140,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
 
 				IsAdding = true;
 
-				var addResult = await userAccessService.AddCollaboratorAsync(addCollaboratorDialogViewModel.Email, addCollaboratorDialogViewModel.SelectedAccessLevel);
+				var addResult = await userAccessService.AddCollaboratorAsync(addCollaboratorDialogViewModel.Email, addCollaboratorDialogViewModel.SelectedAccessLevel, CancellationToken.None);
 
 				if (addResult != null)
 				{
@@ -167,7 +168,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
 				if (!Collaborators.Contains(collaborator) || !ConfirmRemoveUser(collaborator))
 					return;
 
-				bool success = await userAccessService.RemoveCollaboratorAsync(collaborator.Id);
+				bool success = await userAccessService.RemoveCollaboratorAsync(collaborator.Id, CancellationToken.None);
 
 				if (success)
 				{
