@@ -275,6 +275,7 @@ namespace CameraCompanion.Sites.UserAccess.Private
             Log.Info("Fetching site collaborators from cloud.");
             // A null result counts as no collaborators, so the source still completes and waiters
             // are released.
+            TaskCompletionSource<ConcurrentDictionary<String, Collaborator>> source = siteCollaboratorsSource;
             IImmutableList<Collaborator> collaborators =
                 await usersClientWrapper.GetCollaboratorsWithAccessToFolderAsync(CancellationToken.None);
             var concurrentCollaborators = new ConcurrentDictionary<String, Collaborator>();
@@ -289,7 +290,8 @@ namespace CameraCompanion.Sites.UserAccess.Private
             Log.Info($"Retrieved {concurrentCollaborators.Count} collaborator(s) from cloud.");
             // TrySetResult only completes a source that is still pending. A source that has
             // already been cancelled or completed stays unchanged.
-            siteCollaboratorsSource.TrySetResult(concurrentCollaborators);
+            source.TrySetResult(concurrentCollaborators);
+            if (source != siteCollaboratorsSource) return;
             // Subscribes only after the dictionary is published, because the handlers await the
             // same source and work on the dictionary it holds.
             SetupCollaboratorSubscriptions();
