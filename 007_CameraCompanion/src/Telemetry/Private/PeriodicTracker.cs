@@ -152,6 +152,7 @@ namespace CameraCompanion.Telemetry.Private
         {
             try
             {
+                process.Refresh();
                 processorValues.Add(GetUsedCpuPercentage());
                 totalMemoryValues.Add(GetTotalVirtualMemory());
                 workingSetMemoryValues.Add(GetWorkingSetMemory());
