@@ -42,7 +42,7 @@ internal class ConnectionPointProvider : IConnectionPointProvider
     private static Matrix ConvertToMatrix(VideoInformation videoInformation)
     {
         var matrice = videoInformation.VideoTransformationMatrix.ToList();
-        return new Matrix(matrice[0], matrice[3], matrice[1], matrice[4], matrice[6], matrice[7]);
+        return new Matrix(matrice[0], matrice[1], matrice[3], matrice[4], matrice[6], matrice[7]);
     }
 
     private ILiveMediaConfiguration GetMediaConfiguration(Camera camera, StreamProfileQuality quality)
