@@ -67,10 +67,15 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors
 
         private void OnIsEnabledChanged()
         {
+            if (!isInitialized)
+            {
+                return;
+            }
+
             // Touch manipulation events follow the same switch as mouse input.
             AssociatedObject.IsManipulationEnabled = IsEnabled;
-            // These handlers exist only after Initialize; a change to IsEnabled before attach
-            // would throw here.
+            // These handlers exist only after Initialize, which reapplies the enabled state on
+            // attach.
             dewarpPtzMouseHandler!.IsEnabled = IsEnabled;
             dewarpPtzTouchHandler!.IsEnabled = IsEnabled;
         }
