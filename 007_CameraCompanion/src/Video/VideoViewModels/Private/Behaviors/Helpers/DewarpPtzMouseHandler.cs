@@ -66,7 +66,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
         private void OnMouseLeftUp(object sender, MouseButtonEventArgs e)
         {
             // Extra clicks of a double click do not end the drag.
-            if (!IsEnabled || e.ClickCount > 1)
+            if ((!IsEnabled && !isDragging) || e.ClickCount > 1)
             {
                 return;
             }
