@@ -74,6 +74,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
             // The indexer overwrites rather than throws if the same device id reports touch down
             // twice.
             activeTouchDevices[e.TouchDevice.Id] = e.TouchDevice;
+            e.TouchDevice.Capture(associatedObject);
 
             if (activeTouchDevices.Count == 1)
             {
@@ -92,14 +93,13 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
             var touchDevices = activeTouchDevices.ToList();
             // Dictionary enumeration order decides which finger is "first"; only the midpoint and
             // the distance are kept, and neither depends on that order.
-            Point firstPoint = touchDevices[0].Value.GetTouchPoint(associatedObject).Position;
-            Point secondPoint = touchDevices[1].Value.GetTouchPoint(associatedObject).Position;
+            Point firstPoint = associatedObject.PointToPixel(touchDevices[0].Value.GetTouchPoint(associatedObject).Position);
+            Point secondPoint = associatedObject.PointToPixel(touchDevices[1].Value.GetTouchPoint(associatedObject).Position);
             var displacementVector = new Vector(secondPoint.X - firstPoint.X, secondPoint.Y - firstPoint.Y);
-            // Midpoint of the two fingers, in element coordinates, not pixels. Example: fingers at
-            // (100,100) and (300,200) give (200,150).
+            // Midpoint of the two fingers, in pixels. Example: fingers at (100,100) and (300,200)
+            // give (200,150).
             zoomCenterPoint = Vector.Add((0.5 * displacementVector), firstPoint);
-            // Baseline distance for the zoom direction test; here it is measured in element units,
-            // while OnTouchMove measures in pixels.
+            // Baseline distance for the zoom direction test, in pixels like OnTouchMove.
             touchPointDisplacementLength = displacementVector.Length;
         }
 
@@ -158,12 +158,13 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
 
         private void OnTouchUp(object sender, TouchEventArgs e)
         {
-            // The id is read before the IsEnabled check, but a disabled handler still keeps the
-            // finger tracked, so it stays counted until a later touch up while enabled.
+            // The id is read before the IsEnabled check, so a disabled handler still stops
+            // tracking the finger.
             int id = e.TouchDevice.Id;
 
             if (!IsEnabled)
             {
+                activeTouchDevices.Remove(id);
                 return;
             }
 
