@@ -86,7 +86,8 @@ internal class EventDtoConverter : IEventDtoConverter
         MetadataEventType type = metadataEventDto!.GetMetaDataType();
         switch (type)
         {
-            case MetadataEventType.InvalidAccess or MetadataEventType.DoorOpened or MetadataEventType.DoorClosed:
+            case MetadataEventType.InvalidAccess or MetadataEventType.DoorOpened or MetadataEventType.DoorClosed
+                or MetadataEventType.CallAnswered or MetadataEventType.CallMissed:
                 if (IsRelevantDoorStationEvent(type, metadataEventDto))
                 {
                     metadataEvent = CreateConnectMetadataEvent(eventDto, metadataEventDto, type);
@@ -127,9 +128,9 @@ internal class EventDtoConverter : IEventDtoConverter
 
     private static bool IsRelevantDoorStationEvent(MetadataEventType type, MetadataDataRootDto data)
     {
-        // Call answered and missed always pass, but this method is only reached for invalid access
-        // and door open or closed, so those need a relay token matching the door source for the
-        // device model. Models not in the table never pass.
+        // Call answered and missed always pass, while invalid access and door open or closed need a
+        // relay token matching the door source for the device model. Models not in the table never
+        // pass.
         return type is MetadataEventType.CallAnswered or MetadataEventType.CallMissed ||
                data.MetadataEvent.TryGetSourceValue(SourceName, out int source) &&
                DoorSourcePerModel.TryGetValue(data.Device.Model, out int relevantSource) &&
