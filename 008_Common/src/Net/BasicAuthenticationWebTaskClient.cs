@@ -49,9 +49,9 @@ namespace Common.Net
                                   .UploadStringAsync(uri, credentials, contentData, linkedSource.Token)
                                   .ConfigureAwait(false);
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException ex) when (!ct.IsCancellationRequested)
                 {
-                    throw new WebException("Timeout when connecting to: " + uri);
+                    throw new WebException("Timeout when connecting to: " + uri, ex);
                 }
             }
         }
@@ -71,9 +71,9 @@ namespace Common.Net
                                  .UploadStringAsync(uri, credentials, contentData, contentType, linkedSource.Token)
                                  .ConfigureAwait(false);
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException ex) when (!ct.IsCancellationRequested)
                 {
-                    throw new WebException("Timeout when connecting to: " + uri);
+                    throw new WebException("Timeout when connecting to: " + uri, ex);
                 }
             }
         }
@@ -99,9 +99,9 @@ namespace Common.Net
                                  .DownloadStringAsync(uri, credentials, linkedSource.Token)
                                  .ConfigureAwait(false);
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException ex) when (!ct.IsCancellationRequested)
                 {
-                    throw new WebException("Timeout when connecting to: " + uri);
+                    throw new WebException("Timeout when connecting to: " + uri, ex);
                 }
             }
         }
@@ -124,9 +124,9 @@ namespace Common.Net
                                      .OpenReadTaskAsync(uri, credentials, linkedSource.Token)
                                      .ConfigureAwait(false);
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException ex) when (!ct.IsCancellationRequested)
                 {
-                    throw new WebException("Timeout when connecting to: " + uri);
+                    throw new WebException("Timeout when connecting to: " + uri, ex);
                 }
 
             }
