@@ -103,8 +103,8 @@ namespace Common.Net
             try
             {
                 Log.Debug("Sending announcement on interface {0}", this.udpClient.Value.Client.LocalEndPoint);
-                // Always sends the whole array; numberOfBytes is not passed to the send.
-                return await Task<int>.Factory.FromAsync(this.udpClient.Value.BeginSend, this.udpClient.Value.EndSend, data, data.Length, endpoint, null);
+                // Sends only the first numberOfBytes bytes of the array.
+                return await Task<int>.Factory.FromAsync(this.udpClient.Value.BeginSend, this.udpClient.Value.EndSend, data, numberOfBytes, endpoint, null);
             }
             catch (ObjectDisposedException)
             {
