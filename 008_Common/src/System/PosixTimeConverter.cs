@@ -80,13 +80,13 @@ namespace Common.System
                 // given time. For example, 1 March in a leap year gives 60.
                 return string.Format(CultureInfo.InvariantCulture, "{0}/{1}",
                     new DateTime(time.Year, transition.Month, transition.Day).DayOfYear - 1,
-                    transition.TimeOfDay.ToString("hh:mm:ss", CultureInfo.InvariantCulture));
+                    transition.TimeOfDay.ToString("HH:mm:ss", CultureInfo.InvariantCulture));
             }
             // A floating rule uses the M month.week.day form, where Sunday is 0 because the
             // DayOfWeek enum value is used directly.
             return string.Format(CultureInfo.InvariantCulture, "M{0}.{1}.{2}/{3}", transition.Month,
                 transition.Week, (int)transition.DayOfWeek,
-                transition.TimeOfDay.ToString("hh:mm:ss", CultureInfo.InvariantCulture));
+                transition.TimeOfDay.ToString("HH:mm:ss", CultureInfo.InvariantCulture));
         }
     }
 }
