@@ -78,8 +78,8 @@ namespace System.Windows
             var childrenCount = VisualTreeHelper.GetChildrenCount(parent);
             for (var i = 0; i < childrenCount; i++)
             {
-                // An element of type T whose name does not match is skipped, and its own children
-                // are not searched.
+                // An element of type T whose name does not match is not returned, but its own
+                // children are still searched.
                 var child = VisualTreeHelper.GetChild(parent, i);
                 // If the child is not of the request child type child
                 if (!(child is T childType))
@@ -95,7 +95,13 @@ namespace System.Windows
                 {
                     // If the child's name is set for search
                     if (!(child is FrameworkElement frameworkElement) || frameworkElement.Name != childName)
-                        continue; // not the child; move to the next namesake
+                    {
+                        // not the child; search its subtree, then move to the next namesake
+                        foundChild = TryFindChild<T>(child, childName);
+                        if (foundChild != null)
+                            break;
+                        continue;
+                    }
                     // if the child's name is of the request name
                     foundChild = (T)child;
                     // Stops at the first name match so a later sibling cannot replace it.
