@@ -43,6 +43,25 @@ namespace Tests.Start
             Assert.Contains("got 1 arguments", File.ReadAllText(Path.Combine(ProgramFolder, "InitialSetup.log")));
         }
 
+        [Fact]
+        public void AHelperFailureThatLeftNoLogStillGivesItsResult()
+        {
+            using var container = ProgramContainer.Build(builder => builder.RegisterInstance<IEntryAssemblyPath>(new EmptyFolderPath()));
+            var processes = container.Resolve<Func<ProcessStartInfo, IProcessWrapper>>();
+            var service = new InitialSetupService(
+                container.Resolve<global::NorraRia.CloudBridge.ICloudBridgeExecutableProvider>(),
+                info => processes(new ProcessStartInfo("sh", "-c \"exit 3\"")),
+                container.Resolve<global::Common.FileSystem.IFileSystemOperations>(),
+                container.Resolve<IEntryAssemblyPath>());
+
+            Assert.Equal(InitialSetupResult.UnexpectedError, service.Run());
+        }
+
+        private sealed class EmptyFolderPath : IEntryAssemblyPath
+        {
+            public string Value { get; } = Directory.CreateTempSubdirectory().FullName;
+        }
+
         private sealed class ProgramFolderPath : IEntryAssemblyPath
         {
             public string Value => ProgramFolder;
