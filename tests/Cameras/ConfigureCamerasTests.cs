@@ -150,6 +150,25 @@ namespace Tests.Cameras
             Assert.Equal(("/", "#view"), (opened.AbsolutePath, opened.Fragment));
         }
 
+        /// <summary>
+        /// Configurations of one device's cameras 3 and 5 that come at once, some taking the cameras'
+        /// locks in the order 3, 5 and some in the order 5, 3: each gets its turn.
+        /// </summary>
+        [Fact]
+        public async Task ConfigurationsLockingTheSameCamerasInEitherOrderAllGetTheirTurn()
+        {
+            var locker = ProgramContainer.Build().Resolve<IConfigurationLocker<string>>();
+
+            var configurations = Enumerable.Range(0, 2000).Select(i => Task.Run(async () =>
+            {
+                using (await locker.LockAsync(i % 2 == 0 ? new[] { "3", "5" } : new[] { "5", "3" }, CancellationToken.None))
+                {
+                }
+            }));
+
+            await Task.WhenAll(configurations).WaitAsync(TimeSpan.FromSeconds(30));
+        }
+
         /// <summary>The site's record of each device's orientation (the cloud's device service, which this test leaves out).</summary>
         private sealed class SavedOrientations : ITiltOrientationService
         {
