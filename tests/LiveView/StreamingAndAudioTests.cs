@@ -3,8 +3,10 @@ namespace Tests.LiveView
     using System;
     using System.Collections.Specialized;
     using System.Net.Http;
+    using System.Threading.Tasks;
     using CameraCompanion.Media.Audio.Configuration;
     using CameraCompanion.Media.Audio.Configuration.Private;
+    using CameraCompanion.Media.Audio.Transmit.Private;
     using CameraCompanion.Media.StreamingSessions.Private;
     using CameraCompanion.Media.StreamProfiles.Resolutions;
     using CameraCompanion.Media.StreamProfiles.Resolutions.Private;
@@ -58,6 +60,18 @@ namespace Tests.LiveView
 
             Assert.Equal(new Resolution(1280, 720), service.CalculateBestResolution(resolutions, new Resolution(1024, 576)));
             Assert.Equal(new Resolution(1600, 1200), service.CalculateBestResolution(resolutions, new Resolution(1400, 1050)));
+        }
+
+        [Fact]
+        public async Task AReadAfterTheAudioBufferIsReleasedEndsTheStream()
+        {
+            var buffer = new AudioBuffer();
+            buffer.Release();
+
+            var read = Task.Run(buffer.TakeNext);
+
+            Assert.Same(read, await Task.WhenAny(read, Task.Delay(TimeSpan.FromSeconds(5))));
+            Assert.Null(await read);
         }
     }
 }
