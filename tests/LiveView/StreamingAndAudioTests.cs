@@ -63,6 +63,12 @@ namespace Tests.LiveView
         }
 
         [Fact]
+        public void ACameraWithNoResolutionsGetsNoneWhenTheyAreLimited()
+        {
+            Assert.Empty(new ResolutionFilter().FilterResolutions(Array.Empty<Resolution>(), limitResolutions: true));
+        }
+
+        [Fact]
         public async Task AReadAfterTheAudioBufferIsReleasedEndsTheStream()
         {
             var buffer = new AudioBuffer();
