@@ -7,6 +7,7 @@ using CameraCompanion.Cameras;
 using CameraCompanion.Media.StreamProfiles;
 using CameraCompanion.Recordings;
 using CameraCompanion.Recordings.ActionRules.RecordingGroups;
+using CameraCompanion.Recordings.Playback;
 using CameraCompanion.Recordings.RecordedVideoProvider;
 using CameraCompanion.Recordings.Timeline;
 using Telvonex.Vapix;
@@ -60,6 +61,28 @@ namespace Tests.Recordings
             service.Search(new DateTimeInterval(Day, Day.AddDays(1)), new CancellationToken(true));
 
             Assert.Equal(SearchResultType.Canceled, (await started.SearchResultTasks[this.camera.Id]).ResultType);
+        }
+
+        [Fact]
+        public void PlayAfterAPauseWhereTheCameraHasNoRecordingStartsOne()
+        {
+            var started = 0;
+            var container = Tests.Cameras.ProgramContainer.Build(builder =>
+            {
+                builder.RegisterInstance(Double<CameraCompanion.Recordings.Playback.Scheduling.IScheduleService>.Answering((name, args) =>
+                    name == nameof(CameraCompanion.Recordings.Playback.Scheduling.IScheduleService.PlayRecording) ? ++started > 0 : null));
+                builder.RegisterInstance(Double<IClockService>.Answering((name, args) => null));
+            });
+            var playback = container.Resolve<IPlaybackService>();
+            // The camera is chosen where nothing is recorded, so playback waits paused; a pause then
+            // (as an export's) leaves nothing to resume.
+            playback.SetSelectedCamera(this.camera);
+            playback.Pause();
+
+            playback.Play();
+
+            Assert.Equal(1, started);
+            Assert.Equal(PlaybackState.Playing, playback.CurrentState);
         }
 
         private IRecordingSearchService SearchService(VapixDevice recorder)
