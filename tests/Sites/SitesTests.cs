@@ -75,6 +75,17 @@ namespace Tests.Sites
         }
 
         [Fact]
+        public async Task LogInCancelledBeforeItStartsIsCanceledAndNoLongerInProgress()
+        {
+            await using var session = await ProgramSession.StartAsync(dataFolder);
+            var site = await session.CreateCurrentSiteAsync("Shop");
+            var logIn = session.Resolve<ILogInService>();
+
+            Assert.Equal(LogInResult.Canceled, await logIn.LogInAsync(site, new CancellationToken(true)).WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.False(logIn.IsLoginInProgress);
+        }
+
+        [Fact]
         public async Task SiteStoredForOfflineUseOpensWithoutTheCloud()
         {
             string siteId;
