@@ -248,8 +248,8 @@ namespace CameraCompanion.Wizard.Private.ViewModels
 
         /// <summary>
         /// The index counts as last if it is the final page. For the initial-setup wizard it also
-        /// counts as last when every later flag marks a skip; for example, with flags [false,
-        /// false, true, true], index 1 is last.
+        /// counts as last when no later flag marks a page to show; for example, with flags [true,
+        /// true, false, false], index 1 is last.
         /// </summary>
         private bool IsOnLastPage(int pageIndex)
         {
@@ -258,7 +258,7 @@ namespace CameraCompanion.Wizard.Private.ViewModels
                 return true;
             }
 
-            return wizardType == WizardType.InitialSetup && !initialSetupWizardFlagsRetriever.InitialSetupWizardFlags.Skip(pageIndex + 1).Any(shouldSkip => shouldSkip);
+            return wizardType == WizardType.InitialSetup && !initialSetupWizardFlagsRetriever.InitialSetupWizardFlags.Skip(pageIndex + 1).Any(shouldShow => shouldShow);
         }
 
         private void SetTelemetryName()
