@@ -96,9 +96,9 @@ namespace CameraCompanion.Sites.Private
 
         private async Task<bool> CheckPermissionAsync(IViewModelBase host, Site siteToRemove, CancellationToken ct)
         {
-            var (isRequestSuccess, roles) = await foldersClientWrapper.GetRolesInFolderAsync(siteToRemove.Id, ct);
+            var (hasNetworkError, roles) = await foldersClientWrapper.GetRolesInFolderAsync(siteToRemove.Id, ct);
 
-            if (isRequestSuccess)
+            if (hasNetworkError)
             {
                 ShowNetworkConnectivityError(host);
                 return false;
