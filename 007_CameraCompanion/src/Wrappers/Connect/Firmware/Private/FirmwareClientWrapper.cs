@@ -58,7 +58,7 @@ internal sealed class FirmwareClientWrapper : IFirmwareClientWrapper
         Response<FirmwareDeploymentsDto> response = await firmwareClient.GetFirmwareDeploymentsAsync(versionWithoutTags,
             hardwareId.ToString()!, FirmwareTrack.Latest, ct);
         // A version-not-found status counts as "no deployments" rather than failure, so callers
-        // get an empty list instead of null. Other errors fall through to conversion.
+        // get an empty list instead of null. Other errors are logged and give the same empty list.
         if (response.IsError(VersionNotFound) || response.Status is VersionNotFound)
         {
             return ImmutableList<FirmwareDeployment>.Empty;
