@@ -29,9 +29,7 @@ namespace Telvonex.MediaEngine.UI.Private
 
         public static Point PixelToScreen(this Visual visual, Point point)
         {
-            var dpi = GetDpi(visual);
-            var screenPoint = visual.PointToScreen(point);
-            return screenPoint;
+            return visual.PointToScreen(point);
         }
 
         public static Point PointToPixel(this Visual visual, Point point)

@@ -418,9 +418,7 @@ namespace CameraCompanion.Video.RenderWindow
 
         public static Point PixelToScreen(this System.Windows.Media.Visual visual, Point point)
         {
-            var dpi = GetDpi(visual);
-            var screen = visual.PointToScreen(point);
-            return screen;
+            return visual.PointToScreen(point);
         }
 
         public static Point PointToPixel(this System.Windows.Media.Visual visual, Point point)
