@@ -73,15 +73,15 @@ internal class PopupPlacementBehavior : BehaviorBase<Popup>
     }
 
     /// <summary>
-    /// Right returns 0, aligning left edges, while Left puts the popup fully left of the target;
-    /// Center with widths 100 and 40 gives -30.
+    /// Right puts the popup fully right of the target and Left fully left of it; Center with
+    /// widths 100 and 40 gives -30.
     /// </summary>
     private static double GetHorizontalOffset(Size popupSize, Size targetSize, HorizontalPlacement horizontalPlacement)
     {
         double result = horizontalPlacement switch
         {
             HorizontalPlacement.Left => -popupSize.Width,
-            HorizontalPlacement.Right => 0,
+            HorizontalPlacement.Right => targetSize.Width,
             HorizontalPlacement.Center => -(popupSize.Width / 2) + (targetSize.Width / 2),
             _ => throw Asserter.FailException("Invalid vertical placement " + horizontalPlacement),
         };
