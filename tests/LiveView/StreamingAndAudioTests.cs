@@ -4,6 +4,8 @@ namespace Tests.LiveView
     using System.Collections.Specialized;
     using System.Net.Http;
     using System.Threading.Tasks;
+    using Autofac;
+    using CameraCompanion.LiveView.DoorStation.Private;
     using CameraCompanion.Media.Audio.Configuration;
     using CameraCompanion.Media.Audio.Configuration.Private;
     using CameraCompanion.Media.Audio.Transmit.Private;
@@ -11,6 +13,7 @@ namespace Tests.LiveView
     using CameraCompanion.Media.StreamProfiles.Resolutions;
     using CameraCompanion.Media.StreamProfiles.Resolutions.Private;
     using Telvonex.MediaStreaming.Protocols.Http;
+    using Tests.Cameras;
     using Xunit;
 
     /// <summary>
@@ -78,6 +81,21 @@ namespace Tests.LiveView
 
             Assert.Same(read, await Task.WhenAny(read, Task.Delay(TimeSpan.FromSeconds(5))));
             Assert.Null(await read);
+        }
+
+        [Fact]
+        public void UnmutingAfterAStartWithMuteStoredTurnsTheSoundBackOn()
+        {
+            var container = ProgramContainer.Build();
+            container.Resolve<IDoorStationVolumeSetting>().Value = 0;
+            container.Resolve<IDoorStationMuteSetting>().Value = true;
+            var played = -1;
+            var indicator = (DoorStationVolumeIndicatorViewModel)container.Resolve<Func<Action<int>, IDoorStationVolumeIndicatorViewModel>>()(v => played = v);
+
+            indicator.MuteCommand.Execute(null);
+
+            Assert.False(indicator.IsMuted);
+            Assert.Equal(75, played);
         }
     }
 }

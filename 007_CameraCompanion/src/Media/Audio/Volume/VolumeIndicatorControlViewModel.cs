@@ -32,6 +32,9 @@ namespace CameraCompanion.Media.Audio.Volume
             // keep the stored value.
             Volume = volumeSetting.Value;
             IsMuted = muteSetting.Value;
+            // A stored mute comes with a stored volume of 0, so unmuting after a start returns to
+            // the default level.
+            volumeBeforeMuting = volumeSetting.DefaultValue;
 
             MuteCommand = new RelayCommand(ToggleAudio);
         }
