@@ -319,14 +319,15 @@ internal class AudioDevicesViewModel : ViewModelBase, IAutoStartedPlugin, IDispo
         return;
       }
 
-      // Falls back to the first device, which may be the item being removed; once the list is
-      // empty, a null selection is accepted.
+      Devices.Remove(microphoneViewModel);
+
+      // Falls back to the first remaining device; once the list is empty, a null selection is
+      // accepted.
       if (SelectedDevice == microphoneViewModel)
       {
         SelectedDevice = Devices.FirstOrDefault();
       }
 
-      Devices.Remove(microphoneViewModel);
       // Disposing releases the view model's event and name subscriptions.
       microphoneViewModel.Dispose();
     }
