@@ -73,15 +73,15 @@ namespace CameraCompanion.Devices.CollectionChanges.Private
 
             protected override void Dispose(bool disposing)
             {
-                // The base dispose runs before isDisposed is set; the lock keeps any in-flight
-                // callback from cancelling afterwards.
-                base.Dispose(disposing);
-
+                // isDisposed is set under the lock before the base dispose runs, so an in-flight
+                // callback either finishes first or sees the source as disposed.
                 lock(syncLock)
                 {
                     isDisposed = true;
                     subscription?.Dispose();
                 }
+
+                base.Dispose(disposing);
             }
         }
     }
