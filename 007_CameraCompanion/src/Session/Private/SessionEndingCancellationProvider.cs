@@ -80,13 +80,14 @@ namespace CameraCompanion.Session.Private
             protected override void Dispose(bool disposing)
             {
                 // The flag is set under the same lock the cancel callback uses, so an in-flight
-                // callback either finishes first or sees the source as disposed.
-                base.Dispose(disposing);
+                // callback either finishes first or sees the source as disposed; the base dispose
+                // runs only after that.
                 lock (syncLock)
                 {
                     isDisposed = true;
                     subscription?.Dispose();
                 }
+                base.Dispose(disposing);
             }
         }
     }
