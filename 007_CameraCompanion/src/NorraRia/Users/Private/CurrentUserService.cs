@@ -45,25 +45,25 @@ namespace CameraCompanion.NorraRia.Users.Private
             NorraRiaUser user;
             using (await asyncLock.LockAsync(ct))
             {
-                // The fetch runs under the lock, but the property is assigned after the lock is
-                // released.
+                // The fetch and the assignment both run under the lock, so a clear cannot come
+                // between them.
                 user = await usersClientWrapper.GetCurrentUserAsync(ct);
-            }
 
-            // A null fetch result leaves the previous CurrentUser unchanged and reports failure.
-            if (user == null)
-            {
-                return false;
-            }
+                // A null fetch result leaves the previous CurrentUser unchanged and reports failure.
+                if (user == null)
+                {
+                    return false;
+                }
 
-            // The == operator compares Id and Email only, so a user whose name changed keeps the
-            // old instance.
-            if (CurrentUser != user)
-            {
-                CurrentUser = user;
-            }
+                // The == operator compares Id and Email only, so a user whose name changed keeps the
+                // old instance.
+                if (CurrentUser != user)
+                {
+                    CurrentUser = user;
+                }
 
-            return true;
+                return true;
+            }
         }
     }
 }
