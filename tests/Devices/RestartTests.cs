@@ -10,10 +10,12 @@ namespace Tests.Devices
     using CameraCompanion.Devices;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Restart;
+    using CameraCompanion.Metadata;
     using CameraCompanion.Metadata.Private;
     using CameraCompanion.Metadata.SystemReady;
     using CameraCompanion.Metadata.VisualConfirmationEvent.Private;
     using CameraCompanion.Wrappers.Vapix.Param;
+    using Telvonex.MediaStreaming;
     using Tests.Recordings;
     using Tests.Sites;
     using Xunit;
@@ -66,6 +68,34 @@ namespace Tests.Devices
             Assert.True(await session.Resolve<ISystemReadyService>().WaitAsync(new Device(serial), ct).WaitAsync(TimeSpan.FromSeconds(30)));
             var parameters = session.Resolve<IParamClientWrapper>();
             Assert.Equal("M3000", (await parameters.GetParametersAsync(new Device(serial), new[] { "Brand.ProdNbr" }, ct))["Brand.ProdNbr"]);
+        }
+
+        /// <summary>
+        /// The metadata stream that the wait for system ready opens closes at once when its thread
+        /// stops as soon as it is interrupted.
+        /// </summary>
+        [Fact]
+        public void AMetadataStreamThatStopsAtOnceClosesAtOnce()
+        {
+            EventHandler stopped = null;
+            var thread = Double<IFilterThread>.Answering((name, args) =>
+            {
+                stopped = name == "add_Stopped" ? (EventHandler)args[0] : stopped;
+                if (name == "Interrupt")
+                {
+                    stopped?.Invoke(null, EventArgs.Empty);
+                }
+
+                return null;
+            });
+            using var container = Tests.Cameras.ProgramContainer.Build(b =>
+            {
+                b.RegisterInstance(Double<IFilterThreadCreator>.Answering((name, args) => thread));
+                b.RegisterInstance(Double<IDeviceService>.Answering((name, args) => null));
+            });
+            var stream = container.Resolve<ITemporaryMetadataService>().CreateMetadataThread(new Device("ACCC00000071"));
+
+            Assert.True(Task.Run(stream.Dispose).Wait(TimeSpan.FromSeconds(10)));
         }
     }
 }

@@ -45,13 +45,13 @@ namespace CameraCompanion.Metadata.Private
 
             public void Dispose()
             {
-                // Waits up to 60 s for the thread to report Stopped; the handler is attached after
-                // Interrupt, so a stop raised before that only ends by timeout.
-                filterThread.Interrupt();
+                // Waits up to 60 s for the thread to report Stopped; the handler is attached before
+                // Interrupt, so a thread that stops at once is not missed.
                 using (var mr = new ManualResetEventSlim(false))
                 {
                     var scopedManualResetEventSlim = mr;
                     filterThread.Stopped += (s, e) => scopedManualResetEventSlim.Set();
+                    filterThread.Interrupt();
                     mr.Wait(60000);
                 }
             }
