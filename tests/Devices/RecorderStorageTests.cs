@@ -7,6 +7,7 @@ namespace Tests.Devices
     using System.Threading;
     using System.Threading.Tasks;
     using CameraCompanion.Cameras;
+    using CameraCompanion.Devices;
     using CameraCompanion.Devices.ProductInfo;
     using CameraCompanion.Devices.Storage;
     using CameraCompanion.Devices.Storage.Private.Configuration;
@@ -106,6 +107,18 @@ namespace Tests.Devices
             Assert.Contains(camera.Items<NetworkShare>("NetworkShares"), s => s.Address == recorderAddress && s.IsBound);
             var share = Assert.IsType<NetworkShareStorage>(storage);
             Assert.Equal((recorderAddress, "share_" + cameraSerial), (share.Address, share.NetworkShareInfo.ShareName));
+        }
+
+        /// <summary>
+        /// The lock that the recorder's caches take on a device is held at once when its serial
+        /// number is given twice, in either case.
+        /// </summary>
+        [Fact]
+        public async Task ADeviceGivenTwiceIsLockedOnce()
+        {
+            var locker = DevicesContainer.Resolve<IDeviceSerialLocker>("CameraCompanion.Devices.Private");
+
+            (await locker.LockAsync(new global::Common.SerialNumber[] { "ACCC00000098", "accc00000098" }).WaitAsync(TimeSpan.FromSeconds(10))).Dispose();
         }
     }
 }

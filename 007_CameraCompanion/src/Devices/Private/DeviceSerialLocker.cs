@@ -24,15 +24,20 @@ namespace CameraCompanion.Devices.Private
 
         public async Task<IDisposable> LockAsync(IEnumerable<SerialNumber> serialNumbers)
         {
-            // The query is lazy and only runs inside Task.WhenAll. Locks are requested in the
-            // caller's order, so two callers passing overlapping sets in different orders can wait
-            // on each other.
-            var lockTasks = serialNumbers.Select(serialNumber => operationLocks.GetOrAdd(serialNumber, _ => new AsyncLock()))
-                .Select(asyncLock => asyncLock.LockAsync(CancellationToken.None));
+            // Each serial number is locked once, in one order for all callers and each lock only
+            // once the one before is held, so two callers passing overlapping sets in different
+            // orders cannot wait on each other.
+            var asyncLocks = serialNumbers.Distinct().OrderBy(serialNumber => serialNumber)
+                .Select(serialNumber => operationLocks.GetOrAdd(serialNumber, _ => new AsyncLock()));
+            var activeLocks = new List<IDisposable>();
+            foreach(var asyncLock in asyncLocks)
+            {
+                activeLocks.Add(await asyncLock.LockAsync(CancellationToken.None));
+            }
 
             // Callers get the releaser only once every lock is held; disposing it releases all of
             // them.
-            return new DeviceSerialLockReleaser(await Task.WhenAll(lockTasks));
+            return new DeviceSerialLockReleaser(activeLocks);
         }
 
         public async Task<IDisposable> LockAsync(SerialNumber serialNumber)
