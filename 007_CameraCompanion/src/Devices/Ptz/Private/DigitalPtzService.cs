@@ -17,11 +17,11 @@ namespace CameraCompanion.Devices.Ptz.Private
         private const string DigitalPtzSupported = "yes";
         private const string PtzForViewAreaEnabled = "false";
 
-        private static readonly ReadOnlyCollection<string> ParameterList =
+        private static ReadOnlyCollection<string> ParameterList(int view) =>
             new ReadOnlyCollection<string>(new List<string>
             {
                 PTZ.DigitalPTZ,
-                Various.V(1).Locked,
+                Various.V(view).Locked,
             });
 
         private readonly IParamClientWrapper paramClientWrapper;
@@ -41,13 +41,15 @@ namespace CameraCompanion.Devices.Ptz.Private
 
             try
             {
+                // PTZ view areas are numbered from 1, so video source 0 reads V1.
+                var view = (int)camera.VideoSourceIndex + 1;
                 var parameters = await paramClientWrapper.GetParametersAsync(
                     camera.Device,
-                    ParameterList,
+                    ParameterList(view),
                     ct);
 
                 string? digitalPtz = parameters[PTZ.DigitalPTZ];
-                string? ptzView = parameters[Various.V(1).Locked];
+                string? ptzView = parameters[Various.V(view).Locked];
 
                 // Comparisons are exact and case-sensitive; a missing parameter reads as not
                 // supported or not enabled.
