@@ -1,12 +1,21 @@
 namespace Tests.Devices
 {
+    using System;
     using System.Threading;
     using System.Threading.Tasks;
     using Autofac;
+    using CameraCompanion.Cameras;
+    using CameraCompanion.Configuration.Caching;
     using CameraCompanion.Devices.Attributes;
     using CameraCompanion.Devices.DeviceConnection;
     using CameraCompanion.Devices.Storage.NetworkStorage;
+    using CameraCompanion.Devices.Storage.NetworkStorage.ListShares;
+    using CameraCompanion.Wrappers.Vapix.Param;
     using CameraCompanion.Wrappers.Vapix.Shares;
+    using global::Common;
+    using Telvonex.Vapix;
+    using Tests.Cameras;
+    using Tests.Recordings;
     using Xunit;
 
     /// <summary>
@@ -36,6 +45,24 @@ namespace Tests.Devices
             await container.Resolve<IShareClientWrapper>().AddNetworkShareAsync(device, new NetworkShareInfo("Office NAS", "nas.test", "video"), CancellationToken.None);
 
             Assert.Empty(await container.Resolve<INetworkShareService>().ListNetworkSharesAsync(device, CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task TheCachedShareOfADeviceHasItsUserName()
+        {
+            var camera = new Camera((SerialNumber)"ACCC8E5E0031", 0);
+            var vapixDevice = new VapixDevice("share-cache-test-" + Guid.NewGuid(), 80, null);
+            DevicesContainer.SetUp(vapixDevice.Address);
+            var container = ProgramContainer.Build(b => b.RegisterInstance(Double<IToVapixDeviceConverter>.Answering((name, args) => vapixDevice)));
+            await container.Resolve<IShareClientWrapper>().AddNetworkShareAsync(camera.Device, new NetworkShareInfo("Office NAS", "nas.test", "video", "rec", "secret"), CancellationToken.None);
+            var cache = container.Resolve<INetworkShareCache>();
+            var parameterCache = (IDeviceParameterCache)cache;
+            parameterCache.InitializeCachedValue(camera.SerialNumber);
+
+            // As the program's parameter cache plugin fills it: from the device's answer to the cache's parameters.
+            parameterCache.UpdateCachedValue(camera.SerialNumber, await container.Resolve<IParamClientWrapper>().GetParametersAsync(camera.Device, parameterCache.RequestParameters, CancellationToken.None));
+
+            Assert.Equal("rec", (await cache.GetNetworkShareAsync(camera.SerialNumber)).UserName);
         }
 
         private static IContainer Build(bool networkStorage)

@@ -64,7 +64,7 @@ namespace CameraCompanion.Devices.Storage.NetworkStorage.ListShares.Private
 				return null;
 			}
 
-			return new NetworkShareInfo(name, address, share, shareId, username);
+			return new NetworkShareInfo(name, address, share, username);
 		}
 	}
 }
