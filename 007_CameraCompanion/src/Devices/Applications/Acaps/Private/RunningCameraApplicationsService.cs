@@ -144,12 +144,17 @@ namespace CameraCompanion.Devices.Applications.Acaps.Private
         }
 
         /// <summary>
-        /// Events are applied even for cameras outside the session, creating an entry on first
-        /// sight. Operations other than Initialized and Deleted leave the set unchanged.
+        /// Events are applied only to a camera that already has an entry; for any other camera the
+        /// next lookup asks the camera for all its running applications. Operations other than
+        /// Initialized and Deleted leave the set unchanged.
         /// </summary>
         private void HandleApplicationEventReceived(CameraApplicationEventNotification notification)
         {
-            var hashSet = runningAppNamesDictionary.AddOrUpdate(notification.SerialNumber, CreateEmptyHashSet, UseExistingHashSet);
+            if (!runningAppNamesDictionary.TryGetValue(notification.SerialNumber, out var hashSet))
+            {
+                return;
+            }
+
             lock (hashSet)
             {
                 switch (notification.Operation)
