@@ -46,7 +46,8 @@ internal class RestartPoeService : IRestartPoeService
     }
 
     /// <summary>
-    /// Completes only when the restart and every wait for the devices on the port have finished.
+    /// Completes only when the restart and every wait for the devices on the port have finished,
+    /// or when the token is cancelled.
     /// </summary>
     public Task RestartPoeAsync(SerialNumber serialNumber, uint port, CancellationToken ct)
     {
@@ -75,9 +76,9 @@ internal class RestartPoeService : IRestartPoeService
                     usingPortTasks.Add(WaitForDeviceConnectableAsync(connectedDevice.Device.SerialNumber));
                 }
 
-                // This token is not passed to the port lookup, the configuration call or the
-                // waits, so cancelling it does not stop them.
-                await Task.WhenAll(usingPortTasks);
+                // Cancelling the token ends this call's wait; the restart and the waits go on, as
+                // stopping the restart between off and on would leave the port without power.
+                await Task.WhenAll(usingPortTasks).WaitAsync(ct);
             });
     }
 
