@@ -66,16 +66,14 @@ namespace CameraCompanion.Recordings.Profiles.Settings.Private.SplitVideo
 
             resolution = newResolution;
             frameRate = newFrameRate;
+            // Cleared before the restart, so the restart already uses the custom values.
+            isUsingDefaultStreamProfile = false;
 
             // Reports zero data rate for this preview while it restarts, so the old stream's rate
             // is not shown.
             dataRateObserver.OnNext(new VideoDataRate(videoId, 0));
 
             await RestartLiveViewAsync();
-
-            // Cleared only after the restart, so the restart itself still uses the default
-            // profile; later restarts use the custom values.
-            isUsingDefaultStreamProfile = false;
         }
 
         protected override Task<LiveViewConfig> GetLiveViewConfigAsync()
