@@ -105,6 +105,7 @@ namespace CameraCompanion.Recordings.Export.Private.RecordingExport.Private
                 const string message = "Error when finalizing file. Note that Windows 7 only allows exported files to be max 4 GB when exporting to Mp4: {0}";
 
                 log.Warn(message, ex);
+                throw;
             }
             finally
             {
