@@ -92,7 +92,7 @@ namespace Telvonex.Webrtc.Private
             try
             {
                 // Connect to signal server.
-                await ConnectSignalingServerAsync(signalServerAddress, accessToken, CancellationToken.None);
+                await ConnectSignalingServerAsync(signalServerAddress, accessToken, ct);
 
                 // Create session towards target.
                 ISession session = await GetOrCreateSessionAsync(target, accessToken, ct);
