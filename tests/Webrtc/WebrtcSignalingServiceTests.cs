@@ -62,6 +62,22 @@ namespace Tests.Webrtc
             }
         }
 
+        [Fact]
+        public async Task ASessionWhoseInitializationWasCancelledIsNotReusedByTheNextConnect()
+        {
+            // The caller cancels just as the session starts to initialize, which the service logs.
+            using var cts = new CancellationTokenSource();
+            await using ILifetimeScope scope = this.container.BeginLifetimeScope(b =>
+            {
+                b.RegisterInstance(new LoggerFactory(new[] { new CancelOnLog("Initializing session", cts) })).As<ILoggerFactory>();
+                b.RegisterGeneric(typeof(Logger<>)).As(typeof(ILogger<>));
+            });
+            object service = Resolve(scope);
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => ConnectAsync(service, this.signaling.Address, cts.Token));
+
+            await ConnectAsync(service, this.signaling.Address, CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(10));
+        }
+
         private static Type ServiceType => typeof(WebrtcAutofacModule).Assembly.GetType("Telvonex.Webrtc.Private.IWebrtcSignalingService");
 
         private static object Resolve(ILifetimeScope scope) => scope.Resolve(ServiceType);
@@ -69,5 +85,35 @@ namespace Tests.Webrtc
         private static Task ConnectAsync(object service, string signalServerAddress, CancellationToken ct)
             => (Task)ServiceType.GetMethod("ConnectToPeerAsync").Invoke(
                 service, new object[] { new Target(CameraId, "organization-1"), signalServerAddress, "valid-token", ct });
+
+        private sealed class CancelOnLog : ILoggerProvider, ILogger
+        {
+            private readonly string text;
+            private readonly CancellationTokenSource cts;
+
+            public CancelOnLog(string text, CancellationTokenSource cts)
+            {
+                this.text = text;
+                this.cts = cts;
+            }
+
+            public ILogger CreateLogger(string categoryName) => this;
+
+            public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+            {
+                if (formatter(state, exception).Contains(this.text))
+                {
+                    this.cts.Cancel();
+                }
+            }
+
+            public bool IsEnabled(LogLevel logLevel) => true;
+
+            public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
+
+            public void Dispose()
+            {
+            }
+        }
     }
 }

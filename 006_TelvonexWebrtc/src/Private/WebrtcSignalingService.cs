@@ -179,12 +179,20 @@ namespace Telvonex.Webrtc.Private
             // produced during InitializeAsync is relayed.
             session.SignallingMessageReadyToSend.Subscribe(SessionMessageReadyToSend);
             session.Disconnected.Subscribe(OnSessionDisconnected);
-            // The session is stored before initialization; if initialization throws,
-            // ConnectToPeerAsync removes it again.
+            // The session is stored before initialization; if initialization throws or is
+            // cancelled, it is removed again.
             sessions[target.Id] = session;
 
             logger.LogInformation($"{target}:{sessionId}: Initializing session...");
-            await session.InitializeAsync(ct);
+            try
+            {
+                await session.InitializeAsync(ct);
+            }
+            catch
+            {
+                await RemoveSessionAsync(target);
+                throw;
+            }
             logger.LogInformation($"{target}:{sessionId}: Initialized session.");
 
             return session;
