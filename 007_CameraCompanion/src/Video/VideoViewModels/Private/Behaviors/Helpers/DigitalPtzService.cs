@@ -256,7 +256,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
             SubscribeToKeyUp();
             RepeatUntilCanceled(() =>
             {
-                // Runs on a worker thread every 5 ms until a key is released on the main window.
+                // Runs on the UI thread every 5 ms until a key is released on the main window.
                 Center(GetNextPosition(0, -1), element);
                 ClampZoom(element);
             }, cts.Token);
@@ -509,7 +509,8 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
         private void RepeatUntilCanceled(Action operation, CancellationToken ct)
         {
             // Repeats end when the token is canceled, the stream controller becomes null, or the
-            // delay throws on cancel.
+            // delay throws on cancel. The loop waits on a worker thread; each operation runs on the
+            // timer's (UI) thread, since it touches the element and the timer.
             System.Threading.Tasks.Task.Run(async () =>
             {
                 try
@@ -522,7 +523,7 @@ namespace CameraCompanion.Video.VideoViewModels.Private.Behaviors.Helpers
                             return;
                         }
 
-                        operation();
+                        zoomMovementTimer.Dispatcher.Invoke(operation, DispatcherPriority.Normal, ct);
                         await System.Threading.Tasks.Task.Delay(triggerTime, ct);
                     }
                 }
