@@ -91,7 +91,7 @@ namespace Telvonex.Webrtc.Proxy.Private
                 return;
             }
 
-            using IHttpTunnel httpTunnel = await ConnectToPeerAsync(parameters, webrtcSignalingService);
+            using IHttpTunnel httpTunnel = await ConnectToPeerAsync(parameters, webrtcSignalingService, ct);
             logger.LogInformation($"{target}:{httpTunnel.Label}: Opening tunnel...");
             CancellationToken tunnelCt = await httpTunnel.OpenAsync(ct);
             logger.LogDebug($"{target}:{httpTunnel.Label}: Tunnel opened.");
@@ -118,7 +118,7 @@ namespace Telvonex.Webrtc.Proxy.Private
             logger.LogInformation($"{target}:{httpTunnel.Label}: Successfully handled client connection.");
         }
 
-        private async Task<IHttpTunnel> ConnectToPeerAsync(StartProxyParameters parameters, IWebrtcSignalingService webrtcSignalingService)
+        private async Task<IHttpTunnel> ConnectToPeerAsync(StartProxyParameters parameters, IWebrtcSignalingService webrtcSignalingService, CancellationToken ct)
         {
             string accessToken;
             try
@@ -128,7 +128,7 @@ namespace Telvonex.Webrtc.Proxy.Private
                     parameters.Target,
                     parameters.SignalServerAddress,
                     accessToken,
-                    CancellationToken.None);
+                    ct);
             }
             catch (InvalidAccessTokenException e)
             {
@@ -143,7 +143,7 @@ namespace Telvonex.Webrtc.Proxy.Private
                     parameters.Target,
                     parameters.SignalServerAddress,
                     accessToken,
-                    CancellationToken.None);
+                    ct);
             }
             catch (InvalidAccessTokenException e)
             {
