@@ -6,7 +6,7 @@ namespace Common.NetUtilities.AddressAvailability.Private
     using Telvonex.Core.Logging;
 
     /// <summary>
-    /// Maps a 200 ms ping to Available or NotAvailable. A PingException yields Unknown rather than
+    /// Maps a 200 ms ping to Available or Unavailable. A PingException yields Unknown rather than
     /// an error.
     /// </summary>
     internal class AddressAvailabilityService : IAddressAvailabilityService
