@@ -201,7 +201,8 @@ namespace CameraCompanion.Sites.Private
         /// <summary>
         /// The steps run in order and stop at the first failure: devices first, then the remote
         /// folder, then local state. If device removal fails, the folder and the cached entry are
-        /// kept.
+        /// kept. Once the folder is removed the site counts as removed, even when the cloud's
+        /// folder-deleted event has already taken it out of memory.
         /// </summary>
         public async Task<bool> RemoveSiteAsync(string id)
         {
@@ -217,7 +218,8 @@ namespace CameraCompanion.Sites.Private
                 return false;
             }
 
-            return RemoveSiteFromMemory(id);
+            RemoveSiteFromMemory(id);
+            return true;
         }
 
         public string SuggestNewSiteName(string name = null)
